@@ -1,0 +1,15 @@
+namespace Client.Shared.FlexboxEngine;
+
+/// <summary>
+/// Stretch is value 0, so a style built without an initializer gets Stretch here; AlignSelf
+/// defaults to Auto only through FlexStyleDefaults.
+/// </summary>
+public enum FlexAlign
+{
+    Stretch,
+    FlexStart,
+    Center,
+    FlexEnd,
+    Baseline,
+    Auto
+}

@@ -1,0 +1,8 @@
+namespace Client.ViewModels.Controls;
+
+public enum Options
+{
+    None,
+    OptionOne,
+    OptionTwo
+}

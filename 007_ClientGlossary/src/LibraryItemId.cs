@@ -1,0 +1,28 @@
+using System.Text.Json.Serialization;
+
+namespace Client.Glossary;
+
+[JsonConverter(typeof(LibraryItemIdConverter))]
+public readonly record struct LibraryItemId(Guid Value)
+{
+    public static explicit operator LibraryItemId(Guid value) => new(value);
+    public static implicit operator Guid(LibraryItemId value) => value.Value;
+    /// <summary>
+    /// Uses the default Guid format, lowercase hex with hyphens, which is also what the converter
+    /// writes.
+    /// </summary>
+    public override string ToString() => Value.ToString();
+}
+/// <summary>
+/// The property-name overloads let this type serve as a JSON dictionary key.
+/// </summary>
+public class LibraryItemIdConverter : JsonConverter<LibraryItemId>
+{
+    public override void Write(System.Text.Json.Utf8JsonWriter writer, LibraryItemId value, System.Text.Json.JsonSerializerOptions options) => writer.WriteStringValue(value.ToString());
+    public override void WriteAsPropertyName(System.Text.Json.Utf8JsonWriter writer, LibraryItemId value, System.Text.Json.JsonSerializerOptions options) => writer.WritePropertyName(value.ToString());
+    /// <summary>
+    /// JSON null or text that is not a Guid makes Guid.Parse throw.
+    /// </summary>
+    public override LibraryItemId Read(ref System.Text.Json.Utf8JsonReader reader, Type typeToConvert, System.Text.Json.JsonSerializerOptions options) => new(Guid.Parse(reader.GetString()!));
+    public override LibraryItemId ReadAsPropertyName(ref System.Text.Json.Utf8JsonReader reader, Type typeToConvert, System.Text.Json.JsonSerializerOptions options) => new(Guid.Parse(reader.GetString()!));
+}

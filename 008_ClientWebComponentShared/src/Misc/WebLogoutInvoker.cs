@@ -1,0 +1,30 @@
+using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.Shared;
+
+namespace Client.Web.Component.Shared.Misc;
+
+public class WebLogoutInvoker : ILogOutInvoker
+{
+    private readonly IAppSource _appSource;
+    private readonly INavigationManager _navigationManager;
+
+    public WebLogoutInvoker(IAppSource appSource, INavigationManager navigationManager)
+    {
+        // The command is created before the fields are assigned, but LogOut reads them only when
+        // it runs.
+        OnLogOut = new CommandStarter(new Command(LogOut));
+        _appSource = appSource;
+        _navigationManager = navigationManager;
+    }
+    
+    public IStartableCommand OnLogOut { get; }
+
+    /// <summary>
+    /// Navigates to login first and then returns the logout task for the command to await.
+    /// </summary>
+    private Task LogOut()
+    {
+        _navigationManager.NavigateToLogin();
+        return _appSource.Logout();
+    }
+}

@@ -1,0 +1,72 @@
+namespace Client.Core;
+
+using Client.Core.Contract;
+using Client.Core.Execution;
+using Client.Core.Logging;
+using Client.Core.Session;
+using Client.Core.Storage;
+using Client.Glossary;
+using Engine.Scripting2.Runtime.Lib.LocalStorage;
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+
+// Source-generated serializer context: only the types listed here, plus the types reachable from
+// them, get prebuilt metadata, so serializing any other root type through this context fails at
+// runtime instead of falling back to reflection. Property names match case-insensitively when
+// reading. Each listed converter applies to every property of its target type across all these
+// graphs, so an identifier or version type missing a converter here serializes with the default
+// object shape. Generic roots such as the package response container must be listed with their
+// exact type argument.
+[JsonSerializable(typeof(ClientState))]
+[JsonSerializable(typeof(JobStates))]
+[JsonSerializable(typeof(RemoteCachedState))]
+[JsonSerializable(typeof(UserDto))]
+[JsonSerializable(typeof(EnvironmentClientResponse))]
+[JsonSerializable(typeof(BlobDto))]
+[JsonSerializable(typeof(ResponseContainerDto<AppPackageDto>))]
+[JsonSerializable(typeof(NavAppDto))]
+[JsonSerializable(typeof(IReadOnlyCollection<VariableDto>))]
+[JsonSerializable(typeof(ErrorsContainerDto))]
+[JsonSerializable(typeof(SessionState))]
+[JsonSerializable(typeof(ModuleDto))]
+[JsonSerializable(typeof(DiagnosticSessionDto))]
+[JsonSerializable(typeof(ScriptLog))]
+[JsonSerializable(typeof(ScriptHttpTraceLog))]
+[JsonSerializable(typeof(TraceLogs))]
+[JsonSerializable(typeof(HttpLog))]
+[JsonSerializable(typeof(PreloadResourceId))]
+[JsonSerializable(typeof(QueuedExecutionGroupEntity))]
+[JsonSerializable(typeof(Entry))]
+[JsonSerializable(typeof(LanguageResponseDto))]
+[JsonSerializable(typeof(AppContentKey))]
+[JsonSourceGenerationOptions(
+    PropertyNameCaseInsensitive = true,
+    Converters = [
+        typeof(AppIdConverter),
+        typeof(ApplicationPackageIdConverter),
+        typeof(AppVersionConverter),
+        typeof(DictionaryAppVersionReferenceKeyJsonConverter),
+        typeof(AuthenticationConfigurationIdConverter),
+        typeof(ConnectorExecutionIdConverter),
+        typeof(ConnectorIdConverter),
+        typeof(ConnectorTaskIdConverter),
+        typeof(DiagnosticSessionIdConverter),
+        typeof(EdgeUrlConverter),
+        typeof(EnvironmentIdConverter),
+        typeof(ExecutionIdConverter),
+        typeof(InboxIdConverter),
+        typeof(InboxTaskIdConverter),
+        typeof(ModuleIdConverter),
+        typeof(ModuleVersionConverter),
+        typeof(NavAppElementIdConverter),
+        typeof(OrganizationIdConverter),
+        typeof(QueuedExecutionIdConverter),
+        typeof(StepIdConverter),
+        typeof(StepInstanceIdConverter),
+        typeof(SystemVariableIdConverter),
+        typeof(TreasureIdConverter),
+        typeof(UserIdConverter),
+        typeof(PreloadResourceIdConverter),
+        typeof(LibraryItemIdConverter),
+        typeof(LibraryItemVersionConverter)])]
+public partial class ClientCoreJsonContext : JsonSerializerContext;

@@ -1,0 +1,41 @@
+using Client.Glossary;
+using NovaCura.Flow.Engine.Model;
+using NovaCura.Framework.Serialization;
+using NovaCura.Framework.Util;
+using System.Text;
+
+namespace Client.Core.Execution;
+
+public class SequentialAppStreamReader : ISequentialAppStreamReader
+{
+    private readonly IPackingKit _packingKit;
+
+    public SequentialAppStreamReader(IPackingKit packingKit)
+    {
+        _packingKit = packingKit;
+    }
+
+    public async ValueTask<IMaybe<Workflow>> Read(AppId appId, AppVersion appVersion, Stream stream)
+    {
+        // The stream is read as UTF-8; disposing the reader in the finally block also closes the
+        // caller's stream.
+        var reader = new StreamReader(stream, Encoding.UTF8);
+        try
+        {
+            // When the app id and version values are equal, the unpack kit first receives the id
+            // and then the version.
+            Workflow? workflow = appId.Value.Equals(appVersion.Value) ? await _packingKit.ReadAndUnpack<Workflow>(reader,
+                 kit =>
+                 {
+                     kit.Push(appId).Push(appVersion);
+                 }) : await _packingKit.ReadAndUnpack<Workflow>(reader);
+
+            // A null result from unpacking becomes an empty Maybe instead of an exception.
+            return workflow.ToMaybe();
+        }
+        finally
+        {
+            reader?.Dispose();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using Client.Glossary;
+
+namespace Client.Core.Inbox;
+
+public record RunningInboxTask(
+    InboxTaskMetadata Metadata,
+    ExecutionId ExecutionId);

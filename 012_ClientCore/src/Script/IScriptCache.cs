@@ -1,0 +1,13 @@
+using Client.Glossary;
+using NovaCura.Framework.Util;
+
+namespace Client.Core.Script;
+
+/// <summary>
+/// Caches scripts per app; GetScript returns empty when no script is stored.
+/// </summary>
+public interface IScriptCache
+{
+    Task StoreScript(AppId id, string script);
+    IMaybe<string> GetScript(AppId id);
+}

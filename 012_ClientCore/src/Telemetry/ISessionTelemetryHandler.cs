@@ -1,0 +1,12 @@
+using Client.Core.Session;
+
+namespace Client.Core.Telemetry;
+
+/// <summary>
+/// Notified when a session starts and when it ends.
+/// </summary>
+public interface ISessionTelemetryHandler
+{
+    void OnSessionStarted(SessionState session);
+    void OnSessionEnded();
+}
