@@ -1,8 +1,8 @@
 using Engine.Parser;
 using Engine.Parser.Converters;
 using Engine.Scripting2.Runtime;
-using NovaCura.Flow.Engine.Runtime.Data;
-using NovaCura.Framework;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework;
 
 namespace Client.Core;
 

@@ -9,7 +9,7 @@ using Client.Core.Session;
 using Client.Core.Storage;
 using Client.Glossary;
 using Engine.Scripting2.Runtime.Lib.LocalStorage;
-using NovaCura.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model;
 using Entry = Engine.Scripting2.Runtime.Lib.LocalStorage.Entry;
 
 namespace Client.Core;

@@ -21,10 +21,10 @@ using Engine.Parser;
 using Engine.Parser.Writers;
 using Engine.Scripting2.Runtime;
 using Microsoft.Extensions.Caching.Memory;
-using NovaCura.Flow.Engine.Context;
-using NovaCura.Flow.Engine.Logging;
-using NovaCura.Flow.Engine.Scripting;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Context;
+using ElbeRix.Flow.Engine.Logging;
+using ElbeRix.Flow.Engine.Scripting;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core;
 

@@ -1,5 +1,5 @@
 using System.Collections.Concurrent;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core;
 

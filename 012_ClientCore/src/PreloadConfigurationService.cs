@@ -1,8 +1,8 @@
 using Client.Core.Execution;
 using Client.Glossary;
-using NovaCura.Flow.Engine.Model;
-using NovaCura.Framework;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Framework;
+using ElbeRix.Framework.Util;
 using System.Collections.Immutable;
 using System.Collections.ObjectModel;
 

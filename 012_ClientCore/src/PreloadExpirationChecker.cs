@@ -1,7 +1,7 @@
 using Client.Core.Storage;
 using Client.Glossary;
-using NovaCura.Flow.Engine.Model;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core;
 

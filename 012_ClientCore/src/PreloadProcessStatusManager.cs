@@ -1,6 +1,6 @@
 using System.Collections.Concurrent;
 using Client.Glossary;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core;
 

@@ -4,12 +4,12 @@ using Client.Core.Network;
 using Client.Core.Storage;
 using Client.Glossary;
 using Engine.Scripting2.Runtime;
-using NovaCura.Flow.Engine;
-using NovaCura.Flow.Engine.Extensions;
-using NovaCura.Flow.Engine.Model;
-using NovaCura.Flow.Engine.Runtime;
-using NovaCura.Flow.Engine.Runtime.Data;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine;
+using ElbeRix.Flow.Engine.Extensions;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core;
 

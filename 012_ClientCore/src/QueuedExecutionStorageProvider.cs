@@ -1,7 +1,7 @@
 using Client.Core.Storage;
 using Client.Glossary;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 

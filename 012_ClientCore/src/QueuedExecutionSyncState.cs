@@ -1,5 +1,5 @@
 using Client.Core;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core;
 

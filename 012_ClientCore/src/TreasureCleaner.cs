@@ -1,6 +1,6 @@
 namespace Client.Core;
 
-public class TreasureCleaner(Storage.IExecutionStorageManager storageManager) : NovaCura.Flow.Engine.Context.ITreasureCleaner
+public class TreasureCleaner(Storage.IExecutionStorageManager storageManager) : ElbeRix.Flow.Engine.Context.ITreasureCleaner
 {
     /// <summary>
     /// Loads the vault for the execution and removes the given treasures from it.

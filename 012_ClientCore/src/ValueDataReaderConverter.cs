@@ -8,9 +8,9 @@ namespace Client.Core;
 /// </summary>
 public class ValueDataReaderConverter : Engine.Parser.Converters.IDataReaderConverter<Value>, Engine.Parser.Converters.ISyncDataReaderConverter<Value>
 {
-    private readonly NovaCura.Flow.Engine.Scripting.StorageToReadonlyTreasureAdapter _adapter;
+    private readonly ElbeRix.Flow.Engine.Scripting.StorageToReadonlyTreasureAdapter _adapter;
 
-    public ValueDataReaderConverter(NovaCura.Flow.Engine.Runtime.Data.IReadonlyTreasurer readonlyTreasurer)
+    public ValueDataReaderConverter(ElbeRix.Flow.Engine.Runtime.Data.IReadonlyTreasurer readonlyTreasurer)
     {
         _adapter = new(readonlyTreasurer);
     }

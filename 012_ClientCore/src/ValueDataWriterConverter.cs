@@ -21,7 +21,7 @@ public class ValueDataWriterConverter : Engine.Parser.Converters.IDataWriterConv
         // Null.
         if (value is null)
         {
-            throw new NovaCura.Framework.ProgrammerSanityException("This should never be possible to happen in Runtime.");
+            throw new ElbeRix.Framework.ProgrammerSanityException("This should never be possible to happen in Runtime.");
         }
 
         if (value.IsNull())

@@ -1,7 +1,7 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.FileGallery;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.FileGallery.Button;
-using NovaCura.Flow.Client.Presenter.Shared.FileProvider;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.Button;
+using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
 
 namespace Client.ViewModels.Controls;
 

@@ -1,5 +1,5 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.FileGallery.Category;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.Category;
 
 namespace Client.ViewModels.Controls;
 

@@ -1,6 +1,6 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.FileGallery;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 
 namespace Client.ViewModels.Controls;
 

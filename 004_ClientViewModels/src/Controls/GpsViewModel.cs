@@ -1,7 +1,7 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Gps;
-using NovaCura.Flow.Client.Presenter.Shared.Gps;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Gps;
+using ElbeRix.Flow.Client.Presenter.Shared.Gps;
+using ElbeRix.Framework.Util;
 
 namespace Client.ViewModels.Controls;
 

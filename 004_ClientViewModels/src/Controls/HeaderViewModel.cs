@@ -1,6 +1,6 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Header;
-using NovaCura.Flow.Client.Presenter.Shared.Typography;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Header;
+using ElbeRix.Flow.Client.Presenter.Shared.Typography;
 
 namespace Client.ViewModels.Controls;
 

@@ -1,6 +1,6 @@
 using Client.ViewModels.Controls.Grid;
 using Client.ViewModels.Controls.ListSelectionFullscreen;
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 
 namespace Client.ViewModels.Controls;
 

@@ -1,5 +1,5 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ImageSelection.Header;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageSelection.Header;
 
 namespace Client.ViewModels.Controls;
 

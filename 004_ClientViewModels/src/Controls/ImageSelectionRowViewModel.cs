@@ -1,7 +1,7 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ImageSelection;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ImageSelection.Row;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageSelection;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageSelection.Row;
+using ElbeRix.Framework.Util;
 
 namespace Client.ViewModels.Controls;
 

@@ -1,6 +1,6 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ImageViewer;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageViewer;
+using ElbeRix.Framework.Util;
 
 namespace Client.ViewModels.Controls;
 

@@ -1,5 +1,5 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ListPresentation.Category;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListPresentation.Category;
 
 namespace Client.ViewModels.Controls;
 

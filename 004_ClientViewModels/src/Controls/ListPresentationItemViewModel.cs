@@ -1,7 +1,7 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ListPresentation.Item;
-using NovaCura.Flow.Client.Presenter.Values;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListPresentation.Item;
+using ElbeRix.Flow.Client.Presenter.Values;
+using ElbeRix.Framework.Util;
 
 namespace Client.ViewModels.Controls;
 

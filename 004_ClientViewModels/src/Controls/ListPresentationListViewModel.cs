@@ -1,8 +1,8 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ListPresentation;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ListPresentation.List;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ListSelection;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListPresentation;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListPresentation.List;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
+using ElbeRix.Framework.Util;
 using Client.ViewModels.Controls.ListPresentation;
 
 namespace Client.ViewModels.Controls;

@@ -1,8 +1,8 @@
-using NovaCura.Flow.Client.Presenter;
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ListSelection.Disclosure;
-using NovaCura.Flow.Client.Presenter.Values;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.Disclosure;
+using ElbeRix.Flow.Client.Presenter.Values;
+using ElbeRix.Framework.Util;
 using System;
 
 

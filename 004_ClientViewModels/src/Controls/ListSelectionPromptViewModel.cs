@@ -1,7 +1,7 @@
-using NovaCura.Flow.Client.Presenter;
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ListSelection;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ListSelection.Prompt;
+using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.Prompt;
 using System;
 
 

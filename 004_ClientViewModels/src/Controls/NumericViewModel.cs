@@ -1,6 +1,6 @@
-using NovaCura.Flow.Client.Presenter;
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.NumericInput;
+using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.NumericInput;
 using System;
 
 

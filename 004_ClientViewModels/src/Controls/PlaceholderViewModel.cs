@@ -1,4 +1,4 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using System;
 
 

@@ -1,4 +1,4 @@
-using NovaCura.Flow.Client.Presenter.Shared.FileProvider;
+using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
 using System;
 
 namespace Client.ViewModels.Controls

@@ -1,7 +1,7 @@
-using NovaCura.Flow.Client.Presenter;
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Signature.Fullscreen;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature.Fullscreen;
+using ElbeRix.Framework.Util;
 using System;
 using System.IO;
 using System.Threading.Tasks;

@@ -1,8 +1,8 @@
-using NovaCura.Flow.Client.Presenter;
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.StaticText;
-using NovaCura.Flow.Client.Presenter.Shared.Typography;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.StaticText;
+using ElbeRix.Flow.Client.Presenter.Shared.Typography;
+using ElbeRix.Framework.Util;
 using System;
 
 

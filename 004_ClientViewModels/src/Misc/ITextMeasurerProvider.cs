@@ -1,5 +1,5 @@
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Grid;
-using NovaCura.Flow.Client.Presenter.Shared.Typography;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Shared.Typography;
 
 namespace Client.ViewModels.Misc;
 

@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Components;
 

@@ -1,7 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
-using NovaCura.Flow.Client.Presenter.Org;
-using NovaCura.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Org;
+using ElbeRix.Flow.Client.Presenter.Shared;
 
 namespace Client.Web.Component.Shared.Components;
 

@@ -2,8 +2,8 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using NovaCura.Flow.Client.Presenter.Org;
-using NovaCura.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Org;
+using ElbeRix.Flow.Client.Presenter.Shared;
 
 namespace Client.Web.Component.Shared.Components;
 

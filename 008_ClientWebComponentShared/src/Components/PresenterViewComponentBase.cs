@@ -1,7 +1,7 @@
 using Client.ViewModels;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
-using NovaCura.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter;
 
 namespace Client.Web.Component.Shared.Components
 {

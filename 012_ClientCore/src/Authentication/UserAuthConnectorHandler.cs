@@ -3,7 +3,7 @@ using Client.Core.Contract;
 using Client.Core.Network;
 using Client.Glossary;
 using Engine.Scripting2.Runtime;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Authentication;
 

@@ -6,23 +6,23 @@ using Client.Glossary;
 using Engine.Scripting2;
 using Engine.Scripting2.Runtime;
 using Microsoft.Extensions.Logging;
-using NovaCura.Flow.Engine;
-using NovaCura.Flow.Engine.Context;
-using NovaCura.Flow.Engine.Documents.Status;
-using NovaCura.Flow.Engine.Library.Builtin;
-using NovaCura.Flow.Engine.Logging;
-using NovaCura.Flow.Engine.Model.Steps.Controls;
-using NovaCura.Flow.Engine.Model.Triggers;
-using NovaCura.Flow.Engine.Runtime;
-using NovaCura.Flow.Engine.Runtime.State;
-using NovaCura.Flow.Engine.Runtime.State.Extensions;
-using NovaCura.Flow.Engine.Runtime.Step;
-using NovaCura.Flow.Engine.Runtime.UI;
-using NovaCura.Framework;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine;
+using ElbeRix.Flow.Engine.Context;
+using ElbeRix.Flow.Engine.Documents.Status;
+using ElbeRix.Flow.Engine.Library.Builtin;
+using ElbeRix.Flow.Engine.Logging;
+using ElbeRix.Flow.Engine.Model.Steps.Controls;
+using ElbeRix.Flow.Engine.Model.Triggers;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime.State;
+using ElbeRix.Flow.Engine.Runtime.State.Extensions;
+using ElbeRix.Flow.Engine.Runtime.Step;
+using ElbeRix.Flow.Engine.Runtime.UI;
+using ElbeRix.Framework;
+using ElbeRix.Framework.Util;
 using Telemetry;
-using NovaCura.Flow.Engine.Library;
-using NovaCura.Flow.Engine.Model.Dependency;
+using ElbeRix.Flow.Engine.Library;
+using ElbeRix.Flow.Engine.Model.Dependency;
 
 namespace Client.Core.Execution;
 
@@ -353,7 +353,7 @@ public class Job
     /// </summary>
     private IReadOnlyList<InteractionItem> InteractionItems => _execution.State.AsUser(out var userStepRestingState) ? userStepRestingState.UserStepInstance.InteractionItems : ImmutableList<InteractionItem>.Empty;
 
-    public IEnvironment<Value> GetEnvironmentForCurrentStep() => NovaCura.Flow.Engine.Runtime.Execution.CreateEnvironmentForStep(_execution.State, _execution.ExecutionContext, _execution.State.GetLastStepInstanceFromFullTrail().Step);
+    public IEnvironment<Value> GetEnvironmentForCurrentStep() => ElbeRix.Flow.Engine.Runtime.Execution.CreateEnvironmentForStep(_execution.State, _execution.ExecutionContext, _execution.State.GetLastStepInstanceFromFullTrail().Step);
 
     public IEnvironment<Value> GetCurrentState() => _execution.State;
 

@@ -1,6 +1,6 @@
-using NovaCura.Flow.Engine.Runtime;
-using NovaCura.Flow.Engine.Runtime.Step;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime.Step;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Execution;
 

@@ -1,8 +1,8 @@
 using Client.Glossary;
 using Client.Core.Inbox;
 using Client.Core.Storage;
-using NovaCura.Flow.Engine.Runtime;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Execution;
 

@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
 using Client.Glossary;
-using NovaCura.Framework.Extensions;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Extensions;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Execution;
 

@@ -1,6 +1,6 @@
 using System.Text.Json;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Execution;
 

@@ -1,6 +1,6 @@
 using Client.Glossary;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Execution;
 

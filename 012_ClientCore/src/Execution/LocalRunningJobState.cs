@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using Client.Glossary;
-using NovaCura.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model;
 
 namespace Client.Core.Execution
 {

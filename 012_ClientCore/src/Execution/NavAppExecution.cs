@@ -3,7 +3,7 @@ using Client.Core;
 using Client.Glossary;
 using Client.Core.Error;
 using Client.Core.Session;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Execution;
 

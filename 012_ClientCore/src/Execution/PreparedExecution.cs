@@ -1,5 +1,5 @@
 using Client.Glossary;
-using NovaCura.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime;
 
 namespace Client.Core.Execution;
 

@@ -1,7 +1,7 @@
 using Client.Glossary;
-using NovaCura.Flow.Engine.Model;
-using NovaCura.Framework.Serialization;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Framework.Serialization;
+using ElbeRix.Framework.Util;
 using System.Text;
 
 namespace Client.Core.Execution;

@@ -1,6 +1,6 @@
 using Client.Glossary;
-using NovaCura.Flow.Engine;
-using NovaCura.Flow.Engine.Model;
+using ElbeRix.Flow.Engine;
+using ElbeRix.Flow.Engine.Model;
 
 namespace Client.Core.Execution;
 

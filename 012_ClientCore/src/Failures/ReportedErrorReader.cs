@@ -1,6 +1,6 @@
 using System.Text.Json;
 using Client.Core.Contract;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Failures;
 

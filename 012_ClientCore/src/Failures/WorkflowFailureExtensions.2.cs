@@ -1,4 +1,4 @@
-using NovaCura.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime;
 
 namespace Client.Core.Failures;
 

@@ -2,7 +2,7 @@ using System.Collections.Concurrent;
 using Client.Core.Login;
 using Engine.Scripting2.Runtime.Lib.Http;
 using Engine.Scripting2.Web.Http;
-using NovaCura.Flow.Engine.Logging;
+using ElbeRix.Flow.Engine.Logging;
 using Telemetry;
 
 namespace Client.Core.Logging;

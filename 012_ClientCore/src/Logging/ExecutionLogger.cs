@@ -1,5 +1,5 @@
 using System.Collections.Concurrent;
-using NovaCura.Flow.Engine.Logging;
+using ElbeRix.Flow.Engine.Logging;
 
 namespace Client.Core.Logging;
 

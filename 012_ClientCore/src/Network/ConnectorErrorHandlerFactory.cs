@@ -1,5 +1,5 @@
 using Client.Core.Authentication;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 using System.Net.Http.Headers;
 
 namespace Client.Core.Network;

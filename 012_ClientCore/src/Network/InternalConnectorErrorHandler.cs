@@ -1,5 +1,5 @@
 using Engine.Scripting2.Runtime;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 using Client.Glossary;
 
 namespace Client.Core.Network;

@@ -6,8 +6,8 @@ using Client.Core.Network;
 using Client.Core.Network.Endpoints;
 using Client.Core.Storage;
 using Client.Glossary;
-using NovaCura.Flow.Engine.Runtime.Data;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Network;
 

@@ -4,8 +4,8 @@ using System.Threading.Tasks;
 using Client.Glossary;
 using Engine.Scripting2.Runtime;
 using Microsoft.Extensions.Logging;
-using NovaCura.Framework;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Network;
 

@@ -3,8 +3,8 @@ using Client.Core.Session;
 using Engine.Scripting2;
 using Engine.Scripting2.Runtime;
 using Engine.Scripting2.Typing;
-using NovaCura.Flow.Engine.Model;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Script;
 

@@ -1,4 +1,4 @@
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Session;
 

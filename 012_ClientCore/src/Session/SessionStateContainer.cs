@@ -1,7 +1,7 @@
 using Client.Core.Authentication;
 using Client.Core.Login;
 using Client.Glossary;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 using Polly.Registry;
 using Polly;
 using CollectionExtensions = System.Collections.Generic.CollectionExtensions;

@@ -1,5 +1,5 @@
 using Client.Glossary;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Session;
 

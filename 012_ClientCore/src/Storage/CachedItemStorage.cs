@@ -1,8 +1,8 @@
 using System.Text.Json;
 using System.Text.Json.Serialization.Metadata;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
-using NovaCura.Framework;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
+using ElbeRix.Framework;
 
 namespace Client.Core.Storage;
 

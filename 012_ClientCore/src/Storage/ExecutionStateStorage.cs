@@ -2,9 +2,9 @@ using Client.Glossary;
 using Engine.Parser.Syntax.Tokens;
 using System;
 using System.Text.Json;
-using NovaCura.Flow.Engine.Context;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Context;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Storage
 {

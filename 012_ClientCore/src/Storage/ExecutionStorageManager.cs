@@ -5,11 +5,11 @@ using Client.Core.Network;
 using Client.Core.Session;
 using Client.Glossary;
 using Engine.Parser.Syntax.Tokens;
-using NovaCura.Flow.Engine.Runtime.Data;
-using NovaCura.Framework.Storage;
-using NovaCura.Flow.Engine.Context;
-using NovaCura.Framework.Util;
-using NovaCura.Framework;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Flow.Engine.Context;
+using ElbeRix.Framework.Util;
+using ElbeRix.Framework;
 using Engine.Scripting2;
 
 namespace Client.Core.Storage

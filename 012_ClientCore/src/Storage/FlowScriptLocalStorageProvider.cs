@@ -1,6 +1,6 @@
-using NovaCura.Flow.Engine.Runtime;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 using Engine.Scripting2.Runtime.Lib.LocalStorage;
 
 namespace Client.Core.Storage

@@ -1,10 +1,10 @@
 using Client.Glossary;
 using Engine.Scripting2;
 using Engine.Scripting2.Runtime;
-using NovaCura.Framework.Util;
-using NovaCura.Flow.Engine.Context;
-using NovaCura.Flow.Engine.Logging;
-using NovaCura.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Util;
+using ElbeRix.Flow.Engine.Context;
+using ElbeRix.Flow.Engine.Logging;
+using ElbeRix.Flow.Engine.Runtime.Data;
 
 namespace Client.Core.Storage;
 

@@ -2,8 +2,8 @@ using System.Text.Json.Nodes;
 using Client.Core.Inbox;
 using Client.Glossary;
 using Engine.Scripting2.Runtime;
-using NovaCura.Framework.Util;
-using NovaCura.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Util;
+using ElbeRix.Flow.Engine.Runtime.Data;
 
 namespace Client.Core.Storage;
 
@@ -30,5 +30,5 @@ public interface IInboxStorageReader
     ValueTask<IMaybe<Value>> GetTaskData(
         AppVersionReference inboxAppReference,
         string key,
-        NovaCura.Flow.Engine.Runtime.Data.ITreasurer treasurer);
+        ElbeRix.Flow.Engine.Runtime.Data.ITreasurer treasurer);
 }

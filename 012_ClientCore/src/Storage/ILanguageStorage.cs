@@ -1,7 +1,7 @@
 using Client.Core.Contract;
 using Client.Core.Languages;
 using Client.Glossary;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Storage;
 

@@ -1,8 +1,8 @@
 using Client.Core.Network;
 using Client.Glossary;
 using Engine.Scripting2.Runtime;
-using NovaCura.Framework.Util;
-using NovaCura.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Util;
+using ElbeRix.Flow.Engine.Runtime.Data;
 
 namespace Client.Core.Storage;
 

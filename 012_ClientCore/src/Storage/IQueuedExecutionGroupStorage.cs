@@ -1,8 +1,8 @@
 using Client.Glossary;
 using Engine.Scripting2;
 using Engine.Scripting2.Runtime;
-using NovaCura.Flow.Engine.Runtime.Data;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Storage;
 

@@ -1,7 +1,7 @@
 using Client.Glossary;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 using System.IO;
-using NovaCura.Flow.Engine.Runtime.Data;
+using ElbeRix.Flow.Engine.Runtime.Data;
 
 namespace Client.Core.Storage;
 

@@ -1,9 +1,9 @@
 using System.Collections.Concurrent;
 using Client.Glossary;
 using Engine.Scripting2.Runtime;
-using NovaCura.Flow.Engine.Runtime.Data;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Storage;
 

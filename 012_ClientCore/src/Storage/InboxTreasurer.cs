@@ -1,5 +1,5 @@
 using Client.Glossary;
-using NovaCura.Flow.Engine.Runtime.Data;
+using ElbeRix.Flow.Engine.Runtime.Data;
 
 namespace Client.Core.Storage;
 

@@ -1,9 +1,9 @@
 using Client.Glossary;
-using NovaCura.Flow.Engine.Extensions;
-using NovaCura.Flow.Engine.Runtime;
-using NovaCura.Flow.Engine.Runtime.Data;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Extensions;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Storage;
 
@@ -45,7 +45,7 @@ public class InboxVersionStorage
         await _storage.DeleteSubsector(TaskDataStorageKey);
         var taskDataStorage = _storage.Subsector(TaskDataStorageKey);
         foreach (var task in tasks)
-            await NovaCura.Flow.Engine.Values.ValueStore.StoreValue(task.Metadata.Key.ToSafeStorageKey(), task.Value, taskDataStorage, treasurer);
+            await ElbeRix.Flow.Engine.Values.ValueStore.StoreValue(task.Metadata.Key.ToSafeStorageKey(), task.Value, taskDataStorage, treasurer);
 
         // Runs after the new metadata is written, so binaries of the new tasks are kept and those
         // of dropped tasks are removed unless binariesInUse names them.
@@ -62,7 +62,7 @@ public class InboxVersionStorage
         if (!await taskDataStorage.ContainsEntry(safeKey))
             return new None<Engine.Scripting2.Runtime.Value>();
 
-        var value = await NovaCura.Flow.Engine.Values.ValueStore.ReadValue(safeKey, taskDataStorage, treasurer);
+        var value = await ElbeRix.Flow.Engine.Values.ValueStore.ReadValue(safeKey, taskDataStorage, treasurer);
         return new Some<Engine.Scripting2.Runtime.Value>(value);
     }
 

@@ -1,6 +1,6 @@
 using Client.Glossary;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Storage;
 
@@ -75,7 +75,7 @@ public class LanguageStorage(IPersistentStorage persistentStorage) : ILanguageSt
             await using var _ = stream;
             var content = await System.Text.Json.JsonSerializer.DeserializeAsync(stream, ClientCoreJsonContext.Default.LanguageResponseDto);
             if (content == null)
-                return new NovaCura.Framework.Util.None<List<Languages.Language>>();
+                return new ElbeRix.Framework.Util.None<List<Languages.Language>>();
             return content.Languages
                     .Select(l => new Languages.Language(l.Code, l.Name))
                     .ToList()
@@ -83,7 +83,7 @@ public class LanguageStorage(IPersistentStorage persistentStorage) : ILanguageSt
         }
         catch
         {
-            return new NovaCura.Framework.Util.None<List<Languages.Language>>();
+            return new ElbeRix.Framework.Util.None<List<Languages.Language>>();
         }
         finally
         {

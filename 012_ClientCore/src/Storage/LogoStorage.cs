@@ -1,5 +1,5 @@
 using Client.Glossary;
-using NovaCura.Framework.Storage;
+using ElbeRix.Framework.Storage;
 
 namespace Client.Core.Storage;
 

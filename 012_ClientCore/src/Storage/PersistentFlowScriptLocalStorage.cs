@@ -1,4 +1,4 @@
-using NovaCura.Framework.Storage;
+using ElbeRix.Framework.Storage;
 using Engine.Scripting2.Runtime.Lib.LocalStorage;
 
 namespace Client.Core.Storage;

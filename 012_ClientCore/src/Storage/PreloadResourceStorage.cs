@@ -1,8 +1,8 @@
 using Engine.Scripting2.Runtime;
-using NovaCura.Flow.Engine.Runtime.Data;
-using NovaCura.Flow.Engine.Values;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Engine.Runtime.Data;
+using ElbeRix.Flow.Engine.Values;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Storage;
 

@@ -1,8 +1,8 @@
 using System.Collections.Immutable;
 using Client.Glossary;
-using NovaCura.Framework;
-using NovaCura.Framework.Storage;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Storage;
 

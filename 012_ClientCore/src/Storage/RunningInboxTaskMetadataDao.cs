@@ -1,5 +1,5 @@
-using NovaCura.Flow.Engine.Graph.Export;
-using NovaCura.Flow.Engine.Runtime.Data.LanguageImplementations;
+using ElbeRix.Flow.Engine.Graph.Export;
+using ElbeRix.Flow.Engine.Runtime.Data.LanguageImplementations;
 
 namespace Client.Core.Storage;
 

@@ -1,4 +1,4 @@
-using NovaCura.Flow.Engine.Logging;
+using ElbeRix.Flow.Engine.Logging;
 
 namespace Client.Core.Telemetry;
 

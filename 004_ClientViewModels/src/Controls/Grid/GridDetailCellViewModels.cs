@@ -1,8 +1,8 @@
-using NovaCura.Flow.Client.Presenter;
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Grid;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Grid.Cells.Text;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Grid.Cells.ValueList;
+using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Cells.Text;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Cells.ValueList;
 
 namespace Client.ViewModels.Controls.Grid;
 

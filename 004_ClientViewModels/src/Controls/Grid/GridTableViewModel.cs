@@ -1,15 +1,15 @@
 using System.Collections.Concurrent;
 using Client.ViewModels.Misc;
-using NovaCura.Flow.Client.Presenter;
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Grid;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Grid.Cells;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Grid.Table;
-using NovaCura.Flow.Client.Presenter.Shared.PresenterActions;
-using NovaCura.Flow.Client.Presenter.Shared.Typography;
-using NovaCura.Flow.Client.Presenter.Version4Compatibility;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Cells;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
+using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
+using ElbeRix.Flow.Client.Presenter.Shared.Typography;
+using ElbeRix.Flow.Client.Presenter.Version4Compatibility;
+using ElbeRix.Framework.Util;
 
 namespace Client.ViewModels.Controls.Grid;
 

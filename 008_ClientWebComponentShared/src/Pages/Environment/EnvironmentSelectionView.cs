@@ -9,11 +9,11 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using NovaCura.Flow.Client.Presenter.Env;
-using NovaCura.Flow.Client.Presenter.Execution;
-using NovaCura.Flow.Client.Presenter.Home;
-using NovaCura.Flow.Client.Presenter.Shared;
-using Theme = NovaCura.Flow.Client.Presenter.Shared.Theme;
+using ElbeRix.Flow.Client.Presenter.Env;
+using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.Home;
+using ElbeRix.Flow.Client.Presenter.Shared;
+using Theme = ElbeRix.Flow.Client.Presenter.Shared.Theme;
 
 namespace Client.Web.Component.Shared.Pages.Environment;
 
@@ -47,8 +47,8 @@ public class EnvironmentSelectionView : PresenterViewComponentBase<EnvironmentVi
     /// When the view model has no environment collection, this yields an empty sequence, so the
     /// list renders no cards instead of failing.
     /// </summary>
-    private IEnumerable<NovaCura.Flow.Client.Presenter.Env.Environment> Environments =>
-        ComponentViewModel.EnvironmentCollection.Select(x => x.Environments).Otherwise(Enumerable.Empty<NovaCura.Flow.Client.Presenter.Env.Environment>);
+    private IEnumerable<ElbeRix.Flow.Client.Presenter.Env.Environment> Environments =>
+        ComponentViewModel.EnvironmentCollection.Select(x => x.Environments).Otherwise(Enumerable.Empty<ElbeRix.Flow.Client.Presenter.Env.Environment>);
 
     private Guid? _connectionId;
     

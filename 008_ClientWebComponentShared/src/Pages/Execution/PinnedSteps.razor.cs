@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using MudBlazor;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution;
 
@@ -296,7 +296,7 @@ public class PinnedSteps : ComponentBase, IAsyncDisposable
     /// <summary>
     /// Transforms a pinned step color to a css style with the web color.
     /// </summary>
-    private string PinnedStyle(NovaCura.Flow.Client.Presenter.Values.ColorCode colorCode)
+    private string PinnedStyle(ElbeRix.Flow.Client.Presenter.Values.ColorCode colorCode)
     {
         return $"background-color:{colorCode.ToWebColor()}; margin-left: 15px; margin-top: 15px; max-width: 60px";
     }

@@ -5,7 +5,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution;
 

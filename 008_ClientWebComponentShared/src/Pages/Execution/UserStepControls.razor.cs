@@ -15,8 +15,8 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
-using NovaCura.Flow.Client.Presenter.Execution.Controls;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution;
 

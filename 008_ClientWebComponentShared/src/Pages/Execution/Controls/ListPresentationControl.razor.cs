@@ -6,8 +6,8 @@ using Client.Web.Component.Shared.Conventions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.ListPresentation;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListPresentation;
+using ElbeRix.Framework.Util;
 using System.ComponentModel;
 
 namespace Client.Web.Component.Shared.Pages.Execution.Controls;

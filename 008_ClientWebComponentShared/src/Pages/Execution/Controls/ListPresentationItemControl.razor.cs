@@ -5,7 +5,7 @@ using Client.Web.Component.Shared.Misc;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution.Controls;
 

@@ -1,6 +1,6 @@
 using Client.Web.Component.Shared.Utilities;
 using Microsoft.AspNetCore.Components;
-using NovaCura.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using Client.ViewModels.Controls.Grid;
 using MudBlazor;
 

@@ -3,8 +3,8 @@ using Client.Web.Component.Shared.Components;
 using Client.Web.Component.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using NovaCura.Flow.Client.Presenter.Execution;
-using NovaCura.Flow.Client.Presenter.MyData;
+using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.MyData;
 using MudBlazor;
 using System.ComponentModel;
 

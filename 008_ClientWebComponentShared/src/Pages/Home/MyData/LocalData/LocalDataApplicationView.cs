@@ -1,7 +1,7 @@
 using Client.Glossary;
 using Client.ViewModels;
 using Client.Web.Component.Shared.Pages.Home.MyData.Components;
-using NovaCura.Framework.Util;
+using ElbeRix.Framework.Util;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using System.ComponentModel;

@@ -4,8 +4,8 @@ using Client.Web.Component.Shared.Components;
 using Client.Web.Component.Shared.Composition;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using NovaCura.Flow.Client.Presenter.MyData;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.MyData;
+using ElbeRix.Framework.Util;
 using MudBlazor;
 using System.ComponentModel;
 
@@ -49,7 +49,7 @@ namespace Client.Web.Component.Shared.Pages.Home.MyData.SyncWork
                 if (System.Linq.Enumerable.Any(ComponentViewModel.SyncWork))
                 {
                     __builder2.OpenComponent<global::Client.Web.Component.Shared.Pages.Home.MyData.SyncWork.SyncWorkItemStart>(13);
-                    __builder2.AddComponentParameter(14, "StartTime", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(global::NovaCura.Framework.Util.DateTimeOffsetExtensions.ToShortDateAndTimeString(ComponentViewModel.SyncWork[0].QueuedAt, null)));
+                    __builder2.AddComponentParameter(14, "StartTime", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(global::ElbeRix.Framework.Util.DateTimeOffsetExtensions.ToShortDateAndTimeString(ComponentViewModel.SyncWork[0].QueuedAt, null)));
                     __builder2.CloseComponent();
                 }
                 foreach (var syncWorkItemViewModel in ComponentViewModel.SyncWork)
@@ -59,7 +59,7 @@ namespace Client.Web.Component.Shared.Pages.Home.MyData.SyncWork
                     __builder2.AddComponentParameter(17, "SyncWorkItemViewModel", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Client.ViewModels.SyncWorkItemViewModel>(syncWorkItemViewModel));
                     // Every item gets the same contextual menu value; it stays None until a menu
                     // is first opened and then keeps the last one opened.
-                    __builder2.AddComponentParameter(18, "SyncWorkItemContextualMenuViewModel", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::NovaCura.Framework.Util.IMaybe<global::Client.ViewModels.SyncWorkItemContextualMenuViewModel>>(_syncWorkItemContextualMenuViewModel));
+                    __builder2.AddComponentParameter(18, "SyncWorkItemContextualMenuViewModel", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::ElbeRix.Framework.Util.IMaybe<global::Client.ViewModels.SyncWorkItemContextualMenuViewModel>>(_syncWorkItemContextualMenuViewModel));
                     __builder2.CloseComponent();
                     __builder2.CloseElement();
                 }

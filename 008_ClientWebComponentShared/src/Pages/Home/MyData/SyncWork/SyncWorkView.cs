@@ -4,9 +4,9 @@ using Client.Web.Component.Shared.Components;
 using Client.Web.Component.Shared.Composition;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using NovaCura.Flow.Client.Presenter.Execution;
-using NovaCura.Flow.Client.Presenter.MyData;
-using NovaCura.Framework.Util;
+using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.MyData;
+using ElbeRix.Framework.Util;
 using MudBlazor;
 using System.ComponentModel;
 
@@ -60,7 +60,7 @@ namespace Client.Web.Component.Shared.Pages.Home.MyData.SyncWork
                     __builder3.AddComponentParameter(21, "SyncWorkViewModel", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Client.ViewModels.SyncWorkViewModel>(ComponentViewModel));
                     // The current selection is passed down so the list can mark it, and clicks
                     // come back through OnClick.
-                    __builder3.AddComponentParameter(22, "SelectedExecutionId", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::NovaCura.Framework.Util.IMaybe<global::Client.Glossary.ExecutionId>>(_applicationWithSyncWorkId));
+                    __builder3.AddComponentParameter(22, "SelectedExecutionId", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::ElbeRix.Framework.Util.IMaybe<global::Client.Glossary.ExecutionId>>(_applicationWithSyncWorkId));
                     __builder3.AddComponentParameter(23, "OnClick", (object)new global::System.Action<global::Client.Glossary.ExecutionId>(OnApplicationWithSyncWorkClicked));
                     __builder3.CloseComponent();
                 }
@@ -77,7 +77,7 @@ namespace Client.Web.Component.Shared.Pages.Home.MyData.SyncWork
                 __builder2.AddComponentParameter(32, "Class", (object)"myDataViewLocalDataOuterContainer");
                 __builder2.AddAttribute(33, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder3) =>
                 {
-                    if (global::NovaCura.Framework.Util.MaybeExtensions.TryGetValue<global::Client.Glossary.ExecutionId>(_applicationWithSyncWorkId, out var syncWorkAppId))
+                    if (global::ElbeRix.Framework.Util.MaybeExtensions.TryGetValue<global::Client.Glossary.ExecutionId>(_applicationWithSyncWorkId, out var syncWorkAppId))
                     {
                         __builder3.OpenComponent<global::Client.Web.Component.Shared.Pages.Home.MyData.SyncWork.SyncWorkItemView>(34);
                         __builder3.AddComponentParameter(35, "ApplicationWithSyncWorkId", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Client.Glossary.ExecutionId>(syncWorkAppId));
