@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Text.Json;
-using Client.Web.Component.Common;
-using Client.Web.Env;
 
 namespace Client.Web.Component.Svgs {
   public partial class Svgs {

@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
+using Engine.Parser.Converters;
 
 namespace Engine.Parser;
 
@@ -67,5 +68,23 @@ internal static class Utf8JsonWriterExtensions
         {
             writer.WriteNullValue();
         }
+    }
+
+    /// <summary>
+    /// Writes the "headers" property of a table: one {"name", "type"} object a column, the form that
+    /// the table readers expect.
+    /// </summary>
+    public static void WriteTableHeaders(this Utf8JsonWriter writer, IEnumerable<(string Name, FieldType Type)> columns)
+    {
+        writer.WritePropertyName(Utf8PropertyNames.Headers);
+        writer.WriteStartArray();
+        foreach (var (name, type) in columns)
+        {
+            writer.WriteStartObject();
+            writer.WriteString(Utf8PropertyNames.Name, name);
+            writer.WriteString(Utf8PropertyNames.Type, type.GetVariableType());
+            writer.WriteEndObject();
+        }
+        writer.WriteEndArray();
     }
 }

@@ -7,6 +7,18 @@ public enum EngineParserVersion
 {
     V0 = 0,
     V1 = 1,
+
+    /// <summary>
+    /// No version was negotiated; it sorts below every version the parser knows.
+    /// </summary>
+    Unknown = -1,
+
+    /// <summary>
+    /// The names that callers know the parser's versions by.
+    /// </summary>
+    Initial = V0,
+    InitialVersion = V0,
+    StringTemplateAdded = V1,
 }
 
 public static class VersionConstants

@@ -100,7 +100,7 @@ internal partial class JsonDataWriterV1<TData> : IWriter<TData>
         
         // These delegates are built once, before the loop, and reused for every item. This avoids
         // creating a new closure for each element.
-        var _nullAction = new Action(writer.WriteNullValue);
+        var _nullAction = new Action(() => WriteNullValue(writer));
         var _textAction = new Action<string>(v => WriteStringValue(writer, v));
         var _numberAction = new Action<decimal?>(v => WriteNumberValue(writer, v));
         var _dateAction = new Action<DateTime?>(v => WriteDateTimeValue(writer, v));

@@ -64,7 +64,7 @@ internal class JsonDataWriter<TData>
             value => WriteBinary(writer, value),
             values => WriteSequence(writer, values),
             value => WriteRecord(writer, value),
-            WriteTable);
+            (columns, rows) => WriteTable(writer, columns, rows));
 
         writer.WriteEndObject();
     }
@@ -91,7 +91,7 @@ internal class JsonDataWriter<TData>
                 writer.WriteStartObject();
 
                 await _dataWriterConverter.Switch(thing,
-                    () => writer.WriteNullValue(),
+                    () => WriteNullValue(writer),
                     value => WriteStringValue(writer, value),
                     value => WriteNumberValue(writer, value),
                     value => WriteDateTimeValue(writer, value),
@@ -100,7 +100,7 @@ internal class JsonDataWriter<TData>
                     value => WriteBinary(writer, value),
                     values => WriteSequence(writer, values),
                     value => WriteRecord(writer, value),
-                    WriteTable);
+                    (columns, rows) => WriteTable(writer, columns, rows));
 
                 writer.WriteEndObject();
             }
@@ -124,13 +124,7 @@ internal class JsonDataWriter<TData>
         Func<IAsyncEnumerable<IEnumerable<TData>>> getRowsAsync)
     {
         writer.WriteStartObject();
-        writer.WritePropertyName(Utf8PropertyNames.Headers);
-        writer.WriteStartArray();
-        foreach (var column in columns)
-        {
-            writer.WriteStringValue(column.name);
-        }
-        writer.WriteEndArray();
+        writer.WriteTableHeaders(columns);
 
         writer.WritePropertyName(Utf8PropertyNames.Rows);
         writer.WriteStartArray();

@@ -8,7 +8,7 @@ namespace Client.Core.Storage;
 /// A named system variable with the time it was last updated.
 /// </summary>
 public record SystemVariable(
-    [property: JsonConverter(typeof(SystemVariableIdJsonConverter))]
+    [property: JsonConverter(typeof(SystemVariableIdConverter))]
     SystemVariableId Id,
     string Name,
     string Value,

@@ -1,6 +1,4 @@
 using Engine.Parser.Converters;
-using Engine.Parser.Entities;
-using Engine.Parser.Models;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;

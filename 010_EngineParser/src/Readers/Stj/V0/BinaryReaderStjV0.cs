@@ -1,6 +1,5 @@
 using System.IO;
 using System.Text.Json;
-using Engine.Parser.Converters.Stj.V0;
 
 
 namespace Engine.Parser.Readers.Stj.V0;

@@ -2,8 +2,6 @@ using System.Buffers;
 using System.IO;
 using System.Text.Json;
 using Engine.Parser.Converters;
-using Engine.Parser.Converters.Stj.V0;
-using Engine.Parser.Converters.Utf8JsonConvet.Stj.V1.Readers;
 
 using Engine.Parser.Converters.V0;
 

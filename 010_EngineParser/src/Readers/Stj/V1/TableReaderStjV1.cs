@@ -2,10 +2,7 @@ using System.Buffers;
 using System.IO;
 using System.Text.Json;
 using Engine.Parser.Converters;
-using Engine.Parser.Converters.Stj.V1;
-using Engine.Parser.Converters.Utf8JsonConvet.Stj.V1.Readers;
 
-using Engine.Parser.Converters.Utf8JsonConvet.Stj.V1;
 using Engine.Parser.Readers.Stj.V1;
 
 namespace Engine.Parser.Readers.Stj.V1;
@@ -29,7 +26,7 @@ internal class TableReaderStjV1<T> : ISyncTableReader<T>
     _rows = rows;
   }
 
-  public IReadOnlyList<(string name, FieldType type)> Columns { get; }
+  public IReadOnlyList<(string Name, FieldType Type)> Columns { get; }
 
   /// <summary>
   /// Expects the reader on the table's StartObject, with "headers" as the first property and "rows"
