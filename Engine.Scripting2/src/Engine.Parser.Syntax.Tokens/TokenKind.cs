@@ -1,0 +1,10 @@
+namespace Engine.Parser.Syntax.Tokens;
+
+public enum TokenKind
+{
+    Number,
+    Text,
+    Identifier,
+    Symbol,
+    End,
+}

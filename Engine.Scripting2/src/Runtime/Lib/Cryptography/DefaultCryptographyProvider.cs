@@ -1,0 +1,3 @@
+namespace Engine.Scripting2.Runtime.Lib.Cryptography;
+
+public sealed class DefaultCryptographyProvider : ICryptographyProvider;

@@ -1,0 +1,13 @@
+namespace Engine.Scripting2.Runtime.Lib.Logging;
+
+/// <summary>
+/// Where a script's traces go: the values it logs with Trace.log and its HTTP calls, each only while
+/// enabled.
+/// </summary>
+public interface ITraceLogger
+{
+    bool LoggingTraceModuleEnabled { get; }
+    bool LoggingHttpEnabled { get; }
+    ValueTask Log(Value message);
+    ValueTask LogHttp(Func<ValueTask<HttpLog>> getMessage);
+}

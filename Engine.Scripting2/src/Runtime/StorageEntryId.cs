@@ -1,0 +1,3 @@
+namespace Engine.Scripting2.Runtime;
+
+public readonly record struct StorageEntryId(string Value);

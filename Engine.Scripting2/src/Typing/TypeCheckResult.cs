@@ -1,0 +1,3 @@
+namespace Engine.Scripting2.Typing;
+
+public sealed record TypeCheckResult(Tau Type);
