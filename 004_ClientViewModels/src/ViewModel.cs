@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Framework.Util;
 
 namespace Client.ViewModels;
 

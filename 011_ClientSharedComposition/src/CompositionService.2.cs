@@ -111,8 +111,6 @@ using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Script;
 using ElbeRix.Flow.Strings;
 using ElbeRix.Framework;
-using ElbeRix.Framework.DynamicJson;
-using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Storage;
 using ElbeRix.Framework.Util;
 using Telemetry;
@@ -181,7 +179,7 @@ public static class CompositionServiceFactory
         // Environment logos are stored per installation. The shared logo store keeps entries for
         // 30 days, timed by the same clock as everything else here, which makes that expiry
         // testable through the time provider.
-        var environmentContentStorageProvider = new LogoStorage(installation, storage.RootPersistentStorage, new GlobalLogoStorage(storage.RootPersistentStorage.Create(Download.LogoStorage), TimeSpan.FromDays(30), timeProvider));
+        var environmentContentStorageProvider = new LogoStorage(installation, storage.RootPersistentStorage, new GlobalLogoStorage(storage.RootPersistentStorage.Subsector(Download.LogoStorage), TimeSpan.FromDays(30), timeProvider));
        
         // Per-organization session storage is loaded on demand and kept for one hour per key.
         // After that it is loaded again through the storage factory.

@@ -83,7 +83,6 @@ using ElbeRix.Flow.Client.Presenter.Shared.SoundService;
 using ElbeRix.Flow.Client.Presenter.Shared.Staggered;
 using System.Runtime.CompilerServices;
 using ElbeRix.Framework;
-using ElbeRix.Framework.Json;
 using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Flow.Engine.Runtime.State;

@@ -3,6 +3,7 @@ using Client.Glossary;
 using Client.Core.Applications;
 using Client.Core.Execution;
 using Client.Core.Storage;
+using ElbeRix.Framework.Extensions;
 
 namespace Client.Core;
 

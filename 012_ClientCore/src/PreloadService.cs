@@ -1,7 +1,6 @@
 using Client.Core.Storage;
 using Client.Glossary;
 
-using ElbeRix.Framework.Lang;
 using ElbeRix.Framework.Util;
 
 namespace Client.Core;

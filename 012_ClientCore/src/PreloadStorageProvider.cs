@@ -20,7 +20,7 @@ public class PreloadStorageProvider : IPreloadStorageProvider
     /// state storage.
     /// </summary>
     private readonly ReuseProxy<UniqueEnvironmentKey, IPreloadStateStorage> _preloadStateStorage =
-        new(ReuseProxyWhenKeyIsEqual: false);
+        new(shouldDisposeOfOldValue: false);
 
     public PreloadStorageProvider(IPersistentStorage storage, IEnvironmentKeyProvider environmentKeyProvider)
     {

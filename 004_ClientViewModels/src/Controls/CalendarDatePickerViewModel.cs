@@ -81,7 +81,7 @@ public class CalendarDatePickerViewModel : ControlViewModel, ICalendarDatePicker
                                                && m.Month == month.Month
             ).TryGetValue(out var index))
         {
-            CachedMonths.ReplacingRange(index, 1, month.Yield());
+            CachedMonths = CachedMonths.ReplacingRange(index, 1, month.Yield());
         }
 
         RaisePropertyChanged(nameof(CachedMonths));

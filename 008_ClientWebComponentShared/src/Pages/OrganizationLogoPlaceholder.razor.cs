@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using MudBlazor;
-using ElbeRix.Framework.Threading;
 using ElbeRix.Framework.Util;
 using static ElbeRix.Framework.Util.Actually;
 using static ElbeRix.Framework.Util.MaybeExtensions;

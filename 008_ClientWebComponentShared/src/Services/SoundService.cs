@@ -1,5 +1,6 @@
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Shared.SoundService;
+using ElbeRix.Framework.Util;
 using System;
 using System.Threading.Tasks;
 

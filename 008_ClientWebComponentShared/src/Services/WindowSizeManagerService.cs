@@ -51,7 +51,7 @@ public class WindowSizeManagerService : IAsyncDisposable
     public async ValueTask Initialize()
     {
         // A second call is ignored once the module is loaded.
-        if (_module.IsSome) return;
+        if (_module.IsSome()) return;
 
         var asyncModule = await _js.ImportModule($"./_content/Client.Web.Component.Shared/WindowSizeManager.js");
         _module = asyncModule;

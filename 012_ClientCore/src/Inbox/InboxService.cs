@@ -110,7 +110,7 @@ public sealed class InboxService : IInboxService, ITaskGenerationCompletionHandl
 
         // Only an absent stored result counts as not generated. A stored but empty list still
         // gives an update event.
-        if (existingTasks.IsNone && runningTasks.Count == 0)
+        if (existingTasks.IsNone() && runningTasks.Count == 0)
         {
             return new TasksNotGeneratedEvent(inboxAppReference);
         }

@@ -3,6 +3,7 @@ using Client.Core.Network;
 using Client.Core.Network.Endpoints;
 using Client.Core.Storage;
 using Client.Glossary;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Network;
 

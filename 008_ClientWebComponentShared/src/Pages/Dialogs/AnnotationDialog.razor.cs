@@ -9,6 +9,7 @@ using MudBlazor;
 using Client.Web.Component.Shared.Components;
 using Client.Web.Component.Shared.Composition;
 using Client.Web.Component.Shared.Pages.Execution;
+using ElbeRix.Framework;
 using ElbeRix.Framework.Util;
 
 

@@ -13,6 +13,7 @@ using ElbeRix.Flow.Client.Presenter.Env;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Framework.Util;
 using Theme = ElbeRix.Flow.Client.Presenter.Shared.Theme;
 
 namespace Client.Web.Component.Shared.Pages.Environment;

@@ -107,9 +107,9 @@ public class Execution : ComponentBase, IAsyncDisposable, IKeyListener
 
     private bool IsBusy => _viewModel == null || _viewModel.IsBusy;
 
-    private bool HasPinnedOpen => GetPinned() is { } pinned && pinned.IsOpen;
+    private bool HasPinnedOpen => GetPinned().TryGetValue(out var pinned) && pinned.IsOpen;
 
-    private bool IsDiagnosticPanelOpen => GetDiagnosticPanel().IsSome;
+    private bool IsDiagnosticPanelOpen => GetDiagnosticPanel().IsSome();
 
     private bool HasPinnedSteps => _viewModel?.PinnedSteps.Any() ?? false;
 
@@ -705,7 +705,7 @@ public class Execution : ComponentBase, IAsyncDisposable, IKeyListener
 
     private void NavigateToNextUserStep()
     {
-        if (GetUserStep() is { } userStep)
+        if (GetUserStep().TryGetValue(out var userStep))
         {
             userStep.ClickDefaultUserStepButton();
         }
@@ -856,7 +856,7 @@ public class Execution : ComponentBase, IAsyncDisposable, IKeyListener
             // A new user step refreshes the pinned steps and closes any control dialog still open
             // from the previous step, so the dialog cannot act on a step that is gone.
             if (e.PropertyName == nameof(ExecutionViewModel.UserStepViewModel)
-                && GetUserStep().IsSome)
+                && GetUserStep().IsSome())
             {
                 _pinnedSteps?.UserStepUpdated();
                 if (_currentControlDialog is not null)
@@ -1351,7 +1351,7 @@ public class Execution : ComponentBase, IAsyncDisposable, IKeyListener
         _viewModel.ToggleDiagnosticPanel();
 
         var willScrollBarShow =
-            _viewModel.CurrentPinnedStep.IsSome && (SizeManager.IsMobile || _viewModel.DiagnosticPanelViewModel.IsSome);
+            _viewModel.CurrentPinnedStep.IsSome() && (SizeManager.IsMobile || _viewModel.DiagnosticPanelViewModel.IsSome());
         await ScrollLock.SetScrollbarVisibility(!willScrollBarShow, ScrollLockElement.Body);
     }
 

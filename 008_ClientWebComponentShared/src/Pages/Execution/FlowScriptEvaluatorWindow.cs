@@ -10,6 +10,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution.Scripting;
+using ElbeRix.Framework.Util;
 
 /// <summary>
 /// Panel that edits a script, runs it through the view model and shows the result. Results over the

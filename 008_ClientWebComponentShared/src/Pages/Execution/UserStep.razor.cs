@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution
 {

@@ -11,6 +11,7 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using System.ComponentModel;
 using System.Globalization;
+using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Home;
 

@@ -1,0 +1,3 @@
+namespace ElbeRix.Framework.Util;
+
+public sealed class None<T> : Maybe<T>;
