@@ -11,5 +11,9 @@ public enum FlexAlign
     Center,
     FlexEnd,
     Baseline,
-    Auto
+    Auto,
+    /// <summary>Only meaningful for AlignContent (spacing between wrapped lines).</summary>
+    SpaceBetween,
+    /// <summary>Only meaningful for AlignContent (spacing around wrapped lines).</summary>
+    SpaceAround
 }
