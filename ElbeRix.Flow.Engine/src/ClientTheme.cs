@@ -1,0 +1,8 @@
+namespace ElbeRix.Flow.Engine;
+
+public enum ClientTheme
+{
+    Default,
+    Light,
+    Dark,
+}

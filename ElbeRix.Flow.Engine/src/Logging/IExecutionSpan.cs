@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Engine.Logging;
+
+public interface IExecutionSpan : IDisposable
+{
+    void Fail(Exception exception);
+}

@@ -1,0 +1,3 @@
+namespace ElbeRix.Flow.Engine.Logging;
+
+public sealed record Log(DateTimeOffset Time, string Message, string MessageType, LogType Type);

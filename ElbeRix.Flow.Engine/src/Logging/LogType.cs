@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Engine.Logging;
+
+public enum LogType
+{
+    Step,
+    User,
+    Http,
+    HttpError,
+}

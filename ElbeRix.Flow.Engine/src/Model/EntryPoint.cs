@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Engine.Model;
+
+/// <summary>
+/// Where a run of the workflow starts.
+/// </summary>
+public class EntryPoint : WorkflowStep;

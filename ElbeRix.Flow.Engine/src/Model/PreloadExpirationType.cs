@@ -1,0 +1,7 @@
+namespace ElbeRix.Flow.Engine.Model;
+
+public enum PreloadExpirationType
+{
+    OnceADay,
+    ByPeriod,
+}

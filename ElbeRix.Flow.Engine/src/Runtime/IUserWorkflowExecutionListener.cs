@@ -1,0 +1,11 @@
+using ElbeRix.Flow.Engine.Runtime.Step;
+
+namespace ElbeRix.Flow.Engine.Runtime;
+
+public interface IUserWorkflowExecutionListener
+{
+    void OnEnteredStep(WorkflowStepInstance stepInstance);
+    void OnExitedStep(WorkflowStepInstance stepInstance);
+    void OnBacktrack(IEnumerable<WorkflowStepInstance> stepInstances);
+    Task OnQueuedExecutions(IEnumerable<QueuedExecutionEntryPoint> entryPoints, ExecutionMode mode);
+}

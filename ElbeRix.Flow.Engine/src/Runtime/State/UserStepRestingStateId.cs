@@ -1,0 +1,5 @@
+using Client.Glossary;
+
+namespace ElbeRix.Flow.Engine.Runtime.State;
+
+public readonly record struct UserStepRestingStateId(StepInstanceId StepInstanceId);
