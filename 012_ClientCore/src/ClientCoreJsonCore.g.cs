@@ -37,6 +37,7 @@ namespace Client.Core
     [JsonSerializable(typeof(Engine.Scripting2.Runtime.Lib.LocalStorage.Entry))]
     [JsonSerializable(typeof(LanguageResponseDto))]
     [JsonSerializable(typeof(AppContentKey))]
+    [JsonSerializable(typeof(EncryptionInformation.DTO))]
     public partial class ClientCoreJsonContext: JsonSerializerContext
     {
     }

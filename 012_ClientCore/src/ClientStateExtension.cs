@@ -8,7 +8,7 @@ public static class ClientStateExtension {
     /// <summary>
     /// Finds an app by its ID and returns it together with the app package it belongs to. 
     /// </summary>
-    public static IMaybe<(AppPackage, App)> FindApp(this ClientState state, AppId appId) {
+    public static IMaybe<(AppPackage package, App app)> FindApp(this ClientState state, AppId appId) {
         // The package is looked up separately, so a cache entry whose package is no longer present
         // yields None.
         if (!state.Apps.TryGetValue(appId, out var tuple)) {
@@ -21,7 +21,7 @@ public static class ClientStateExtension {
     /// <summary>
     /// Finds an app by its ID and version
     /// </summary>
-    public static IMaybe<(App, ApplicationPackageId)> FindAppWithVersion(this ClientState state, AppVersionReference appVersionReference) {
+    public static IMaybe<(App app, ApplicationPackageId appPackageId)> FindAppWithVersion(this ClientState state, AppVersionReference appVersionReference) {
         // Only the one cached version per AppId is checked; a different requested version gives
         // None.
         if (!state.Apps.TryGetValue(appVersionReference.AppId, out var tuple)) {
@@ -36,7 +36,7 @@ public static class ClientStateExtension {
     /// <summary>
     /// Finds all apps that should be preloaded.
     /// </summary>
-    public static IReadOnlyList<(App, ApplicationPackageId)> FindPreloadApps(this ClientState state) {
+    public static IReadOnlyList<(App App, ApplicationPackageId PackageId)> FindPreloadApps(this ClientState state) {
         // Includes only apps that preload, have no errors and are shown in clients. Every version
         // in every package is checked, not only the cached one.
         return state.AppPackages.Values

@@ -71,18 +71,18 @@ public class ClientStateStorage : IClientStateStorage
     private static ClientState ToClientState(ClientStateDao dao)
     {
         return new ClientState(
-            appPackages: dao.AppPackages?.ToImmutableDictionary(
+            AppPackages: dao.AppPackages?.ToImmutableDictionary(
                 kvp => kvp.Key,
                 kvp => ToAppPackage(kvp.Value))
             ?? ImmutableDictionary<Glossary.ApplicationPackageId, AppPackage>.Empty,
 
-            environmentVariables: dao.EnvironmentVariables
+            EnvironmentVariables: dao.EnvironmentVariables
             ?? ImmutableDictionary<Glossary.SystemVariableId, Storage.SystemVariable>.Empty,
 
-            componentScripts: dao.ComponentScripts
+            ComponentScripts: dao.ComponentScripts
             ?? ImmutableDictionary<Glossary.AppId, string>.Empty,
 
-            pinnedPaths: dao.PinnedPaths
+            PinnedPaths: dao.PinnedPaths
             ?? ImmutableDictionary<Glossary.AppId, ImmutableHashSet<Execution.PinPath>>.Empty);
     }
 

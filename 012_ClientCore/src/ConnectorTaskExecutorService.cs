@@ -368,8 +368,8 @@ public class ConnectorTaskExecutorService(IRemoteChannel remoteChannel, IEnviron
     private async Task<IMaybe<RemoteResponse>> TryFetchStarted(RemoteEndpoint location, CancellationToken cancellationToken)
     {
         var response = await remoteChannel.Get(location, cancellationToken);
-        // Ok means the execution finished and the response holds its result.
-        if (response is { RemoteStatus: RemoteStatusCode.Ok })
+        // Success means the execution finished and the response holds its result.
+        if (response is { RemoteStatus: RemoteStatusCode.Success })
         {
             return response.ToMaybe();
         }

@@ -4,6 +4,7 @@ using Client.Core.Login;
 using Client.Core.Network;
 using Client.Core.Network.Endpoints;
 using Client.Core.Storage;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core;
 

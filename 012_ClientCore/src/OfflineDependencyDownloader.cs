@@ -4,6 +4,7 @@ using Client.Core.Applications;
 using Client.Core.Execution;
 using Client.Core.Storage;
 using ElbeRix.Framework.Extensions;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core;
 
@@ -81,7 +82,7 @@ public class OfflineDependencyDownloader : IOfflineDependencyDownloader
 
     private static IEnumerable<LibraryItemReference> GetDependenciesOfApp(IReadOnlyDictionary<AppId, AppVersion> components, AppId appId, ApplicationPackageId packageId)
     {
-        return components.Select(dependency => new LibraryItemReference(new LibraryItemId(dependency.Key), dependency.Value.ToContentKey(), appId, packageId));
+        return components.Select(dependency => new LibraryItemReference(new LibraryItemId(dependency.Key), dependency.Value.ToContentKey().To<LibraryItemContentKey>(), appId, packageId));
     }
 
     private HashSet<PreloadResourceId> GetUsedPreloadResourcesByRunningJobs()
@@ -120,7 +121,7 @@ public class OfflineDependencyDownloader : IOfflineDependencyDownloader
         /// <summary>
         /// Represents the app itself as a library item keyed by its own app id.
         /// </summary>
-        public LibraryItemReference(App app, ApplicationPackageId packageId) : this(new LibraryItemId(app.AppId), app.ContentKey, app.AppId, packageId)
+        public LibraryItemReference(App app, ApplicationPackageId packageId) : this(new LibraryItemId(app.AppId), app.ContentKey.To<LibraryItemContentKey>(), app.AppId, packageId)
         {
         }
     }

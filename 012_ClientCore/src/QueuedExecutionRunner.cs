@@ -1,7 +1,6 @@
 using Client.Core.Execution;
 using Client.Core.Failures;
 using Client.Core.Storage;
-using Client.Core.Treasures;
 using Client.Glossary;
 using ElbeRix.Flow.Engine.Runtime;
 using ElbeRix.Framework;
@@ -84,7 +83,7 @@ public class QueuedExecutionRunner(ExecutionId executionId, IExecutionService ex
 		{
 			MachineWorkflowFailureException { Failure: var wff } => wff.ToOperationFailure(),
 			OperationFailedException { OperationFailure: var operationFailure } => operationFailure,
-			RemoteCallFailedException { For: var forFunc } => forFunc(OperationKind.ExecuteMachineStep),
+			RemoteCallFailedException remoteCallFailed => remoteCallFailed.For(OperationKind.ExecuteMachineStep),
 			OperationCanceledException => Failure(new FailureReason.Known(KnownReasonKind.Cancelled), exception),
 			_ => Failure(new FailureReason.Unexpected(exception), exception),
 		};

@@ -1,5 +1,4 @@
 using Client.Core.Storage;
-using Client.Core.Treasures;
 using Client.Glossary;
 
 namespace Client.Core;

@@ -15,7 +15,7 @@ public class ValueDataWriterConverter : Engine.Parser.Converters.IDataWriterConv
         Action<Engine.Parser.Readers.BinaryReference> onBinary,
         Func<IEnumerable<Value>, ValueTask> onSequence,
         Func<IEnumerable<KeyValuePair<string, Value>>, ValueTask> onRecord,
-        Func<IEnumerable<(string name, Engine.Parser.FieldType type)>, Func<IAsyncEnumerable<IEnumerable<Value>>>, ValueTask> onTable)
+        Func<IEnumerable<(string Name, Engine.Parser.FieldType Type)>, Func<IAsyncEnumerable<IEnumerable<Value>>>, ValueTask> onTable)
     {
         // A null Value here means a runtime bug, not user data, so it throws instead of writing
         // Null.

@@ -27,7 +27,7 @@ internal sealed class ExecutionTokenFetcher(IRemoteChannel b2COnlyChannel, IClou
         if (!response.IsSuccess)
         {
             // Only not found, unauthorized and forbidden get their own error; every other status
-            // maps to Failure.
+            // maps to ServiceUnavailable.
             return MapErrorStatus(response.RemoteStatus);
         }
 
@@ -47,10 +47,10 @@ internal sealed class ExecutionTokenFetcher(IRemoteChannel b2COnlyChannel, IClou
     private static ExecutionTokenAcquisitionError MapErrorStatus(RemoteStatusCode status) =>
         status switch
         {
-            RemoteStatusCode.NotFound => ExecutionTokenAcquisitionError.Unavailable,
-            RemoteStatusCode.Unauthorized => ExecutionTokenAcquisitionError.B2CCredentialRejected,
-            RemoteStatusCode.Forbidden => ExecutionTokenAcquisitionError.Forbidden,
-            _ => ExecutionTokenAcquisitionError.Failure,
+            RemoteStatusCode.NotFound => ExecutionTokenAcquisitionError.EnvironmentUnsupported,
+            RemoteStatusCode.Unauthorized => ExecutionTokenAcquisitionError.AuthenticationRequired,
+            RemoteStatusCode.Forbidden => ExecutionTokenAcquisitionError.Unauthorized,
+            _ => ExecutionTokenAcquisitionError.ServiceUnavailable,
         };
 }
 

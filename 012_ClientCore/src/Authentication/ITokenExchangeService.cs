@@ -1,4 +1,5 @@
 using Client.Core.Login;
+using Client.Glossary;
 using ElbeRix.Framework;
 
 namespace Client.Core.Authentication;
@@ -12,3 +13,12 @@ public record struct InteractiveBaseAuthResult(string Username, string Password)
 /// Values a client OAuth sign-in returns for the backend exchange.
 /// </summary>
 public readonly record struct InteractiveOAuthResult(string Code, string Verifier, string RedirectUri);
+
+/// <summary>
+/// Swaps an OAuth code, or a refresh token, for connector tokens through the server.
+/// </summary>
+public interface ITokenExchangeService
+{
+    Task<Result<ExchangeTokenResult, string>> ExchangeTokenAsync(AuthenticationConfigurationId configurationId, InteractiveOAuthResult result, CancellationToken cancellationToken);
+    Task<Result<ExchangeTokenResult, string>> RefreshTokenAsync(AuthenticationConfigurationId configurationId, RefreshToken refreshToken, CancellationToken cancellationToken);
+}

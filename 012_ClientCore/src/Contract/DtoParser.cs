@@ -13,11 +13,11 @@ internal static class DtoParser
     public static AppPackage ToApplication(this AppPackageDto dto)
     {
         return new AppPackage(
-        id: new ApplicationPackageId(Guid.Parse(dto.AppPackageId)),
-        title: dto.Title,
-        icon: dto.Icon,
-        color: dto.Color ?? string.Empty, 
-        apps: dto.AppVersions.Select(App).ToImmutableList()
+        Id: new ApplicationPackageId(Guid.Parse(dto.AppPackageId)),
+        Title: dto.Title,
+        Icon: dto.Icon,
+        Color: dto.Color ?? string.Empty, 
+        AppVersions: dto.AppVersions.Select(App).ToImmutableList()
     );
     }
 
@@ -29,21 +29,21 @@ internal static class DtoParser
     /// </summary>
     private static App App(this AppDto dto) =>
         new(
-            appId: new AppId(dto.AppId),
-            appVersion: new AppVersion(dto.VersionId),
-            contentKey: new AppContentKey(dto.ETag?.ToSafeStorageKey() ?? dto.VersionId.ToShortGuid(), new AppVersion(dto.VersionId)),
-            isInbox: dto.IsInbox ?? false,
-            hasErrors: dto.HasErrors ?? false,
-            versionNumber: dto.VersionNumber,
-            showInClients: dto.ShowInClients ?? true,
-            title: dto.Title,
-            description: dto.Description,
-            icon: dto.Icon,
-            color: dto.Color ?? string.Empty,
-            hasSuitcase: dto.HasSuitcase ?? false,
-            components: (IReadOnlyDictionary<AppId, AppVersion>?)dto.ComponentVersions?.ToDictionary(c => new AppId(c.ComponentId), c => new AppVersion(c.VersionId))
+            AppId: new AppId(dto.AppId),
+            VersionId: new AppVersion(dto.VersionId),
+            ContentKey: new AppContentKey(dto.ETag?.ToSafeStorageKey() ?? dto.VersionId.ToShortGuid(), new AppVersion(dto.VersionId)),
+            IsInbox: dto.IsInbox ?? false,
+            HasErrors: dto.HasErrors ?? false,
+            VersionNumber: dto.VersionNumber,
+            ShowInClients: dto.ShowInClients ?? true,
+            Title: dto.Title,
+            Description: dto.Description,
+            Icon: dto.Icon,
+            Color: dto.Color ?? string.Empty,
+            HasPreload: dto.HasSuitcase ?? false,
+            ComponentVersions: (IReadOnlyDictionary<AppId, AppVersion>?)dto.ComponentVersions?.ToDictionary(c => new AppId(c.ComponentId), c => new AppVersion(c.VersionId))
                 ?? ImmutableDictionary<AppId, AppVersion>.Empty,
-            architecture: ParseDtoArchitecture(dto.Architecture)
+            Architecture: ParseDtoArchitecture(dto.Architecture)
         );
 
     /// <summary>
@@ -54,7 +54,7 @@ internal static class DtoParser
     {
         return architecture?.Equals("navigational", StringComparison.InvariantCultureIgnoreCase) == true
             ? AppArchitectureType.Navigational
-            : AppArchitectureType.Default;
+            : AppArchitectureType.Sequential;
     }
 
     public static Blob ToBlob(this BlobDto dto) =>

@@ -119,13 +119,13 @@ public class DeviceSessionInfoModuleProvider : IDeviceSessionInfoModuleProvider
         };
 
     /// <summary>
-    /// Deprecated is reported as "online" so scripts only ever see two values.
+    /// Online and StableOnline are both reported as "online" so scripts only ever see two values.
     /// </summary>
     private string GetNetworkStatus() =>
         _internetStatusProvider.GetCurrentStatus() switch
         {
-            NetworkStatus.Offline => "offline",
-            NetworkStatus.Online or NetworkStatus.Deprecated => "online",
+            NetworkStatus.Disconnected => "offline",
+            NetworkStatus.Online or NetworkStatus.StableOnline => "online",
             var status => throw new ProgrammerSanityException($"Unknown network status '{status}'"),
         };
 

@@ -14,7 +14,6 @@ using Engine.Scripting2.Runtime;
 using Engine.Scripting2.Runtime.Lib;
 using Microsoft.Extensions.Logging;
 using ElbeRix.Flow.Engine;
-using ElbeRix.Flow.Engine.Connector;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Logging;
 using ElbeRix.Flow.Engine.Model;
@@ -108,7 +107,7 @@ public partial class ExecutionService : IExecutionService
     /// </summary>
     public async ValueTask<PreparedExecution> PrepareAppExecution(AppId appId,
         IMaybe<AppVersion> appVersion,
-        IMaybe<IEnvironment<Runtime.Value>> environment,
+        IMaybe<IEnvironment<Value>> environment,
         bool shouldLog,
         bool ignoreExpiredIfAllowed,
         IReadonlyTreasurer? readonlyTreasurer = null)
@@ -257,7 +256,7 @@ public partial class ExecutionService : IExecutionService
         ApplicationPackageId packageId,
         AppId appId,
         AppContentKey contentKey,
-        IMaybe<IEnvironment<Runtime.Value>> environment,
+        IMaybe<IEnvironment<Value>> environment,
         Dictionary<AppId, AppVersion> componentVersions)
     {
         await CleanupPreviousExecution();
@@ -357,7 +356,7 @@ public partial class ExecutionService : IExecutionService
              localJob.PreventUserGoBack,
              localJob.PreventUserToPause,
              new AppLogger(false, _timeProvider),
-             throwExceptionOnUnhandledError: true);
+             includePreloadResources: true);
 
         var executionSnapshot = await UserWorkflowExecution.Read(context);
 
@@ -395,7 +394,7 @@ public partial class ExecutionService : IExecutionService
                         packageId,
                         componentVersions,
                         workflow,
-                        Actually.No<IEnvironment<Runtime.Value>>(),
+                        Actually.No<IEnvironment<Value>>(),
                         ImmutableDictionary<string, PreloadResourceId>.Empty,
                         treasurer: treasurer);
 
@@ -412,7 +411,7 @@ public partial class ExecutionService : IExecutionService
                     false,
                     false,
                     new AppLogger(false, _timeProvider),
-                    throwExceptionOnUnhandledError: true);
+                    includePreloadResources: true);
 
                 execution = await MachineWorkflowExecution.Create(
                     workflow,
@@ -437,7 +436,7 @@ public partial class ExecutionService : IExecutionService
         AppContentKey appContentKey,
         StepId stepId,
         ExecutionId executionId,
-        IEnvironment<Runtime.Value> initialEnvironment,
+        IEnvironment<Value> initialEnvironment,
         IReadOnlyDictionary<AppId, AppVersion> componentVersions,
         IReadOnlyDictionary<string, PreloadResourceId> preloadResourceIdByVariableName,
         ITreasurer? treasurer,
@@ -453,7 +452,7 @@ public partial class ExecutionService : IExecutionService
             // from the indexer before the sanity exception can apply.
             var packageId = GetCurrentClientStateContainerOrFail().TryGetState()
                 .Match<ApplicationPackageId>(
-                    x => x.Apps[appId].Package,
+                    x => x.Apps[appId].Item1,
                     () => throw new ProgrammerSanityException("Application package id not found")
                 );
 
@@ -495,7 +494,7 @@ public partial class ExecutionService : IExecutionService
                 false,
                 false,
                 new AppLogger(false, _timeProvider),
-                throwExceptionOnUnhandledError: true);
+                includePreloadResources: true);
 
             var execution = await MachineWorkflowExecution.Create(
                 workflow,
@@ -520,7 +519,7 @@ public partial class ExecutionService : IExecutionService
         App app,
         ApplicationPackageId packageId,
         IReadOnlyDictionary<string, PreloadResourceId> preloadResourceIdByVariableName,
-        IEnvironment<Runtime.Value> environment,
+        IEnvironment<Value> environment,
         bool shouldLog,
         IReadonlyTreasurer? readonlyTreasurer = null)
     {
@@ -765,7 +764,7 @@ public partial class ExecutionService : IExecutionService
                 packageId,
                 inbox.ComponentVersions.ToDictionary(),
                 workflow,
-                Actually.No<IEnvironment<Runtime.Value>>(),
+                Actually.No<IEnvironment<Value>>(),
                 treasurer: treasurer,
                 preloadResourceByVariableName: preloadResourceIdByVariableName);
 
@@ -778,7 +777,7 @@ public partial class ExecutionService : IExecutionService
                 false,
                 false,
                 new AppLogger(false, _timeProvider),
-                throwExceptionOnUnhandledError: true);
+                includePreloadResources: true);
 
             var execution = await MachineWorkflowExecution.Create(
                 machineWorkflow,
@@ -825,7 +824,7 @@ public partial class ExecutionService : IExecutionService
         var runtimeOptions = context.FlowScriptContext.BaseRuntimeOptions;
 
         async ValueTask<InboxTask> InboxTaskProcessor(
-            Runtime.Value rowValue,
+            Value rowValue,
             EvaluationEnvironment evaluationEnvironment,
             int index)
         {
@@ -865,7 +864,7 @@ public partial class ExecutionService : IExecutionService
 
         try
         {
-            var sequenceEnv = await CreateInitialEnvironment(Actually.No<IEnvironment<Runtime.Value>>());
+            var sequenceEnv = await CreateInitialEnvironment(Actually.No<IEnvironment<Value>>());
 
             var tasks = await envProcessor.ProcessSequenceOfRecords(seeds, sequenceEnv,
                 modules, context.FlowScriptContext.BaseRuntimeOptions, ct: cancellationToken);
@@ -897,7 +896,7 @@ public partial class ExecutionService : IExecutionService
     private readonly record struct PrepareExecutionComponentParameters(
         ExecutionContextCreator ExecutionContextCreator,
         IModuleVersionedSupplier ModuleVersionedSupplier,
-        IEnvironment<Runtime.Value> Environment);
+        IEnvironment<Value> Environment);
 
     private async Task<PrepareExecutionComponentParameters> PrepareExecutionComponentBase(
         AppId appId,
@@ -905,7 +904,7 @@ public partial class ExecutionService : IExecutionService
         ApplicationPackageId packageId,
         Dictionary<AppId, AppVersion> componentVersions,
         Workflow workflow,
-        IMaybe<IEnvironment<Runtime.Value>> environment,
+        IMaybe<IEnvironment<Value>> environment,
         IReadOnlyDictionary<string, PreloadResourceId> preloadResourceByVariableName,
         ITreasurer? treasurer = null)
     {
@@ -947,7 +946,7 @@ public partial class ExecutionService : IExecutionService
         return new PrepareExecutionComponentParameters(contextCreator, moduleSupplier, environmentForExecution);
     }
 
-    private async Task<IEnvironment<Runtime.Value>> CreateEnvironmentForInboxTask(
+    private async Task<IEnvironment<Value>> CreateEnvironmentForInboxTask(
         AppVersionReference inboxAppReference, string key, IInboxTreasurer attachmentWriter,
         IReadOnlyDictionary<string, PreloadResourceId> preloadResourceIdByVariableName)
     {

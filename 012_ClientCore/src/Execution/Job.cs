@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
-using Client.Core.Apps;
 using Client.Core.Failures;
 using Client.Glossary;
 using Engine.Scripting2;
@@ -8,8 +7,6 @@ using Engine.Scripting2.Runtime;
 using Microsoft.Extensions.Logging;
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Context;
-using ElbeRix.Flow.Engine.Documents.Status;
-using ElbeRix.Flow.Engine.Library.Builtin;
 using ElbeRix.Flow.Engine.Logging;
 using ElbeRix.Flow.Engine.Model.Steps.Controls;
 using ElbeRix.Flow.Engine.Model.Triggers;
@@ -21,7 +18,6 @@ using ElbeRix.Flow.Engine.Runtime.UI;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Util;
 using Telemetry;
-using ElbeRix.Flow.Engine.Library;
 using ElbeRix.Flow.Engine.Model.Dependency;
 
 namespace Client.Core.Execution;

@@ -1,6 +1,7 @@
 using Client.Glossary;
 using ElbeRix.Flow.Engine;
 using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Framework.Util;
 
 namespace Client.Core.Execution;
 
@@ -21,7 +22,7 @@ public class WorkflowSupplier : IWorkflowSupplier
         AppVersion? version, ApplicationPackageId packageId)
     {
         // A null version is still turned into a content key before the lookup.
-        var app = (await _appSupplier.GetApp(id, version.ToContentKey(), packageId)).TryGetValue(out var workflow);
+        var app = (await _appSupplier.GetApp(id, version.GetValueOrDefault().ToContentKey(), packageId)).TryGetValue(out var workflow);
         // The message includes the version and id, so the missing lookup can be identified.
         if (!app) throw new ArgumentException($"The application could not be found with Version: {version} and Id: {id}");
         return workflow!;
@@ -35,7 +36,7 @@ public class WorkflowSupplier : IWorkflowSupplier
         AppVersion? version,
         ApplicationPackageId packageId)
     {
-        var app = (await _appSupplier.GetAppFromStorageOrTransient(id, version.ToContentKey(), packageId)).TryGetValue(out var workflow);
+        var app = (await _appSupplier.GetAppFromStorageOrTransient(id, version.GetValueOrDefault().ToContentKey(), packageId)).TryGetValue(out var workflow);
         if (!app) throw new ArgumentException($"The application could not be found with Version: {version} and Id: {id}");
         return workflow!;
     }

@@ -263,7 +263,7 @@ public sealed class InboxService : IInboxService, ITaskGenerationCompletionHandl
 
         await _inboxStorageWriter.WriteTasks(
             inboxAppReference: inboxAppReference,
-            timestamp: _timeProvider.GetLocalNow(),
+            latestRefresh: _timeProvider.GetLocalNow(),
             tasks: generatedTasks,
             treasurer: treasurer);
         

@@ -1,7 +1,5 @@
 using System.Collections.Concurrent;
 using Client.Core.Login;
-using Engine.Scripting2.Runtime.Lib.Http;
-using Engine.Scripting2.Web.Http;
 using ElbeRix.Flow.Engine.Logging;
 using Telemetry;
 

@@ -62,7 +62,7 @@ public class ScriptLogger(ElbeRix.Flow.Engine.Logging.IAppLogger logger, string 
     {
         string? text = default;
         return (
-            System.Text.Json.JsonSerializer.Serialize(new ScriptLog(scriptName, message.IsText(ref text) ? text : (await message.ToPrintedExpression()).Otherwise(""))
+            System.Text.Json.JsonSerializer.Serialize(new ScriptLog(scriptName, message.IsText(out text) ? text : (await message.ToPrintedExpression()).Otherwise(""))
                 , ClientCoreJsonContext.Default.ScriptLog),
             "flowscript-user-log");
     }

@@ -13,3 +13,5 @@ public record TokenState(
     IdentityToken IdentityToken,
     DateTimeOffset ExpirationDate
 );
+
+public record struct AccessToken(string Value);

@@ -1,7 +1,7 @@
 using Client.Core.Contract;
 using Client.Core.Storage;
 using Client.Glossary;
-using static Client.Core.Storage.LocalStateEntity;
+using Client.Core.Diagnostic;
 
 namespace Client.Core.Storage;
 

@@ -17,7 +17,7 @@ public record PersistedFailureEntity(
 /// Code and Message are copied as they stand from the reported error, and either may be null.
 /// </summary>
 public record PersistedReportedErrorEntity(
-    string? Code,
+    int? Code,
     string? Message
 );
 

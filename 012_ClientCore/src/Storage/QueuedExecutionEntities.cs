@@ -24,7 +24,7 @@ public record QueuedExecutionEntity(
     DateTimeOffset? CompletedAt,
     QueuedExecutionEntityStatus Status,
     string? ErrorMessage,
-    IImmutableSet<TreasureId> Treasures,
+    ImmutableHashSet<TreasureId> Treasures,
     PersistedFailureEntity? ErrorReason,
     string? ErrorDetails
 );

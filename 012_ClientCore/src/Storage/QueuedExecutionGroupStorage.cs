@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Client.Core.Extensions;
 using Client.Glossary;
 using ElbeRix.Flow.Engine.Extensions;
 using ElbeRix.Flow.Engine.Runtime.Data;
@@ -75,7 +74,7 @@ public class QueuedExecutionGroupStorage : IQueuedExecutionGroupStorage
 		await using var stream = await _dataStorage.ReadEntry(key);
 		using var reader = new ValueReader(treasurer, stream);
 		var record = reader.Read();
-		Maybe<string> reason = Maybe.None;
+		Engine.Scripting2.Maybe<string> reason = Engine.Scripting2.Maybe.None;
 		// The reason passed to the conversion is never inspected here.
 		return new Some<IEnvironment<Value>>(record.ToEnvironment(ref reason));
 	}

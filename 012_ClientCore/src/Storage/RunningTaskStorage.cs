@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Diagnostics.CodeAnalysis;
-using Client.Core.Network.Metadata;
 using Client.Glossary;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Storage;

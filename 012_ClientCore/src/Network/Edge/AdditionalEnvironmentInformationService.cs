@@ -1,6 +1,5 @@
 using Client.Core.Contract;
 using Client.Core.Failures;
-using Client.Core.Glossary;
 using Client.Core.Login;
 using Client.Core.Network.Endpoints;
 using Client.Glossary;

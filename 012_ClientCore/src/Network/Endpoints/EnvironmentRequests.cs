@@ -1,4 +1,3 @@
-using Client.Core.Glossary;
 using Client.Glossary;
 
 namespace Client.Core.Network.Endpoints;

@@ -1,7 +1,4 @@
-using Client.Core.Glossary;
-using Client.Core.Platform;
 using Client.Glossary;
-using ElbeRix.Flow.Engine.State;
 
 namespace Client.Core.Network.Endpoints;
 
@@ -22,10 +19,18 @@ public sealed class InstallationAddressResolver : IInstallationAddressResolver
     };
 
     /// <summary>
+    /// Set, this variable (a base address such as <c>http://127.0.0.1:5080</c>) replaces every
+    /// base address below, so all calls reach that one server.
+    /// </summary>
+    public const string BaseAddressVariable = "CLIENT_SERVER_BASE_ADDRESS";
+
+    private static string? BaseAddressOverride => System.Environment.GetEnvironmentVariable(BaseAddressVariable)?.TrimEnd('/');
+
+    /// <summary>
     /// Installations not listed fall back to the live address, and PlatformBaseAddress and
     /// TelemetryBaseAddress below do the same.
     /// </summary>
-    public static string RuntimeBaseAddress(Installation installation) => installation switch
+    public static string RuntimeBaseAddress(Installation installation) => BaseAddressOverride ?? installation switch
     {
         Installation.Trunk => "https://trunk.app.flowdev.example",
         Installation.QA => "https://qa.app.flowdev.example",
@@ -34,7 +39,7 @@ public sealed class InstallationAddressResolver : IInstallationAddressResolver
         _ => "https://app.flowcloud.example",
     };
 
-    public static string PlatformBaseAddress(Installation installation) => installation switch
+    public static string PlatformBaseAddress(Installation installation) => BaseAddressOverride ?? installation switch
     {
         Installation.Trunk => "https://trunk.build.flowdev.example",
         Installation.QA => "https://qa.build.flowdev.example",
@@ -46,7 +51,7 @@ public sealed class InstallationAddressResolver : IInstallationAddressResolver
     /// <summary>
     /// Telemetry uses its own host and an explicit port 4320.
     /// </summary>
-    public static string TelemetryBaseAddress(Installation installation) => installation switch
+    public static string TelemetryBaseAddress(Installation installation) => BaseAddressOverride ?? installation switch
     {
         Installation.Trunk => "https://otel-trunk.flowdev.example:4320",
         Installation.QA => "https://otel-qa.flowdev.example:4320",

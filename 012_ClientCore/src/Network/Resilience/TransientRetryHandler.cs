@@ -137,7 +137,7 @@ namespace Client.Core.Network.Resilience
             // While offline, waits up to the whole remaining window for connectivity, then
             // subtracts the time spent waiting from the delay. For example, a 4 s delay after 3 s
             // offline leaves a 1 s delay.
-            if (_internetStatusProvider.GetCurrentStatus() == InternetStatus.Offline)
+            if (_internetStatusProvider.GetCurrentStatus() == NetworkStatus.Disconnected)
             {
                 var offlineSince = _timeProvider.GetTimestamp();
                 try
@@ -208,7 +208,7 @@ namespace Client.Core.Network.Resilience
 
         private static bool IsStatusCodeRetryable(System.Net.HttpStatusCode statusCode, NetworkRetryMode retryMode)
         {
-            return retryMode >= NetworkRetryMode.Broad && statusCode switch
+            return retryMode >= NetworkRetryMode.ServerFailure && statusCode switch
             {
                 System.Net.HttpStatusCode.RequestTimeout
                 or System.Net.HttpStatusCode.TooManyRequests
@@ -233,13 +233,13 @@ namespace Client.Core.Network.Resilience
             {
                 // NeverSent: the connection peer actively refused TCP handshakes, so the remote can be confident the request was not promised to be processed.
                 // Always retryable for all request types.
-                if (retryMode >= NetworkRetryMode.NeverSent &&
+                if (retryMode >= NetworkRetryMode.FailedToSend &&
                     _exceptionClassifier.IsRequestNeverSent(current))
                     return true;
 
                 // Delivery indeterminate: we don't know if the server has processed the request.
                 // Only safe to retry requests the service has explicitly declared idempotent.
-                if (retryMode >= NetworkRetryMode.Known &&
+                if (retryMode >= NetworkRetryMode.DeliveryIndeterminate &&
                     _exceptionClassifier.IsDeliveryIndeterminate(current))
                     return true;
             }

@@ -1,0 +1,6 @@
+namespace Client.Core.Applications;
+
+public interface IAppChangesListener
+{
+    Task OnAppsChanged(AppChanges appChanges);
+}

@@ -1,0 +1,6 @@
+namespace Client.Core.Authentication;
+
+public interface IExecutionTokenCacheCleaner
+{
+    void Clear();
+}

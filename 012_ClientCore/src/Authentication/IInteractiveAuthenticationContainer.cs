@@ -1,0 +1,3 @@
+namespace Client.Core.Authentication;
+
+public interface IInteractiveAuthenticationContainer : IInteractiveAuthenticationReader, IInteractiveAuthenticationWriter;

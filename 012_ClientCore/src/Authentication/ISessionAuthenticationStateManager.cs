@@ -1,0 +1,6 @@
+namespace Client.Core.Authentication;
+
+public interface ISessionAuthenticationStateManager
+{
+    Task<T> ExecuteWithPendingState<T>(Func<Task<T>> operation);
+}

@@ -1,0 +1,9 @@
+using Client.Core.Login;
+
+namespace Client.Core.Authentication;
+
+public record OpenIdAuthenticationResult(
+    AccessToken AccessToken,
+    IdentityToken IdentityToken,
+    RefreshToken RefreshToken,
+    DateTimeOffset Expiration);

@@ -1,0 +1,7 @@
+namespace Client.Core.Contract;
+
+public enum EnvironmentKindDto
+{
+    Cloud,
+    Edge,
+}

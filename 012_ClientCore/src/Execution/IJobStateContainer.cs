@@ -1,0 +1,3 @@
+namespace Client.Core.Execution;
+
+public interface IJobStateContainer : IJobStateReader, IJobStateWriter;

@@ -1,0 +1,7 @@
+namespace Client.Core.Execution;
+
+public interface IJobStateReader
+{
+    JobStates GetStorageState();
+    MemoryJobStates GetMemoryState();
+}

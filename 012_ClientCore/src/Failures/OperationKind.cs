@@ -1,0 +1,14 @@
+namespace Client.Core.Failures;
+
+public enum OperationKind
+{
+    ReloadPackages,
+    LoadSystemVariables,
+    DownloadFile,
+    UploadFile,
+    DownloadLibraryItem,
+    LoadCustomerEnvironments,
+    LoadDiagnosticSession,
+    ExecuteMachineStep,
+    SignIn,
+}

@@ -1,0 +1,7 @@
+namespace Client.Core.Failures;
+
+public enum ReportedErrorSource
+{
+    Connector,
+    Server,
+}

@@ -1,0 +1,6 @@
+namespace Client.Core;
+
+public interface ICancellationStateMutator
+{
+    void Reset();
+}

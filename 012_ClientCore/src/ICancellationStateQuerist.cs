@@ -1,0 +1,7 @@
+namespace Client.Core;
+
+public interface ICancellationStateQuerist
+{
+    CancellationToken GetToken();
+    CancellationTokenSource CreateLinkedTokenSource();
+}

@@ -1,0 +1,6 @@
+namespace Client.Core;
+
+public interface IOfflineDependencyDownloader
+{
+    Task DownloadOfflineDependencies(CancellationToken cancellationToken);
+}

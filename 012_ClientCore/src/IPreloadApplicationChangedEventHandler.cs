@@ -1,0 +1,6 @@
+namespace Client.Core;
+
+public interface IPreloadApplicationChangedEventHandler : IPreloadApplicationChangedPublisher
+{
+    event EventHandler? OnPreloadApplicationsChanged;
+}

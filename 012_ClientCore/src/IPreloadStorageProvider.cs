@@ -1,0 +1,12 @@
+using Client.Core.Storage;
+using Client.Glossary;
+
+namespace Client.Core;
+
+public interface IPreloadStorageProvider
+{
+    IPreloadResourceStorage GetPreloadResourceStorage(PreloadResourceId id);
+    IPreloadStateStorage GetPreloadStateStorage();
+    ValueTask DeletePreloadResourceStorage(PreloadResourceId id);
+    ValueTask Clear();
+}

@@ -1,0 +1,12 @@
+using Client.Core.Storage;
+using Client.Glossary;
+
+namespace Client.Core;
+
+public interface IQueuedExecutionStorageProvider
+{
+    IQueuedExecutionGroupStorage GetGroupStorage(ExecutionId executionId);
+    ValueTask<IReadOnlyDictionary<ExecutionId, QueuedExecutionGroupStorage>> GetAllExecutionIdsToGroupStorages();
+    Task ClearAllGroups();
+    Task ClearGroupSector(ExecutionId executionId);
+}

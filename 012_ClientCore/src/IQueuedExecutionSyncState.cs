@@ -1,0 +1,7 @@
+namespace Client.Core;
+
+public interface IQueuedExecutionSyncState
+{
+    bool IsSyncing { get; }
+    void Connect(IQueuedExecutionScheduler scheduler);
+}

@@ -1,0 +1,6 @@
+namespace Client.Core;
+
+public interface IResetLoadManager
+{
+    ValueTask Reset();
+}

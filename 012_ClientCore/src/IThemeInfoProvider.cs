@@ -1,0 +1,8 @@
+using ElbeRix.Flow.Engine;
+
+namespace Client.Core;
+
+public interface IThemeInfoProvider
+{
+    ValueTask<ClientTheme> GetTheme();
+}

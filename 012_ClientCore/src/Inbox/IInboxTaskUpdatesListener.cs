@@ -1,0 +1,6 @@
+namespace Client.Core.Inbox;
+
+public interface IInboxTaskUpdatesListener
+{
+    void OnInboxStatusUpdated(InboxStatusUpdateEvent updateEvent);
+}

@@ -1,0 +1,6 @@
+namespace Client.Core.Inbox;
+
+public interface ITaskGenerationCompletionHandler
+{
+    Task OnTaskGenerationCompleted(TaskGenerationCompletedEvent completedEvent);
+}

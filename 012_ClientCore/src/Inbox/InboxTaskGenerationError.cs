@@ -1,0 +1,10 @@
+namespace Client.Core.Inbox;
+
+public enum InboxTaskGenerationError
+{
+    Unknown,
+    MissingPreloadData,
+    PreloadDataDownloading,
+    ExpiredPreloadData,
+    ExpiredPreloadDataCacheable,
+}

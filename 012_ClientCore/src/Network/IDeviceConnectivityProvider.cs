@@ -1,0 +1,7 @@
+namespace Client.Core.Network;
+
+public interface IDeviceConnectivityProvider
+{
+    DeviceConnectivity GetCurrent();
+    event EventHandler<DeviceConnectivity>? Changed;
+}

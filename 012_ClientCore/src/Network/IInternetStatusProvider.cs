@@ -1,0 +1,7 @@
+namespace Client.Core.Network;
+
+public interface IInternetStatusProvider
+{
+    event EventHandler<NetworkStatus>? StatusChanged;
+    NetworkStatus GetCurrentStatus();
+}

@@ -1,0 +1,6 @@
+namespace Client.Core.Network;
+
+public interface IOnlineDurationProvider
+{
+    TimeSpan GetOnlineDuration();
+}

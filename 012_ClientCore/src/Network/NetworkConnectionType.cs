@@ -1,0 +1,10 @@
+namespace Client.Core.Network;
+
+public enum NetworkConnectionType
+{
+    Ethernet,
+    WiFi,
+    Cellular,
+    Bluetooth,
+    StableConnection,
+}

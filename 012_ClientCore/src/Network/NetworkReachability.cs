@@ -1,0 +1,8 @@
+namespace Client.Core.Network;
+
+public enum NetworkReachability
+{
+    None,
+    Internet,
+    InternetAccess,
+}

@@ -1,0 +1,11 @@
+namespace Client.Core;
+
+public enum QueuedExecutionStatus
+{
+    NotStarted,
+    Pending,
+    Syncing,
+    Completed,
+    Skipped,
+    Error,
+}

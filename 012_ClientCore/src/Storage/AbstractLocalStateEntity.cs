@@ -1,0 +1,6 @@
+namespace Client.Core.Storage;
+
+public abstract record AbstractLocalStateEntity
+{
+    public abstract string CreateKey();
+}

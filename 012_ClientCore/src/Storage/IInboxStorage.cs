@@ -1,0 +1,3 @@
+namespace Client.Core.Storage;
+
+public interface IInboxStorage : IInboxStorageReader, IInboxStorageWriter;
