@@ -833,7 +833,7 @@ public partial class ExecutionService : IExecutionService
             var maybeItemKey = config.ItemKey.TryResolveValue(rowValue);
             var itemKey =
                 (maybeItemKey.Otherwise(ValueFactory.Instance.Null)
-                    .AsText(out var itemKeyText)
+                    .IsText(out var itemKeyText)
                     ? itemKeyText
                     : string.Empty);
 

@@ -22,11 +22,6 @@ public sealed class Value
     public bool IsNull() => Kind == ValueKind.Null;
     public bool IsText([NotNullWhen(true)] out string? text) => Is(ValueKind.Text, out text);
 
-    /// <summary>
-    /// Only a text gives a text; other kinds are not converted.
-    /// </summary>
-    public bool AsText([NotNullWhen(true)] out string? text) => IsText(out text);
-
     public bool IsNumber(out decimal number) => Is(ValueKind.Number, out number);
     public bool IsBoolean(out bool boolean) => Is(ValueKind.Boolean, out boolean);
     public bool IsDateTime(out DateTimeOffset dateTime) => Is(ValueKind.DateTime, out dateTime);
