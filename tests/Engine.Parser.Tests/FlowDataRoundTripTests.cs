@@ -56,6 +56,29 @@ public sealed class FlowDataRoundTripTests
         Assert.Equal(3m, ((Table)readTable.Rows[0][8]!).Rows[0][0]);
     }
 
+    [Fact]
+    public async Task A_V1_table_written_by_the_writer_reads_back_through_the_JsonTextReader_path()
+    {
+        var when = new DateTimeOffset(2024, 5, 6, 7, 8, 9, TimeSpan.FromHours(2));
+        var table = new Table([("r", FieldType.Record), ("n", FieldType.Numeric), ("s", FieldType.String),
+            ("b", FieldType.Boolean), ("t", FieldType.DateTime)],
+            [[new List<KeyValuePair<string, object?>> { new("name", "Ann") }, 12.50m, "first", true, when],
+             [new List<KeyValuePair<string, object?>> { new("name", "Bo") }, -3m, "second", false, when.AddDays(1)]]);
+        var json = await Write(EngineParserVersion.V1, new Dictionary<string, object?> { ["table"] = table });
+
+        var read = await ReaderFactory.CreateReader(DefaultDataDictionaryConverterFactory.Create<object?>(), Converters,
+            EngineParserVersion.V1).ReadAsync(new Newtonsoft.Json.JsonTextReader(new StringReader(json)));
+
+        var readTable = (Table)read["table"]!;
+        Assert.Equal(table.Columns, readTable.Columns);
+        Assert.Equal(2, readTable.Rows.Length);
+        for (var row = 0; row < 2; row++)
+        {
+            Assert.Equal(table.Rows[row][0], (List<KeyValuePair<string, object?>>)readTable.Rows[row][0]!);
+            Assert.Equal(table.Rows[row][1..], readTable.Rows[row][1..]);
+        }
+    }
+
     [Theory]
     [InlineData(EngineParserVersion.V0)]
     [InlineData(EngineParserVersion.V1)]

@@ -11,10 +11,12 @@ public sealed record Table((string Name, FieldType Type)[] Columns, object?[][] 
 /// BinaryReference, Table, records as name-value lists and sequences as lists.
 /// </summary>
 public sealed class ObjectConverters : IDataWriterConverterFactory<object?>, ISyncDataReaderConverterFactory<object?>,
-    IDataWriterConverter<object?>, ISyncDataReaderConverter<object?>
+    IDataReaderConverterFactory<object?>, IDataWriterConverter<object?>, ISyncDataReaderConverter<object?>,
+    IDataReaderConverter<object?>
 {
     IDataWriterConverter<object?> IDataWriterConverterFactory<object?>.Create(EngineParserVersion version) => this;
     ISyncDataReaderConverter<object?> ISyncDataReaderConverterFactory<object?>.Create(EngineParserVersion version) => this;
+    IDataReaderConverter<object?> IDataReaderConverterFactory<object?>.Create(EngineParserVersion version) => this;
 
     public async ValueTask Switch(object? value, Action onNull, Action<string?> onString, Action<decimal?> onNumber,
         Action<DateTime?> onDateTime, Action<DateTimeOffset?> onDateTimeOffset, Action<bool?> onBoolean,
@@ -53,6 +55,25 @@ public sealed class ObjectConverters : IDataWriterConverterFactory<object?>, ISy
         var rows = new List<object?[]>();
         while (reader.Read())
             rows.Add(Enumerable.Range(0, reader.Columns.Count).Select(reader.GetNextValue).ToArray());
+        return new Table(reader.Columns.ToArray(), rows.ToArray());
+    }
+
+    public async ValueTask<object?> ConvertSequenceAsync(string name, ISequenceReader<object?> reader) =>
+        await reader.ReadAsync().ToListAsync();
+
+    public async ValueTask<object?> ConvertRecordAsync(string name, IRecordReader<object?> reader) =>
+        await reader.ReadAsync().ToListAsync();
+
+    public async ValueTask<object?> ConvertTableAsync(string name, ITableReader<object?> reader)
+    {
+        var rows = new List<object?[]>();
+        while (reader.Read())
+        {
+            var row = new object?[reader.Columns.Count];
+            for (var i = 0; i < row.Length; i++)
+                row[i] = await reader.GetNextValueAsync(this, i);
+            rows.Add(row);
+        }
         return new Table(reader.Columns.ToArray(), rows.ToArray());
     }
 }

@@ -141,8 +141,7 @@ internal class TableReaderV1<T> : ITableReader<T>
     T ITableReader<T>.GetNumber(IDataReaderConverter<T> readerConverter, int ordinal)
     {
         var name = Columns[ordinal].Item1;
-        // Assumes a non-null numeric cell arrives as a string; the advance before such a cell
-        // determines which token type is present.
+        // A numeric cell arrives as a string: the advance onto the cell reads it as one.
         decimal? value = _reader.Value is null ? null : decimal.Parse(_reader.Value as string, System.Globalization.CultureInfo.InvariantCulture);
         return readerConverter.ConvertNumber(name, value);
     }
@@ -174,9 +173,9 @@ internal class TableReaderV1<T> : ITableReader<T>
         if (_reader.TokenType != JsonToken.StartArray)
             return false;
 
-        // When the first column is a record or table, the cell is read as a string token rather
-        // than advanced normally; other columns use a plain read.
-        if (Columns.Count > 0 && (Columns[0].Item2 is FieldType.Record or FieldType.Table))
+        // Text, number and date-time cells are read as string tokens, keeping the number's digits and
+        // the date's text; other columns use a plain read.
+        if (Columns.Count > 0 && IsReadAsString(0))
             _reader.ReadAsString();
         else
             _reader.Read();
@@ -195,7 +194,7 @@ internal class TableReaderV1<T> : ITableReader<T>
 
         // The next cell's column type decides how the reader advances, mirroring the first-cell
         // logic in Read.
-        if (ordinal + 1 < Columns.Count && Columns[ordinal + 1].Item2 is FieldType.Record or FieldType.Table)
+        if (ordinal + 1 < Columns.Count && IsReadAsString(ordinal + 1))
             await _reader.ReadAsStringAsync();
         else
             await _reader.ReadAsync();
@@ -208,4 +207,7 @@ internal class TableReaderV1<T> : ITableReader<T>
 
         return output;
     }
+
+    private bool IsReadAsString(int ordinal) =>
+        Columns[ordinal].Item2 is FieldType.String or FieldType.Numeric or FieldType.DateTime;
 }
