@@ -5,7 +5,6 @@ using System.Collections.Immutable;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Client.Glossary;
-using Client.ViewModels.Extensions;
 using Client.ViewModels.Misc;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Execution;

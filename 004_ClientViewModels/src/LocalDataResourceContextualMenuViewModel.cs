@@ -1,3 +1,4 @@
+using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.MyData.Contextual.LocalData;
 
@@ -8,7 +9,7 @@ namespace Client.ViewModels;
 /// download.
 /// </summary>
 public class LocalDataResourceContextualMenuViewModel(ILocalDataResourceContextualMenuPresenter presenter)
-    : ViewPresenterModel<ILocalDataResourceContextualMenuView, ILocalDataResourceContextualMenuPresenter>(presenter), ILocalDataResourceContextualMenuView
+    : ViewPresenterModel<ILocalDataResourceContextualMenuView, ILocalDataResourceContextualMenuPresenter>(presenter, Fun.Nop), ILocalDataResourceContextualMenuView
 {
     public event EventHandler? OnCloseContextMenu;
 

@@ -1,4 +1,6 @@
+using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.MyData;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.MyData.Contextual.LocalData;
 using ElbeRix.Framework.Util;
@@ -28,6 +30,9 @@ public class LocalDataResourceViewModel
         _onClick = onClick;
         _onContextClick = onContextClick;
     }
+
+    public PreloadReference PreloadReference => _localDataResource.PreloadReference;
+    public DownloadStatus Status => _localDataResource.Status;
 
     public event EventHandler<LocalDataContextualMenuOpenEventArgs>? ContextualOpened;
 

@@ -10,7 +10,7 @@ namespace Client.ViewModels;
 /// <summary>
 /// Lists apps with local data; clicking an app raises RaiseApplicationChanged with its id.
 /// </summary>
-public class LocalDataViewModel : ViewPresenterModel<ILocalDataView, ILocalDataViewPresenter>, ILocalDataView
+public class LocalDataViewModel(ILocalDataViewPresenter presenter) : ViewPresenterModel<ILocalDataView, ILocalDataViewPresenter>(presenter, Fun.Nop), ILocalDataView
 {
     private IReadOnlyList<LocalDataApplicationItemViewModel>? _applicationsWithLocalData;
 

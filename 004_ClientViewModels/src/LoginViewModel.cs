@@ -1,3 +1,4 @@
+using ElbeRix.Framework.Util;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Login;
@@ -9,7 +10,7 @@ namespace Client.ViewModels;
 /// Login screen. The presenter drives sign in and navigation, and this class turns transitions into
 /// events for the view.
 /// </summary>
-public class LoginViewModel : ViewPresenterModel<ILoginView, ILoginViewPresenter>, ILoginView
+public class LoginViewModel(ILoginViewPresenter presenter) : ViewPresenterModel<ILoginView, ILoginViewPresenter>(presenter, Fun.Nop), ILoginView
 {
     public LoginInstallation? LoginInstallation { get; set; }
 

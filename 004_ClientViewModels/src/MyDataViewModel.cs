@@ -1,9 +1,10 @@
+using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.MyData;
 
 namespace Client.ViewModels;
 
-public class MyDataViewModel : ViewPresenterModel<IMyDataView, IMyDataViewPresenter>, IMyDataView
+public class MyDataViewModel(IMyDataViewPresenter presenter) : ViewPresenterModel<IMyDataView, IMyDataViewPresenter>(presenter, Fun.Nop), IMyDataView
 {
     public void Initialize(bool hasPreloadData, bool hasSyncWorkData)
     {

@@ -1,3 +1,4 @@
+using ElbeRix.Framework.Util;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Profile;
@@ -12,6 +13,13 @@ namespace Client.ViewModels;
 public class ProfileViewModel : ViewPresenterModel<IProfileView, IProfileViewPresenter>, IProfileView
 {
     private readonly IProfileViewPresenter _presenter;
+
+    public ProfileViewModel(IProfileViewPresenter presenter, string clientVersion, string flowScriptVersion) : base(presenter, Fun.Nop)
+    {
+        _presenter = presenter;
+        ClientVersion = clientVersion;
+        FlowScriptVersion = flowScriptVersion;
+    }
 
     public string UserInitials { get; private set; }
 

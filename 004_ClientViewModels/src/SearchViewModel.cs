@@ -16,6 +16,13 @@ namespace Client.ViewModels;
 public class SearchViewModel : ViewPresenterModel<ISearchView, ISearchViewPresenter>, ISearchView
 {
     private readonly SingleTranslationResolver<IContextualMenuStrings> _contextualMenuStrings;
+
+    public SearchViewModel(ISearchViewPresenter presenter, SingleTranslationResolver<ISearchViewStrings> searchViewStrings,
+        SingleTranslationResolver<IContextualMenuStrings> contextualMenuStrings) : base(presenter, Fun.Nop)
+    {
+        SearchViewStrings = searchViewStrings;
+        _contextualMenuStrings = contextualMenuStrings;
+    }
     private string? _latestSearchText;
 
     public void Search(string? searchText, ApplicationPackageId? applicationPackageId)

@@ -1,3 +1,4 @@
+using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Languages;
 using ElbeRix.Flow.Client.Presenter.Settings;
@@ -13,6 +14,13 @@ public class SettingsViewModel : ViewPresenterModel<ISettingsView, ISettingsView
     private readonly IGridRowProvider _gridRowProvider;
     private readonly IUserStepExpandedProvider _userStepExpandedProvider;
     private ISettings? _settings;
+
+    public SettingsViewModel(ISettingsViewPresenter presenter, IGridRowProvider gridRowProvider,
+        IUserStepExpandedProvider userStepExpandedProvider) : base(presenter, Fun.Nop)
+    {
+        _gridRowProvider = gridRowProvider;
+        _userStepExpandedProvider = userStepExpandedProvider;
+    }
 
     public void ChangeLanguage(string value)
     {

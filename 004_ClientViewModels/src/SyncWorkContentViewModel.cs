@@ -1,3 +1,4 @@
+using ElbeRix.Framework.Util;
 using System;
 using System.Collections.Immutable;
 using System.Linq;
@@ -13,7 +14,7 @@ namespace Client.ViewModels;
 /// Content screen for one application's queued work; items are rebuilt into row models on every
 /// change.
 /// </summary>
-public class SyncWorkContentViewModel : ViewPresenterModel<ISyncWorkContentView, ISyncWorkContentViewPresenter>, ISyncWorkContentView
+public class SyncWorkContentViewModel(ISyncWorkContentViewPresenter presenter) : ViewPresenterModel<ISyncWorkContentView, ISyncWorkContentViewPresenter>(presenter, Fun.Nop), ISyncWorkContentView
 {
     private string _applicationTitle;
     public event EventHandler<SyncWorkContextualMenuOpenEventArgs>? ContextualOpened;

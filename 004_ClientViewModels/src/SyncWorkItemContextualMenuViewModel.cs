@@ -1,3 +1,4 @@
+using ElbeRix.Framework.Util;
 using System.Collections.Generic;
 using ElbeRix.Flow.Client.Presenter.MyData.Contextual.SyncWork;
 using ElbeRix.Flow.Client.Presenter;
@@ -7,7 +8,7 @@ namespace Client.ViewModels;
 /// <summary>
 /// Retry/skip menu for one queued item; does nothing until Initialize sets the item.
 /// </summary>
-public class SyncWorkItemContextualMenuViewModel : ViewPresenterModel<ISyncWorkItemContextualMenuView, ISyncWorkItemContextualMenuPresenter>, ISyncWorkItemContextualMenuView
+public class SyncWorkItemContextualMenuViewModel(ISyncWorkItemContextualMenuPresenter presenter) : ViewPresenterModel<ISyncWorkItemContextualMenuView, ISyncWorkItemContextualMenuPresenter>(presenter, Fun.Nop), ISyncWorkItemContextualMenuView
 {
     public SyncWorkItem? SyncWorkItem { get; private set; }
 

@@ -1,5 +1,7 @@
 using System;
+using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter;
+using ElbeRix.Flow.Client.Presenter.MyData;
 
 namespace Client.ViewModels;
 
@@ -16,6 +18,10 @@ public class SyncWorkItemViewModel
         _syncWorkItem = syncWorkItem;
         _openContextualMenu = openContextualMenu;
     }
+
+    public QueuedExecutionId QueuedExecutionId => _syncWorkItem.QueuedExecutionId;
+    public string Title => _syncWorkItem.Title;
+    public SyncStatus Status => _syncWorkItem.Status;
 
     public void OpenContextualMenu()
     {

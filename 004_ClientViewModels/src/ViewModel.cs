@@ -66,7 +66,7 @@ public abstract class ViewModel : INotifyPropertyChanged, ILoadMask
 
 public abstract class ViewPresenterModel<TView, TPresenter>(
     TPresenter presenter,
-    Action afterEnrolAction
+    Action initialize
 ) : ViewModel
     where TPresenter : IViewPresenter<TView>
 {
@@ -79,7 +79,7 @@ public abstract class ViewPresenterModel<TView, TPresenter>(
     public void Enrol(TView view)
     {
         _presenterUnenroller.Put(Presenter.Enrol(view));
-        afterEnrolAction();
+        initialize();
     }
 
     public void Unenrol()

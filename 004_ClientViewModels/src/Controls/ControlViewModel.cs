@@ -2,6 +2,7 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 
 namespace Client.ViewModels.Controls
 {
+#if false // IControlViewModelVisitor.cs holds the fuller copy of this interface (it also visits PlaceholderViewModel).
     /// <summary>
     /// Needs one Visit overload per concrete control view model. Adding a control type means adding
     /// an overload here and updating every visitor.
@@ -56,6 +57,7 @@ namespace Client.ViewModels.Controls
         T Visit(UserStepButtonViewModel vm);
         T Visit(CombinedUserStepButtonsViewModel vm);
     }
+#endif
 
     /// <summary>
     /// Base for all control view models. It holds the presenter so focus changes can be reported

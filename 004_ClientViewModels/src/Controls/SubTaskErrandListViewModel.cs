@@ -1,6 +1,5 @@
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Task;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using System.Collections.Generic;
 

@@ -29,13 +29,13 @@ public class BinaryControl : BaseControl<BinaryOptionViewModel>
             {
                 // Only the first radio carries ControlId as its element id. Scroll and focus
                 // target that id, so the first option is where focus lands.
-                __Blazor.Client.Web.Component.Shared.Pages.Execution.Controls.BinaryControl.TypeInference.CreateMudRadio_0<Client.ViewModels.Controls.Options>(__builder2, 4, 5, ((ControlViewModel)model).ControlId.ToString(), 6, MudBlazor.Color.Primary, 7, MudBlazor.Color.Default, 8, Options.TypeOne, 9, "binaryControlRadioButton", 10, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.FocusEventArgs>((object?)this, new Action(ControlFocused)), 11, (__builder3) =>
+                __Blazor.Client.Web.Component.Shared.Pages.Execution.Controls.BinaryControl.TypeInference.CreateMudRadio_0<Client.ViewModels.Controls.Options>(__builder2, 4, 5, ((ControlViewModel)model).ControlId.ToString(), 6, MudBlazor.Color.Primary, 7, MudBlazor.Color.Default, 8, Options.OptionOne, 9, "binaryControlRadioButton", 10, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.FocusEventArgs>((object?)this, new Action(ControlFocused)), 11, (__builder3) =>
                 {
                     __builder3.AddContent(12, model.OptionOne);
                 });
                 __builder2.AddMarkupContent(13, "\r\n        ");
                 // The second radio has no id, so FocusManager cannot address it directly.
-                __Blazor.Client.Web.Component.Shared.Pages.Execution.Controls.BinaryControl.TypeInference.CreateMudRadio_1<Client.ViewModels.Controls.Options>(__builder2, 14, 15, MudBlazor.Color.Primary, 16, MudBlazor.Color.Default, 17, Options.TypeTwo, 18, "binaryControlRadioButton", 19, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.FocusEventArgs>((object?)this, new Action(ControlFocused)), 20, (__builder3) =>
+                __Blazor.Client.Web.Component.Shared.Pages.Execution.Controls.BinaryControl.TypeInference.CreateMudRadio_1<Client.ViewModels.Controls.Options>(__builder2, 14, 15, MudBlazor.Color.Primary, 16, MudBlazor.Color.Default, 17, Options.OptionTwo, 18, "binaryControlRadioButton", 19, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.FocusEventArgs>((object?)this, new Action(ControlFocused)), 20, (__builder3) =>
                 {
                     __builder3.AddContent(21, model.OptionTwo);
                 });

@@ -63,7 +63,7 @@ public class SyncWorkItem : ComponentBase
     {
         builder.OpenElement(5, "div");
         builder.AddAttribute(6, "class", GetSyncWorkItemIconClass(SyncWorkItemViewModel.Status));
-        if (SyncWorkItemViewModel.Status == SyncStatus.isSyncing)
+        if (SyncWorkItemViewModel.Status == SyncStatus.Syncing)
         {
             builder.OpenComponent<MudProgressCircular>(7);
             builder.AddComponentParameter(8, "Color", Color.Default);
@@ -111,7 +111,7 @@ public class SyncWorkItem : ComponentBase
 
         // The error box is shown for both error and isSkipping, so the message stays visible while
         // a skip is in progress. It is omitted when the view model holds no message.
-        if (SyncWorkItemViewModel.Status is SyncStatus.error or SyncStatus.isSkipping &&
+        if (SyncWorkItemViewModel.Status is SyncStatus.Errored or SyncStatus.Skipping &&
             SyncWorkItemViewModel.ErrorMessage.TryGetValue(out var errorMessage))
         {
             BuildErrorContent(builder, errorMessage);
@@ -119,7 +119,7 @@ public class SyncWorkItem : ComponentBase
 
         // Skip and retry are offered only for error, and only once a menu view model exists.
         // SetParametersAsync asks for one when it is missing.
-        if (SyncWorkItemViewModel.Status == SyncStatus.error &&
+        if (SyncWorkItemViewModel.Status == SyncStatus.Errored &&
             SyncWorkItemContextualMenuViewModel.TryGetValue(out var contextualMenuViewModel))
         {
             builder.OpenComponent<SyncWorkItemContextualMenu>(67);
@@ -230,7 +230,7 @@ public class SyncWorkItem : ComponentBase
         // On error with no menu yet, the view model is asked to open one. The parent is then
         // expected to pass it back through SyncWorkItemContextualMenuViewModel. This check repeats
         // on each parameter set until one arrives.
-        if (SyncWorkItemViewModel.Status == SyncStatus.error &&
+        if (SyncWorkItemViewModel.Status == SyncStatus.Errored &&
             SyncWorkItemContextualMenuViewModel.IsNone())
         {
             SyncWorkItemViewModel.OpenContextualMenu();
@@ -240,13 +240,13 @@ public class SyncWorkItem : ComponentBase
     private static string GetSyncWorkItemTitleClass(SyncStatus status)
     {
         return "textOverflowStyleOneRow syncWorkItemTitle " +
-               (status == SyncStatus.error ? "syncWorkItemStatusError" : string.Empty);
+               (status == SyncStatus.Errored ? "syncWorkItemStatusError" : string.Empty);
     }
 
     private static string GetSyncWorkItemStatusClass(SyncStatus status)
     {
         return "textOverflowStyleOneRow " +
-               (status == SyncStatus.error ? "syncWorkItemStatusError" : string.Empty);
+               (status == SyncStatus.Errored ? "syncWorkItemStatusError" : string.Empty);
     }
 
     private void SetSyncWorkItemStatusDescription(SyncStatus status)
@@ -255,8 +255,8 @@ public class SyncWorkItem : ComponentBase
         // line.
         _syncWorkItemStatusDescription = status switch
         {
-            SyncStatus.error => MyDataViewStrings.Strings.Error,
-            SyncStatus.skipped or SyncStatus.isSkipping => MyDataViewStrings.Strings.Skipped,
+            SyncStatus.Errored => MyDataViewStrings.Strings.Error,
+            SyncStatus.Skipped or SyncStatus.Skipping => MyDataViewStrings.Strings.Skipped,
             _ => string.Empty
         };
     }
@@ -267,9 +267,9 @@ public class SyncWorkItem : ComponentBase
         // other unlisted status falls through to the clock icon.
         return status switch
         {
-            SyncStatus.done => "phosphor_check_circle_filled",
-            SyncStatus.error => "phosphor_warning_circle_filled",
-            SyncStatus.skipped or SyncStatus.isSkipping => "phosphor_x_circle_filled",
+            SyncStatus.Synced => "phosphor_check_circle_filled",
+            SyncStatus.Errored => "phosphor_warning_circle_filled",
+            SyncStatus.Skipped or SyncStatus.Skipping => "phosphor_x_circle_filled",
             _ => "phosphor_clock_circle_filled"
         };
     }
@@ -282,8 +282,8 @@ public class SyncWorkItem : ComponentBase
         // error text that stays visible while skipping.
         builder.AddClass(status switch
         {
-            SyncStatus.done => "syncWorkItemStatusDone",
-            SyncStatus.error or SyncStatus.isSkipping => "syncWorkItemStatusError",
+            SyncStatus.Synced => "syncWorkItemStatusDone",
+            SyncStatus.Errored or SyncStatus.Skipping => "syncWorkItemStatusError",
             _ => "syncWorkItemStatusPending"
         });
 

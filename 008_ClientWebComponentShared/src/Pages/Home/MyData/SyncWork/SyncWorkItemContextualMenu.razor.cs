@@ -92,7 +92,7 @@ public class
 
     private static string GetButtonClass(SyncStatus status)
     {
-        if (status == SyncStatus.error)
+        if (status == SyncStatus.Errored)
         {
             return "myDataSyncWorkButtonContainer";
         }

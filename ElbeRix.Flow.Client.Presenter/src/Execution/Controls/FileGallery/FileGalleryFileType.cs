@@ -1,0 +1,7 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery;
+
+public enum FileGalleryFileType
+{
+    Picture,
+    Document
+}

@@ -1,0 +1,12 @@
+using ElbeRix.Flow.Strings;
+
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+
+public interface IGridStrings : IStrings
+{
+    string AddText { get; }
+    string DeleteRow { get; }
+    string Search { get; }
+    string Select { get; }
+    string SelectOrEmpty { get; }
+}

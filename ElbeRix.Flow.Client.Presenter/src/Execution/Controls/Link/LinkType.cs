@@ -1,0 +1,8 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Link;
+
+public enum LinkType
+{
+    Web,
+    Email,
+    Phone
+}

@@ -1,0 +1,17 @@
+using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
+using ElbeRix.Flow.Client.Presenter.Values;
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.Inline;
+
+public interface IListSelectionInlineItemPresenter : IControlPresenter, IViewPresenter<IListSelectionInlineItemView>
+{
+    PresenterAction OnInitialize { get; }
+    PresenterAction OnToggle { get; }
+}
+
+public interface IListSelectionInlineItemView
+{
+    void Initialize(string largeText, string smallText, bool isSelected, bool allowMultiSelection, IMaybe<ColorCode> itemColor, bool makeItemStyleSpace, IMaybe<string> iconSource, IMaybe<Func<Task<Stream>>> fileIconSource, bool containsImages, bool isFirstItemOfCategory, bool isLastItemOfCategory);
+    void UpdateSelectedness(bool selected, bool allowMultiSelect);
+}

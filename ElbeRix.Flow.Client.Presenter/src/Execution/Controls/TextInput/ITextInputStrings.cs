@@ -1,0 +1,7 @@
+using ElbeRix.Flow.Strings;
+
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.TextInput;
+
+public interface ITextInputStrings : IStrings
+{
+}

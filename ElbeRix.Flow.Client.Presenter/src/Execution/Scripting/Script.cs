@@ -1,0 +1,30 @@
+using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
+
+namespace ElbeRix.Flow.Client.Presenter.Execution.Scripting;
+
+public interface IScriptPresenter : IViewPresenter<IScriptView>
+{
+    PresenterAction OnInitialize { get; }
+    PresenterAction<string> OnExecute { get; }
+    PresenterAction<string> OnCache { get; }
+    PresenterAction OnQuit { get; }
+    PresenterAction OnReset { get; }
+}
+
+public interface IScriptView
+{
+    void Initialize(string title, string script, IScriptTypeChecker scriptTypeChecker);
+    void OnScriptReset(string script);
+    void OnTransitionToExecution(ExecutionId executionId);
+    void CloseScriptView();
+    void SetBusyness(bool status);
+}
+
+/// <summary>
+/// Tells whether a FlowScript text is well typed.
+/// </summary>
+public interface IScriptTypeChecker
+{
+    bool IsValid(string script);
+}

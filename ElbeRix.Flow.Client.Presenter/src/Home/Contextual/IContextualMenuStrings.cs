@@ -1,0 +1,7 @@
+using ElbeRix.Flow.Strings;
+
+namespace ElbeRix.Flow.Client.Presenter.Home.Contextual;
+
+public interface IContextualMenuStrings : IStrings
+{
+}

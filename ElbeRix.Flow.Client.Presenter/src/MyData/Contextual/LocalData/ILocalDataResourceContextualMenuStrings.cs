@@ -1,0 +1,7 @@
+using ElbeRix.Flow.Strings;
+
+namespace ElbeRix.Flow.Client.Presenter.MyData.Contextual.LocalData;
+
+public interface ILocalDataResourceContextualMenuStrings : IStrings
+{
+}

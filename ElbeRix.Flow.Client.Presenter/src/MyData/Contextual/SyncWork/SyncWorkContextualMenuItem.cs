@@ -1,0 +1,3 @@
+namespace ElbeRix.Flow.Client.Presenter.MyData.Contextual.SyncWork;
+
+public record SyncWorkContextualMenuItem(string Text);

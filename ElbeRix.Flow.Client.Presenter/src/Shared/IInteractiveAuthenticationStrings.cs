@@ -1,0 +1,7 @@
+using ElbeRix.Flow.Strings;
+
+namespace ElbeRix.Flow.Client.Presenter.Shared;
+
+public interface IInteractiveAuthenticationStrings : IStrings
+{
+}

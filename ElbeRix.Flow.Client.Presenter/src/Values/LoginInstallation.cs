@@ -1,0 +1,9 @@
+namespace ElbeRix.Flow.Client.Presenter.Values;
+
+public enum LoginInstallation
+{
+    Trunk,
+    QA,
+    Stage,
+    Live
+}
