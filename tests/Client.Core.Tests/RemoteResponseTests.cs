@@ -20,6 +20,7 @@ public sealed class RemoteResponseTests
     [Theory]
     [InlineData(HttpStatusCode.OK, RemoteStatusCode.Success, true)]
     [InlineData(HttpStatusCode.NoContent, RemoteStatusCode.Success, true)]
+    [InlineData(HttpStatusCode.Accepted, RemoteStatusCode.Accepted, true)]
     [InlineData(HttpStatusCode.Unauthorized, RemoteStatusCode.Unauthorized, false)]
     [InlineData(HttpStatusCode.UnsupportedMediaType, RemoteStatusCode.UnsupportedMediaType, false)]
     [InlineData(HttpStatusCode.BadGateway, RemoteStatusCode.Failure, false)]

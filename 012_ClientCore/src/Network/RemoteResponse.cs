@@ -107,7 +107,7 @@ public sealed class RemoteResponse: IDisposable
     /// <summary>
     /// Determines whether the remote invocation describes a successful answer.
     /// </summary>
-    public bool IsSuccess => RemoteStatus is RemoteStatusCode.Success or RemoteStatusCode.OkWithAlerts &&
+    public bool IsSuccess => RemoteStatus is RemoteStatusCode.Success or RemoteStatusCode.OkWithAlerts or RemoteStatusCode.Accepted &&
                              ResponseStatus == ResponseStatusCode.Succeeded;
 
     /// <summary>
