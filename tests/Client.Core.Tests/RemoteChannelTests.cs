@@ -11,6 +11,7 @@ using ElbeRix.Framework.Util;
 
 namespace Client.Core.Tests;
 
+[Collection(nameof(LocalServer))]
 public sealed class RemoteChannelTests
 {
     private sealed class FixedSession(SessionState state) : ISessionStateReader
