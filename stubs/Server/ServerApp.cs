@@ -7,7 +7,7 @@ namespace Server;
 /// <summary>
 /// Builds the server. Settings (arguments <c>--name value</c> or environment variables): <c>port</c> (default
 /// 5080, on 127.0.0.1) or <c>urls</c>; <c>data</c>, the data folder (default data/ beside the program);
-/// <c>traces</c>, where OTLP trace bodies are kept (default traces/ in the content root).
+/// <c>traces</c>, where OTLP trace bodies are kept (default traces/ beside the program).
 /// </summary>
 public static class ServerApp
 {
@@ -21,7 +21,7 @@ public static class ServerApp
         var app = builder.Build();
 
         var data = ServerData.Load(app.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data"));
-        var traces = app.Configuration["traces"] ?? Path.Combine(app.Environment.ContentRootPath, "traces");
+        var traces = app.Configuration["traces"] ?? Path.Combine(AppContext.BaseDirectory, "traces");
         var tokens = new TokenService();
 
         SignInEndpoints.Map(app, data, tokens);
