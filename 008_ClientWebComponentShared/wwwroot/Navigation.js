@@ -1,0 +1,4 @@
+// WebLinkService: the address the page was opened with.
+export function getUrl() {
+    return window.location.href;
+}
