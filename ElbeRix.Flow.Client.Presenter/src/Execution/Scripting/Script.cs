@@ -27,4 +27,16 @@ public interface IScriptView
 public interface IScriptTypeChecker
 {
     bool IsValid(string script);
+    IEnumerable<ScriptErrorMessage> Check(string source);
+    IEnumerable<ScriptSuggestion> GetHints(string source, int offset);
 }
+
+/// <summary>
+/// A fault the type checker found in a script, from Start for Length characters.
+/// </summary>
+public record ScriptErrorMessage(int Start, int Length, string Message);
+
+/// <summary>
+/// A completion the editor may offer at a place in a script.
+/// </summary>
+public record ScriptSuggestion(string Label, string InsertText);

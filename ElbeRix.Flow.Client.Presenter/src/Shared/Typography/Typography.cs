@@ -1,6 +1,3 @@
-using ElbeRix.Flow.Client.Presenter.Values;
-using ElbeRix.Framework.Util;
-
 namespace ElbeRix.Flow.Client.Presenter.Shared.Typography;
 
 public enum TextAlignment
@@ -13,9 +10,27 @@ public enum TextAlignment
 /// <summary>
 /// A styled stretch of a text: Length characters from Start.
 /// </summary>
-public record StyleSpan(int Start, int Length, bool Bold, bool Italic, IMaybe<ColorCode> Color);
+public record StyleSpan(int Start, int Length, FontStyling FontStyling, FontSizing FontSizing);
+
+[Flags]
+public enum FontStyling
+{
+    None = 0,
+    Bold = 1,
+    Italic = 2,
+    Underline = 4
+}
+
+public enum FontSizing
+{
+    Small,
+    Normal,
+    Heading1,
+    Heading2,
+    Heading3
+}
 
 /// <summary>
 /// A text with its styled stretches and its alignment.
 /// </summary>
-public record StyledText(string Text, IReadOnlyList<StyleSpan> Spans, TextAlignment Alignment);
+public record StyledText(string Text, IReadOnlyList<StyleSpan> StyleSpans, TextAlignment TextAlignment);

@@ -1,0 +1,23 @@
+using Client.Glossary;
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
+
+/// <summary>
+/// Hands work to apps outside the client and takes their answers back.
+/// </summary>
+public interface IExternalHandlingService
+{
+    void DeepLinkResult(bool result, Dictionary<string, string> @params, IMaybe<IUserStepPresenter> presenter);
+    void LaunchExternalApp(Guid controlId, ExecutionId executionId, Func<ExternalClient, string> resolveUri);
+    void SaveJson(string json);
+}
+
+/// <summary>
+/// The kind of client an external app is started from; the app's address depends on it.
+/// </summary>
+public enum ExternalClient
+{
+    Web,
+    Desktop
+}

@@ -1,0 +1,31 @@
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Flow.Client.Presenter.Login.Oidc;
+
+/// <summary>
+/// Where and as whom the client signs in through OpenID Connect.
+/// </summary>
+public record OidcConfiguration(string Authority, string ClientId, string Scope, string RedirectUri);
+
+public record OidcLoginResult(string AccessToken, string RefreshToken);
+
+/// <summary>
+/// Why a sign-in failed; whether the user cancelled it.
+/// </summary>
+public record OidcLoginFailure(string Message, bool IsUserCanceled);
+
+/// <summary>
+/// Runs an OpenID Connect sign-in.
+/// </summary>
+public interface IOidcLoginHandler
+{
+    Task<IEither<OidcLoginResult, OidcLoginFailure>> Authenticate(OidcConfiguration config);
+}
+
+/// <summary>
+/// Signs the user in again when the session has run out.
+/// </summary>
+public interface IReAuthenticator
+{
+    Task<IEither<OidcLoginResult, OidcLoginFailure>> Authenticate(OidcConfiguration config);
+}

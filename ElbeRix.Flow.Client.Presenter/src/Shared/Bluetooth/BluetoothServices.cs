@@ -1,0 +1,10 @@
+namespace ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
+
+public interface IBluetoothPermissionHandler
+{
+    Task<bool> RequestBluetoothPermission();
+}
+
+public interface IBluetoothScanningService;
+
+public interface IBluetoothConnectionService;

@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Shared;
+
+public interface IFileReader
+{
+    Stream ReadFile(string path);
+}
