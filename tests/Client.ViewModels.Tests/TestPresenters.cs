@@ -3,6 +3,11 @@ using ElbeRix.Flow.Client.Presenter.Env;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.CheckBox;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.Inline;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.TextInput;
 using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
@@ -72,4 +77,30 @@ public class UserStepPresenter(Recorder r) : IUserStepPresenter
     public PresenterAction<string> OnScannedValue { get; } = r.Act<string>("OnScannedValue");
     public PresenterAction<IControlPresenter> OnFocusedControl { get; } = r.Act<IControlPresenter>("OnFocusedControl");
     public PresenterAction OnBlurredControl { get; } = r.Act("OnBlurredControl");
+}
+
+public class GridTablePresenter(Recorder r) : IGridTablePresenter
+{
+    public Unenroller Enrol(IGridTableView view) => r.Enrol(view);
+    public PresenterAction OnInitialize { get; } = r.Act("OnInitialize");
+    public PresenterAction OnStarted { get; } = r.Act("OnStarted");
+    public PresenterAction<string> OnChangeFilter { get; } = r.Act<string>("OnChangeFilter");
+    public PresenterAction<int> OnChangeSorting { get; } = r.Act<int>("OnChangeSorting");
+    public PresenterAction<GridRowId> OnSelectRow { get; } = r.Act<GridRowId>("OnSelectRow");
+    public PresenterAction<GridRowId> OnDeselectRow { get; } = r.Act<GridRowId>("OnDeselectRow");
+    public PresenterAction OnSelectAllRows { get; } = r.Act("OnSelectAllRows");
+    public PresenterAction OnDeselectAllRows { get; } = r.Act("OnDeselectAllRows");
+    public PresenterAction OnRefreshRows { get; } = r.Act("OnRefreshRows");
+    public PresenterAction OnDeleteSelectedRows { get; } = r.Act("OnDeleteSelectedRows");
+    public PresenterAction OnAddRow { get; } = r.Act("OnAddRow");
+    public Task<IGridDetailPresenter> CreateDetailPresenter(GridRowId rowId) => throw new NotSupportedException();
+}
+
+public class ListPresenter(Recorder r) : IListSelectionListPresenter
+{
+    public Unenroller Enrol(IListSelectionListView view) => r.Enrol(view);
+    public PresenterAction OnInitialize { get; } = r.Act("OnInitialize");
+    public PresenterAction<int> OnToggleCategory { get; } = r.Act<int>("OnToggleCategory");
+    public PresenterAction<ListSelectionPosition> OnToggleSelected { get; } = r.Act<ListSelectionPosition>("OnToggleSelected");
+    public PresenterAction<string> OnChangeFilter { get; } = r.Act<string>("OnChangeFilter");
 }

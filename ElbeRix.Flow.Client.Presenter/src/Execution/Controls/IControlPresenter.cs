@@ -6,3 +6,17 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls;
 public interface IControlPresenter
 {
 }
+
+/// <summary>
+/// What the controls of this client may do.
+/// </summary>
+[Flags]
+public enum ControlPresenterModes
+{
+    LIVE = 1,
+    PORTAL = 2,
+    INSTALLATION_SELECTION = 4,
+    ERROR_CATCHER = 8,
+    NAV_APP_TITLE_SUPPORT = 16,
+    BLUETOOTH_DEVICE = 32
+}
