@@ -7,12 +7,9 @@ using System.Collections.Concurrent;
 using System.Text.Json;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.Navigations;
-using Syncfusion.Blazor.Internal;
 using Syncfusion.Blazor.SplitButtons;
 using Syncfusion.Blazor.Inputs;
-using Syncfusion.Blazor.Buttons;
 
 namespace Syncfusion.Blazor.ImageEditor
 {

@@ -1,17 +1,14 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.ImageEditor.Internal;
 using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Navigations;
-using Syncfusion.Blazor.Popups;
 using Syncfusion.Blazor.SplitButtons;
 using System;
 using System.Linq;
 using System.Text.Json.Serialization;
 using System.Threading.Tasks;
-using ButtonStyle = Syncfusion.Blazor.ImageEditor.Internal.Style;
 using ChildContent = Microsoft.AspNetCore.Components.RenderFragment;
 namespace Syncfusion.Blazor.ImageEditor
 {
@@ -158,7 +155,7 @@ namespace Syncfusion.Blazor.ImageEditor
         /// </summary>
         /// <param name="clientArgs">Client-side toolbar item click event arguments containing item details, click state, and original event data.</param>
         /// <param name="isQAT">Indicates whether the click event originated from a Quick Access Toolbar (true) or main toolbar (false).</param>
-        private async Task OnToolbarItemClicked(ClientClickEventArgs? clientArgs, bool isQAT)
+        private async Task TriggerToolbarItemClicked(ClientClickEventArgs? clientArgs, bool isQAT)
         {
             // A null payload is rejected before the try block, so it surfaces as
             // ArgumentNullException and is not logged by the handler below.
@@ -289,7 +286,7 @@ namespace Syncfusion.Blazor.ImageEditor
         /// Handles the toolbar updating event from the image editor, constructs toolbar event arguments from the provided toolbar item model, and invokes the registered toolbar updating event callback.
         /// </summary>
         /// <param name="toolbarArgs">The toolbar item model containing the toolbar updating event arguments, including cancellation state and toolbar items.</param>
-        private async Task<ToolbarEventArgs?> OnToolbarUpdating(ToolbarUpdatingEventArgs? toolbarArgs)
+        private async Task<ToolbarEventArgs?> TriggerToolbarUpdating(ToolbarUpdatingEventArgs? toolbarArgs)
         {
             // A null payload throws here before any callback is invoked.
             ArgumentNullException.ThrowIfNull(toolbarArgs, nameof(toolbarArgs));

@@ -3,14 +3,10 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using Syncfusion.Blazor.Buttons;
 using Syncfusion.Blazor.Core;
 using Syncfusion.Blazor.ImageEditor.Internal;
 using Syncfusion.Blazor.Inputs;
-using Syncfusion.Blazor.Inputs.Internal;
 using Syncfusion.Blazor.Navigations;
-using Syncfusion.Blazor.Navigations.Internal;
-using Syncfusion.Blazor.Popups;
 
 namespace Syncfusion.Blazor.ImageEditor
 {

@@ -1,5 +1,6 @@
 #nullable disable
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
@@ -7,8 +8,6 @@ using Syncfusion.Blazor.Inputs;
 using Syncfusion.Blazor.Navigations;
 using System.ComponentModel;
 using Syncfusion.Blazor.SplitButtons;
-using Syncfusion.Blazor.Buttons;
-using Syncfusion.Blazor.Popups;
 using Microsoft.AspNetCore.Components.Rendering;
 using System.Text.Json;
 
@@ -251,6 +250,17 @@ namespace Syncfusion.Blazor.ImageEditor
         /// Gets or sets the name of the ImageEditor toolbar item.
         /// </summary>
         public string Name { get; set; }
+
+        /// <summary>
+        /// Gets or sets the toolbar item's name as the script side knows it, its icons and its sub-items.
+        /// </summary>
+        public string ItemName { get; set; }
+        public string BackIcon { get; set; }
+        public string DeleteButtonClass { get; set; }
+        public bool Separator { get; set; }
+        public bool SplitButton { get; set; }
+        public Internal.ColorPickerArgs ColorPickerSettings { get; set; }
+        public List<ImageEditorToolbarItemModel> Types { get; set; }
     }
 
     /// <summary>

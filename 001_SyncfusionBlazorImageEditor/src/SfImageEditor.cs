@@ -11,8 +11,6 @@ using Syncfusion.Blazor.Navigations;
 using System.Globalization;
 using Syncfusion.Blazor.SplitButtons;
 using System.ComponentModel;
-using Syncfusion.Blazor.Popups;
-using Syncfusion.Blazor.Buttons;
 namespace Syncfusion.Blazor.ImageEditor
 {
     /// <summary>
@@ -463,7 +461,7 @@ namespace Syncfusion.Blazor.ImageEditor
                             if (args!.ClientArgs!.Content[kvp.Key]! != null)
                             {
                                 var itemArgs = new List<CrossPlatformLibrary.MenuItemModel>() { };
-                                var menu = (List<ImageEditorToolbarItemModel>)(args!.ClientArgs!.Content[kvp.Key]!)!;
+                                var menu = (List<ImageEditorToolbarItemModel>)(args!.ClientArgs!.Content[kvp.Key]!);
                                 for (var i = 0; i < menu.Count; i++)
                                 {
                                     var itemModel = new CrossPlatformLibrary.MenuItemModel();
@@ -521,7 +519,7 @@ namespace Syncfusion.Blazor.ImageEditor
                             if (kvp.Key == "items")
                             {
                                 var itemArgs = new List<CrossPlatformLibrary.MenuItemModel>() { };
-                                var menu = (List<ImageEditorToolbarItemModel>)(args!.ClientArgs!.Content[kvp.Key]!)!;
+                                var menu = (List<ImageEditorToolbarItemModel>)(args!.ClientArgs!.Content[kvp.Key]!);
                                 for (var i = 0; i < menu.Count; i++)
                                 {
                                     var itemModel = new CrossPlatformLibrary.MenuItemModel();

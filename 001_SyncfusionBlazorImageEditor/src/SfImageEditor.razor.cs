@@ -10,7 +10,6 @@ namespace Syncfusion.Blazor.ImageEditor
     using Syncfusion.Blazor;
     using Syncfusion.Blazor.ImageEditor.Internal;
     using Syncfusion.Blazor.Inputs;
-    using Syncfusion.Blazor.Popups;
     using Syncfusion.Blazor.SplitButtons;
     using System.Globalization;
 

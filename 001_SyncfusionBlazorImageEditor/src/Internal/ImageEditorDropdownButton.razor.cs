@@ -7,6 +7,7 @@ using Syncfusion.Blazor.Navigations;
 using Syncfusion.Blazor.SplitButtons;
 using Syncfusion.Blazor.Inputs;
 using System.ComponentModel;
+using System.Threading.Tasks;
 
 namespace Syncfusion.Blazor.ImageEditor.Internal
 {
@@ -20,6 +21,11 @@ namespace Syncfusion.Blazor.ImageEditor.Internal
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
         internal SfDropDownButton CustomDropdownButton;
+
+        /// <summary>
+        /// The id of the colour palette while its popup is open; null while it is closed.
+        /// </summary>
+        internal string CurrentOpenedPalette;
 
         /// <summary>
         /// Gets or sets the id of the dropdown button.
@@ -153,6 +159,25 @@ namespace Syncfusion.Blazor.ImageEditor.Internal
         [EditorBrowsable(EditorBrowsableState.Never)]
         public ColorPickerMode ColorPickerMode { get; set; } = ColorPickerMode.Palette;
 
+        private async Task PaletteOpened(OpenCloseMenuEventArgs args)
+        {
+            CurrentOpenedPalette = ID;
+            await ColorPickerOpenEvent.InvokeAsync(args);
+        }
+
+        // A picked colour closes the palette (its handler toggles the button).
+        private async Task PaletteValueChanged(ColorPickerEventArgs args)
+        {
+            CurrentOpenedPalette = null;
+            await ValueChangeEvent.InvokeAsync(args);
+        }
+
+        private async Task PaletteClosed(BeforeOpenCloseEventArgs args)
+        {
+            CurrentOpenedPalette = null;
+            await OnColorPickerClose.InvokeAsync(args);
+        }
+
         /// <summary>
         /// Renders the dropdown button with either a color picker popup or a list of items.
         /// </summary>
@@ -177,7 +202,7 @@ namespace Syncfusion.Blazor.ImageEditor.Internal
                     eventsBuilder.OpenComponent<DropDownButtonEvents>(6);
                     // The popup-open event for this mode is ColorPickerOpenEvent, not
                     // DropdownButtonOpenEvent.
-                    eventsBuilder.AddComponentParameter(7, "Opened", EventCallback.Factory.Create<OpenCloseMenuEventArgs>(this, ColorPickerOpenEvent));
+                    eventsBuilder.AddComponentParameter(7, "Opened", EventCallback.Factory.Create<OpenCloseMenuEventArgs>(this, PaletteOpened));
                     eventsBuilder.CloseComponent();
                 }));
                 builder.AddAttribute(8, "PopupContent", (RenderFragment)(popupBuilder =>
@@ -193,9 +218,9 @@ namespace Syncfusion.Blazor.ImageEditor.Internal
                     // CustomColors is passed to the picker as its PresetColors parameter.
                     popupBuilder.AddComponentParameter(15, "PresetColors", CustomColors);
                     popupBuilder.AddComponentParameter(16, "Value", Value);
-                    popupBuilder.AddComponentParameter(17, "ValueChange", EventCallback.Factory.Create<ColorPickerEventArgs>(this, ValueChangeEvent));
+                    popupBuilder.AddComponentParameter(17, "ValueChange", EventCallback.Factory.Create<ColorPickerEventArgs>(this, PaletteValueChanged));
                     popupBuilder.AddComponentParameter(18, "OnModeSwitch", EventCallback.Factory.Create<ModeSwitchEventArgs>(this, OnModeSwitch));
-                    popupBuilder.AddComponentParameter(19, "OnClose", EventCallback.Factory.Create<BeforeOpenCloseEventArgs>(this, OnColorPickerClose));
+                    popupBuilder.AddComponentParameter(19, "OnClose", EventCallback.Factory.Create<BeforeOpenCloseEventArgs>(this, PaletteClosed));
                     popupBuilder.CloseComponent();
                 }));
                 // The captured reference gives other code access to the button instance, for

@@ -26,6 +26,7 @@ public class ItemModel
     public ItemType Type { get; set; }
     public bool Visible { get; set; } = true;
     public string? Width { get; set; }
+    public string? ShowTextOn { get; set; }
 }
 
 public class ClickEventArgs

@@ -22,7 +22,8 @@
         view.addEventListener('pointermove', e => pointerMove(state, e));
         view.addEventListener('pointerup', () => pointerUp(state));
         view.addEventListener('pointerleave', () => pointerUp(state));
-        new ResizeObserver(() => render(state)).observe(host);
+        state.observer = new ResizeObserver(() => render(state));
+        state.observer.observe(host);
         editors[id] = state;
         return state;
     }
@@ -253,9 +254,10 @@
                 c.drawImage(source, 0, 0);
             });
         },
+        // The factor is a step: a positive one zooms in, a negative one out.
         zoom(id, zoomFactor) {
             const state = editor(id);
-            state.zoom = Math.max(0.1, zoomFactor);
+            state.zoom = Math.max(0.1, state.zoom + zoomFactor);
             render(state);
         },
         select(id, type, isStart, x, y, width, height) {
@@ -340,7 +342,11 @@
         destroy(id) {
             const state = editors[id];
             if (!state) return;
+            state.observer.disconnect();
             state.view.remove();
+        },
+        // Forgets the editor once the component is gone.
+        disposeInstance(id) {
             delete editors[id];
         }
     };
