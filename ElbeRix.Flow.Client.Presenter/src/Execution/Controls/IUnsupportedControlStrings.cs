@@ -4,4 +4,5 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls;
 
 public interface IUnsupportedControlStrings : IStrings
 {
+    string UnsupportedControl { get; }
 }

@@ -5,8 +5,8 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 public interface IGridStrings : IStrings
 {
     string AddText { get; }
+    string Cancel { get; }
+    string CreateText { get; }
     string DeleteRow { get; }
     string Search { get; }
-    string Select { get; }
-    string SelectOrEmpty { get; }
 }
