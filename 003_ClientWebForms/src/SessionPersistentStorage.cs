@@ -12,7 +12,7 @@ namespace Client.Web.Forms;
 /// Keeps the session state as JSON in a single encrypted entry. Every failure is logged and
 /// swallowed, never thrown.
 /// </summary>
-public class SessionPersistentStorage : IPersistentSessionStorage,
+public class SessionPersistentStorage : ISessionStateStorage,
     IPersistentSessionStateReader,
     IPersistentSessionStateWriter
 {

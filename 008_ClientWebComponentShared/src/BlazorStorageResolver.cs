@@ -8,6 +8,6 @@ namespace Client.Web.Component.Shared;
 /// <summary>
 /// Adds nothing to the base record; the three stores pass straight through to StorageResolver.
 /// </summary>
-public record BlazorStorageResolver(IPersistentStorage RootPersistentStorage, IPersistentSessionStorage PersistentSessionStorage, ISettingsStore SettingsStore) : StorageResolver(RootPersistentStorage, PersistentSessionStorage, SettingsStore)
+public record BlazorStorageResolver(IPersistentStorage RootPersistentStorage, ISessionStateStorage PersistentSessionStorage, ISettingsStore SettingsStore) : StorageResolver(RootPersistentStorage, PersistentSessionStorage, SettingsStore)
 {
 }

@@ -96,7 +96,6 @@ using ElbeRix.Flow.Client.Presenter.Shared.Network;
 using ElbeRix.Flow.Client.Presenter.Shared.ProcessStatus;
 using ElbeRix.Flow.Client.Presenter.Shared.SoundService;
 using ElbeRix.Flow.Client.Presenter.Shared.Sweetalert;
-using ElbeRix.Flow.Client.Presenter.Shared.Theme;
 using ElbeRix.Flow.Client.Presenter.Shared.Timer;
 using ElbeRix.Flow.Client.Presenter.Shared.Timer.Countdown;
 using ElbeRix.Flow.Client.Presenter.Shared.Timer.Stopwatch;
@@ -481,7 +480,7 @@ public interface IInjectorResolver
 /// Groups the three stores a composition needs. The session storage may be null when no one is
 /// signed in, and the startup code checks for that.
 /// </summary>
-public record StorageResolver(IPersistentStorage RootPersistentStorage, IPersistentSessionStorage PersistentSessionStorage, ISettingsStore SettingsStore);
+public record StorageResolver(IPersistentStorage RootPersistentStorage, ISessionStateStorage PersistentSessionStorage, ISettingsStore SettingsStore);
 
 
 /// <summary>
@@ -502,7 +501,7 @@ public class DefaultInteractiveAuthenticationContainerFactory
 /// <summary>
 /// The session storage may be null. The root storage is opened from the path on every Create call.
 /// </summary>
-public class PersistentStorageFactory(string path, IPersistentSessionStorage? sessionStorage, ISettingsStore settingsStore)
+public class PersistentStorageFactory(string path, ISessionStateStorage? sessionStorage, ISettingsStore settingsStore)
     : IStorageFactory<StorageResolver>
 {
     /// <summary>

@@ -16,3 +16,8 @@ public interface IAnnotationView
     void UpdateProcess(bool busy);
     void Close();
 }
+
+/// <summary>
+/// Hears when an annotation is done.
+/// </summary>
+public interface IAnnotationCompleteListener;

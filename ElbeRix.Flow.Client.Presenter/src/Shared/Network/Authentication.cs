@@ -9,3 +9,8 @@ public interface IAuthenticationInvoker;
 /// Takes the identity provider's answer when the sign-in page calls the client back.
 /// </summary>
 public interface IAuthenticationCallbackHandler;
+
+/// <summary>
+/// Opens the browser in which the user signs in.
+/// </summary>
+public interface IAuthBrowserOpener;

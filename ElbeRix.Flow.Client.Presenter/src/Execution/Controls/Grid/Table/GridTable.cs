@@ -35,3 +35,8 @@ public interface IGridTableView
     void ValueChanged();
     void UpdateSelectedness(GridRowId rowId);
 }
+
+/// <summary>
+/// What the presenter of a grid's table tells about it.
+/// </summary>
+public interface IGridTableQuerist;

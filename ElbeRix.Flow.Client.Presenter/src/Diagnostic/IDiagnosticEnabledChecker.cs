@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Diagnostic;
+
+/// <summary>
+/// Whether diagnostic runs are allowed.
+/// </summary>
+public interface IDiagnosticEnabledChecker;

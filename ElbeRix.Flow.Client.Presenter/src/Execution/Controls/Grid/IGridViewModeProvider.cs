@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+
+/// <summary>
+/// Which way grids are shown.
+/// </summary>
+public interface IGridViewModeProvider;

@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution.Controls;
+
+/// <summary>
+/// Makes the presenter of each control of a step.
+/// </summary>
+public interface IControlPresenterFactory;

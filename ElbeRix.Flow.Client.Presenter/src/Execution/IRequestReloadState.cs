@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Execution;
+
+/// <summary>
+/// Whether a reload of the running step was asked for.
+/// </summary>
+public interface IRequestReloadState;

@@ -1,0 +1,6 @@
+namespace ElbeRix.Flow.Client.Presenter.Shared.Network;
+
+/// <summary>
+/// Whether the device is online.
+/// </summary>
+public interface IOnlineStatusProvider;
