@@ -7,6 +7,14 @@ namespace Client.Web.Component.Shared.Misc;
 
 public class KeyEventService
 {
+    /// <summary>
+    /// Listener weights: a dialog listens above the page beneath it (pages connect with 1).
+    /// </summary>
+    public enum Priority
+    {
+        Dialog = 2
+    }
+
     private readonly IJSRuntime _js;
 
     private IMaybe<IJSObjectReference> _module = Actually.No<IJSObjectReference>();
@@ -39,11 +47,11 @@ public class KeyEventService
     }
 
     /// <summary>
-    /// Higher index keys get key events first; the returned id is needed to disconnect.
+    /// Higher weights get key events first; the returned id is needed to disconnect.
     /// </summary>
-    public Guid Connect(IKeyListener listener, int indexKey = 0)
+    public Guid Connect(IKeyListener listener, int weight = 0)
     {
-        var connection = new Connection(listener, indexKey);
+        var connection = new Connection(listener, weight);
         var connectionId = Guid.NewGuid();
         
         _connections.TryAdd(connectionId, connection);

@@ -169,7 +169,7 @@ public partial class SignatureDialog : ComponentBase, IAsyncDisposable, IKeyList
 
             // Escape handling starts only after the first render; DisposeAsync disconnects only if
             // this ran.
-            _connectionId = KeyEventService.Connect(this, KeyEvents.KeyDown);
+            _connectionId = KeyEventService.Connect(this, KeyCodes.KeyDown);
         }
     }
 

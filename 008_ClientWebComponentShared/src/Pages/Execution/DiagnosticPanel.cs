@@ -11,6 +11,7 @@ using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 using ElbeRix.Framework.Util;
+using SortDirection = Client.Web.Component.Shared.Pages.Execution.Diagnostics.SortDirection;
 
 namespace Client.Web.Component.Shared.Pages.Execution;
 

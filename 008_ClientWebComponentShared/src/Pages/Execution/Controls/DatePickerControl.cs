@@ -78,7 +78,7 @@ public class DatePickerControl : BaseControl<DatePickerViewModel>
             __builder.AddComponentParameter(28, "PickerOpened", EventCallback.Factory.Create(this, () => ChangeAdornmentIcon(true)));
             __builder.AddComponentParameter(29, "PickerClosed", EventCallback.Factory.Create(this, () => ChangeAdornmentIcon(false)));
             __builder.AddComponentParameter(30, "onfocus", EventCallback.Factory.Create<FocusEventArgs>(this, ControlFocused));
-            __builder.AddAttribute(31, "PickerActions", (RenderFragment<Components.CustomDatePicker.MudPicker<DateTime?>>) (context =>
+            __builder.AddAttribute(31, "PickerActions", (RenderFragment<MudPicker<DateTime?>>) (context =>
             {
                 return __builder2 =>
                 {
@@ -176,7 +176,7 @@ public class DatePickerControl : BaseControl<DatePickerViewModel>
                 _picker.Open();
                 break;
             case "Escape":
-                _picker.Close(true);
+                _ = _picker.CloseAsync(true);
                 break;
         }
     }
@@ -210,7 +210,7 @@ public class DatePickerControl : BaseControl<DatePickerViewModel>
     {
         // The picker's own text is cleared along with the view model value so both stay
         // consistent.
-        _picker.Clear(true);
+        _ = _picker.ClearAsync(true);
         TryGetViewModel().IfSome(model => model.Clear());
     }
 

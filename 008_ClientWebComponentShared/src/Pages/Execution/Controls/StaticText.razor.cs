@@ -5,7 +5,6 @@ using Client.Web.Component.Shared.Utils;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Impl;
 using Microsoft.AspNetCore.Components;
-using Client.Web.Component.Shared.Theme;
 using Client.Web.Component.Shared.Text;
 
 namespace Client.Web.Component.Shared.Pages.Execution.Controls;

@@ -1,4 +1,3 @@
-using Client.Web.Component.Shared.Utilities;
 using Microsoft.AspNetCore.Components;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using Client.ViewModels.Controls.Grid;
