@@ -76,9 +76,10 @@ public class PrepareService : IPrepareService
         // false, so a later call repeats the whole setup.
         if (Started) return;
 
-        var installation = Installation.Desktop;
+        var installation = Installation.Live;
 
-        // Builds the composition for the desktop installation with the web client type.
+        // Builds the composition for the live installation, the one the desktop client runs against unless
+        // the login's hidden selector picks another, with the web client type.
         var compositionService = await CompositionServiceFactory.Create(
             _storageFactory,
             _injectorResolver,

@@ -46,6 +46,38 @@ public class DiagnosticConnectionHandler : IDiagnosticClientCallback, IDiagnosti
     private bool _hasBeenStarted;
     private bool _sessionHasBeenStarted;
 
+    /// <summary>
+    /// Opens the duplex session to the designer at the given address, with this handler taking the
+    /// designer's callbacks. The same address with a live proxy keeps the open session; another
+    /// address replaces it. A failed open leaves no proxy, so later sends are skipped.
+    /// </summary>
+    public void Connect(string? address)
+    {
+        if (string.IsNullOrEmpty(address)) return;
+        if (_pipeProxy != null && _pipeAddress.TryGetValue(out var current) && current == address) return;
+
+        (_pipeProxy as ICommunicationObject)?.Abort();
+        _pipeProxy = null;
+        _pipeAddress = address.ToSome();
+        try
+        {
+            // The served WCF client packages have no named-pipe binding; the duplex session runs
+            // over their TCP binding.
+            var proxy = new DuplexChannelFactory<IDiagnosticServer>(new InstanceContext(this), new NetTcpBinding(),
+                new EndpointAddress(address)).CreateChannel();
+            var channel = (ICommunicationObject) proxy;
+            channel.Faulted += PipeProxyFaulted;
+            channel.Open();
+            _pipeProxy = proxy;
+            // A new designer session asks for its starting parameters again.
+            _hasBeenStarted = false;
+        }
+        catch (Exception)
+        {
+            _pipeProxy = null;
+        }
+    }
+
     public void RequestStartingParameters()
     {
         // Sends at most once; a failed send clears the proxy, so later calls become no-ops instead
