@@ -4,4 +4,6 @@ namespace ElbeRix.Flow.Client.Presenter.Login;
 
 public interface ILoginStrings : IStrings
 {
+    string NoEnvironments { get; }
+    string SignInFailed { get; }
 }

@@ -8,4 +8,7 @@ public interface ILogOutInvoker
     IStartableCommand OnLogOut { get; }
 }
 
-public interface IAppSource;
+public interface IAppSource
+{
+    Task Logout();
+}

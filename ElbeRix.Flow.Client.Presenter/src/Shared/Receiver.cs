@@ -61,3 +61,37 @@ public class WeakReceiver : ISubscriber
         foreach (var listener in alive) listener();
     }
 }
+
+/// <summary>
+/// Passes each published value on to everyone subscribed at the time.
+/// </summary>
+public class Receiver<T>
+{
+    private readonly List<Action<T>> _listeners = [];
+
+    public void Subscribe(Action<T> listener)
+    {
+        lock (_listeners) _listeners.Add(listener);
+    }
+
+    public void Unsubscribe(Action<T> listener)
+    {
+        lock (_listeners) _listeners.Remove(listener);
+    }
+
+    public void Publish(T value)
+    {
+        Action<T>[] listeners;
+        lock (_listeners) listeners = [.. _listeners];
+        foreach (var listener in listeners) listener(value);
+    }
+}
+
+public class Receiver<T1, T2>
+{
+    private readonly Receiver<(T1, T2)> _pairs = new();
+
+    public void Subscribe(Action<T1, T2> listener) => _pairs.Subscribe(pair => listener(pair.Item1, pair.Item2));
+
+    public void Publish(T1 first, T2 second) => _pairs.Publish((first, second));
+}

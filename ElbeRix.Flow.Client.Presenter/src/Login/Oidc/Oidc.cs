@@ -7,7 +7,7 @@ namespace ElbeRix.Flow.Client.Presenter.Login.Oidc;
 /// </summary>
 public record OidcConfiguration(string Authority, string ClientId, string Scope, string RedirectUri);
 
-public record OidcLoginResult(string AccessToken, string RefreshToken);
+public record OidcLoginResult(string AccessToken, string RefreshToken, string IdentityToken, DateTimeOffset AccessTokenExpiration);
 
 /// <summary>
 /// Why a sign-in failed; whether the user cancelled it.

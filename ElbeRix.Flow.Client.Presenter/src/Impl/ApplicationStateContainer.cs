@@ -1,0 +1,103 @@
+using Client.Core;
+using Client.Core.Authentication;
+using Client.Core.Execution;
+using Client.Core.Login;
+using Client.Core.Session;
+using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Services;
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Flow.Client.Presenter.Impl;
+
+/// <summary>
+/// The state of the signed-in user. The session (tokens and environment) is written through the
+/// session storage the container is made with, so a restart finds it again; the client state (apps,
+/// variables) and the jobs of the chosen environment are held in memory while the session lasts and
+/// exist only once an environment is chosen.
+/// </summary>
+public sealed class ApplicationStateContainer : IApplicationStateReader
+{
+    private readonly ISessionStateStorage _sessionStateStorage;
+    private IMaybe<SessionAccess> _session = Actually.No<SessionAccess>();
+    private IMaybe<(IClientStateContainer Client, IJobStateContainer Jobs)> _environment =
+        Actually.No<(IClientStateContainer, IJobStateContainer)>();
+
+    private ApplicationStateContainer(ISessionStateStorage sessionStateStorage) => _sessionStateStorage = sessionStateStorage;
+
+    /// <summary>
+    /// A session found in the storage is resumed in its environment.
+    /// </summary>
+    public static async Task<ApplicationStateContainer> Create(ISessionStateStorage sessionStateStorage)
+    {
+        var container = new ApplicationStateContainer(sessionStateStorage);
+        (await SessionStateContainer.FromStorage(sessionStateStorage)).IfSome(session => container.Open(session, true));
+        return container;
+    }
+
+    public IMaybe<ISessionStateReader> GetSessionStateReader() => _session;
+
+    public IMaybe<ISessionStateWriter> GetSessionStateWriter() => _session;
+
+    public IMaybe<IClientStateContainer> GetClientContainer() => _environment.Select(environment => environment.Client);
+
+    public IMaybe<IJobStateContainer> GetJobContainer() => _environment.Select(environment => environment.Jobs);
+
+    public T MatchClientState<T>(Func<T> none, Func<IClientStateContainer, T> some) => GetClientContainer().Match(some, none);
+
+    /// <summary>
+    /// Stores the session and opens it; the client state and jobs come only with an environment
+    /// that the user chose.
+    /// </summary>
+    internal async Task Begin(SessionState sessionState, bool environmentChosen) =>
+        Open(await SessionStateContainer.CreateNew(_sessionStateStorage, sessionState), environmentChosen);
+
+    /// <summary>
+    /// Drops the state and clears the session storage.
+    /// </summary>
+    internal async Task End()
+    {
+        var session = _session;
+        _environment = Actually.No<(IClientStateContainer, IJobStateContainer)>();
+        _session = Actually.No<SessionAccess>();
+        if (session.TryGetValue(out var access))
+            await access.Clear();
+        else
+            await _sessionStateStorage.Clear();
+    }
+
+    private void Open(ISessionStateContainer session, bool environmentChosen)
+    {
+        _session = new SessionAccess(session).ToSome();
+        _environment = environmentChosen
+            ? (ClientStateContainer.CreateNew(UnsavedState.Instance, session), (IJobStateContainer)JobStateContainer.CreateNew(UnsavedState.Instance)).ToSome()
+            : Actually.No<(IClientStateContainer, IJobStateContainer)>();
+    }
+
+    /// <summary>
+    /// The session container seen as Client.Core's reader and writer of the session.
+    /// </summary>
+    private sealed class SessionAccess(ISessionStateContainer session) : ISessionStateReader, ISessionStateWriter
+    {
+        public IMaybe<SessionState> GetState() => session.GetState();
+        public Task PutTokenState(TokenState tokenState) => session.PutTokenState(tokenState);
+        public Task PutAuthenticationTokenState(AuthenticationConfigurationId configurationId, AuthenticationTokenState state) =>
+            session.PutAuthenticationTokenState(configurationId, state);
+        public Task RemoveAuthenticationTokenState(AuthenticationConfigurationId configurationId) =>
+            session.RemoveAuthenticationTokenState(configurationId);
+        public Task PutEdgeUrl(EdgeUrl? edgeUrl) => session.PutEdgeUrl(edgeUrl);
+        public Task Clear() => session.Clear();
+    }
+
+    /// <summary>
+    /// Storage of the client state and jobs that keeps nothing: the containers hold them in memory.
+    /// </summary>
+    private sealed class UnsavedState : IClientStateStorage, IJobStateStorage
+    {
+        public static readonly UnsavedState Instance = new();
+        Task<IMaybe<ClientState>> IClientStateStorage.Read() => Task.FromResult(Actually.No<ClientState>());
+        public Task Write(ClientState state) => Task.CompletedTask;
+        Task<IMaybe<JobStates>> IJobStateStorage.Read() => Task.FromResult(Actually.No<JobStates>());
+        public Task Write(JobStates state) => Task.CompletedTask;
+        public Task Clear() => Task.CompletedTask;
+    }
+}
