@@ -1,3 +1,4 @@
+using ElbeRix.Framework.Util;
 using ElbeRix.Flow.Client.Presenter.Execution;
 
 namespace ElbeRix.Flow.Client.Presenter.Link;
@@ -13,7 +14,13 @@ public interface ILinkWriter
 /// <summary>
 /// Gives the link the client was opened with.
 /// </summary>
-public interface ILinkProvider;
+public interface ILinkProvider
+{
+    /// <summary>
+    /// The link, once: a link opens the client's start once.
+    /// </summary>
+    IMaybe<ILink> TakeLink();
+}
 
 /// <summary>
 /// Opens the links to apps.
