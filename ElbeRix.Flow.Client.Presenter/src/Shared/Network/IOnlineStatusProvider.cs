@@ -1,6 +1,10 @@
 namespace ElbeRix.Flow.Client.Presenter.Shared.Network;
 
 /// <summary>
-/// Whether the device is online.
+/// Whether the device is online, and each change of it.
 /// </summary>
-public interface IOnlineStatusProvider;
+public interface IOnlineStatusProvider
+{
+    bool IsOnline();
+    event EventHandler<bool>? OnlineChanged;
+}
