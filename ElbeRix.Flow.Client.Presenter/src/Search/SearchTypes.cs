@@ -1,3 +1,4 @@
+using System.Diagnostics.CodeAnalysis;
 using ElbeRix.Framework.Util;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Home;
@@ -10,11 +11,30 @@ namespace ElbeRix.Flow.Client.Presenter.Search;
 public record SearchResultApp(ApplicationPackageId ApplicationPackageId, AppId AppId);
 
 /// <summary>
-/// One hit of a search: an app.
+/// One hit of a search: an app, an inbox or an application package.
 /// </summary>
-public record SearchResult(SearchResultApp App, string Title, AppArchitectureType ArchitectureType);
+public abstract record SearchResult
+{
+    public bool TryGetAppSearchResult([NotNullWhen(true)] out AppSearchResult? app) => (app = this as AppSearchResult) != null;
+
+    public bool TryGetInboxSearchResult([NotNullWhen(true)] out InboxSearchResult? inbox) => (inbox = this as InboxSearchResult) != null;
+
+    public bool TryGetAppPackageSearchResult([NotNullWhen(true)] out AppPackageSearchResult? appPackage) =>
+        (appPackage = this as AppPackageSearchResult) != null;
+}
+
+/// <summary>
+/// An app found by a search, with its package, its architecture where known and its colour where it has one.
+/// </summary>
+public record AppSearchResult(AppId ApplicationId, ApplicationPackageId ApplicationPackageId,
+    IMaybe<AppArchitectureType> AppArchitectureType, IMaybe<string> Color) : SearchResult;
+
+/// <summary>
+/// An app's inbox found by a search, with its package and its colour where it has one.
+/// </summary>
+public record InboxSearchResult(AppId AppId, ApplicationPackageId AppPackageId, IMaybe<string> Color) : SearchResult;
 
 /// <summary>
 /// An application package found by a search, with its title, icon and colour where it has them.
 /// </summary>
-public record AppPackageSearchResult(ApplicationPackageId Id, IMaybe<string> Title, IMaybe<string> Icon, IMaybe<string> Color);
+public record AppPackageSearchResult(ApplicationPackageId Id, IMaybe<string> Title, IMaybe<string> Icon, IMaybe<string> Color) : SearchResult;

@@ -804,7 +804,7 @@ public class DiagnosticVariableSection : ComponentBase
         // reference is captured, or when nothing is sorted, it defaults to ascending.
         bool isSortingDescending = _dataGrid?.SortDefinitions.Values.FirstOrDefault()?.Descending ?? false;
 
-        var comparer = columnType switch 
+        DiagnosticVariableComparer? comparer = columnType switch 
         {
             ColumnType.Name => _nameComparer,
             ColumnType.Value => _valueComparer,
