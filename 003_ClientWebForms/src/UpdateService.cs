@@ -28,7 +28,7 @@ public class UpdateService
         
     public async Task CheckForNewVersion(LoginInstallation installation)
     {
-        _isDev = installation != LoginInstallation.Prod;
+        _isDev = installation != LoginInstallation.Live;
         try
         {
             var packageSource = new PackageSource(_isDev ? DevNugetFeed : ProdNugetFeed);

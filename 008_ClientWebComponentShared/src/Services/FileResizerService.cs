@@ -27,8 +27,8 @@ internal class FileResizerService : IFileResizer
 
     public async Task<FileInputData> ResizeFile(FileInputData file, FileSizeMode sizeMode)
     {
-        // Default size, a non-image file or a missing stream factory returns the input unchanged.
-        if (sizeMode == FileSizeMode.Default || !IsResizable(file))
+        // Actual size, a non-image file or a missing stream factory returns the input unchanged.
+        if (sizeMode == FileSizeMode.ActualSize || !IsResizable(file))
         {
             return file;
         }
@@ -75,12 +75,12 @@ internal class FileResizerService : IFileResizer
     {
         var factor = sizeMode switch
         {
-            FileSizeMode.Half => 0.5,
-            FileSizeMode.Quarter => 0.25,
-            FileSizeMode.ThreeQuarters => 0.75,
+            FileSizeMode.Medium => 0.5,
+            FileSizeMode.Small => 0.25,
+            FileSizeMode.Large => 0.75,
             _ => throw new ArgumentException("Invalid size mode")
         };
-        // Example: 1000x750 at Quarter gives 250x187.5, truncated to 250x187.
+        // Example: 1000x750 at Small gives 250x187.5, truncated to 250x187.
         var newWidth = width * factor;
         var newHeight = height * factor;
         return (((int)newWidth, (int)newHeight));

@@ -9,14 +9,17 @@ public enum InitializationMode
 }
 
 /// <summary>
-/// What the user's local data and sync work need: nothing, a download, or attention to errors.
+/// The state of the user's local data and sync work that the home bar's badge shows: whether my data is
+/// on, and whether something is pending, needs attention or failed.
 /// </summary>
 [Flags]
 public enum MyDataStatus
 {
     None = 0,
-    DownloadRequired = 1,
-    UnresolvedErrors = 2
+    Enabled = 1,
+    Pending = 2,
+    Warning = 4,
+    Error = 8
 }
 
 /// <summary>

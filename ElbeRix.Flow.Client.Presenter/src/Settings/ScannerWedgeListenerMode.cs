@@ -1,12 +1,10 @@
 namespace ElbeRix.Flow.Client.Presenter.Settings;
 
 /// <summary>
-/// How keyboard-wedge scanner input is told apart from typing: not at all, ended by Enter, or
-/// framed by a prefix and suffix.
+/// Whether keyboard-wedge scanner input is captured only as set, or unconditionally.
 /// </summary>
 public enum ScannerWedgeListenerMode
 {
     None,
-    Enter,
-    PreSuffix
+    ForceOn
 }

@@ -2,6 +2,6 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery;
 
 public enum FileGalleryFileType
 {
-    Picture,
-    Document
+    Image,
+    File
 }

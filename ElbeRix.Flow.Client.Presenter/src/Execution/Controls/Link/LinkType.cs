@@ -2,7 +2,9 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Link;
 
 public enum LinkType
 {
-    Web,
-    Email,
-    Phone
+    Address,
+    Phone,
+    Mail,
+    Http,
+    Https
 }

@@ -6,5 +6,5 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 public enum FileExtensionType
 {
     Image,
-    Pdf
+    Jpg
 }
