@@ -7,9 +7,10 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using ElbeRix.Client.Shared.Classes;
 using ElbeRix.Client.Shared.Utils;
-using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Components;
+
+using ElbeRix.Framework.Util;
 
 /// <summary>
 /// Renders nothing; it only plays the toast and error sounds that the sound service raises.

@@ -9,10 +9,11 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using MudBlazor.Services;
 using MudBlazor.Utilities;
-using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Components.CustomDataGrid
 {
+    using ElbeRix.Framework.Util;
+
     public class MudDataGrid<T> : CustomMudComponentBase, IDisposable
     {
         /// <summary>
@@ -424,12 +425,7 @@ namespace Client.Web.Component.Shared.Components.CustomDataGrid
 
         internal async Task OnRowClickedAsync(MouseEventArgs args, T item, int rowIndex)
         {
-            await RowClick.InvokeAsync(new DataGridRowClickEventArgs<T>
-            {
-                MouseEventArgs = args,
-                Item = item,
-                RowIndex = rowIndex
-            });
+            await RowClick.InvokeAsync(new DataGridRowClickEventArgs<T>(args, item, rowIndex));
         }
 
         /// <summary>

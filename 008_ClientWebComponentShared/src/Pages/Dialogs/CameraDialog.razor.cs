@@ -7,11 +7,12 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
-using ElbeRix.Framework.Util;
 using SkiaSharp;
 using SkiaSharp.Views.Blazor;
 
 namespace Client.Web.Component.Shared.Pages.Dialogs;
+
+using ElbeRix.Framework.Util;
 public partial class CameraDialog : IAsyncDisposable, IKeyListener
 {
     private static int ReturnWidth() => 320;

@@ -11,10 +11,11 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using MudBlazor.Interfaces;
 using ElbeRix.Flow.Client.Presenter.Home.Inboxes;
-using ElbeRix.Framework.Util;
 
 
 namespace Client.Web.Component.Shared.Pages.Dialogs;
+
+using ElbeRix.Framework.Util;
 
 /// <summary>
 /// Inbox pop-up built by hand on a render tree. It subscribes to view-model events and to window

@@ -7,11 +7,12 @@ using MudBlazor;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
-using ElbeRix.Framework.Util;
 using System;
 using System.Threading.Tasks;
 
 namespace Client.Web.Component.Shared.Pages.Dialogs;
+
+using ElbeRix.Framework.Util;
 
 public partial class ListFullscreenDialog : IDisposable, IKeyListener
 {

@@ -1,3 +1,4 @@
+using MudBlazor;
 namespace Client.Web.Component.Shared.Pages.Dialogs;
 
 using System;
@@ -12,7 +13,6 @@ using Client.Web.Component.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
-using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature.Fullscreen;

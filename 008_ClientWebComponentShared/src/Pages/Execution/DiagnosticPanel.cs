@@ -10,10 +10,11 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
-using ElbeRix.Framework.Util;
 using SortDirection = Client.Web.Component.Shared.Pages.Execution.Diagnostics.SortDirection;
 
 namespace Client.Web.Component.Shared.Pages.Execution;
+
+using ElbeRix.Framework.Util;
 
 /// <summary>
 /// Drawer panel for stepping through a workflow. It keeps local copies of the pinned set and trace

@@ -1,3 +1,4 @@
+using MudBlazor;
 namespace Client.Web.Component.Shared.Pages.Execution;
 
 using System.ComponentModel;
@@ -8,7 +9,6 @@ using Client.Web.Component.Shared.Pages.Execution.Diagnostics;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution.Scripting;
 using ElbeRix.Framework.Util;
 

@@ -9,10 +9,11 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
-using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution
 {
+    using ElbeRix.Framework.Util;
+
     /// <summary>
     /// Represents the UI component responsible for rendering and managing user step controls.
     /// </summary>

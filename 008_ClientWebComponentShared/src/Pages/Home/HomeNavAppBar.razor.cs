@@ -9,9 +9,10 @@ using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Shared;
-using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Home;
+
+using ElbeRix.Framework.Util;
 
 public partial class HomeNavAppBar : IDisposable
 {

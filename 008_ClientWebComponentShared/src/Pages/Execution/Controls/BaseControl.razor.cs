@@ -1,4 +1,5 @@
 #nullable enable
+using MudBlazor;
 namespace Client.Web.Component.Shared.Pages.Execution.Controls;
 
 using System;
@@ -10,7 +11,6 @@ using Client.Web.Component.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using MudBlazor;
 using ElbeRix.Framework.Util;
 
 /// <summary>

@@ -9,13 +9,14 @@ using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
 using ElbeRix.Flow.Client.Presenter.Shared.Base;
 using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
-using ElbeRix.Framework.Util;
 using System.ComponentModel;
 using System.IO;
 using System.Threading.Tasks;
 
 namespace Client.Web.Component.Shared.Pages.Execution.Controls
 {
+    using ElbeRix.Framework.Util;
+
     public partial class CameraControl : BaseControl<CameraViewModel>
     {
         [Inject] private CheckDeviceService DeviceService { get; set; } = null!;

@@ -11,7 +11,6 @@ using MudBlazor.Services;
 using MudBlazor.Utilities;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
-using ElbeRix.Framework.Util;
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -19,6 +18,8 @@ using System.Linq;
 using System.Threading.Tasks;
 
 namespace Client.Web.Component.Shared.Pages.Execution.Controls;
+
+using ElbeRix.Framework.Util;
 
 /// <summary>
 /// Drop area for adding files. It repaints only when the view model changes, a property changes or

@@ -8,10 +8,11 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
-using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution.Controls
 {
+    using ElbeRix.Framework.Util;
+
     /// <summary>
     /// Puts a search prompt above a paged list and handles keyboard shortcuts: Ctrl+Alt+F focuses
     /// the search field, and Ctrl with the up or down arrow moves focus between list items.

@@ -14,13 +14,14 @@ using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Home.Inboxes;
 using ElbeRix.Flow.Client.Presenter.NavApp;
 using ElbeRix.Flow.Client.Presenter.Search;
-using ElbeRix.Framework.Util;
 using Client.Glossary;
 using Client.Web.Component.Shared.Pages.Dialogs;
 using Client.Web.Component.Shared.Misc;
 using ElbeRix.Flow.Client.Presenter.Shared;
 
 namespace Client.Web.Component.Shared.Pages.Home.Components;
+
+using ElbeRix.Framework.Util;
 
 public partial class ApplicationSearchField : ComponentBase, IAsyncDisposable
 {

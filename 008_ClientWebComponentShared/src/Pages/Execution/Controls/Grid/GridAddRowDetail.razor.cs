@@ -11,9 +11,10 @@ using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
-using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution.Controls.Grid;
+
+using ElbeRix.Framework.Util;
 
 /// <summary>
 /// Modal dialog for filling in a new grid row; Escape, the close icon and Cancel delete the row

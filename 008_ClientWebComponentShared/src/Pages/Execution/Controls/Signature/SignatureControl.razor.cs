@@ -8,10 +8,11 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using SkiaSharp;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
-using ElbeRix.Framework.Util;
 using SkiaSharp.Views.Blazor;
 
 namespace Client.Web.Component.Shared.Pages.Execution.Controls.Signature;
+
+using ElbeRix.Framework.Util;
 
 public class SignatureControl : BaseControl<SignatureViewModel> {
 
