@@ -14,7 +14,6 @@ using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 using ElbeRix.Flow.Client.Presenter.Shared;
-using Client.Web.Component.Shared.Execution.Controls.SubTask.ErrandList;
 using ElbeRix.Flow.Client.Presenter.Env;
 using ElbeRix.Flow.Client.Presenter.EnvironmentInfo;
 using Client.Web.Component.Shared.Misc;

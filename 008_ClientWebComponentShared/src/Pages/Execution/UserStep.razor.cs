@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using Client.Glossary;
 using Client.ViewModels;
 using Client.ViewModels.Controls;
-using Client.Web.Component.Shared.Controls.FormUtilities;
 using Client.Web.Component.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

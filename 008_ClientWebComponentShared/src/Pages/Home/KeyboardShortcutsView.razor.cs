@@ -1,5 +1,4 @@
 using Client.Web.Component.Shared.Services;
-using Client.Web.Component.Shared.Utilities;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;

@@ -20,8 +20,8 @@ public class BinaryControl : BaseControl<BinaryOptionViewModel>
             __builder.OpenComponent<MudBlazor.MudRadioGroup<Client.ViewModels.Controls.Options>>(0);
             // Value and ValueChanged are wired one way to the model. The new option is written
             // straight to the model, and the re-render comes from the model's PropertyChanged.
-            __builder.AddComponentParameter(1, "Value", (object?)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Client.ViewModels.Controls.Options>((object?)model.SelectedOption));
-            __builder.AddComponentParameter(2, "ValueChanged", (object?)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Client.ViewModels.Controls.Options>>((object?)Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Client.ViewModels.Controls.Options>((object?)this, (Action<global::Client.ViewModels.Controls.Options>)delegate(Options option)
+            __builder.AddComponentParameter(1, "Value", (object?)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Client.ViewModels.Controls.Options>(model.SelectedOption));
+            __builder.AddComponentParameter(2, "ValueChanged", (object?)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Client.ViewModels.Controls.Options>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Client.ViewModels.Controls.Options>((object?)this, (Action<global::Client.ViewModels.Controls.Options>)delegate(Options option)
             {
                 OptionChanged(model, option);
             })));

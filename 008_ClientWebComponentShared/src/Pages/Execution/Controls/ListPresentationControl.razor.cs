@@ -2,7 +2,6 @@ using Client.Shared.Conventions;
 using Client.ViewModels.Controls;
 using Client.ViewModels.Controls.ListPresentation;
 using Client.Web.Component.Shared.Components;
-using Client.Web.Component.Shared.Conventions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;

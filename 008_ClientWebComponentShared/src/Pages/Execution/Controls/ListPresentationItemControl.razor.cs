@@ -1,6 +1,5 @@
 using Client.Shared.Conventions;
 using Client.ViewModels.Controls;
-using Client.Web.Component.Shared.Conventions;
 using Client.Web.Component.Shared.Misc;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -1,7 +1,5 @@
 using Client.Theming;
 using Client.ViewModels.Controls;
-using Client.Web.Component.Shared.Text.Elements;
-using Client.Web.Component.Shared.Utils;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Impl;
 using Microsoft.AspNetCore.Components;

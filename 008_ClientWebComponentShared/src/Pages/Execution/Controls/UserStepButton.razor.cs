@@ -1,7 +1,6 @@
 using Client.ViewModels;
 using Client.ViewModels.Controls;
 using Client.Web.Component.Shared.Misc;
-using Client.Web.Component.Shared.Pages.Execution.ControlStyles;
 using Client.Web.Component.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -58,9 +58,9 @@ public class SearchResultContextualMenu : ComponentBase
             builder.AddComponentParameter(11, "Disabled", item.IsDisabled);
             builder.AddComponentParameter(12, "FullWidth", true);
             builder.AddComponentParameter(13, "OnClick",
-                EventCallback.Factory.Create<MouseEventArgs>(this, () => HandleButtonClick(ContextViewModel.Click, item.ItemType)));
+                EventCallback.Factory.Create<MouseEventArgs>(this, () => HandleButtonClick(ContextViewModel.Click, item.Type)));
             builder.AddComponentParameter(14, "Class", "searchResultContextualMenuButton");
-            builder.AddAttribute(15, "ChildContent", (RenderFragment)(text => text.AddContent(16, item.ItemText)));
+            builder.AddAttribute(15, "ChildContent", (RenderFragment)(text => text.AddContent(16, item.Text)));
             builder.CloseComponent();
         }
     }

@@ -34,7 +34,7 @@ protected override void BuildRenderTree(RenderTreeBuilder __builder)
             // its CSS default colors.
             __builder.AddAttribute(6, "style", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((string)ItemStyle));
             __builder.AddAttribute(7, "class", "myDataApplicationIcon");
-            __builder.OpenComponent(8, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Type>(typeof(global::Client.Web.Component.Shared.Components.IconComponent)));
+            __builder.OpenComponent(8, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Type>(typeof(global::Client.Web.Component.Shared.Pages.IconComponent)));
             __builder.AddComponentParameter(9, "Icon", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((string)ViewModel.Icon));
             __builder.AddComponentParameter(10, "Size", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>((int)22));
             __builder.CloseComponent();
@@ -82,7 +82,7 @@ protected override void BuildRenderTree(RenderTreeBuilder __builder)
             }
             else
             {
-                __builder.OpenComponent(33, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Type>(typeof(global::Client.Web.Component.Shared.Components.IconComponent)));
+                __builder.OpenComponent(33, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Type>(typeof(global::Client.Web.Component.Shared.Pages.IconComponent)));
                 __builder.AddComponentParameter(34, "Icon", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>((string)StatusIcon));
                 __builder.AddComponentParameter(35, "Size", (object)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<int>((int)24));
                 __builder.CloseComponent();

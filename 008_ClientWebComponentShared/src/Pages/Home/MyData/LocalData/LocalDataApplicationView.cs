@@ -1,6 +1,5 @@
 using Client.Glossary;
 using Client.ViewModels;
-using Client.Web.Component.Shared.Pages.Home.MyData.Components;
 using ElbeRix.Framework.Util;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

@@ -45,7 +45,7 @@ namespace Client.Web.Component.Shared.Pages.Home.MyData.SyncWork
             for (int i = 0; i < 5; i++)
             {
                 __builder.OpenElement(21, "div");
-                __builder.OpenComponent<global::Client.Web.Component.Shared.Pages.Home.MyData.Components.MyDataSkeletonLocalData>(22);
+                __builder.OpenComponent<global::Client.Web.Component.Shared.Pages.Home.MyData.MyDataSkeletonLocalData>(22);
                 __builder.CloseComponent();
                 __builder.CloseElement();
             }
