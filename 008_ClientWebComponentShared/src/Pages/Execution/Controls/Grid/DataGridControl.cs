@@ -50,6 +50,11 @@ public class DataGridControl : BaseControl<GridTableViewModel>
     }
 
     /// <summary>
+    /// The rows may have come before the component listened, so the first page is set up here.
+    /// </summary>
+    protected override Task OnInitializedAsync() => SetupCurrentPage();
+
+    /// <summary>
     /// Rows come (again) when the layout is first set and whenever the presenter replaces them
     /// (filter, sorting, added or deleted rows): the grid goes back to its first page and that
     /// page's detail view models are set up. Other changes only render again.

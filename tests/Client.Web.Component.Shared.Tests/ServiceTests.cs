@@ -1,0 +1,103 @@
+using Bunit;
+using Client.Web.Component.Shared.Misc;
+using Client.Web.Component.Shared.Pages.Dialogs;
+using Client.Web.Component.Shared.Services;
+using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Framework.Util;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+using MudBlazor.Services;
+
+namespace Client.Web.Component.Shared.Tests;
+
+public class ServiceTests : BunitContext
+{
+    private sealed class Listener(List<string> heard, string name, bool handles) : IKeyListener
+    {
+        public ValueTask<bool> OnKeyDown(KeyboardEventArgs args, int id = -1)
+        {
+            heard.Add($"{name} {args.Key}");
+            return ValueTask.FromResult(handles);
+        }
+    }
+
+    private sealed class DialogStrings : IDialogStrings
+    {
+        public string Add => "Add";
+        public string Cancel => "Cancel";
+        public string Details => "Details";
+        public string Ok => "Ok";
+    }
+
+    [Fact]
+    public void NavigationGoesBackThroughTheAppsOwnHistoryAndThenToTheBase()
+    {
+        var navigation = Services.GetRequiredService<NavigationManager>();
+        var manager = new ClientNavigationManager(navigation, JSInterop.JSRuntime);
+
+        manager.NavigateToLogin();
+        manager.NavigateToOrganizations();
+        manager.NavigateToWaiting();
+        manager.Backwards();
+
+        Assert.Equal(navigation.BaseUri + "client/organizations", navigation.Uri);
+        Assert.Equal([navigation.BaseUri + "client/login", navigation.BaseUri + "client/organizations"], manager.GetHistory());
+        Assert.False(manager.SkipNextTransitionCheck());
+
+        manager.ResetHistory();
+        manager.Backwards();
+
+        Assert.Equal(navigation.BaseUri, navigation.Uri);
+    }
+
+    [Fact]
+    public void MessageDialogLeavesOutADetailThatRepeatsTheMessage()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.AddMudServices();
+        Services.AddSingleton(new KeyEventService(JSInterop.JSRuntime));
+        Services.AddSingleton<IDialogStrings>(new DialogStrings());
+        var provider = Render<MudDialogProvider>();
+        var viewer = new DialogViewer(Services.GetRequiredService<IDialogService>());
+
+        provider.InvokeAsync(() => viewer.ShowMessageDialog("Offline", "Offline".ToSome(), Actually.No<IStartableCommand>()));
+        provider.InvokeAsync(() => viewer.ShowMessageDialog("Offline", "No network".ToSome(), Actually.No<IStartableCommand>()));
+
+        var details = provider.FindComponents<MessageDialog>().Select(d => d.Instance.DetailText.IsSome());
+        Assert.Equal([false, true], details);
+    }
+
+    [Fact]
+    public async Task KeysGoToTheHeaviestListenerFirstUntilOneHandlesThem()
+    {
+        var heard = new List<string>();
+        var keys = new KeyEventService(JSInterop.JSRuntime);
+        keys.Connect(new Listener(heard, "page", true));
+        var dialog = keys.Connect(new Listener(heard, "dialog", true), (int)KeyEventService.Priority.Dialog);
+        keys.Connect(new Listener(heard, "field", false), 1);
+
+        await keys.OnKeyEventDown(new KeyboardEventArgs { Key = "Escape" });
+        keys.Disconnect(dialog);
+        await keys.OnKeyEventDown(new KeyboardEventArgs { Key = "Enter" });
+        await keys.OnKeyEventDown(new KeyboardEventArgs { Key = "" });
+
+        Assert.Equal(["dialog Escape", "field Enter", "page Enter"], heard);
+    }
+
+    [Fact]
+    public async Task FocusReachesThePageOnlyOnceItsModuleIsSetUp()
+    {
+        var module = JSInterop.SetupModule("./_content/Client.Web.Component.Shared/FocusManager.js");
+        module.SetupVoid("focusElement", "name").SetVoidResult();
+        var focus = new FocusManager(JSInterop.JSRuntime);
+
+        await focus.FocusElement("name");
+        Assert.Empty(module.Invocations);
+
+        await focus.Setup();
+        await focus.FocusElement("name");
+        module.VerifyInvoke("focusElement");
+    }
+}
