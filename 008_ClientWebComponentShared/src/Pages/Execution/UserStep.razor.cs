@@ -2,17 +2,17 @@ using System.Diagnostics.CodeAnalysis;
 using Client.Glossary;
 using Client.ViewModels;
 using Client.ViewModels.Controls;
-using Client.Web.Component.Shared.Controls.FormUtilities;
 using Client.Web.Component.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
-using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution
 {
+    using ElbeRix.Framework.Util;
+
     /// <summary>
     /// Represents the UI component responsible for rendering and managing user step controls.
     /// </summary>
