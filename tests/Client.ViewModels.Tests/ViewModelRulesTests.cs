@@ -51,6 +51,8 @@ public class ViewModelRulesTests
     private sealed class OneRowEach : IControlLayout
     {
         public IEnumerable<IEnumerable<T>> InRows<T>(IReadOnlyList<T> controls) => controls.Select(c => new[] { c });
+
+        public bool IsNewGroup(int rowIndex) => false;
     }
 
     private sealed class Selector(Func<IControlMapper<ControlViewModel>, ControlViewModel> select) : IControlSelector

@@ -61,7 +61,7 @@ public class WebTextMeasurer : ITextMeasurer
         var widths = await module.InvokeAsync<float[]>(
             MeasureMethodName,
             textsByColumn.SelectMany(kv => kv.Value),
-            _context == TextMeasurerContext.Header ? HeaderStyle : BodyStyle,
+            _context == TextMeasurerContext.GridHeader ? HeaderStyle : BodyStyle,
             LetterSpacing);
 
         // Both sides are padded, plus 2 more. For example, SidePadding 8 gives 8 * 2 + 2 = 18.

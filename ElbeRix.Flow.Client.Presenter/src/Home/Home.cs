@@ -14,6 +14,8 @@ public interface IHomeViewPresenter : IViewPresenter<IHomeView>
     PresenterAction<FavoriteApp> OnOpenContextualMenu { get; }
     PresenterAction<StartApplicationParameters> OnStartApplication { get; }
     PresenterAction<AppId> OnOpenInbox { get; }
+    PresenterAction<AppId> OnOpenInboxInDiagnosticMode { get; }
+    PresenterAction<StartApplicationInDiagnosticModeParameter> OnStartApplicationInDiagnosticMode { get; }
 }
 
 public interface IHomeView : IView

@@ -27,11 +27,16 @@ public enum MyDataStatus
 /// </summary>
 public interface IApplication
 {
-    AppId AppId { get; }
-    string Title { get; }
+    AppId Id { get; }
+    ApplicationPackageId PackageId { get; }
 }
 
 public record StartApplicationParameters(AppId AppId, AppArchitectureType ArchitectureType);
+
+/// <summary>
+/// An app to start in diagnostic mode, at the version the designer names.
+/// </summary>
+public record StartApplicationInDiagnosticModeParameter(AppVersionReference AppVersionReference, AppArchitectureType ArchitectureType);
 
 public record OpenContextMenuParameters(AppId AppId, AppArchitectureType ArchitectureType);
 
@@ -48,8 +53,8 @@ public record FavoriteApp(AppId AppId, string Title, AppArchitectureType Archite
 public record FavorizedAppsCollection(IReadOnlyList<FavoriteApp> ApplicationsAndInboxes);
 
 /// <summary>
-/// One package of apps published to the user.
+/// One package of apps published to the user, as its card shows it.
 /// </summary>
-public record ApplicationPackage(ApplicationPackageId Id, string Name);
+public record ApplicationPackage(ApplicationPackageId Id, string Title, string Icon, string HexColor, int NumberOfApplications);
 
 public record ApplicationPackageCollection(IReadOnlyList<ApplicationPackage> ApplicationPackages);

@@ -305,7 +305,7 @@ namespace Client.Web.Component.Shared.Pages.Home
             if (!_inboxDialogRendered && ElbeRix.Flow.Client.Presenter.Home.Inboxes.InboxTransition.TryCreateTransition(
         InboxId,
         InboxVersion,
-        InboxTransitionContext, ref transition))
+        InboxTransitionContext, out transition))
             {
                 _inboxDialogRendered = true;
                 await OpenInbox(transition);

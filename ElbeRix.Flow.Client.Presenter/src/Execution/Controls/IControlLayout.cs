@@ -6,4 +6,9 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls;
 public interface IControlLayout
 {
     IEnumerable<IEnumerable<T>> InRows<T>(IReadOnlyList<T> controls);
+
+    /// <summary>
+    /// Whether the row at this index begins a new group of controls.
+    /// </summary>
+    bool IsNewGroup(int rowIndex);
 }

@@ -41,6 +41,25 @@ public enum DiagnosticVariableType
 }
 
 /// <summary>
+/// What a diagnostic log entry traces: the user's own log lines, the steps, or HTTP calls.
+/// </summary>
+public enum DiagnosticLogType
+{
+    User,
+    Step,
+    Http
+}
+
+/// <summary>
+/// How what a log entry traces ended.
+/// </summary>
+public enum DiagnosticResult
+{
+    Success,
+    Error
+}
+
+/// <summary>
 /// What a designer's legacy link asks a diagnostic session to start.
 /// </summary>
 public interface ILegacyDiagnosticStartInfo;

@@ -66,9 +66,21 @@ public record CollectionComplexVariable(VariablePath VariablePath, string Name, 
 public record PinnedNonExistingVariable(VariablePath VariablePath, string Name)
     : DiagnosticVariable(VariablePath, Name, DiagnosticVariableType.Null);
 
-public record DiagnosticLog(DateTimeOffset Time, string Text);
+/// <summary>
+/// One entry of a diagnostic run's log: when, what kind, from where, its outcome, and the sections its
+/// expanded row shows.
+/// </summary>
+public record DiagnosticLog(DateTimeOffset Time, DiagnosticLogType Type, string Source, DiagnosticResult ResultType, string Result,
+    IReadOnlyList<DiagnosticLogSection> Sections);
 
 /// <summary>
-/// What a diagnostic session asks to start: an app with a script.
+/// A part of a log entry's details, under its heading.
 /// </summary>
-public record DiagnosticStartInfo(AppId AppId, string Script);
+public record DiagnosticLogSection(string Header, string Content);
+
+/// <summary>
+/// What a diagnostic session asks to start: an app at a version, in its package, with the versions of
+/// the components it uses.
+/// </summary>
+public record DiagnosticStartInfo(AppId AppId, AppVersion AppVersion, ApplicationPackageId PackageId,
+    Dictionary<AppId, AppVersion> ComponentVersion);

@@ -1,3 +1,4 @@
+using System.Diagnostics.CodeAnalysis;
 using Client.Glossary;
 using ElbeRix.Framework.Util;
 
@@ -53,6 +54,29 @@ public interface ITaskCalendarInfo
 }
 
 /// <summary>
-/// Which inbox is opened: that of one app.
+/// Which inbox is opened, that of one app at a version, and whether it is opened in diagnostic mode.
 /// </summary>
-public record InboxTransition(AppId AppId);
+public record InboxTransition(AppVersionReference Reference, InboxTransitionContext Context)
+{
+    /// <summary>
+    /// The transition that a page's query values name (the context as its number); none when an id is
+    /// missing or the number is no context.
+    /// </summary>
+    public static bool TryCreateTransition(Guid? inboxId, Guid? inboxVersion, int context,
+        [NotNullWhen(true)] out InboxTransition? transition)
+    {
+        transition = inboxId is { } id && inboxVersion is { } version && Enum.IsDefined((InboxTransitionContext)context)
+            ? new InboxTransition(new AppVersionReference(new AppId(id), new AppVersion(version)), (InboxTransitionContext)context)
+            : null;
+        return transition != null;
+    }
+}
+
+/// <summary>
+/// How an inbox is opened: as usual, or from the designer in diagnostic mode.
+/// </summary>
+public enum InboxTransitionContext
+{
+    Default,
+    DiagnosticMode
+}

@@ -31,6 +31,8 @@ public class PresenterAction(Func<Task> run, Action<Exception> failed) : IStarta
 public class PresenterAction<T>(Func<T, Task> run, Action<Exception> failed)
 {
     public void Start(T argument) => PresenterAction.Observe(run(argument), failed);
+
+    public Task ExecuteAsync(T argument) => run(argument);
 }
 
 public class PresenterAction<T1, T2>(Func<T1, T2, Task> run, Action<Exception> failed)

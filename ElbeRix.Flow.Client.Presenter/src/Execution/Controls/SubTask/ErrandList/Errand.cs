@@ -1,13 +1,13 @@
 namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
 
 /// <summary>
-/// One sub-task of an errand list, with the short texts shown as its chips.
+/// One sub-task of an errand list, with the short texts shown as its chips (each a label and its value).
 /// </summary>
-public class Errand(int index, string title, bool isCompleted, bool isRemovable, IReadOnlyList<string> blurbs)
+public class Errand(int index, string title, bool isCompleted, bool isRemovable, IReadOnlyList<(string, string)> blurbs)
 {
     public int Index() => index;
     public string Title() => title;
     public bool IsCompleted() => isCompleted;
     public bool IsRemovable() => isRemovable;
-    public IReadOnlyList<string> Blurbs() => blurbs;
+    public IReadOnlyList<(string, string)> Blurbs() => blurbs;
 }
