@@ -7,6 +7,6 @@ namespace ElbeRix.Flow.Client.Presenter.Settings;
 public enum ScannerWedgeListenerMode
 {
     None,
-    Enter,
-    PreSuffix
+    PreSuffix,
+    Enter
 }

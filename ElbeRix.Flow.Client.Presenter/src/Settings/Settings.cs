@@ -43,4 +43,13 @@ public interface ISettings
     string Theme { get; }
     string Suffix { get; }
     string LanguageCode { get; }
+    bool ReloadApplicationsAutomatically { get; }
+    bool KeyboardCompatibility { get; }
+    bool KeepAlive { get; }
+    bool ErrorVibrate { get; }
+    bool CameraGpsPosition { get; }
+    bool ShowWorkflowAnimations { get; }
+    bool AutoFocusInputField { get; }
+    bool StaticTextFocusable { get; }
+    bool FullscreenMode { get; }
 }

@@ -22,6 +22,14 @@ public sealed class Translations
     public string GetCurrentLanguageCode() => _languageCode;
 
     /// <summary>
+    /// The languages shipped: English and each language with texts as data.
+    /// </summary>
+    public static IReadOnlyList<string> GetLanguageCodes() =>
+        ["en", .. typeof(Translations).Assembly.GetManifestResourceNames()
+            .Where(name => name.StartsWith("Strings.") && name.EndsWith(".json"))
+            .Select(name => name["Strings.".Length..^".json".Length])];
+
+    /// <summary>
     /// The text of this language under the key, or the English text where the language has none.
     /// </summary>
     public string Translate(string key, string english) => _texts.GetValueOrDefault(key, english);
