@@ -5,7 +5,23 @@ namespace ElbeRix.Flow.Client.Presenter.Home;
 /// <summary>
 /// Starts the apps of an environment.
 /// </summary>
-public interface IApplicationService;
+public interface IApplicationService
+{
+    /// <summary>
+    /// Starts the app, or goes on with its execution where one is running.
+    /// </summary>
+    Task<AppLaunch> Start(AppId appId);
+
+    /// <summary>
+    /// Stops the app's running execution, if any, and starts it anew.
+    /// </summary>
+    Task<AppLaunch> Restart(AppId appId);
+
+    /// <summary>
+    /// Stops the app's running execution, if any.
+    /// </summary>
+    Task Stop(AppId appId);
+}
 
 /// <summary>
 /// The apps the user marked as favourite in an environment.

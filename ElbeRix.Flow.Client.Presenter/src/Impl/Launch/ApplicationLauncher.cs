@@ -1,0 +1,36 @@
+using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Home;
+using ElbeRix.Flow.Client.Presenter.Impl.Shared.ErrorHandling;
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Flow.Client.Presenter.Impl.Launch;
+
+/// <summary>
+/// What the screens start, restart and stop apps with: a failure goes to the launch error dispatcher
+/// (its message shown, or the log-out when the session is gone), and a failed start leads nowhere.
+/// </summary>
+public class ApplicationLauncher(IApplicationService applicationService, ErrorDispatcher errorDispatcher, FailureMessageFactory failureMessageFactory)
+{
+    public Task<IMaybe<AppLaunch>> Start(AppId appId) => Dispatched(() => applicationService.Start(appId));
+
+    public Task<IMaybe<AppLaunch>> Restart(AppId appId) => Dispatched(() => applicationService.Restart(appId));
+
+    public async Task Stop(AppId appId) => await Dispatched(async () =>
+    {
+        await applicationService.Stop(appId);
+        return true;
+    });
+
+    private async Task<IMaybe<T>> Dispatched<T>(Func<Task<T>> launch)
+    {
+        try
+        {
+            return (await launch()).ToSome();
+        }
+        catch (Exception exception)
+        {
+            errorDispatcher.Dispatch(failureMessageFactory.Create(exception));
+            return Actually.No<T>();
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Home;
+using ElbeRix.Flow.Client.Presenter.Impl.NavApp;
+using ElbeRix.Flow.Client.Presenter.Impl.Shared.ErrorHandling;
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Flow.Client.Presenter.Impl.Launch;
+
+/// <summary>
+/// Starts an app of the environment as its kind wants it (a navigable app in its view, any other as
+/// an execution) and keeps it among the recent apps; a failure comes worded for the user.
+/// </summary>
+public class ApplicationService(
+    SequentialAppService sequentialAppService,
+    NavAppService navAppService,
+    IRecentApplicationService recentApplicationService,
+    FailureMessageFactory failureMessageFactory) : IApplicationService
+{
+    public Task<AppLaunch> Start(AppId appId) => Worded(() => Launch(appId));
+
+    public Task<AppLaunch> Restart(AppId appId) => Worded(async () =>
+    {
+        await sequentialAppService.Stop(appId);
+        return await Launch(appId);
+    });
+
+    public Task Stop(AppId appId) => Worded(async () =>
+    {
+        await sequentialAppService.Stop(appId);
+        return true;
+    });
+
+    private async Task<AppLaunch> Launch(AppId appId)
+    {
+        var launch = (await navAppService.TryStart(appId)).TryGetValue(out var parameters)
+            ? new AppLaunch.NavApp(parameters)
+            : (AppLaunch)new AppLaunch.Execution(await sequentialAppService.Start(appId));
+        recentApplicationService.Add(appId);
+        return launch;
+    }
+
+    private async Task<T> Worded<T>(Func<Task<T>> work)
+    {
+        try
+        {
+            return await work();
+        }
+        catch (Exception exception)
+        {
+            throw failureMessageFactory.Create(exception);
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using Client.Core;
+using Client.Core.Execution;
+using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.Services;
+using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Engine.Runtime;
+using ElbeRix.Framework.Util;
+using Engine.Scripting2.Runtime;
+
+namespace ElbeRix.Flow.Client.Presenter.Impl.Launch;
+
+/// <summary>
+/// Starts, goes on with and stops the executions of sequential apps through Client.Core: an app has
+/// at most one running execution, which a start takes up again (from memory, or from its saved state
+/// after a restart of the client).
+/// </summary>
+public class SequentialAppService
+{
+    private readonly IApplicationStateReader _applicationStateReader;
+    private readonly ExecutionService _executionService;
+    private readonly IJobManager _jobManager;
+
+    public SequentialAppService(
+        IApplicationStateReader applicationStateReader,
+        ExecutionService executionService,
+        IJobManager jobManager,
+        IMaybe<IExecutionRunState> executionRunState,
+        ITranslatedStringsResolver translatedStringsResolver,
+        EngineRuntimeOptionsProvider engineRuntimeOptionsProvider)
+    {
+        _applicationStateReader = applicationStateReader;
+        _executionService = executionService;
+        _jobManager = jobManager;
+    }
+
+    public async Task<ExecutionStartInfo> Start(AppId appId)
+    {
+        var job = !_jobManager.FindLocalRunningJob(appId).TryGetValue(out var running)
+            ? await _jobManager.StartLocal(await _executionService.PrepareAppExecution(appId, Actually.No<AppVersion>(),
+                Actually.No<IEnvironment<Value>>(), shouldLog: false, ignoreExpiredIfAllowed: false))
+            : FindInMemory(running.ExecutionId).TryGetValue(out var held)
+                ? held
+                : await _jobManager.ResumePausedExecution(await _executionService.GetPausedExecution(running));
+        return new ExecutionStartInfo(job.ExecutionId, Actually.No<AppVersionReference>());
+    }
+
+    public async Task Stop(AppId appId)
+    {
+        if (!_jobManager.FindLocalRunningJob(appId).TryGetValue(out var running))
+            return;
+        if (FindInMemory(running.ExecutionId).TryGetValue(out var job))
+            await _jobManager.StopRunningExecution(job);
+        else
+            await _jobManager.StopPausedExecution(running);
+    }
+
+    private IMaybe<Job> FindInMemory(ExecutionId executionId) =>
+        _applicationStateReader.GetJobContainer().Bind(jobs =>
+            jobs.GetMemoryState().Jobs.TryGetValue(executionId, out var job) ? job.ToSome() : Actually.No<Job>());
+}
