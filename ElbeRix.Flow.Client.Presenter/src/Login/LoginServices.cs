@@ -14,6 +14,11 @@ public interface ILoginService
     /// The tokens of the sign-in, or why it failed.
     /// </summary>
     Task<IEither<TokenState, OidcLoginFailure>> Login();
+
+    /// <summary>
+    /// The tokens of the sign-in renewed through its refresh token, or None when that is refused.
+    /// </summary>
+    Task<IMaybe<TokenState>> Refresh(TokenState tokenState);
 }
 
 /// <summary>

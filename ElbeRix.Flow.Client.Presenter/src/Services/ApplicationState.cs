@@ -22,4 +22,10 @@ public interface IApplicationStateReader
 /// Switches the client from one session state to another (signing in, changing environment,
 /// signing out).
 /// </summary>
-public interface ISessionStateSwitcher;
+public interface ISessionStateSwitcher
+{
+    /// <summary>
+    /// Ends the session and clears what is stored of it.
+    /// </summary>
+    Task SignOut();
+}

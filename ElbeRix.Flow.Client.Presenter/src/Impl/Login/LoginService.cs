@@ -15,7 +15,15 @@ public class LoginService(OidcConfigurationProvider oidcConfigurationProvider, I
 {
     public async Task<IEither<TokenState, OidcLoginFailure>> Login() =>
         (await oidcLoginHandler.Authenticate(oidcConfigurationProvider.Get())).Match<IEither<TokenState, OidcLoginFailure>>(
-            result => new Either<TokenState, OidcLoginFailure>(new TokenState(installation, new AccessToken(result.AccessToken),
-                new RefreshToken(result.RefreshToken), new IdentityToken(result.IdentityToken), result.AccessTokenExpiration)),
+            result => new Either<TokenState, OidcLoginFailure>(ToTokenState(result, installation)),
             failure => new Either<TokenState, OidcLoginFailure>(failure));
+
+    public async Task<IMaybe<TokenState>> Refresh(TokenState tokenState) =>
+        (await oidcLoginHandler.Refresh(oidcConfigurationProvider.Get(), new OidcLoginResult(tokenState.AccessToken.Value,
+            tokenState.RefreshToken.Value, tokenState.IdentityToken.Value, tokenState.ExpirationDate)))
+        .Select(result => ToTokenState(result, tokenState.Installation));
+
+    private static TokenState ToTokenState(OidcLoginResult result, Installation installation) =>
+        new(installation, new AccessToken(result.AccessToken), new RefreshToken(result.RefreshToken), new IdentityToken(result.IdentityToken),
+            result.AccessTokenExpiration);
 }

@@ -21,6 +21,15 @@ public class OidcLoginHandler(OidcClientFactory oidcClientFactory, IAuthBrowserO
             result.AccessToken, result.RefreshToken, result.IdentityToken, result.AccessTokenExpiration));
     }
 
+    public async Task<IMaybe<OidcLoginResult>> Refresh(OidcConfiguration config, OidcLoginResult signIn)
+    {
+        var result = await oidcClientFactory.Create(config, new OpenerBrowser(authBrowserOpener)).RefreshTokenAsync(signIn.RefreshToken);
+        return result.IsError
+            ? Actually.No<OidcLoginResult>()
+            : new OidcLoginResult(result.AccessToken, result.RefreshToken ?? signIn.RefreshToken, result.IdentityToken ?? signIn.IdentityToken,
+                result.AccessTokenExpiration).ToSome();
+    }
+
     /// <summary>
     /// The OpenID Connect client's browser over the host's opener.
     /// </summary>
