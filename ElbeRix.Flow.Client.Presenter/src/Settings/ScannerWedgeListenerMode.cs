@@ -6,5 +6,7 @@ namespace ElbeRix.Flow.Client.Presenter.Settings;
 public enum ScannerWedgeListenerMode
 {
     None,
+    PreSuffix,
+    Enter,
     ForceOn
 }
