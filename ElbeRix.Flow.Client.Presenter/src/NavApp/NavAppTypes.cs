@@ -14,7 +14,13 @@ public readonly record struct NavAppViewport(float Width, float Height);
 /// <summary>
 /// What the user did to one element of the app.
 /// </summary>
-public record NavAppInteraction(NavAppElementId ElementId, string Kind);
+public abstract record NavAppInteraction(NavAppElementId ElementId)
+{
+    /// <summary>
+    /// The user switched a toggle on or off.
+    /// </summary>
+    public sealed record ToggleChanged(NavAppElementId ElementId, bool Value) : NavAppInteraction(ElementId);
+}
 
 /// <summary>
 /// One laid-out element of a navigable app.

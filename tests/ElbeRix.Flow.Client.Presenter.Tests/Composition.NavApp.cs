@@ -1,0 +1,58 @@
+using System.Text.Json;
+using Client.Core;
+using Client.Core.Applications;
+using Client.Core.Contract;
+using Client.Core.Execution;
+using Client.Core.Network;
+using Client.Core.Network.Endpoints;
+using Client.Shared.FlexboxEngine;
+using ElbeRix.Flow.Client.Presenter.Impl.NavApp;
+using ElbeRix.Flow.Client.Presenter.NavApp;
+using ElbeRix.Flow.Engine.Json;
+using ElbeRix.Framework.Storage;
+using ElbeRix.Framework.Util;
+
+namespace ElbeRix.Flow.Client.Presenter.Tests;
+
+public sealed partial class Composition
+{
+    /// <summary>
+    /// 011's CreateNavAppService, its reload service bringing the environment's packages from the server.
+    /// </summary>
+    public NavAppService CreateNavAppService(Action clearNavAppExecutionPresenter) =>
+        new(Resolver, ApplicationState, new PackageReload(Channel), clearNavAppExecutionPresenter);
+
+    /// <summary>
+    /// 011's CreateNavAppExecutionViewPresenter: the app supplier downloads into a library in the folder.
+    /// </summary>
+    public NavAppExecutionViewPresenter CreateNavAppExecutionViewPresenter(NavAppExecutionStartParameters startParameters, INavAppComponentMeasurer measurer)
+    {
+        var library = new LibraryItemStorage(IOFilePersistentStorage.Create(Path.Combine(Folder, "library")),
+            new EnvironmentKeyProvider(ApplicationState.GetSessionStateReader));
+        var appSupplier = new AppSupplier(library, new SequentialAppStreamReader(new JsonPackingKit()), new NavAppWorkflowStreamReader(),
+            new LibraryItemDownloadService(library, Channel, new CloudRequests(), new AsyncResourceManager<LibraryDownloadCompositeKey>()),
+            new GlobalCancellationState());
+        var bridge = new NavAppExecutionViewBridge(startParameters,
+            new NavAppExecutionFactory(appSupplier, ApplicationState.GetClientContainer().Otherwise(() => throw new InvalidOperationException("No environment."))),
+            new NavAppLayoutEvaluator(FlexLayoutEngine.Default, measurer));
+        return new NavAppExecutionViewPresenter(Ui, bridge, bridge, Dialogs, Resolver, Actions);
+    }
+
+    /// <summary>
+    /// The packages the server lists, put into the client state (what the reload service, not written yet, is to do).
+    /// </summary>
+    private sealed class PackageReload(IRemoteChannel channel) : IReloadService
+    {
+        public async Task ReloadPackages(IClientStateContainer clientStateContainer, CancellationToken cancellationToken)
+        {
+            using var response = await channel.Get(new CloudRequests().ListAppPackages("en"), cancellationToken);
+            var body = response.Content.Otherwise(() => throw new InvalidOperationException("No packages."));
+            var packages = await JsonSerializer.DeserializeAsync(body, ClientCoreJsonContext.Default.ResponseContainerDtoAppPackageDto, cancellationToken);
+            await clientStateContainer.PutAppPackages(packages!.Data.Select(package => package.ToApplication()));
+        }
+
+        public Task ReloadVariables(IClientStateContainer clientStateContainer, CancellationToken cancellationToken) => throw new NotSupportedException();
+        public void SubscribeToAppChanges(IAppChangesListener listener) => throw new NotSupportedException();
+        public void UnsubscribeToAppChanges(IAppChangesListener listener) => throw new NotSupportedException();
+    }
+}
