@@ -19,7 +19,7 @@ public sealed class NavAppTests
     public NavAppTests(LocalServer server) => server.PointClientHere();
 
     [Fact]
-    public async Task TheStandInsNavAppStartsLaysOutSwitchesItsToggleAndGoesBack()
+    public async Task TheStandInsNavAppStartsLaysOutSwitchesItsToggleHasNothingMoreToScrollAndGoesBack()
     {
         var c = await SignedInToProd();
         var cleared = 0;
@@ -47,6 +47,11 @@ public sealed class NavAppTests
         view.ReportInteraction(new NavAppInteraction.ToggleChanged(offline.Id, true));
         await switched;
         Assert.True(Assert.IsType<ToggleElementInstance>(((ContainerElementInstance)view.RootElement).Children[2]).Value);
+
+        var exhausted = new TaskCompletionSource<NavAppElementId>();
+        view.ScrollableContentExhausted += (_, id) => exhausted.TrySetResult(id);
+        view.RequestScrollableExtension(visits.Id);
+        Assert.Equal(visits.Id, await exhausted.Task.WaitAsync(TimeSpan.FromSeconds(10)));
 
         var back = new TaskCompletionSource();
         view.TransitionedToPreviousView += (_, _) => back.TrySetResult();
