@@ -8,4 +8,6 @@ public interface IProfileViewStrings : IStrings
     string SettingsText { get; }
     string SwitchEnvironmentText { get; }
     string SwitchOrganizationText { get; }
+    string UnsyncedWorkText { get; }
+    string UnsyncedWorkTitle { get; }
 }
