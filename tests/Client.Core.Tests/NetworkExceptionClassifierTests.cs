@@ -40,9 +40,9 @@ public sealed class NetworkExceptionClassifierTests
         await closing;
         listener.Stop();
 
-        Assert.True(Chain(refused).Any(classifier.IsRequestNeverSent));
-        Assert.False(Chain(refused).Any(classifier.IsDeliveryIndeterminate));
-        Assert.True(Chain(cut).Any(classifier.IsDeliveryIndeterminate));
-        Assert.False(Chain(cut).Any(classifier.IsRequestNeverSent));
+        Assert.Contains(Chain(refused), classifier.IsRequestNeverSent);
+        Assert.DoesNotContain(Chain(refused), classifier.IsDeliveryIndeterminate);
+        Assert.Contains(Chain(cut), classifier.IsDeliveryIndeterminate);
+        Assert.DoesNotContain(Chain(cut), classifier.IsRequestNeverSent);
     }
 }
