@@ -74,17 +74,18 @@ public sealed partial class Composition
     public LoginViewPresenter CreateLoginPresenter(string user = LocalServer.Ann, string password = "flow")
     {
         Browser.SignInAs(user, password);
-        var loginService = new LoginService(
-            new OidcConfigurationProvider(() => OidcServer.Create(Installation)),
-            new OidcLoginHandler(new OidcClientFactory(options => new IdentityModel.OidcClient.OidcClient(options)), Browser),
-            Installation);
-        var bridge = new LoginViewBridge(new ExceptionCatcher(new CaughtLogger(Caught)), Switcher, loginService, LoginStateMemory,
+        var bridge = new LoginViewBridge(new ExceptionCatcher(new CaughtLogger(Caught)), Switcher, CreateLoginService(), LoginStateMemory,
             new CustomerEnvironmentsProvider(new CustomerEnvironmentService(Channel, new CloudRequests())),
             new TestInstallationSelection(), Failures, Resolver);
         return new LoginViewPresenter(bridge, bridge, LoggingOutState, new LanguageService(Resolver, SettingsStore),
             new ErrorDispatcher(new ErrorMessageConsequenceHandler(Dialogs), new NullConsequenceHandler<LoggedOutConsequence>()),
             Ui, Actions);
     }
+
+    private LoginService CreateLoginService() => new(
+        new OidcConfigurationProvider(() => OidcServer.Create(Installation)),
+        new OidcLoginHandler(new OidcClientFactory(options => new IdentityModel.OidcClient.OidcClient(options)), Browser),
+        Installation);
 
     /// <summary>
     /// The dispatcher 011 gives the launching presenters: a failed session ends in the log-out.
