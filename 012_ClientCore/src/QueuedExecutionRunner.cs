@@ -108,7 +108,8 @@ public class QueuedExecutionRunner(ExecutionId executionId, IExecutionService ex
 	}
 
 	/// <summary>
-	/// Only the first item that is not Completed matters: NotStarted is returned, while an Error or
+	/// Only the first item that is not Completed matters: NotStarted or Pending (as the storage keeps
+	/// new and retried items) is returned, while an Error or
 	/// Syncing item stops the whole group so later items never run past it. An empty group yields
 	/// None.
 	/// </summary>
@@ -118,7 +119,8 @@ public class QueuedExecutionRunner(ExecutionId executionId, IExecutionService ex
 		{
 			switch (queuedExecution.Status)
 			{
-				case QueuedExecutionStatus.NotStarted: return new Some<QueuedExecution>(queuedExecution);
+				case QueuedExecutionStatus.NotStarted:
+				case QueuedExecutionStatus.Pending: return new Some<QueuedExecution>(queuedExecution);
 				case QueuedExecutionStatus.Error:
 				case QueuedExecutionStatus.Syncing: return new None<QueuedExecution>();
 			}

@@ -3,7 +3,7 @@ using ElbeRix.Flow.Strings;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.MyData;
 
-public sealed class LocalDataResourceContextualMenuStrings : ILocalDataResourceContextualMenuStrings
+public sealed class LocalDataResourceContextualMenuStrings(Translations translations) : ILocalDataResourceContextualMenuStrings
 {
-    public LocalDataResourceContextualMenuStrings(Translations translations) { }
+    public string Download => translations.Translate("LocalDataResourceContextualMenu.Download", "Download");
 }

@@ -4,4 +4,5 @@ namespace ElbeRix.Flow.Client.Presenter.MyData.Contextual.LocalData;
 
 public interface ILocalDataResourceContextualMenuStrings : IStrings
 {
+    string Download { get; }
 }
