@@ -24,7 +24,7 @@ namespace ElbeRix.Flow.Client.Presenter.Tests;
 /// folder and the server stand-in; the host's parts (dialogs, UI thread, browser, log-out) are the
 /// test's own.
 /// </summary>
-public sealed class Composition
+public sealed partial class Composition
 {
     public const Installation Installation = global::Client.Core.Installation.Live;
 
