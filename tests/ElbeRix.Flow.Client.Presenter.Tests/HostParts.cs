@@ -19,9 +19,16 @@ public sealed class TestDialogViewer : IDialogViewer
 {
     public List<string> Messages { get; } = [];
 
+    // Actions show their messages from the thread pool, some at the same time.
+    private void Keep(string message)
+    {
+        lock (Messages)
+            Messages.Add(message);
+    }
+
     public void ShowMessageDialog(string message, IMaybe<string> detailText, IMaybe<IStartableCommand> continuation)
     {
-        Messages.Add(message);
+        Keep(message);
         continuation.IfSome(command => command.Start());
     }
 
@@ -29,12 +36,12 @@ public sealed class TestDialogViewer : IDialogViewer
         ShowMessageDialog(message, detailText, continuation);
 
     public void ShowQuestionDialog(string title, string message, bool cancelable, string positiveText, string negativeText, Action onPositiveAction, Action onNegativeAction, bool setCancelAction = true) =>
-        Messages.Add(message);
+        Keep(message);
 
-    public void ShowItemQuestionDialog(string title, bool cancelable, string[] items, Action<int> onItemSelectedAction) => Messages.Add(title);
+    public void ShowItemQuestionDialog(string title, bool cancelable, string[] items, Action<int> onItemSelectedAction) => Keep(title);
 
     public void ShowBasicAuthenticationDialog(BasicAuthDialogParameters parameters, Action<string, string> onSubmit, Action onCancel) =>
-        Messages.Add(parameters.Title);
+        Keep(parameters.Title);
 }
 
 /// <summary>
