@@ -19,3 +19,11 @@ public interface ILink
     IMaybe<Dictionary<Guid, Guid>> ComponentVersions { get; }
     Guid OrganizationId { get; }
 }
+
+/// <summary>
+/// A link from the designer to one of its diagnostic sessions, which the server keeps.
+/// </summary>
+public interface IDiagnosticSessionLink : ILink
+{
+    DiagnosticSessionId SessionId { get; }
+}

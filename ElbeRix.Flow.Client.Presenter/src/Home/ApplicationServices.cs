@@ -1,4 +1,6 @@
 using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Execution;
+using Engine.Scripting2.Runtime;
 
 namespace ElbeRix.Flow.Client.Presenter.Home;
 
@@ -21,6 +23,13 @@ public interface IApplicationService
     /// Stops the app's running execution, if any.
     /// </summary>
     Task Stop(AppId appId);
+
+    /// <summary>
+    /// Starts an execution of the app at this content, in this package with these component versions, from
+    /// these start variables (a designer's diagnostic start).
+    /// </summary>
+    Task<ExecutionStartInfo> StartWithParameters(AppId appId, AppContentKey contentKey, ApplicationPackageId packageId,
+        Dictionary<AppId, AppVersion> componentVersions, IEnvironment<Value> startVariables);
 }
 
 /// <summary>

@@ -83,10 +83,9 @@ public partial class ScriptDialog : PresenterViewComponentBase<ScriptViewModel, 
         {
             if (ComponentViewModel.TypeChecker != null)
             {
-                // IsValid returning true disables Ok, so its result is used as stated.
                 if (_scriptValue != null || ComponentViewModel.Script != null)
                 {
-                    return ComponentViewModel.TypeChecker.IsValid(_scriptValue ?? ComponentViewModel.Script!);
+                    return !ComponentViewModel.TypeChecker.IsValid(_scriptValue ?? ComponentViewModel.Script!);
                 }
                 return true;
             }

@@ -67,4 +67,20 @@ public interface ILegacyDiagnosticStartInfo;
 /// <summary>
 /// The connection to the designer that drives diagnostic runs.
 /// </summary>
-public interface IDiagnosticConnectionHandler;
+public interface IDiagnosticConnectionHandler
+{
+    void SetStarter(IDiagnosticConnectionStarter starter);
+    void RemoveStarter(IDiagnosticConnectionStarter starter);
+    void SetBreakpointReceiver(IDiagnosticBreakpointReceiver receiver);
+    void RemoveReceiver(IDiagnosticBreakpointReceiver receiver);
+
+    /// <summary>
+    /// Asks the designer for what to start.
+    /// </summary>
+    void RequestStartingParameters();
+
+    /// <summary>
+    /// Tells the designer that what it asked for runs.
+    /// </summary>
+    void SessionStarted();
+}

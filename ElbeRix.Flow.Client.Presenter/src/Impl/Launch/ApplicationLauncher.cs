@@ -1,7 +1,9 @@
 using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared.ErrorHandling;
 using ElbeRix.Framework.Util;
+using Engine.Scripting2.Runtime;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Launch;
 
@@ -14,6 +16,10 @@ public class ApplicationLauncher(IApplicationService applicationService, ErrorDi
     public Task<IMaybe<AppLaunch>> Start(AppId appId) => Dispatched(() => applicationService.Start(appId));
 
     public Task<IMaybe<AppLaunch>> Restart(AppId appId) => Dispatched(() => applicationService.Restart(appId));
+
+    public Task<IMaybe<ExecutionStartInfo>> StartWithParameters(AppId appId, AppContentKey contentKey, ApplicationPackageId packageId,
+        Dictionary<AppId, AppVersion> componentVersions, IEnvironment<Value> startVariables) =>
+        Dispatched(() => applicationService.StartWithParameters(appId, contentKey, packageId, componentVersions, startVariables));
 
     public async Task Stop(AppId appId) => await Dispatched(async () =>
     {

@@ -1,8 +1,10 @@
 using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Impl.NavApp;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared.ErrorHandling;
 using ElbeRix.Framework.Util;
+using Engine.Scripting2.Runtime;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Launch;
 
@@ -29,6 +31,10 @@ public class ApplicationService(
         await sequentialAppService.Stop(appId);
         return true;
     });
+
+    public Task<ExecutionStartInfo> StartWithParameters(AppId appId, AppContentKey contentKey, ApplicationPackageId packageId,
+        Dictionary<AppId, AppVersion> componentVersions, IEnvironment<Value> startVariables) =>
+        Worded(() => sequentialAppService.StartWithParameters(appId, contentKey, packageId, componentVersions, startVariables));
 
     private async Task<AppLaunch> Launch(AppId appId)
     {

@@ -45,6 +45,19 @@ public class SequentialAppService
         return new ExecutionStartInfo(job.ExecutionId, Actually.No<AppVersionReference>());
     }
 
+    /// <summary>
+    /// A new execution of the app at this content from these start variables (Client.Core's component start),
+    /// replacing the app's running one.
+    /// </summary>
+    public async Task<ExecutionStartInfo> StartWithParameters(AppId appId, AppContentKey contentKey, ApplicationPackageId packageId,
+        Dictionary<AppId, AppVersion> componentVersions, IEnvironment<Value> startVariables)
+    {
+        await Stop(appId);
+        var job = await _jobManager.StartLocal(await _executionService.PrepareComponentExecution(packageId, appId, contentKey,
+            startVariables.ToSome(), componentVersions));
+        return new ExecutionStartInfo(job.ExecutionId, Actually.No<AppVersionReference>());
+    }
+
     public async Task Stop(AppId appId)
     {
         if (!_jobManager.FindLocalRunningJob(appId).TryGetValue(out var running))
