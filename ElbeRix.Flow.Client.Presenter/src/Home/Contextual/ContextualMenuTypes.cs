@@ -13,4 +13,4 @@ public enum ContextualMenuItemType
 /// <summary>
 /// One entry of an app's contextual menu.
 /// </summary>
-public record ContextualMenuItem(ContextualMenuItemType Type, string Text);
+public record ContextualMenuItem(ContextualMenuItemType Type, string Text, bool IsDisabled = false);

@@ -35,7 +35,7 @@ public class LocalDataContextualMenu :
             builder.AddComponentParameter(6, "OnClick",
                 EventCallback.Factory.Create<MouseEventArgs>(this, new Action(ComponentViewModel.Click)));
             builder.AddComponentParameter(7, "Class", "localDataContextualMenuItemButton");
-            builder.AddAttribute(8, "ChildContent", (RenderFragment)(content => content.AddContent(9, item.ItemText)));
+            builder.AddAttribute(8, "ChildContent", (RenderFragment)(content => content.AddContent(9, item.Text)));
             builder.CloseComponent();
         }
 
