@@ -29,10 +29,10 @@ public sealed partial class Composition
 {
     /// <summary>
     /// Client.Core's execution service and job manager of the open environment over the stand-in, with
-    /// storage in the composition's folder; the connector calls, script HTTP and device functions that
-    /// the starts under test never reach are left unanswered.
+    /// storage in the composition's folder; the connector calls (unless a connector task executor is given), script HTTP and
+    /// device functions that the starts under test never reach are left unanswered.
     /// </summary>
-    public async Task<(ExecutionService Executions, JobManager Jobs, ReloadService Reload, EngineRuntimeOptionsProvider Runtime)> CreateExecutions()
+    public async Task<(ExecutionService Executions, JobManager Jobs, ReloadService Reload, EngineRuntimeOptionsProvider Runtime)> CreateExecutions(IConnectorTaskExecutor? connectorTasks = null)
     {
         var storage = IOFilePersistentStorage.Create(Path.Combine(Folder, "storage"));
         var keys = new EnvironmentKeyProvider(ApplicationState.GetSessionStateReader);
@@ -51,7 +51,7 @@ public sealed partial class Composition
         var runtime = new EngineRuntimeOptionsProvider(new FlowScriptLocalStorageProvider(storage, keys), Fake.Of<IDeviceSessionInfoModuleProvider>());
         var executions = new ExecutionService(
             Fake.Of<IClientContext>(("LanguageCode", "en"), ("Writer", new JsonPackingKit()), ("ClientType", ClientType.Web)),
-            ApplicationState.GetClientContainer, appSupplier, Fake.Of<IConnectorTaskExecutor>(), new WorkflowSupplier(appSupplier),
+            ApplicationState.GetClientContainer, appSupplier, connectorTasks ?? Fake.Of<IConnectorTaskExecutor>(), new WorkflowSupplier(appSupplier),
             new ExecutionStorageManager(ApplicationState.GetSessionStateReader, ApplicationState.GetJobContainer, storage,
                 await TreasureVaultProvider.Create(), treasures, preloads, queued),
             reload, new ModuleSupplier(downloads, ApplicationState.GetClientContainer, cancellation), Fake.Of<IHttpSender>(),
@@ -66,9 +66,9 @@ public sealed partial class Composition
     /// <summary>
     /// The launcher as 011's CreateApplicationLauncher builds it for the open environment.
     /// </summary>
-    public async Task<(ApplicationLauncher Launcher, JobManager Jobs)> CreateApplicationLauncher()
+    public async Task<(ApplicationLauncher Launcher, JobManager Jobs)> CreateApplicationLauncher(IConnectorTaskExecutor? connectorTasks = null)
     {
-        var (executions, jobs, reload, runtime) = await CreateExecutions();
+        var (executions, jobs, reload, runtime) = await CreateExecutions(connectorTasks);
         var key = new EnvironmentKeyProvider(ApplicationState.GetSessionStateReader).GetCurrentEnvironmentKey();
         var service = new ApplicationService(
             new SequentialAppService(ApplicationState, executions, jobs, Actually.No<IExecutionRunState>(), Resolver, runtime),

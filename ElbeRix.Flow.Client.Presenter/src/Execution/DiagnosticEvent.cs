@@ -48,3 +48,8 @@ public record ErrorDiagnosticEvent(DiagnosticError Error) : DiagnosticEvent;
 public record ScriptDiagnosticEvent(string StepName, string Script) : DiagnosticEvent;
 
 public record BreakPointDiagnosticEvent(string StepName, BreakPointType Type) : DiagnosticEvent;
+
+/// <summary>
+/// The run came to its end; the view shows it as none of the others.
+/// </summary>
+public record EndDiagnosticEvent : DiagnosticEvent;

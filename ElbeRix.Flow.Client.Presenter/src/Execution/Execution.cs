@@ -62,6 +62,8 @@ public interface IPinnedStepMemory
 {
     IMaybe<PinnedStepId> GetActivePinnedStep();
     bool GetPinnedStepSize();
+    void SetActivePinnedStep(IMaybe<PinnedStepId> pinnedStepId);
+    void TogglePinnedStepSize();
 }
 
 public readonly record struct PinnedStepId(Guid Value);

@@ -15,4 +15,5 @@ public interface IExecutionStrings : IStrings
     string Previous { get; }
     string Reload { get; }
     string StepNameText { get; }
+    string QuitQuestion { get; }
 }

@@ -16,4 +16,5 @@ public sealed class ExecutionStrings(Translations translations) : IExecutionStri
     public string Previous => translations.Translate("Execution.Previous", "Previous");
     public string Reload => translations.Translate("Execution.Reload", "Reload");
     public string StepNameText => translations.Translate("Execution.StepNameText", "Step");
+    public string QuitQuestion => translations.Translate("Execution.QuitQuestion", "Do you want to stop this app? What you entered is lost.");
 }

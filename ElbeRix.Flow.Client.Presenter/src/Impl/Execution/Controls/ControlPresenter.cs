@@ -1,0 +1,90 @@
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Impl.Shared;
+using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
+using ElbeRix.Flow.Engine.Runtime.UI;
+using Engine.Scripting2.Runtime;
+
+namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls;
+
+/// <summary>
+/// The user step a control is shown on, as its controls see it.
+/// </summary>
+public interface IUserStepNavigation
+{
+    /// <summary>
+    /// Moves on to the next rest of the execution once every control of the step is valid.
+    /// </summary>
+    Task Forward();
+}
+
+/// <summary>
+/// A control of a user step as the user step presenter holds it: it goes to the view through the
+/// mapper, it says whether its input may move on, and it may take a scanned value.
+/// </summary>
+public interface IStepControl : IControlSelector, IControlPresenter
+{
+    /// <summary>
+    /// False (and the view told why) when the input cannot move on as it is.
+    /// </summary>
+    Task<bool> Validate();
+
+    bool TakeScannedValue(string value);
+}
+
+/// <summary>
+/// What a control presenter is made of: the engine's item of the control (its label, options and,
+/// for an input, the value that moving on writes to its variable), the user step it is on and
+/// whether it takes the focus when the step is shown.
+/// </summary>
+public sealed record ControlContext(InteractionItem Item, IUserStepNavigation Step, bool TakesFocus, IUIThreadRunner UiThreadRunner, PresenterActionFactory Actions);
+
+/// <summary>
+/// The base of the control presenters: the view is enrolled on the UI thread and initialised by
+/// <see cref="OnInitialize"/> (which each control view model starts right after enrolling). An
+/// input reads and writes its step variable through <see cref="Value"/>: the engine's input item,
+/// which sets the variable when the execution moves on.
+/// </summary>
+public abstract class ControlPresenter<TView> : IStepControl where TView : class
+{
+    protected ControlPresenter(ControlContext context)
+    {
+        Context = context;
+        View = new EnrolledView<TView>(context.UiThreadRunner);
+        OnInitialize = context.Actions.Create(() => View.Show(Initialize));
+    }
+
+    public PresenterAction OnInitialize { get; }
+
+    protected ControlContext Context { get; }
+
+    protected EnrolledView<TView> View { get; }
+
+    protected string Label => Context.Item.Label;
+
+    protected bool Required => Context.Item.Control.Required;
+
+    /// <summary>
+    /// The control's value; writing it (only an input can) sets the input the engine moves on with.
+    /// </summary>
+    protected Value Value
+    {
+        get => Context.Item.Value;
+        set => ((InputInteractionItem)Context.Item).Value = value;
+    }
+
+    public Unenroller Enrol(TView view) => View.Enrol(view, _ => { });
+
+    public abstract T Select<T>(IControlMapper<T> mapper);
+
+    public virtual Task<bool> Validate() => Task.FromResult(true);
+
+    public virtual bool TakeScannedValue(string value) => false;
+
+    protected abstract void Initialize(TView view);
+
+    /// <summary>
+    /// Tells an input's view (a view model that is an <see cref="IControlState"/>) whether its value is in error.
+    /// </summary>
+    protected Task ShowInputState(bool error, string text) => View.Show(view => (view as IControlState)?.UpdateInputState(error, text));
+}

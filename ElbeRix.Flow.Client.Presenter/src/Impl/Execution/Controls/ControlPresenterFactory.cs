@@ -1,0 +1,92 @@
+using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.Execution.Annotation;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature.Fullscreen;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
+using ElbeRix.Flow.Client.Presenter.Settings;
+using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Shared.Camera;
+using ElbeRix.Flow.Client.Presenter.Shared.CameraScanner;
+using ElbeRix.Flow.Client.Presenter.Shared.ErrorHandling;
+using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
+using ElbeRix.Flow.Client.Presenter.Shared.Gps;
+using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
+using ElbeRix.Flow.Client.Presenter.Values;
+using ElbeRix.Flow.Engine.Model.Steps.Controls;
+using ElbeRix.Flow.Engine.Runtime.UI;
+
+namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls;
+
+/// <summary>
+/// Makes the presenters of a user step's controls, one per engine item by its control kind, and the
+/// button that moves the step on (a step without controls shows the no-data indicator above it).
+/// A kind without a presenter yet gets the unsupported control. The actions open a control's
+/// full-screen or sub view: 011 keeps the presenter they hand over, then publishes the id to the
+/// execution view's receivers.
+/// </summary>
+public sealed class ControlPresenterFactory(
+    ControlPresenterModes controlPresenterModes,
+    AnnotationSupports annotationSupports,
+    ITranslatedStringsResolver translatedStringsResolver,
+    ICameraScannerService cameraScannerService,
+    ICameraService cameraService,
+    IFileProviderService fileProviderService,
+    IFilePicker filePicker,
+    IFilePreviewHandler filePreviewHandler,
+    IFileResizer fileResizer,
+    IFileReader fileReader,
+    IGpsService gpsService,
+    ILinkHandlingService linkHandlingService,
+    IExternalHandlingService externalHandlingService,
+    ISettings settings,
+    Action<GridInstanceId, IGridTablePresenter, IGridTableQuerist> gridsShowAllAction,
+    Action<GridInstanceId, GridRowId, IGridDetailPresenter> gridOpenRowAction,
+    Action<ListSelectionInstanceId, IListSelectionListPresenter> listShowAction,
+    Action<SignatureInstanceId, ISignatureFullscreenPresenter> signatureShowAction,
+    Action<CameraInstanceId, ICameraQuerist, ICameraMutator, IAnnotationCompleteListener> cameraAnnotationShowAction,
+    Action<Guid, IFileGalleryFileQuerist, IFileGalleryFileMutator, FileExtensionType> galleryAnnotationShowAction,
+    Action<ExecutionId> openSubworkflowAction,
+    Action<Guid, ISubTaskErrandListPresenter> showErrandListAction,
+    SoundAndVibrationErrorFeedbackService errorFeedbackService,
+    IErrorDispatcher errorDispatcher,
+    IDialogViewer dialogViewer,
+    IUIThreadRunner uiThreadRunner,
+    PresenterActionFactory presenterActionFactory) : IControlPresenterFactory
+{
+    /// <summary>
+    /// The controls of a user step's items, then its button; <paramref name="takesFocus"/> says which
+    /// item takes the focus when the step is shown.
+    /// </summary>
+    public IReadOnlyList<IStepControl> Create(IReadOnlyList<InteractionItem> items, IUserStepNavigation step, Func<InteractionItem, bool> takesFocus, ColorCode buttonColor)
+    {
+        var strings = translatedStringsResolver.Resolve<IUserStepStrings>();
+        var controls = items.Select(item => Create(new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory), strings)).ToList();
+        if (controls.Count == 0)
+            controls.Add(new GenericNoDataIndicatorPresenter(strings.NoData, uiThreadRunner, presenterActionFactory));
+        controls.Add(new UserStepButtonPresenter(step, strings.Next, buttonColor, uiThreadRunner, presenterActionFactory));
+        return controls;
+    }
+
+    private IStepControl Create(ControlContext context, IUserStepStrings strings) => context.Item.Control.Kind switch
+    {
+        ControlKind.TextInput => new TextInputPresenter(context, multiline: false, settings.KeyboardCompatibility, strings),
+        ControlKind.MultiLineTextInput => new TextInputPresenter(context, multiline: true, settings.KeyboardCompatibility, strings),
+        ControlKind.NumericInput => new NumericInputPresenter(context, settings.KeyboardCompatibility, strings),
+        ControlKind.CheckBox => new CheckBoxPresenter(context),
+        ControlKind.Binary => new BinaryPresenter(context),
+        ControlKind.Header => new HeaderPresenter(context),
+        ControlKind.StaticText => new StaticTextPresenter(context, settings.StaticTextFocusable),
+        ControlKind.RecordField => new RecordFieldPresenter(context, settings.StaticTextFocusable),
+        _ => new UnsupportedControlPresenter(context, translatedStringsResolver.Resolve<IUnsupportedControlStrings>()),
+    };
+}

@@ -1,0 +1,250 @@
+using Client.Core;
+using Client.Core.Execution;
+using Client.Core.Failures;
+using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
+using ElbeRix.Flow.Client.Presenter.Execution.Scanning;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Logic;
+using ElbeRix.Flow.Client.Presenter.Link;
+using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Shared.ErrorHandling;
+using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
+using ElbeRix.Flow.Client.Presenter.Values;
+using ElbeRix.Flow.Engine.Model;
+using ElbeRix.Flow.Engine.Model.Instructions;
+using ElbeRix.Flow.Engine.Runtime.State;
+using ElbeRix.Flow.Engine.Runtime.Step;
+using ElbeRix.Flow.Engine.Runtime.State.Extensions;
+using ElbeRix.Framework.Util;
+using Client.Glossary;
+
+namespace ElbeRix.Flow.Client.Presenter.Impl.Execution;
+
+public interface IExecutionViewQuerist
+{
+    AppId GetAppId();
+    string GetAppName();
+    string GetAppIcon();
+    ColorCode GetBannerColor();
+    bool IsSubWorkflow();
+    bool HasBleIntention();
+
+    /// <summary>
+    /// Where the execution rests now; a failure of the last move is the presenter's to remember.
+    /// </summary>
+    ExecutionStep GetStep();
+
+    bool CanGoBack();
+    bool CanPause();
+    bool CanReload();
+
+    /// <summary>
+    /// The control presenters of the user step the execution rests at, and the one to focus.
+    /// </summary>
+    UserStepControls CreateUserStepControls(IUserStepNavigation step);
+}
+
+public interface IExecutionViewMutator
+{
+    /// <summary>
+    /// A new execution runs to its first rest; one taken up (or resumed from its saved state) rests where it was.
+    /// </summary>
+    Task<ExecutionStep> Start(Action<string> progress);
+
+    /// <summary>
+    /// Runs to the next rest, through machine steps and sub-workflows (each step's name goes to
+    /// <paramref name="progress"/>), and saves the state there; a workflow failure comes as
+    /// <see cref="ExecutionStep.Failed"/> with the execution left where it rested.
+    /// </summary>
+    Task<ExecutionStep> MoveForward(Action<string> progress, bool breakOnNext = false);
+
+    /// <summary>
+    /// Back to the user step before the one shown (or, at the end, to the last one), and saved there.
+    /// </summary>
+    Task<ExecutionStep> MoveBack();
+
+    Task Reload();
+
+    /// <summary>
+    /// Saves the state and lets the execution go from memory; a start takes it up from the saved state.
+    /// </summary>
+    Task Pause();
+
+    /// <summary>
+    /// Ends the execution and forgets its state.
+    /// </summary>
+    Task Quit();
+
+    Task WaitFor(int milliseconds);
+}
+
+/// <summary>
+/// What the execution view shows: a user step, a failure, a stop for diagnostics or the end.
+/// </summary>
+public abstract record ExecutionStep
+{
+    public sealed record User(StepInstanceId InstanceId, Guid StepId, IMaybe<int> AutoForwardMs) : ExecutionStep;
+    public sealed record Failed(string StepName, string Message) : ExecutionStep;
+    public sealed record Halted(string StepName, BreakPointType Type) : ExecutionStep;
+    public sealed record Ended : ExecutionStep;
+}
+
+/// <summary>
+/// A user step's control presenters and the index of the one that takes the focus.
+/// </summary>
+public sealed record UserStepControls(IReadOnlyList<IStepControl> Controls, IMaybe<int> FocusIndex);
+
+/// <summary>
+/// Runs one job of Client.Core for the execution view: its moves through the engine (machine
+/// steps answered by Client.Core's connector task executor, queued executions handed on by the
+/// job), its saved state, and the control presenters of the user step it rests at.
+/// </summary>
+public class ExecutionBridge(
+    Job job,
+    ControlPresenterFactory controlPresenterFactory,
+    IGridViewModeProvider gridViewModeProvider,
+    IExceptionCatcher exceptionCatcher,
+    Action<ExecutionStartInfo> clear,
+    ExecutionStartInfo startInfo,
+    BleIntention bleIntention,
+    SoundAndVibrationErrorFeedbackService errorFeedbackService,
+    TriggerContainer<UserStepRestingStateId> triggerContainer,
+    IExecutionStarterState executionStarterState,
+    IClientStateContainer clientStateContainer,
+    IAutoFocusControlHandler autoFocusControlHandler,
+    IScannerIntention scannerIntention,
+    IExecutionRunState executionRunState,
+    TimeProvider timeProvider,
+    ILinkProvider linkProvider,
+    IJobManager jobManager,
+    IUIThreadRunner uiThreadRunner,
+    PresenterActionFactory presenterActionFactory) : IExecutionViewQuerist, IExecutionViewMutator
+{
+    public AppId GetAppId() => job.ApplicationId;
+
+    public string GetAppName() => job.AppName;
+
+    public string GetAppIcon() => job.SubWorkflowIcon.Otherwise(() => App().Select(app => app.Icon).Otherwise(""));
+
+    public ColorCode GetBannerColor() => App().Bind(app => ColorCode.Parse(app.Color)).Otherwise(ColorCode.Black);
+
+    public bool IsSubWorkflow() => job.ParentJob.IsSome();
+
+    public bool HasBleIntention() => bleIntention.HasIntention;
+
+    public ExecutionStep GetStep() => job.CurrentExecutionState switch
+    {
+        UserStepRestingState user => new ExecutionStep.User(user.UserStepInstance.Id, user.UserStepInstance.Step.Id.Value, user.UserStepInstance.AutoMoveForwardInMs),
+        DiagnosticRestingState diagnostic => new ExecutionStep.Halted(diagnostic.Step.Name, KindOf(diagnostic.Step)),
+        _ => new ExecutionStep.Ended(),
+    };
+
+    public bool CanGoBack() => !job.PreventUserGoBack && PreviousUserStep().IsSome();
+
+    public bool CanPause() => job.CanPause;
+
+    public bool CanReload() => job.CanReload;
+
+    public UserStepControls CreateUserStepControls(IUserStepNavigation step)
+    {
+        var items = job.CurrentUserStepInstance?.InteractionItems ?? [];
+        var focused = items.FirstIndexOrNone(item => autoFocusControlHandler.ShouldFocusControl(items, item, hasActiveScannerEvent: false));
+        var controls = controlPresenterFactory.Create(items, step,
+            item => focused.SelectOrFalse(index => ReferenceEquals(items[index], item)), GetBannerColor());
+        return new UserStepControls(controls, focused);
+    }
+
+    public Task<ExecutionStep> Start(Action<string> progress) => job.IsAtBOW ? MoveForward(progress) : Task.FromResult(GetStep());
+
+    public Task<ExecutionStep> MoveForward(Action<string> progress, bool breakOnNext = false) => exceptionCatcher.Catch(async () =>
+    {
+        try
+        {
+            await job.MoveForward(new ProgressListener(progress).ToSome<IJobListener>(), breakOnNext: breakOnNext);
+        }
+        catch (OperationFailedException failure) when (failure.OperationFailure is { OperationContext: OperationContext.WorkflowStep step } operationFailure
+                                                        && operationFailure.FailureReason is not FailureReason.Known { Kind: KnownReasonKind.SessionExpired })
+        {
+            await errorFeedbackService.Notify();
+            return new ExecutionStep.Failed(step.StepName, FailureText(failure));
+        }
+        await job.SaveState();
+        return GetStep();
+    }, exception => exception);
+
+    public async Task<ExecutionStep> MoveBack()
+    {
+        if (PreviousUserStep().TryGetValue(out var previous))
+        {
+            job.MoveBack(previous);
+            await job.SaveState();
+        }
+        return GetStep();
+    }
+
+    public Task Reload() => job.Reload();
+
+    public async Task Pause()
+    {
+        await job.Pause();
+        clear(startInfo);
+    }
+
+    public async Task Quit()
+    {
+        await jobManager.StopRunningExecution(job);
+        clear(startInfo);
+    }
+
+    public Task WaitFor(int milliseconds) => Task.Delay(TimeSpan.FromMilliseconds(milliseconds), timeProvider);
+
+    /// <summary>
+    /// The user step pass to go back to: the one before the step shown, or the last one at the end.
+    /// </summary>
+    private IMaybe<UserStepInstance> PreviousUserStep()
+    {
+        var passes = job.Trail.OfType<UserStepInstance>().ToList();
+        if (job.CurrentUserStepInstance is { } current)
+            passes = passes.TakeWhile(pass => pass != current).ToList();
+        return passes.Count > 0 && job.CanMoveBackTo(passes[^1]) ? passes[^1].ToSome() : Actually.No<UserStepInstance>();
+    }
+
+    private IMaybe<App> App() => clientStateContainer.TryGetState().Bind(state =>
+        state.Apps.TryGetValue(job.ApplicationId, out var app) ? app.Item2.ToSome() : Actually.No<App>());
+
+    private static string FailureText(OperationFailedException failure) => failure.OperationFailure.FailureReason switch
+    {
+        FailureReason.AssertionFailed assertion => assertion.Message,
+        FailureReason.AppDesignFailed design => design.Description,
+        FailureReason.ConnectorReported reported => reported.Errors.ToDisplayText(),
+        _ => failure.Message,
+    };
+
+    private static BreakPointType KindOf(WorkflowStep step) => step switch
+    {
+        UserStep => BreakPointType.UserStep,
+        MachineStep or SubWorkflowStep => BreakPointType.MachineStep,
+        Decision => BreakPointType.Decision,
+        Assignment => BreakPointType.Assignment,
+        Assertion => BreakPointType.Assertion,
+        _ => BreakPointType.Event,
+    };
+
+    /// <summary>
+    /// Reports each step the move enters by its name.
+    /// </summary>
+    private sealed class ProgressListener(Action<string> progress) : IJobListener
+    {
+        public void OnEnteredStep(WorkflowStepInstance stepInstance) => progress(stepInstance.Step.Name);
+
+        public void OnExitedStep(WorkflowStepInstance stepInstance)
+        {
+        }
+
+        public void OnBacktrack(IEnumerable<WorkflowStepInstance> stepInstances)
+        {
+        }
+    }
+}
