@@ -27,6 +27,7 @@ using ElbeRix.Flow.Client.Presenter.Impl.Execution;
 using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Logic;
 using ElbeRix.Flow.Client.Presenter.Impl.Execution.Diagnostic;
+using ElbeRix.Flow.Client.Presenter.Impl.Login.Oidc;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared.ErrorHandling;
 using ElbeRix.Flow.Client.Presenter.Link;
 using ElbeRix.Flow.Client.Presenter.Login;
@@ -50,9 +51,13 @@ namespace ElbeRix.Flow.Client.Presenter.Tests;
 public sealed partial class Composition
 {
     /// <summary>
-    /// Client.Core's connector task executor over the composition's channel, as 011 gives it to the execution service.
+    /// Client.Core's connector task executor over a channel of the session that also takes the execution
+    /// tokens of app packages, as 011 gives it to the execution service.
     /// </summary>
-    public IConnectorTaskExecutor CreateConnectorTasks() => new ConnectorTaskExecutorService(Channel, new EnvironmentRequests(),
+    public IConnectorTaskExecutor CreateConnectorTasks() => new ConnectorTaskExecutorService(new RemoteChannel(new HttpMessageInvoker(new SocketsHttpHandler()),
+            new InstallationAddressResolver(), new CurrentSession(ApplicationState),
+            new ExecutionTokenManager(new ExecutionTokenFetcher(Channel, new CloudRequests()), new MemoryCache(new MemoryCacheOptions()), TimeProvider.System),
+            OidcServer.ClientIdOfDesktop), new EnvironmentRequests(),
         new DefaultMachineStepsConnectorRetryOptions(), Fake.Of<IExecutionStorageManager>(), Fake.Of<ITreasureUploaderService>(),
         Fake.Of<IAuthenticationTokenStateResolver>(("GetAuthTokenState", new ValueTask<IMaybe<AuthenticationTokenState>>(Actually.No<AuthenticationTokenState>()))),
         new ConnectorErrorHandlerFactory(Fake.Of<IInteractiveAuthenticationService>()),
@@ -104,6 +109,7 @@ public sealed class ExecutionScreen
 {
     public ExecutionViewModel View { get; set; } = null!;
     public List<ExecutionStartInfo> Cleared { get; } = [];
+    public Func<Task<ExecutionScreen>> Reopen { get; set; } = null!;
     public bool WentHome { get; private set; }
 
     public UserStepViewModel Step => View.UserStepViewModel.Otherwise(() => throw new InvalidOperationException("No user step is shown."));

@@ -37,13 +37,68 @@ public sealed class ExecutionTests
         Assert.Empty(composition.Dialogs.Messages);
     }
 
+    [Fact]
+    public async Task AnEmptyRequiredFieldIsRefusedTheInputsReachTheNextStepAndComeBackAndAPauseResumesFromTheSavedState()
+    {
+        var (composition, screen) = await Open(Inspection);
+        Assert.Equal("Inspection of Harbour Bakery", screen.Texts[0]);
+        Assert.Contains("This control is not supported.: DatePicker", screen.Texts);
+
+        var visit = screen.Step;
+        screen.Control<UserStepButtonViewModel>().Click();
+        await screen.Until(() => screen.Control<TextInputViewModel>().HasError);
+        Assert.Equal("Please fill in this field.", screen.Control<TextInputViewModel>().ErrorText);
+        Assert.Same(visit, screen.Step);
+
+        screen.Control<TextInputViewModel>().Value = "Ann";
+        screen.Control<CheckBoxViewModel>().IsChecked = true;
+        screen.Control<BinaryOptionViewModel>().OptionTwoSelected = true;
+        await screen.Next();
+        Assert.Contains("This control is not supported.: Grid", screen.Texts);
+
+        await screen.Pause();
+        Assert.Single(screen.Cleared);
+        var resumed = await screen.Reopen();
+        Assert.Contains("This control is not supported.: Grid", resumed.Texts);
+
+        await resumed.Back();
+        Assert.Equal(("Ann", true, "Failed"), (resumed.Control<TextInputViewModel>().Value, resumed.Control<CheckBoxViewModel>().IsChecked,
+            resumed.Control<BinaryOptionViewModel>().OptionTwoSelected ? resumed.Control<BinaryOptionViewModel>().OptionTwo : ""));
+        await resumed.Next();
+        await resumed.Next();
+        Assert.IsType<EndDiagnosticEvent>(resumed.Event);
+    }
+
+    [Fact]
+    public async Task AMachineStepIsAnsweredByItsConnectorTaskAndAFailingOneShowsTheConnectorsMessage()
+    {
+        var (composition, screen) = await Open(Order);
+        Assert.Null(screen.Event);
+        Assert.Equal("Order for Harbour Bakery", screen.Texts[0]);
+
+        await screen.Next();
+        Assert.True(screen.Event!.TryGetError(out var error));
+        Assert.Equal(("Add line", "[400] The argument 'product' is missing."), (error.Value.StepName, error.Value.ErrorMessage));
+        Assert.True(screen.View.CanGoBack);
+        Assert.Empty(composition.Dialogs.Messages);
+    }
+
+    /// <summary>
+    /// Signs in, opens the environment and starts the app; the screen's Reopen starts it again.
+    /// </summary>
     private static async Task<(Composition, ExecutionScreen)> Open(AppId app)
     {
         var composition = await Composition.Create();
         await composition.SignIn();
         await composition.Switcher.SwitchTo(composition.LoginStateMemory.GetEnvironments().First(environment => environment.Environment == LocalServer.NorthwindProd));
         var (launcher, jobs) = await composition.CreateApplicationLauncher(composition.CreateConnectorTasks());
-        var launch = Assert.IsType<AppLaunch.Execution>((await launcher.Start(app)).Otherwise(() => throw new InvalidOperationException("No launch.")));
-        return (composition, await composition.OpenExecution(launch.StartInfo, jobs));
+        async Task<ExecutionScreen> Start()
+        {
+            var launch = Assert.IsType<AppLaunch.Execution>((await launcher.Start(app)).Otherwise(() => throw new InvalidOperationException("No launch.")));
+            var screen = await composition.OpenExecution(launch.StartInfo, jobs);
+            screen.Reopen = Start;
+            return screen;
+        }
+        return (composition, await Start());
     }
 }
