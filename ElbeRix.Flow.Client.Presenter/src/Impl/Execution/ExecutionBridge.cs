@@ -37,6 +37,12 @@ public interface IExecutionViewQuerist
     ExecutionStep GetStep();
 
     bool CanGoBack();
+
+    /// <summary>
+    /// Whether going back is possible only by undoing irreversible steps passed since.
+    /// </summary>
+    bool CanGoBackWithConsequences();
+
     bool CanPause();
     bool CanReload();
 
@@ -61,9 +67,10 @@ public interface IExecutionViewMutator
     Task<ExecutionStep> MoveForward(Action<string> progress, bool breakOnNext = false);
 
     /// <summary>
-    /// Back to the user step before the one shown (or, at the end, to the last one), and saved there.
+    /// Back to the user step before the one shown (or, at the end, to the last one), and saved there;
+    /// over irreversible steps only if <paramref name="overIrreversibleSteps"/>.
     /// </summary>
-    Task<ExecutionStep> MoveBack();
+    Task<ExecutionStep> MoveBack(bool overIrreversibleSteps = false);
 
     Task Reload();
 
@@ -141,7 +148,9 @@ public class ExecutionBridge(
         _ => new ExecutionStep.Ended(),
     };
 
-    public bool CanGoBack() => !job.PreventUserGoBack && PreviousUserStep().IsSome();
+    public bool CanGoBack() => !job.PreventUserGoBack && PreviousUserStep(overIrreversibleSteps: false).IsSome();
+
+    public bool CanGoBackWithConsequences() => !job.PreventUserGoBack && !CanGoBack() && PreviousUserStep(overIrreversibleSteps: true).IsSome();
 
     public bool CanPause() => job.CanPause;
 
@@ -174,11 +183,11 @@ public class ExecutionBridge(
         return GetStep();
     }, exception => exception);
 
-    public async Task<ExecutionStep> MoveBack()
+    public async Task<ExecutionStep> MoveBack(bool overIrreversibleSteps = false)
     {
-        if (PreviousUserStep().TryGetValue(out var previous))
+        if (PreviousUserStep(overIrreversibleSteps).TryGetValue(out var previous))
         {
-            job.MoveBack(previous);
+            job.MoveBack(previous, overIrreversibleSteps);
             await job.SaveState();
         }
         return GetStep();
@@ -203,12 +212,14 @@ public class ExecutionBridge(
     /// <summary>
     /// The user step pass to go back to: the one before the step shown, or the last one at the end.
     /// </summary>
-    private IMaybe<UserStepInstance> PreviousUserStep()
+    private IMaybe<UserStepInstance> PreviousUserStep(bool overIrreversibleSteps)
     {
         var passes = job.Trail.OfType<UserStepInstance>().ToList();
         if (job.CurrentUserStepInstance is { } current)
             passes = passes.TakeWhile(pass => pass != current).ToList();
-        return passes.Count > 0 && job.CanMoveBackTo(passes[^1]) ? passes[^1].ToSome() : Actually.No<UserStepInstance>();
+        return passes.Count > 0 && (overIrreversibleSteps ? job.CanMoveBackToWithConsequence(passes[^1]) : job.CanMoveBackTo(passes[^1]))
+            ? passes[^1].ToSome()
+            : Actually.No<UserStepInstance>();
     }
 
     private IMaybe<App> App() => clientStateContainer.TryGetState().Bind(state =>

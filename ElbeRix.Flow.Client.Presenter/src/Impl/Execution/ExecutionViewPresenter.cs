@@ -115,7 +115,8 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
         });
         OnForward = Masked(() => Forward(breakOnNext: false));
         OnMoveNext = Masked(() => Forward(breakOnNext: true));
-        OnGoBack = Masked(GoBack);
+        OnGoBack = Masked(() => GoBack(overIrreversibleSteps: false));
+        OnGoBackOverIrreversibleSteps = Masked(() => GoBack(overIrreversibleSteps: true));
         OnReload = Masked(async () =>
         {
             await _mutator.Reload();
@@ -148,7 +149,7 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
             return _view.Show(view => view.PinnedStepDisplayModeChanged(_pinnedStepMemory));
         });
         OnToggleDiagnosticMode = Masked(() => Task.CompletedTask);
-        OnDeviceBack = Masked(() => _querist.IsSubWorkflow() ? _view.Show(view => view.TransitionToPreviousView()) : CanGoBack() ? GoBack() : Task.CompletedTask);
+        OnDeviceBack = Masked(() => _querist.IsSubWorkflow() ? _view.Show(view => view.TransitionToPreviousView()) : CanGoBack() ? GoBack(overIrreversibleSteps: false) : Task.CompletedTask);
         OnClosedPinnedStep = Masked(() =>
         {
             _pinnedStepMemory.SetActivePinnedStep(Actually.No<PinnedStepId>());
@@ -187,6 +188,7 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
     /// </summary>
     private PresenterAction OnForward { get; }
     private PresenterAction OnMoveNext { get; }
+    private PresenterAction OnGoBackOverIrreversibleSteps { get; }
 
     public Unenroller Enrol(IExecutionView view) => _view.Enrol(view, _ => { });
 
@@ -197,10 +199,11 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
     }
 
     /// <summary>
-    /// From a failure back to the user step the execution still rests at; otherwise to the one before.
+    /// From a failure back to the user step the execution still rests at; otherwise to the one before
+    /// (from a failure, a stop or the end also over irreversible steps, as the view offers it then).
     /// </summary>
-    private async Task GoBack() =>
-        await Show(_step is ExecutionStep.Failed ? _querist.GetStep() : await _mutator.MoveBack(), ExecutionMovement.Backward);
+    private async Task GoBack(bool overIrreversibleSteps) =>
+        await Show(_step is ExecutionStep.Failed ? _querist.GetStep() : await _mutator.MoveBack(overIrreversibleSteps), ExecutionMovement.Backward);
 
     private async Task<ExecutionStep> Moving(Func<Action<string>, Task<ExecutionStep>> move)
     {
@@ -267,7 +270,7 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
     }
 
     private IMaybe<Either<IUserStepPresenter, IDiagnosticStatePresenter>> Event(DiagnosticEvent diagnosticEvent) =>
-        new Either<IUserStepPresenter, IDiagnosticStatePresenter>(new StepEventPresenter(diagnosticEvent, CanGoBack(), OnGoBack.ExecuteAsync,
+        new Either<IUserStepPresenter, IDiagnosticStatePresenter>(new StepEventPresenter(diagnosticEvent, _querist.CanGoBackWithConsequences(), OnGoBackOverIrreversibleSteps.ExecuteAsync,
             OnForward.ExecuteAsync, OnMoveNext.ExecuteAsync, _uiThreadRunner, _actions)).ToSome();
 
     /// <summary>
