@@ -2,6 +2,7 @@ using Client.Core.Tests;
 using Client.Glossary;
 using Client.ViewModels.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.Execution.Scanning;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Framework.Util;
 
@@ -38,7 +39,7 @@ public sealed class ExecutionTests
     }
 
     [Fact]
-    public async Task AnEmptyRequiredFieldIsRefusedTheInputsReachTheNextStepAndComeBackAndAPauseResumesFromTheSavedState()
+    public async Task AnEmptyRequiredFieldIsRefusedAScanFillsTheInputTheInputsComeBackAfterAPauseAndResumeFromTheSavedState()
     {
         var (composition, screen) = await Open(Inspection);
         Assert.Equal("Inspection of Harbour Bakery", screen.Texts[0]);
@@ -50,7 +51,8 @@ public sealed class ExecutionTests
         Assert.Equal("Please fill in this field.", screen.Control<TextInputViewModel>().ErrorText);
         Assert.Same(visit, screen.Step);
 
-        screen.Control<TextInputViewModel>().Value = "Ann";
+        screen.Step.OnScanned(new ScannedValue("Ann"));
+        await screen.Until(() => screen.Control<TextInputViewModel>().Value == "Ann");
         screen.Control<CheckBoxViewModel>().IsChecked = true;
         screen.Control<BinaryOptionViewModel>().OptionTwoSelected = true;
         await screen.Next();
