@@ -3,26 +3,17 @@ using System.Threading.Tasks;
 using Client.Core;
 using Client.Core.Authentication;
 using Client.Core.Execution;
-using Client.Core.Execution.Nodes;
 using Client.Core.Login;
 using Client.Core.Modules;
 using Client.Core.Network;
-using Client.Core.Network.Channels;
 using Client.Core.Network.Edge;
 using Client.Core.Network.Endpoints;
 using Client.Core.Network.Resilience;
 using Client.Core.Session;
-using Client.Core.State;
 using Client.Core.Storage;
 using Client.Core.Telemetry;
 using Client.Glossary;
 using Client.Shared.FlexboxEngine;
-using Client.Shared.FlexboxEngine.Measuring;
-using Client.Shared.FlexboxEngine.Rendering;
-using Client.Shared.FlowScript;
-using Client.Shared.Windowing;
-using Engine.Scripting2.Preamble.Processing;
-using Engine.Scripting2.Preamble.Processing.Expression;
 using Engine.Scripting2.Runtime;
 using Engine.Scripting2.Runtime.Lib.Cryptography;
 using Microsoft.Extensions.Caching.Memory;
@@ -33,82 +24,48 @@ using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.Camera;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.Gallery;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.Logic;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Formula;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Options;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Row;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Location;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Logic;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.MapView;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Navigation;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Scanner;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Table;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.TextField;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.TextList;
 using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 using ElbeRix.Flow.Client.Presenter.Execution.Scanning;
 using ElbeRix.Flow.Client.Presenter.Impl;
+using ElbeRix.Flow.Client.Presenter.Services;
 using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Logic;
 using ElbeRix.Flow.Client.Presenter.Impl.Login;
 using ElbeRix.Flow.Client.Presenter.Impl.Login.Oidc;
 using ElbeRix.Flow.Client.Presenter.Impl.NavApp;
-using ElbeRix.Flow.Client.Presenter.Impl.Shared.Announcement;
-using ElbeRix.Flow.Client.Presenter.Impl.Shared.Bluetooth;
-using ElbeRix.Flow.Client.Presenter.Impl.Shared.Camera;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared.ErrorHandling;
-using ElbeRix.Flow.Client.Presenter.Impl.Shared.FileProvider;
-using ElbeRix.Flow.Client.Presenter.Impl.Shared.Gps;
-using ElbeRix.Flow.Client.Presenter.Impl.Shared.LocalPushNotification;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared.Network;
-using ElbeRix.Flow.Client.Presenter.Impl.Shared.Sweetalert;
-using ElbeRix.Flow.Client.Presenter.Impl.Shared.Timer;
-using ElbeRix.Flow.Client.Presenter.Json;
-using ElbeRix.Flow.Client.Presenter.Json.Execution.Annotation;
-using ElbeRix.Flow.Client.Presenter.Json.Execution.Controls.TextField;
-using ElbeRix.Flow.Client.Presenter.Json.Execution.Option;
-using ElbeRix.Flow.Client.Presenter.Json.Login;
-using ElbeRix.Flow.Client.Presenter.Json.Login.Oidc;
 using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Flow.Client.Presenter.Login.Oidc;
-using ElbeRix.Flow.Client.Presenter.Pager;
 using ElbeRix.Flow.Client.Presenter.Scanner;
-using ElbeRix.Flow.Client.Presenter.Scanner.Pdf417Parsing.ChArU;
 using ElbeRix.Flow.Client.Presenter.Settings;
-using ElbeRix.Flow.Client.Presenter.Settings.Fields;
 using ElbeRix.Flow.Client.Presenter.Shared;
-using ElbeRix.Flow.Client.Presenter.Shared.Announcement;
-using ElbeRix.Flow.Client.Presenter.Shared.Audio;
 using ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
 using ElbeRix.Flow.Client.Presenter.Shared.Camera;
 using ElbeRix.Flow.Client.Presenter.Shared.CameraScanner;
-using ElbeRix.Flow.Client.Presenter.Shared.Data;
 using ElbeRix.Flow.Client.Presenter.Shared.ErrorHandling;
 using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
 using ElbeRix.Flow.Client.Presenter.Shared.Gps;
-using ElbeRix.Flow.Client.Presenter.Shared.Json;
-using ElbeRix.Flow.Client.Presenter.Shared.LocalPushNotification;
 using ElbeRix.Flow.Client.Presenter.Shared.Network;
-using ElbeRix.Flow.Client.Presenter.Shared.ProcessStatus;
 using ElbeRix.Flow.Client.Presenter.Shared.SoundService;
-using ElbeRix.Flow.Client.Presenter.Shared.Sweetalert;
-using ElbeRix.Flow.Client.Presenter.Shared.Timer;
-using ElbeRix.Flow.Client.Presenter.Shared.Timer.Countdown;
-using ElbeRix.Flow.Client.Presenter.Shared.Timer.Stopwatch;
-using ElbeRix.Flow.Client.Presenter.Shared.Timer.SynchronizationUtil;
-using ElbeRix.Flow.Client.Presenter.Shared.TimeShift;
-using ElbeRix.Flow.Client.Presenter.Shared.Troubleshooting;
-using ElbeRix.Flow.Client.Presenter.Shared.Util;
-using ElbeRix.Flow.Client.Presenter.Terminology;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Json;
 using ElbeRix.Flow.Engine.Runtime;
-using ElbeRix.Flow.Engine.Script;
 using ElbeRix.Flow.Strings;
+using Client.Core.Applications;
+using Client.Core.Diagnostic;
+using ElbeRix.Flow.Client.Presenter.Impl.Branding;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Diagnostic;
+using ElbeRix.Flow.Client.Presenter.Impl.Languages;
+using ElbeRix.Flow.Client.Presenter.Impl.Links;
+using ElbeRix.Flow.Client.Presenter.Impl.Org;
+using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
+using ElbeRix.Flow.Engine.Runtime.State;
+using ElbeRix.Flow.Engine.Scripting;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Storage;
 using ElbeRix.Framework.Util;
@@ -118,7 +75,7 @@ namespace Client.Shared.Composition;
 
 /// <summary>
 /// Builds every shared client service in dependency order and hands them to the service container.
-/// Most objects are created once and shared, so the retry engine, memory cache, clock and
+/// Most objects are created once and shared, so the remote channel, memory cache, clock and
 /// background runner are the same instances throughout.
 /// </summary>
 public static class CompositionServiceFactory
@@ -158,33 +115,20 @@ public static class CompositionServiceFactory
         
         var loggingOutState = new LoggingOutState();
         
-        // The client factory takes the construction delegate so that tests or other hosts can
-        // supply their own OIDC client.
-        var oidcClientFactory = new OidcClientFactory(OptionsTransformer.CallClientName, static options => new global::IdentityModel.OidcClient.OidcClient(options));
-        
-        var oidcLoginHandler = new OidcLoginHandler(oidcClientFactory);
-        
         // OidcServer.Create runs inside the lambda, so it runs each time a configuration is
         // requested rather than once here.
-        var oidcConfigurationProvider = new OidcConfigurationProvider(oidcClientFactory, () => OidcServer.Create(installation));
+        var loginService = new LoginService(new OidcConfigurationProvider(() => OidcServer.Create(installation)),
+            new OidcLoginHandler(new OidcClientFactory(static options => new global::IdentityModel.OidcClient.OidcClient(options)), resolver.GetAuthenticationInvoker()), installation);
         
-        var httpClientFactory = resolver.GetHttpFactory();
-        
-        IClientContext clientContext = new ClientContext(installation.Url, installation.WebUrl, clientType, resolver.GetClientVersion(), resolver.GetTelemetry());
-        var executionSpanStorage = new ExecutionSpanStorage(timeProvider);
+        var executionSpanStorage = new ExecutionSpanStorage();
 
         var deepLinkService = new DeepLinkService(timeProvider);
         
-        // Environment logos are stored per installation. The shared logo store keeps entries for
-        // 30 days, timed by the same clock as everything else here, which makes that expiry
-        // testable through the time provider.
-        var environmentContentStorageProvider = new LogoStorage(installation, storage.RootPersistentStorage, new GlobalLogoStorage(storage.RootPersistentStorage.Subsector(Download.LogoStorage), TimeSpan.FromDays(30), timeProvider));
-       
-        // Per-organization session storage is loaded on demand and kept for one hour per key.
-        // After that it is loaded again through the storage factory.
-        var environmentStateManager = new LoadManager<OrganizationId>(keyOptions => storageFactory.Create(keyOptions).Then(static storage => storage.PersistentSessionStorage), static _ => TimeSpan.FromHours(1), timeProvider);
+        // Logo downloads are tracked per organization; a logo is not fetched again within one hour.
+        var loadManager = new LoadManager<OrganizationId>(static _ => TimeSpan.FromHours(1), timeProvider);
+        var logoStorage = new LogoStorage(storage.RootPersistentStorage.Subsector(Download.LogoStorage));
         
-        var environmentKeyProvider = new EnvironmentKeyProvider(environmentStateManager);
+        var environmentKeyProvider = new EnvironmentKeyProvider(applicationStateContainer.GetSessionStateReader);
         
         var flowScriptLocalStorageProvider = resolver.CreateFlowScriptLocalStorageProvider(storage.RootPersistentStorage, environmentKeyProvider);
         
@@ -192,132 +136,53 @@ public static class CompositionServiceFactory
         
         var preloadProcessStatusManager = new PreloadProcessStatusManager();
         
-        var queuedExecutionStorageManager = new QueuedExecutionStorageManager(storage.RootPersistentStorage, timeProvider);
-        
-        var sessionResolver = new SessionResolver(storageFactory, installation.Organization);
+        var queuedExecutionStorageManager = new QueuedExecutionStorageManager(new QueuedExecutionStorageProvider(storage.RootPersistentStorage, environmentKeyProvider), timeProvider);
         
         // Connectivity must stay unchanged for 500 ms before it counts as stable internet. This
         // keeps a short flicker from starting retries or downloads.
-        var stableInternetStatusProvider = new StableInternetStatusProvider(TimeSpan.FromMilliseconds(500), timeProvider);
-        var foregroundWaiter = new ForegroundWaiter(resolver.GetAppForegroundStateProvider());
-        // Retry order is network change first, then Retry-After with backoff, then client-outdated
-        // handling. The backoff policy gets 30 seconds and 15 seconds. The foreground waiter is
-        // shared with the network link, so retries wait while the app is in the background.
-        var retryEngine = new RetryEngine(new NetworkChangedRequestLink(resolver.GetNetworkExceptionClassifier(), foregroundWaiter, stableInternetStatusProvider, translatedStringsResolver, timeProvider),
-            new RetryAfterConfiguration(default, default, [], timeProvider, BackoffPolicy.CreateExponential(TimeSpan.FromSeconds(30), TimeSpan.FromSeconds(15)), foregroundWaiter),
-            new ClientOutdatedRequestLink(failureMessageFactory));
+        var stableInternetStatusProvider = new StableInternetStatusProvider(resolver.GetDeviceConnectivityProvider(), timeProvider, TimeSpan.FromMilliseconds(500));
             
-        // One memory cache is shared by the cloud requests, environment requests and remote
-        // channel, so entries one client stores are visible to the others.
+        // One memory cache is shared by the execution tokens and the connector calls, so entries
+        // one stores are visible to the other.
         var memoryCache = new MemoryCache(new MemoryCacheOptions());
 
+        var cloudRequests = new CloudRequests();
+        var environmentRequests = new EnvironmentRequests();
+        
+        // Every server call goes through this channel, for the session the state container holds
+        // at the time of the call; the addresses come from the session's installation.
+        var remoteChannelServices = RemoteChannelServices.Create(resolver.GetHttpFactory().CreateClient(nameof(RemoteChannelServices)), new CurrentSessionStateReader(applicationStateContainer), memoryCache, timeProvider, OidcServer.ClientIdOfDesktop);
+        var remoteChannel = remoteChannelServices.Channel;
+        
+        var customerEnvironmentsProvider = new CustomerEnvironmentsProvider(new CustomerEnvironmentService(remoteChannel, cloudRequests));
+        var reloadService = new ReloadService(remoteChannel, cloudRequests, translatedStringsResolver.GetCurrentLanguageCode);
 
-        // The active session storage is refreshed from the storage of its own organization before
-        // any request client is built, so requests made during startup see that organization's
-        // latest session data. This step runs only when a session storage exists; with no session,
-        // startup goes on with the storage as created.
-        if (storage.PersistentSessionStorage != null)
-            await storageFactory.Create(new OrganizationId(storage.PersistentSessionStorage.OrganizationId)).Then(sessionStorage => { storage.PersistentSessionStorage.TryUpdateFrom(sessionStorage.PersistentSessionStorage); });
+        var treasureDownloadProvider = new TreasureDownloadService(remoteChannel, environmentRequests);
         
-        // The device name is taken from the first node's organization. First() throws when a
-        // device has no nodes.
-        var cloudRequests = new CloudRequests(httpClientFactory, static device => device.Node.First().Organization.Name, new Version(0, 0, 0, 1), retryEngine,
-            clientContext, oidcLoginHandler, oidcConfigurationProvider, translatedStringsResolver, installation.Environment, memoryCache);
-        var environmentRequests = new EnvironmentRequests(
-            (installation.Organization, installation.Environment),
-            httpClientFactory,
-            static device => device.Node.First().Organization.Name,
-            new Version(0, 0, 0, 1),
-            retryEngine,
-            clientContext,
-            new OidcClientFactory(OptionsTransformer.CallClientName + "_Device", static options =>
-            {
-                // The device client accepts up to 30 seconds of difference between the device
-                // clock and the token issuer's clock. The default client built above has no such
-                // setting.
-                options.MaxClockSkew = TimeSpan.FromSeconds(30);
-                return new global::IdentityModel.OidcClient.OidcClient(options);
-            }),
-            translatedStringsResolver,
-            retryEngine, sessionResolver,
-            stableInternetStatusProvider,
-            memoryCache,
-            resolver.CreateDefaultSettings(resolver.GetLanguageCode()),
-            async (id, session, organizationSettings, settingsProvider) =>
-            {
-                // Organization settings are applied and the session is saved before the inbox is
-                // touched. The inbox filters and sorting below are read back from the updated
-                // group, so swapping these steps would store settings from before the update.
-                await session.OrganizationGroup.Update(id, organizationSettings, settingsProvider).Then(_ => session.Save(id));
-
-                var gallerySettings = await session.OrganizationGroup.GetForUpdate(id).Then(o => o.Get(settingsProvider));
-                var inboxStorage = await storageFactory.Create(id).Then(storage => new InboxStorage(id.Environment, storage.PersistentSessionStorage));
-
-                // The inbox must exist before Update is called, because Update writes filters and
-                // sorting into it.
-                await inboxStorage.EnsureExists();
-                await inboxStorage.Update(gallerySettings.Filters, gallerySettings.Sorting);
-            });
+        var executionStorageManager = new ExecutionStorageManager(applicationStateContainer.GetSessionStateReader, applicationStateContainer.GetJobContainer, storage.RootPersistentStorage,
+            await TreasureVaultProvider.Create(), treasureDownloadProvider, preloadStorageProvider, queuedExecutionStorageManager);
         
-        var remoteChannelService = new RemoteChannelServices(resolver.GetTelemetry(), environmentRequests, cloudRequests, backgroundTaskRunner);
-        // The remote channel is built only after the cloud and environment request clients, since
-        // it routes calls through both of them.
-        var remoteChannel = await new RemoteChannelLink(memoryCache, environmentRequests, cloudRequests, sessionResolver, remoteChannelService).Create();
-        
-        var portalNavigationHandler = resolver.GetPortalNavigationHandler();
-
-        var sessionTelemetryHandler = new SessionTelemetryHandler(resolver.GetTelemetrySessionReader(), resolver.GetTelemetrySessionWriter(), resolver.GetTelemetry());
-        
-        // This service builds its own EnvironmentRequests for each session's environment instead
-        // of reusing the one above. The settings-update callback matches the one passed to the
-        // shared instance, so both paths leave session and inbox storage in the same state.
-        var additionalEnvironmentInformationService = await new AdditionalEnvironmentInformationLink(installation, session => new EnvironmentRequests((installation.Organization, session.Environment), httpClientFactory, device => device.Node.First().Organization.Name, Version.Parse("1.0.0.0"), retryEngine, clientContext, new OidcClientFactory(OptionsTransformer.CallClientName + "_Device", static options =>
-        {
-            // The 30-second clock skew matches the device client configured for the shared
-            // environment requests.
-            options.MaxClockSkew = TimeSpan.FromSeconds(30);
-            return new global::IdentityModel.OidcClient.OidcClient(options);
-        }), translatedStringsResolver, retryEngine, sessionResolver, stableInternetStatusProvider, memoryCache, resolver.CreateDefaultSettings(resolver.GetLanguageCode()), async (id, session, organizationSettings, settingsProvider) =>
-        {
-            // This is the same order as the shared callback: save organization settings first,
-            // then read them back for the inbox.
-            await session.OrganizationGroup.Update(id, organizationSettings, settingsProvider).Then(_ => session.Save(id));
-
-            var gallerySettings = await session.OrganizationGroup.GetForUpdate(id).Then(o => o.Get(settingsProvider));
-            var inboxStorage = await storageFactory.Create(id).Then(storage => new InboxStorage(id.Environment, storage.PersistentSessionStorage));
-
-            await inboxStorage.EnsureExists();
-            await inboxStorage.Update(gallerySettings.Filters, gallerySettings.Sorting);
-        }), translatedStringsResolver.GetLanguage(() => ElbeRix.Framework.Util.MaybeExtensions.Otherwise(ElbeRix.Framework.Util.MaybeExtensions.Select(applicationStateContainer.ReadSessionState(), static session => session.TokenState.GetIdOfUser().ToString()), string.Empty), remoteChannel.GlobalRemoteChannel, backgroundTaskRunner), backgroundTaskRunner).Create();
-        
-        var treasureVaultProviderFactory = new TreasureVaultProviderFactory(sessionResolver, new ElbeRix.Flow.Client.Presenter.Network.TreasureVaultRequests(environmentRequests, new Version(1, 0)));
-        // Each call to storageFactory.Create() here awaits a new storage resolver instead of
-        // reusing the one in storage.
-        var treasureDownloadProvider = new TreasureDownloadService((await storageFactory.Create()).RootPersistentStorage, environmentKeyProvider);
-        
-        var executionStorageManager = new ExecutionStorageManager(storage.RootPersistentStorage, environmentKeyProvider, translatedStringsResolver);
-        
-        var inboxStorage = new InboxStorage(environmentKeyProvider, storage.RootPersistentStorage);
+        var inboxStorage = new InboxStorage(storage.RootPersistentStorage, environmentKeyProvider, treasureDownloadProvider);
         
         var cleanupService = new CleanupService(environmentKeyProvider, storage.RootPersistentStorage);
         
-        // The outdated-request callback gets null as its second argument. Downloads share the
-        // retry guard and foreground and connectivity providers with the request clients.
-        var libraryItemDownloadService = new LibraryItemDownloadService(cloudRequests, treasureVaultProviderFactory, treasureDownloadProvider, new OutdatedRequestCallback(failureMessageFactory, null), (await storageFactory.Create()).RootPersistentStorage,
-            new SelectFileHandler(timeProvider), sessionResolver, stableInternetStatusProvider, resolver.GetAppForegroundStateProvider(), resolver.GetDeviceConnectivityProvider(), installation, new RetryGuard(timeProvider), translatedStringsResolver, timeProvider);
-            
-        var moduleSupplier = new ModuleSupplier(cloudRequests, environmentKeyProvider, (await storageFactory.Create()).RootPersistentStorage, new OutdatedRequestCallback(failureMessageFactory, null), stableInternetStatusProvider, resolver.CreateDefaultSettings(resolver.GetLanguageCode()), installation.Transparency, translatedStringsResolver);
-        var appSupplier = new AppSupplier(moduleSupplier);
+        var libraryItemStorage = new LibraryItemStorage(storage.RootPersistentStorage, environmentKeyProvider);
+        var libraryItemDownloadService = new LibraryItemDownloadService(libraryItemStorage, remoteChannel, cloudRequests, new AsyncResourceManager<LibraryDownloadCompositeKey>());
+        
+        var appSupplier = new AppSupplier(libraryItemStorage, new SequentialAppStreamReader(new JsonPackingKit()), new NavAppWorkflowStreamReader(), libraryItemDownloadService, globalCancellationState);
 
-        var preloadConfigurationService = new PreloadConfigurationService(storage.SettingsStore);
+        var preloadConfigurationService = new PreloadConfigurationService(appSupplier, applicationStateContainer.GetClientContainer);
         
         var toastViewer = resolver.GetToastViewerBroadcaster();
+        var dialogBroadcaster = resolver.GetDialogViewerBroadcaster(translatedStringsResolver);
 
-        // The factory passes its own Create method along so interactive authentication can build a
-        // fresh composition later, for example after a sign-in changes the active installation.
-        var interactiveAuthenticationService = new InteractiveAuthenticationService(environmentRequests, resolver.GetInteractiveAuthenticationReader(applicationStateContainer), resolver.GetInteractiveAuthenticationWriter(applicationStateContainer), new DefaultInteractiveAuthenticationContainerFactory(), Create<TStorage>);
+        var interactiveAuthenticationStateManager = new AuthenticationStateManager();
+        var interactiveAuthenticationReader = resolver.GetInteractiveAuthenticationReader(applicationStateContainer);
+        var interactiveAuthenticationService = new InteractiveAuthenticationService(resolver.GetInteractiveAuthenticationWriter(applicationStateContainer), interactiveAuthenticationReader,
+            new DefaultLoginHintProvider(applicationStateContainer.GetSessionStateReader), new InteractiveAuthenticationHandler(dialogBroadcaster, toastViewer, translatedStringsResolver),
+            resolver.GetInteractiveEncryptionService(), interactiveAuthenticationStateManager, new TokenExchangeService(remoteChannel, environmentRequests));
 
-        var authenticationTokenStateResolver = new AuthenticationTokenStateResolver(sessionResolver, stableInternetStatusProvider, environmentRequests);
+        var authenticationTokenStateResolver = new AuthenticationTokenStateResolver(interactiveAuthenticationStateManager, interactiveAuthenticationReader, interactiveAuthenticationService, timeProvider);
         
         var bluetoothScanningService = resolver.CreateBluetoothScanningService( translatedStringsResolver);
         var bluetoothConnectionService = resolver.CreateBluetoothConnectionService(translatedStringsResolver);
@@ -329,22 +194,130 @@ public static class CompositionServiceFactory
 
         var settingsGridViewModeProvider = new SettingsGridViewModeProvider(settingsFromStore);
         
-        var tokenStateProvider = new TokenStateProvider(sessionResolver, backgroundTaskRunner, translatedStringsResolver, applicationStateContainer);
+        var tokenStateProvider = new TokenStateProvider(applicationStateContainer, loginService, timeProvider);
 
-        // Argument order must match the CompositionService constructor exactly, because many
-        // parameters share a type. Swapping two of the same interface compiles without error but
-        // wires the wrong service.
-        return new CompositionService<TStorage>(appSupplier, resolver.GetDialogViewerBroadcaster(translatedStringsResolver), resolver.GetToastViewerBroadcaster(), resolver.CreateInstallationSelection(storage.SettingsStore, installation), exceptionCaughtLogger, translatedStringsResolver, new SessionBroadcaster(timeProvider), new LanguageBroadcaster(), new PortalPortAccess(), loginStateMemory, resolver.GetControlPresenterModes(), resolver.GetAnnotationSupports(), failureMessageFactory,
-            resolver.GetBannerSupport(), applicationStateContainer, resolver.GetControlPresenterModes(), resolver.GetStartedExecutionState(), resolver.GetExternalScanner(), resolver.CreateWedgeScannerListener(storage.SettingsStore, settingsFromStore), [new ChArUPdf417()], backgroundTaskRunner, remoteChannel, executionSpanStorage, loggingOutState, resolver.GetFilesRootPath(),
-            oidcLoginHandler, oidcConfigurationProvider, httpClientFactory, timeProvider, environmentRequests, deepLinkService, resolver.GetDeepLinkDecoder(), resolver.GetNetworkExceptionClassifier(), retryEngine, installation, environmentStateManager, resolver.GetCallbackUrl(), remoteChannelService, resolver.GetSupportsDiagnosticPanel(), resolver.GetDiagnosticConnectionHandler(), resolver.GetExecutionRunState(), resolver.GetUiThreadRunner(), portalNavigationHandler, resolver.GetAuthenticationInvoker(), resolver.GetAuthenticationCallbackHandler(),
-            new LastAttemptedPortalPortAccess(), new PortalPortSettingsAccess(settingsFromStore), resolver.GetAppForegroundStateProvider(), [new EnvironmentFilterSettingsProvider("Environments", "MyDevices", "Filters", trueValue: true)], resolver.CreateReAuthenticator(oidcLoginHandler, translatedStringsResolver), loginStateMemory, resolver.GetNavAppComponentMeasurer(), resolver.CreateAutoFocusControlHandler(settingsFromStore), resolver.CreateExternalStateService(storage.SettingsStore), resolver.CreateExternalHandlingService(translatedStringsResolver, resolver.CreateExternalStateService(storage.SettingsStore)), resolver.GetFileReader(),
-            resolver.CreateCameraService(gpsService, settingsFromStore, translatedStringsResolver), [new TextItemHandlerBroadcaster()], resolver.GetFileProviderService(), resolver.GetFilePicker(translatedStringsResolver), resolver.GetFileResizer(), resolver.CreateFilePreviewHandler(translatedStringsResolver), resolver.GetLinkHandlingService(translatedStringsResolver), resolver.GetSoundService(), sessionTelemetryHandler, additionalEnvironmentInformationService, treasureDownloadProvider,
-            executionStorageManager, inboxStorage, cleanupService, libraryItemDownloadService, appSupplier, preloadConfigurationService, toastViewer, clientType, interactiveAuthenticationService, authenticationTokenStateResolver,  [new Client.Shared.FileProvider.MimeTypeProvider()], [new HeicPdfToImageConverter(), new DefaultPdfToImageConverter()], [new InclusiveExclusivePagerRangeFactory()],
-            bluetoothScanningService, bluetoothConnectionService, zebraScannerService, scanUiIntention, gpsService, settingsGridViewModeProvider, new ContainerProvider(storageFactory), [new OptionsMain(), new AnnotationMain(), new TextFieldMain(), new ActionsOptionMain()], flowScriptLocalStorageProvider, preloadStorageProvider, preloadProcessStatusManager, queuedExecutionStorageManager, globalCancellationState, resolver.GetInteractiveEncryptionService(), [new Client.Shared.FlexboxEngine.Base64ImageCreator()], resolver.GetCryptoProvider(), resolver.GetEdgeSignatureVerifier(),
-            tokenStateProvider, new EnvironmentSelectionViewModelMain(), [new LoggedInSessionProvider()], resolver.GetDialogViewerBroadcaster(translatedStringsResolver), toastViewer, new ConfirmDialogEvaluationLink(), [new CertificatePinningPlatformSetup()], new PaginationViewDataProviderFactory(), resolver.GetTelemetry(), resolver.GetTelemetrySessionReader(), resolver.GetThemeInfoProvider(),
-            resolver.GetBluetoothPermissionHandler(), new UsbScannerSupport(), NavSideMain.DefaultVisibility, installation.Transport, resolver.UsePrivateAppLoginSession(),
-            resolver.CreateFilePreviewHandler(translatedStringsResolver),
-            [new DocumentsPreviewSupport(),  new PdfPreviewSupport(resolver.GetFileResizer())]);
+        var environmentSelection = new EnvironmentSelection();
+        var sessionStateSwitcher = new SessionStateSwitcher(applicationStateContainer, environmentSelection);
+        var themeManager = new ThemeManager(settingsFromStore);
+        var externalStateService = resolver.CreateExternalStateService(storage.SettingsStore);
+        var linkStore = new LinkStore();
+
+        // What ExecutionService runs with: the engine's options over the scripts' local storage and the
+        // device's session facts, the connector calls, telemetry per execution and the module compiler.
+        var clientContext = new ClientContext(translatedStringsResolver.GetCurrentLanguageCode, new JsonPackingKit(), clientType);
+        var themeInfoProvider = resolver.GetThemeInfoProvider(themeManager);
+        var queuedExecutionSyncState = new QueuedExecutionSyncState();
+        var engineRuntimeOptionsProvider = new EngineRuntimeOptionsProvider(flowScriptLocalStorageProvider, new DeviceSessionInfoModuleProvider(applicationStateContainer.GetClientContainer, clientContext,
+            stableInternetStatusProvider, stableInternetStatusProvider, resolver.GetDeviceConnectivityProvider(), themeInfoProvider, queuedExecutionStorageManager, queuedExecutionSyncState, resolver.GetClientVersion()));
+        var connectorTaskExecutor = new ConnectorTaskExecutorService(remoteChannel, environmentRequests, new DefaultMachineStepsConnectorRetryOptions(), executionStorageManager,
+            new TreasureUploaderService(remoteChannel, environmentRequests, timeProvider), authenticationTokenStateResolver, new ConnectorErrorHandlerFactory(interactiveAuthenticationService),
+            new ForegroundWaiter(resolver.GetAppForegroundStateProvider(), timeProvider), memoryCache);
+        var preloadExpirationChecker = new PreloadExpirationChecker(preloadStorageProvider, timeProvider);
+        var executionService = new ExecutionService(clientContext, applicationStateContainer.GetClientContainer, appSupplier, connectorTaskExecutor, new WorkflowSupplier(appSupplier),
+            executionStorageManager, reloadService, new ModuleSupplier(libraryItemDownloadService, applicationStateContainer.GetClientContainer, globalCancellationState),
+            new FlowScriptHttpSender(remoteChannelServices.UnauthenticatedInvoker, interactiveAuthenticationService, authenticationTokenStateResolver), themeInfoProvider,
+            new PreloadResourceResolver(preloadStorageProvider), preloadStorageProvider, preloadProcessStatusManager, preloadExpirationChecker, queuedExecutionStorageManager, timeProvider,
+            inboxStorage, inboxStorage, engineRuntimeOptionsProvider, new CoreTelemetry(resolver.GetTelemetry(), executionSpanStorage),
+            new ExecutionTelemetry(resolver.GetTelemetry(), executionSpanStorage), new FlowScriptModuleCompiler(engineRuntimeOptionsProvider.GetBuiltInModules));
+        var queuedExecutionScheduler = new QueuedExecutionScheduler(new QueuedExecutionRunnerFactory(executionService, executionStorageManager, queuedExecutionStorageManager),
+            stableInternetStatusProvider, globalCancellationState);
+        queuedExecutionSyncState.Connect(queuedExecutionScheduler);
+
+        // Named arguments: many parameters share a type, and a name keeps two of the same interface
+        // from being swapped.
+        return new CompositionService<TStorage>(
+            storageResolver: storage,
+            applicationStateReader: applicationStateContainer,
+            sessionStateSwitcher: sessionStateSwitcher,
+            customerEnvironmentsProvider: customerEnvironmentsProvider,
+            logOutInvoker: resolver.CreateLogOutInvoker(new LogOutSource(loggingOutState, sessionStateSwitcher)),
+            translatedStringsResolver: translatedStringsResolver,
+            exceptionCatcher: new ExceptionCatcher(exceptionCaughtLogger),
+            loginStateMemory: loginStateMemory,
+            loginService: loginService,
+            installationSelection: resolver.CreateInstallationSelection(storage.SettingsStore, installation),
+            dialogBroadcaster: dialogBroadcaster,
+            loggingOutState: loggingOutState,
+            reloadService: reloadService,
+            settingsStore: storage.SettingsStore,
+            logoReader: new LogoReader(logoStorage, loadManager),
+            loadManager: loadManager,
+            logoDownloader: new LogoDownloader(new LogoDownloadService(remoteChannel, cloudRequests), logoStorage, tokenStateProvider),
+            soundService: resolver.GetSoundService(),
+            settings: settingsFromStore,
+            uiThreadRunner: resolver.GetUiThreadRunner(),
+            gpsService: gpsService,
+            toastViewer: toastViewer,
+            fileResizer: resolver.GetFileResizer(),
+            linkHandlingService: resolver.GetLinkHandlingService(translatedStringsResolver),
+            externalHandlingService: resolver.CreateExternalHandlingService(translatedStringsResolver, externalStateService),
+            fileReader: resolver.GetFileReader(),
+            cameraScannerService: resolver.CreateCameraScannerService(translatedStringsResolver, storage.SettingsStore),
+            cameraService: resolver.CreateCameraService(gpsService, settingsFromStore, translatedStringsResolver),
+            fileProviderService: resolver.GetFileProviderService(),
+            filePicker: resolver.GetFilePicker(translatedStringsResolver),
+            filePreviewHandler: resolver.CreateFilePreviewHandler(translatedStringsResolver),
+            exceptionCaughtLogger: exceptionCaughtLogger,
+            gridViewModeProvider: settingsGridViewModeProvider,
+            breakpointService: new BreakpointService(),
+            scannerIntention: new ScannerIntention(),
+            bluetoothScanningService: bluetoothScanningService,
+            bluetoothConnectionService: bluetoothConnectionService,
+            externalScannerService: zebraScannerService,
+            bleIntention: scanUiIntention,
+            deepLinkService: deepLinkService,
+            onlineStatusProvider: new OnlineStatusProvider(stableInternetStatusProvider),
+            autoFocusControlHandler: resolver.CreateAutoFocusControlHandler(settingsFromStore),
+            requestReloadState: new RequestReloadState(),
+            controlPresenterModes: resolver.GetControlPresenterModes(),
+            annotationSupports: resolver.GetAnnotationSupports(),
+            bannerSupports: resolver.GetBannerSupport(),
+            executionRunState: resolver.GetExecutionRunState(),
+            executionStarterState: new ExecutionStarterState(),
+            cleanupService: cleanupService,
+            triggerContainer: new TriggerContainer<UserStepRestingStateId>(),
+            pinnedStepMemories: new Dictionary<Guid, IPinnedStepMemory>(),
+            startedExecutionState: resolver.GetStartedExecutionState(),
+            tokenStateProvider: tokenStateProvider,
+            externalScanner: resolver.GetExternalScanner(),
+            wedgeScannerListener: resolver.CreateWedgeScannerListener(storage.SettingsStore, settingsFromStore),
+            supportsDiagnosticPanel: resolver.GetSupportsDiagnosticPanel(),
+            diagnosticConnectionHandler: resolver.GetDiagnosticConnectionHandler(),
+            portalNavigationHandler: resolver.GetPortalNavigationHandler(),
+            environmentSelection: environmentSelection,
+            themeManager: themeManager,
+            bluetoothPermissionHandler: resolver.GetBluetoothPermissionHandler(),
+            cancellationStateQuerist: globalCancellationState,
+            memoryCache: memoryCache,
+            externalStateService: externalStateService,
+            environmentKeyProvider: environmentKeyProvider,
+            preloadStorageProvider: preloadStorageProvider,
+            treasureDownloadService: treasureDownloadProvider,
+            preloadProcessStatusManager: preloadProcessStatusManager,
+            queuedExecutionStorageManager: queuedExecutionStorageManager,
+            executionService: executionService,
+            engineRuntimeOptionsProvider: engineRuntimeOptionsProvider,
+            queuedExecutionScheduler: queuedExecutionScheduler,
+            appSupplier: appSupplier,
+            preloadConfigurationService: preloadConfigurationService,
+            libraryItemDownloadService: libraryItemDownloadService,
+            queuedExecutionService: new QueuedExecutionService(queuedExecutionScheduler, queuedExecutionStorageManager),
+            applicationLinkService: new ApplicationLinkService(),
+            settingsKeyCollection: settingsKeyCollection,
+            preloadExpirationChecker: preloadExpirationChecker,
+            preloadApplicationChangedPublisher: new PreloadApplicationEventHandler(),
+            timeProvider: timeProvider,
+            backgroundTaskRunner: backgroundTaskRunner,
+            diagnosticSessionDataFetcher: new DiagnosticSessionDataFetcher(remoteChannel, cloudRequests, globalCancellationState),
+            linkWriter: linkStore,
+            linkProvider: linkStore,
+            inboxStorage: inboxStorage,
+            flowScriptLocalStorageProvider: flowScriptLocalStorageProvider,
+            languageService: new LanguageService(translatedStringsResolver, storage.SettingsStore),
+            diagnosticEnabledChecker: new DiagnosticEnabledChecker(settingsFromStore),
+            presenterActionFactory: new PresenterActionFactory(exceptionCaughtLogger.Caught),
+            failureMessageFactory: failureMessageFactory,
+            navAppComponentMeasurer: resolver.GetNavAppComponentMeasurer());
     }
    
 }
@@ -495,7 +468,16 @@ public class DiagnosticContainer
 public class DefaultInteractiveAuthenticationContainerFactory
     : IInteractiveAuthenticationContainerFactory
 {
+    public IInteractiveAuthenticationContainer Create(ApplicationStateContainer applicationStateContainer) =>
+        new DefaultInteractiveAuthenticationContainer(applicationStateContainer.GetSessionStateWriter, applicationStateContainer.GetSessionStateReader);
+}
 
+/// <summary>
+/// The session that the application state holds at the time it is read.
+/// </summary>
+internal sealed class CurrentSessionStateReader(IApplicationStateReader applicationStateReader) : ISessionStateReader
+{
+    public IMaybe<SessionState> GetState() => applicationStateReader.GetSessionStateReader().Bind(reader => reader.GetState());
 }
 
 /// <summary>

@@ -80,7 +80,6 @@ using ElbeRix.Flow.Client.Presenter.Shared.Gps;
 using ElbeRix.Flow.Client.Presenter.Shared.Network;
 using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
 using ElbeRix.Flow.Client.Presenter.Shared.SoundService;
-using ElbeRix.Flow.Client.Presenter.Shared.Staggered;
 using System.Runtime.CompilerServices;
 using ElbeRix.Framework;
 using ElbeRix.Framework.Util;

@@ -96,7 +96,8 @@ public sealed class LocalServer : IAsyncLifetime
 public sealed class LocalServerCollection : ICollectionFixture<LocalServer>;
 
 /// <summary>
-/// Answers the named members with the given values, every other member with its default (a done task).
+/// Answers the named members with the given values (a delegate that is no value of the member's type is
+/// called with the member's arguments), every other member with its default (a done task).
 /// </summary>
 public class Fake : DispatchProxy
 {
@@ -110,7 +111,8 @@ public class Fake : DispatchProxy
     }
 
     protected override object? Invoke(MethodInfo? method, object?[]? args) =>
-        _answers.TryGetValue(method!.Name.Replace("get_", ""), out var value) ? value
+        _answers.TryGetValue(method!.Name.Replace("get_", ""), out var value)
+            ? value is Delegate answer && !method.ReturnType.IsInstanceOfType(answer) ? answer.DynamicInvoke(args) : value
         : method.ReturnType == typeof(Task) ? Task.CompletedTask
         : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType)
         : null;

@@ -57,7 +57,7 @@ public sealed partial class Composition
             reload, new ModuleSupplier(downloads, ApplicationState.GetClientContainer, cancellation), Fake.Of<IHttpSender>(),
             Fake.Of<IThemeInfoProvider>(("GetTheme", ValueTask.FromResult(ClientTheme.Default))), new NullPreloadResourceResolver(), preloads,
             new PreloadProcessStatusManager(), new PreloadExpirationChecker(preloads, TimeProvider.System), queued, TimeProvider.System, inbox, inbox,
-            runtime, new CoreTelemetry(telemetry, spans), new ExecutionTelemetry(telemetry, spans), new FlowScriptModuleCompiler(runtime.GetBuiltInModules()));
+            runtime, new CoreTelemetry(telemetry, spans), new ExecutionTelemetry(telemetry, spans), new FlowScriptModuleCompiler(runtime.GetBuiltInModules));
         var jobs = new JobManager(ApplicationState.GetJobContainer().Otherwise(() => throw new InvalidOperationException("No environment is open.")),
             executions, queued, Fake.Of<IQueuedExecutionScheduler>(), inbox, inbox);
         return (executions, jobs, reload, runtime);

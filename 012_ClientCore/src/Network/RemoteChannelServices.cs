@@ -1,4 +1,7 @@
 using Client.Core.Authentication;
+using Client.Core.Network.Endpoints;
+using Client.Core.Session;
+using Microsoft.Extensions.Caching.Memory;
 
 namespace Client.Core.Network;
 
@@ -18,4 +21,16 @@ namespace Client.Core.Network;
 public sealed record RemoteChannelServices(
     IRemoteChannel Channel,
     IExecutionTokenCacheCleaner ExecutionTokenCacheCleaner,
-    HttpMessageInvoker UnauthenticatedInvoker);
+    HttpMessageInvoker UnauthenticatedInvoker)
+{
+    /// <summary>
+    /// The channel for the session the reader gives at each call, its execution tokens fetched
+    /// through a B2C-only channel over the same invoker and kept in the cache.
+    /// </summary>
+    public static RemoteChannelServices Create(HttpMessageInvoker invoker, ISessionStateReader sessionStateReader, IMemoryCache memoryCache, TimeProvider timeProvider, string origin)
+    {
+        var b2COnly = new RemoteChannel(invoker, new InstallationAddressResolver(), sessionStateReader, null, origin);
+        var tokens = new ExecutionTokenManager(new ExecutionTokenFetcher(b2COnly, new CloudRequests()), memoryCache, timeProvider);
+        return new RemoteChannelServices(new RemoteChannel(invoker, new InstallationAddressResolver(), sessionStateReader, tokens, origin), tokens, invoker);
+    }
+}

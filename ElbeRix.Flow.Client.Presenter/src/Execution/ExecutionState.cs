@@ -8,7 +8,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution;
 /// </summary>
 public interface IExecutionRunState
 {
-    RunMode RunMode { get; }
+    RunMode RunMode { get; set; }
 }
 
 /// <summary>
@@ -21,9 +21,11 @@ public interface IExecutionStarterState;
 /// </summary>
 public class StartedExecutionState
 {
-    public IMaybe<ExecutionStartInfo> StartInfo { get; private set; } = Actually.No<ExecutionStartInfo>();
+    private IMaybe<ExecutionStartInfo> _startInfo = Actually.No<ExecutionStartInfo>();
 
-    public void Set(IMaybe<ExecutionStartInfo> startInfo) => StartInfo = startInfo;
+    public IMaybe<ExecutionStartInfo> Get() => _startInfo;
+
+    public void Set(IMaybe<ExecutionStartInfo> startInfo) => _startInfo = startInfo;
 }
 
 /// <summary>

@@ -5,7 +5,7 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Network;
 /// <summary>
 /// Opens the sign-in page of the identity provider.
 /// </summary>
-public interface IAuthenticationInvoker;
+public interface IAuthenticationInvoker : IAuthBrowserOpener;
 
 /// <summary>
 /// Takes the identity provider's answer when the sign-in page calls the client back.
