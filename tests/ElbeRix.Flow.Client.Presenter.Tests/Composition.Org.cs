@@ -11,6 +11,7 @@ using ElbeRix.Flow.Client.Presenter.Impl.MyData;
 using ElbeRix.Flow.Client.Presenter.Impl.Org;
 using ElbeRix.Flow.Client.Presenter.Impl.Profile;
 using ElbeRix.Flow.Client.Presenter.Link;
+using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Framework.Storage;
 using ElbeRix.Framework.Util;
 
@@ -41,7 +42,7 @@ public sealed partial class Composition
 
     public OrganizationViewPresenter CreateOrganizationViewPresenter()
     {
-        var tokens = new TokenStateProvider(ApplicationState);
+        var tokens = new TokenStateProvider(ApplicationState, Fake.Of<ILoginService>(), TimeProvider.System);
         var bridge = new OrganizationViewBridge(CustomerEnvironments, LoginStateMemory, Switcher, new LogoReader(Org.Storage, Org.Downloads),
             tokens, CreateSyncWorkItemHelper());
         return new OrganizationViewPresenter(bridge, bridge,
@@ -51,7 +52,7 @@ public sealed partial class Composition
 
     public EnvironmentViewPresenter CreateEnvironmentPresenter(OrganizationId organization)
     {
-        var bridge = new EnvironmentViewBridge(organization, CustomerEnvironments, LoginStateMemory, Switcher, new TokenStateProvider(ApplicationState),
+        var bridge = new EnvironmentViewBridge(organization, CustomerEnvironments, LoginStateMemory, Switcher, new TokenStateProvider(ApplicationState, Fake.Of<ILoginService>(), TimeProvider.System),
             CreateSyncWorkItemHelper());
         return new EnvironmentViewPresenter(bridge, bridge, LogOut, Resolver, Fake.Of<IApplicationLinkService>(), Dialogs, Ui, Actions);
     }
