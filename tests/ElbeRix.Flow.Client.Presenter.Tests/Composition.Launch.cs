@@ -32,7 +32,8 @@ public sealed partial class Composition
     /// storage in the composition's folder; the connector calls, script HTTP and device functions that
     /// the starts under test never reach are left unanswered.
     /// </summary>
-    public async Task<(ExecutionService Executions, JobManager Jobs, ReloadService Reload, EngineRuntimeOptionsProvider Runtime)> CreateExecutions()
+    public async Task<(ExecutionService Executions, JobManager Jobs, ReloadService Reload, EngineRuntimeOptionsProvider Runtime)> CreateExecutions(
+        IConnectorTaskExecutor? connectors = null)
     {
         var storage = IOFilePersistentStorage.Create(Path.Combine(Folder, "storage"));
         var keys = new EnvironmentKeyProvider(ApplicationState.GetSessionStateReader);
@@ -45,13 +46,13 @@ public sealed partial class Composition
         var queued = new QueuedExecutionStorageManager(new QueuedExecutionStorageProvider(storage, keys), TimeProvider.System);
         var preloads = new PreloadStorageProvider(storage, keys);
         var treasures = new TreasureDownloadService(Channel, new EnvironmentRequests());
-        var inbox = new InboxStorage(storage, keys, treasures);
+        var inbox = Inboxes = new InboxStorage(storage, keys, treasures);
         var spans = new ExecutionSpanStorage();
         var telemetry = FlowTelemetryBuilder.CreateFlowTelemetry(new FlowTelemetrySession(), new TelemetryOrganizationProvider());
         var runtime = new EngineRuntimeOptionsProvider(new FlowScriptLocalStorageProvider(storage, keys), Fake.Of<IDeviceSessionInfoModuleProvider>());
         var executions = new ExecutionService(
             Fake.Of<IClientContext>(("LanguageCode", "en"), ("Writer", new JsonPackingKit()), ("ClientType", ClientType.Web)),
-            ApplicationState.GetClientContainer, appSupplier, Fake.Of<IConnectorTaskExecutor>(), new WorkflowSupplier(appSupplier),
+            ApplicationState.GetClientContainer, appSupplier, connectors ?? Fake.Of<IConnectorTaskExecutor>(), new WorkflowSupplier(appSupplier),
             new ExecutionStorageManager(ApplicationState.GetSessionStateReader, ApplicationState.GetJobContainer, storage,
                 await TreasureVaultProvider.Create(), treasures, preloads, queued),
             reload, new ModuleSupplier(downloads, ApplicationState.GetClientContainer, cancellation), Fake.Of<IHttpSender>(),
@@ -66,9 +67,12 @@ public sealed partial class Composition
     /// <summary>
     /// The launcher as 011's CreateApplicationLauncher builds it for the open environment.
     /// </summary>
-    public async Task<(ApplicationLauncher Launcher, JobManager Jobs)> CreateApplicationLauncher()
+    public async Task<(ApplicationLauncher Launcher, JobManager Jobs)> CreateApplicationLauncher() => CreateApplicationLauncher(await CreateExecutions());
+
+    public (ApplicationLauncher Launcher, JobManager Jobs) CreateApplicationLauncher(
+        (ExecutionService Executions, JobManager Jobs, ReloadService Reload, EngineRuntimeOptionsProvider Runtime) services)
     {
-        var (executions, jobs, reload, runtime) = await CreateExecutions();
+        var (executions, jobs, reload, runtime) = services;
         var key = new EnvironmentKeyProvider(ApplicationState.GetSessionStateReader).GetCurrentEnvironmentKey();
         var service = new ApplicationService(
             new SequentialAppService(ApplicationState, executions, jobs, Actually.No<IExecutionRunState>(), Resolver, runtime),

@@ -1,4 +1,5 @@
 using Client.Glossary;
+using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Presenter.Home;
 
@@ -48,9 +49,31 @@ public record OpenSearchContextMenuParameters(AppId AppId, ApplicationPackageId 
 public record FavoriteApp(AppId AppId, string Title, AppArchitectureType Architecture);
 
 /// <summary>
+/// A favourite app as its card on the home view shows it.
+/// </summary>
+public record FavoriteApplication(FavoriteApp FavApp, ApplicationPackageId PackageId, string Icon, string HexColor, string Description,
+    bool IsPaused, bool HasErrors) : IApplication
+{
+    public AppId Id => FavApp.AppId;
+    public string Title => FavApp.Title;
+    public AppArchitectureType ArchitectureType => FavApp.Architecture;
+}
+
+/// <summary>
+/// A favourite inbox as its card on the home view shows it: its number of tasks, or that they are
+/// still being made or could not be.
+/// </summary>
+public record FavoriteInbox(FavoriteApp FavApp, ApplicationPackageId PackageId, string Icon, string HexColor, string Description,
+    bool HasErrors, int NbrOfInboxItems, bool IsLoading, bool FailedDuringTaskGeneration) : IApplication
+{
+    public AppId Id => FavApp.AppId;
+    public string Title => FavApp.Title;
+}
+
+/// <summary>
 /// The favourite apps and inboxes shown first on the home view.
 /// </summary>
-public record FavorizedAppsCollection(IReadOnlyList<FavoriteApp> ApplicationsAndInboxes);
+public record FavorizedAppsCollection(IReadOnlyList<IEither<FavoriteApplication, FavoriteInbox>> ApplicationsAndInboxes);
 
 /// <summary>
 /// One package of apps published to the user, as its card shows it.
