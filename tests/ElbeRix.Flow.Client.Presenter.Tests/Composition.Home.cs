@@ -12,6 +12,8 @@ using ElbeRix.Flow.Client.Presenter.Diagnostic;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Home.Contextual;
+using ElbeRix.Flow.Client.Presenter.Home.Inboxes;
+using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 using ElbeRix.Flow.Client.Presenter.Impl.Branding;
 using ElbeRix.Flow.Client.Presenter.Impl.Home;
 using ElbeRix.Flow.Client.Presenter.Impl.Launch;
@@ -73,6 +75,17 @@ public sealed partial class Composition
                 new TokenStateProvider(ApplicationState, Fake.Of<ILoginService>(), TimeProvider.System)), new GlobalCancellationState()),
             Fake.Of<IApplicationLinkService>(), Dialogs, CreateLaunchErrorDispatcher(), Ui, Actions);
         var view = new HomeViewModel(presenter, new SingleTranslationResolver<IHomeViewStrings>(Resolver, true), MenuStrings);
+        view.Enrol(view);
+        return (view, presenter);
+    }
+
+    public (InboxViewModel View, InboxViewPresenter Presenter) CreateInboxView(HomeServices home, InboxTransition transition)
+    {
+        var bridge = new InboxBridge(transition, home.Inbox, ApplicationState, Fake.Of<IPreloadService>());
+        var presenter = new InboxViewPresenter(Fake.Of<IExecutionStarterState>(), bridge, bridge, home.Launcher, Resolver,
+            new SettingsInboxStateMemory(StoredSettings, new CaughtLogger(Caught)), Dialogs, Actually.No<IDiagnosticConnectionHandler>(),
+            Fake.Of<IExecutionRunState>(), Ui, BannerSupports.NONE, TimeProvider.System, Actions);
+        var view = new InboxViewModel(presenter);
         view.Enrol(view);
         return (view, presenter);
     }

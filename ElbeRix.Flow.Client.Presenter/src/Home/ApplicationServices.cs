@@ -1,4 +1,6 @@
+using Client.Core.Inbox;
 using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Execution;
 
 namespace ElbeRix.Flow.Client.Presenter.Home;
 
@@ -16,6 +18,11 @@ public interface IApplicationService
     /// Stops the app's running execution, if any, and starts it anew.
     /// </summary>
     Task<AppLaunch> Restart(AppId appId);
+
+    /// <summary>
+    /// Starts an inbox's task, or goes on with its execution where one is running.
+    /// </summary>
+    Task<ExecutionStartInfo> StartTask(AppVersionReference inboxAppReference, InboxTaskMetadata task);
 
     /// <summary>
     /// Stops the app's running execution, if any.

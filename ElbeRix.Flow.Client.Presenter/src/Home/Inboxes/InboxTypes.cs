@@ -5,7 +5,7 @@ using ElbeRix.Framework.Util;
 namespace ElbeRix.Flow.Client.Presenter.Home.Inboxes;
 
 /// <summary>
-/// One task of an inbox as the list shows it.
+/// One task of an inbox as the list shows it, with the key that tells it from the inbox's others.
 /// </summary>
 public record InboxTask(
     string Title,
@@ -15,7 +15,8 @@ public record InboxTask(
     bool IsImportant,
     DateTime Date,
     string WorkflowName,
-    AppVersionReference InboxAppReference);
+    AppVersionReference InboxAppReference,
+    string Key);
 
 /// <summary>
 /// A heading between the tasks of a grouped inbox list.

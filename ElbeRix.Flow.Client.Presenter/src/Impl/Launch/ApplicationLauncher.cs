@@ -1,4 +1,6 @@
+using Client.Core.Inbox;
 using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared.ErrorHandling;
 using ElbeRix.Framework.Util;
@@ -14,6 +16,9 @@ public class ApplicationLauncher(IApplicationService applicationService, ErrorDi
     public Task<IMaybe<AppLaunch>> Start(AppId appId) => Dispatched(() => applicationService.Start(appId));
 
     public Task<IMaybe<AppLaunch>> Restart(AppId appId) => Dispatched(() => applicationService.Restart(appId));
+
+    public Task<IMaybe<ExecutionStartInfo>> StartTask(AppVersionReference inboxAppReference, InboxTaskMetadata task) =>
+        Dispatched(() => applicationService.StartTask(inboxAppReference, task));
 
     public async Task Stop(AppId appId) => await Dispatched(async () =>
     {

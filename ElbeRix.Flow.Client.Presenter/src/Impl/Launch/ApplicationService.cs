@@ -1,4 +1,6 @@
+using Client.Core.Inbox;
 using Client.Glossary;
+using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Impl.NavApp;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared.ErrorHandling;
@@ -23,6 +25,9 @@ public class ApplicationService(
         await sequentialAppService.Stop(appId);
         return await Launch(appId);
     });
+
+    public Task<ExecutionStartInfo> StartTask(AppVersionReference inboxAppReference, InboxTaskMetadata task) =>
+        Worded(() => sequentialAppService.StartTask(inboxAppReference, task));
 
     public Task Stop(AppId appId) => Worded(async () =>
     {

@@ -1,5 +1,6 @@
 using Client.Core;
 using Client.Core.Execution;
+using Client.Core.Inbox;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Services;
@@ -39,11 +40,24 @@ public class SequentialAppService
         var job = !_jobManager.FindLocalRunningJob(appId).TryGetValue(out var running)
             ? await _jobManager.StartLocal(await _executionService.PrepareAppExecution(appId, Actually.No<AppVersion>(),
                 Actually.No<IEnvironment<Value>>(), shouldLog: false, ignoreExpiredIfAllowed: false))
-            : FindInMemory(running.ExecutionId).TryGetValue(out var held)
-                ? held
-                : await _jobManager.ResumePausedExecution(await _executionService.GetPausedExecution(running));
+            : await Resume(running);
         return new ExecutionStartInfo(job.ExecutionId, Actually.No<AppVersionReference>());
     }
+
+    /// <summary>
+    /// Starts an inbox's task, or goes on with its execution where one is running.
+    /// </summary>
+    public async Task<ExecutionStartInfo> StartTask(AppVersionReference inboxAppReference, InboxTaskMetadata task)
+    {
+        var job = (await _jobManager.FindLocalRunningInboxTaskJob(inboxAppReference.AppId, task.Key)).TryGetValue(out var running)
+            ? await Resume(running)
+            : await _jobManager.StartLocalTask(await _executionService.PrepareInboxTaskExecution(inboxAppReference, task.Key, ignoreExpiredIfAllowed: false), task);
+        return new ExecutionStartInfo(job.ExecutionId, inboxAppReference.ToSome());
+    }
+
+    private async Task<Job> Resume(LocalRunningJobState running) => FindInMemory(running.ExecutionId).TryGetValue(out var held)
+        ? held
+        : await _jobManager.ResumePausedExecution(await _executionService.GetPausedExecution(running));
 
     public async Task Stop(AppId appId)
     {
