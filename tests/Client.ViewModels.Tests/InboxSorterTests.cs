@@ -8,7 +8,7 @@ public class InboxSorterTests
 {
     private static InboxTask Task(string title, int day, bool important = false, string workflow = "W") =>
         new(title, "about " + title, "#000000", false, important, new DateTime(2024, 5, day, 8, 0, 0), workflow,
-            new AppVersionReference(new AppId(Guid.Empty), new AppVersion(Guid.Empty)));
+            new AppVersionReference(new AppId(Guid.Empty), new AppVersion(Guid.Empty)), title);
 
     private static string[] Texts(IEnumerable<IEither<InboxTask, InboxCategory>> items) =>
         [.. items.Select(i => i.Match(t => t.Title, c => "# " + c.Text))];
