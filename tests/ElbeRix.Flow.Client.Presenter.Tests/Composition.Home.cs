@@ -15,7 +15,13 @@ using ElbeRix.Flow.Client.Presenter.Home.Contextual;
 using ElbeRix.Flow.Client.Presenter.Home.Inboxes;
 using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 using ElbeRix.Flow.Client.Presenter.Impl.Branding;
+using ElbeRix.Flow.Client.Presenter.Impl;
 using ElbeRix.Flow.Client.Presenter.Impl.Home;
+using ElbeRix.Flow.Client.Presenter.Impl.HomeNav;
+using ElbeRix.Flow.Client.Presenter.Impl.Search;
+using ElbeRix.Flow.Client.Presenter.Search;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
+using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Impl.Launch;
 using ElbeRix.Flow.Client.Presenter.Impl.Login;
 using ElbeRix.Flow.Client.Presenter.Login;
@@ -89,6 +95,34 @@ public sealed partial class Composition
         view.Enrol(view);
         return (view, presenter);
     }
+
+    public (ApplicationPackageContentViewModel View, ApplicationPackageContentPresenter Presenter) CreatePackageView(HomeServices home, ApplicationPackageId package)
+    {
+        var bridge = new ApplicationPackageContentBridge(package, ApplicationState, home.Jobs, home.Favorites, home.Reload, home.Inbox,
+            Fake.Of<IApplicationService>(), Fake.Of<IDiagnosticEnabledChecker>(), Failures);
+        var presenter = new ApplicationPackageContentPresenter(bridge, bridge, home.Launcher, Resolver, Fake.Of<IExecutionStarterState>(),
+            CreateLaunchErrorDispatcher(), Dialogs, Ui, Actions);
+        return (new ApplicationPackageContentViewModel(presenter, MenuStrings), presenter);
+    }
+
+    public (SearchViewModel View, SearchViewPresenter Presenter) CreateSearchView(HomeServices home)
+    {
+        var bridge = new SearchViewBridge(ApplicationState, home.Favorites, home.Jobs, home.Recent, home.Inbox, Resolver, Fake.Of<IApplicationService>(),
+            Fake.Of<IDiagnosticEnabledChecker>());
+        var presenter = new SearchViewPresenter(new SearchProvider(bridge), bridge, home.Launcher, bridge, Fake.Of<IExecutionStarterState>(), Resolver, Ui,
+            Dialogs, CreateLaunchErrorDispatcher(), Actions);
+        var view = new SearchViewModel(presenter, new SingleTranslationResolver<ISearchViewStrings>(Resolver, true), MenuStrings);
+        view.Enrol(view);
+        return (view, presenter);
+    }
+
+    public (HomeNavControllerViewModel View, HomeNavControllerPresenter Presenter) CreateHomeNavView(HomeServices home, DeepLinkService deepLinks) =>
+        CreateHomeNavView(new HomeNavControllerPresenter(new HomeNavControllerBridge(ApplicationState, new ExceptionCatcher(new CaughtLogger(Caught)), home.Jobs,
+                new EnvironmentSelection(), Fake.Of<IPreloadService>(), new PreloadApplicationEventHandler(),
+                Fake.Of<ISyncWorkManager>(("GetSyncWorkState", Task.FromResult((true, false)))), Fake.Of<IPreloadExpirationCheckScheduler>(), new BackgroundTaskRunner()),
+            home.Launcher, Fake.Of<IExecutionStarterState>(), deepLinks, Fake.Of<IExternalStateService>(), () => { }, Ui, Resolver, Dialogs, Actions));
+
+    private static (HomeNavControllerViewModel, HomeNavControllerPresenter) CreateHomeNavView(HomeNavControllerPresenter presenter) => (new(presenter), presenter);
 
     /// <summary>
     /// Waits until what the background work (an inbox's tasks being made) leads to holds.

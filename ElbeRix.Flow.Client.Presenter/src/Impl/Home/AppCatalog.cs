@@ -4,6 +4,7 @@ using Client.Core.Execution;
 using Client.Core.Inbox;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Home;
+using ElbeRix.Flow.Client.Presenter.Home.Inboxes;
 using ElbeRix.Flow.Client.Presenter.Home.Package;
 using ElbeRix.Flow.Client.Presenter.Services;
 using ElbeRix.Framework.Util;
@@ -41,6 +42,14 @@ internal sealed class AppCatalog(IApplicationStateReader applicationStateReader,
     public ContextualMenuState GetMenuState(AppId appId) => new(Get(appId).App.IsInbox, IsRunning(appId), IsFavorite(appId));
 
     public static AppVersionReference Reference(App app) => new(app.AppId, app.VersionId);
+
+    public async Task<IApplication> GetApplication(AppId appId)
+    {
+        var (package, app) = Get(appId);
+        return (await GetCard(package, app)).Match<IApplication>(card => card, inbox => inbox);
+    }
+
+    public InboxTransition GetInbox(AppId appId, InboxTransitionContext context) => new(Reference(Get(appId).App), context);
 
     /// <summary>
     /// The number of an inbox's tasks, whether they are being made, and whether making them failed.

@@ -82,15 +82,11 @@ public class HomeViewBridge(
 
     public OrganizationLogoSource GetLogo() => GetOrganization().Select(logoReader.GetLogo).Otherwise(OrganizationLogoSource.None);
 
-    public async Task<IApplication> GetApplication(AppId appId)
-    {
-        var (package, app) = _catalog.Get(appId);
-        return (await _catalog.GetCard(package, app)).Match<IApplication>(card => card, inbox => inbox);
-    }
+    public Task<IApplication> GetApplication(AppId appId) => _catalog.GetApplication(appId);
 
     public ContextualMenuState GetMenuState(AppId appId) => _catalog.GetMenuState(appId);
 
-    public InboxTransition GetInbox(AppId appId, InboxTransitionContext context) => new(AppCatalog.Reference(_catalog.Get(appId).App), context);
+    public InboxTransition GetInbox(AppId appId, InboxTransitionContext context) => _catalog.GetInbox(appId, context);
 
     public void SubscribeToInboxChanges(Action changed) => _catalog.SubscribeToInboxChanges(_ => changed());
 

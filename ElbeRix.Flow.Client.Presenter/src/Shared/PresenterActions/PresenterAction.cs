@@ -38,4 +38,6 @@ public class PresenterAction<T>(Func<T, Task> run, Action<Exception> failed)
 public class PresenterAction<T1, T2>(Func<T1, T2, Task> run, Action<Exception> failed)
 {
     public void Start(T1 first, T2 second) => PresenterAction.Observe(run(first, second), failed);
+
+    public Task ExecuteAsync(T1 first, T2 second) => run(first, second);
 }

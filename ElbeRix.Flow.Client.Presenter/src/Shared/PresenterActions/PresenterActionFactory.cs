@@ -22,6 +22,9 @@ public class PresenterActionFactory(Action<Exception> failed)
     public PresenterAction<T> Create<T>(ILoadMask loadMask, IErrorDispatcher errorDispatcher, Func<T, Task> run) =>
         new(argument => Run(loadMask, errorDispatcher, () => run(argument)), failed);
 
+    public PresenterAction<T1, T2> Create<T1, T2>(ILoadMask loadMask, IErrorDispatcher errorDispatcher, Func<T1, T2, Task> run) =>
+        new((first, second) => Run(loadMask, errorDispatcher, () => run(first, second)), failed);
+
     private static async Task Run(ILoadMask loadMask, IErrorDispatcher errorDispatcher, Func<Task> run)
     {
         loadMask.Show();
