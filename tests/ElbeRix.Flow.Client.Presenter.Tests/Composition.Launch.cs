@@ -45,7 +45,7 @@ public sealed partial class Composition
         var queued = new QueuedExecutionStorageManager(new QueuedExecutionStorageProvider(storage, keys), TimeProvider.System);
         var preloads = new PreloadStorageProvider(storage, keys);
         var treasures = new TreasureDownloadService(Channel, new EnvironmentRequests());
-        var inbox = new InboxStorage(storage, keys, treasures);
+        var inbox = Inboxes = new InboxStorage(storage, keys, treasures);
         var spans = new ExecutionSpanStorage();
         var telemetry = FlowTelemetryBuilder.CreateFlowTelemetry(new FlowTelemetrySession(), new TelemetryOrganizationProvider());
         var runtime = new EngineRuntimeOptionsProvider(new FlowScriptLocalStorageProvider(storage, keys), Fake.Of<IDeviceSessionInfoModuleProvider>());
@@ -66,9 +66,13 @@ public sealed partial class Composition
     /// <summary>
     /// The launcher as 011's CreateApplicationLauncher builds it for the open environment.
     /// </summary>
-    public async Task<(ApplicationLauncher Launcher, JobManager Jobs)> CreateApplicationLauncher(IConnectorTaskExecutor? connectorTasks = null)
+    public async Task<(ApplicationLauncher Launcher, JobManager Jobs)> CreateApplicationLauncher(IConnectorTaskExecutor? connectorTasks = null) =>
+        CreateApplicationLauncher(await CreateExecutions(connectorTasks));
+
+    public (ApplicationLauncher Launcher, JobManager Jobs) CreateApplicationLauncher(
+        (ExecutionService Executions, JobManager Jobs, ReloadService Reload, EngineRuntimeOptionsProvider Runtime) services)
     {
-        var (executions, jobs, reload, runtime) = await CreateExecutions(connectorTasks);
+        var (executions, jobs, reload, runtime) = services;
         var key = new EnvironmentKeyProvider(ApplicationState.GetSessionStateReader).GetCurrentEnvironmentKey();
         var service = new ApplicationService(
             new SequentialAppService(ApplicationState, executions, jobs, Actually.No<IExecutionRunState>(), Resolver, runtime),

@@ -11,6 +11,7 @@ using ElbeRix.Flow.Client.Presenter.Impl.MyData;
 using ElbeRix.Flow.Client.Presenter.Impl.Org;
 using ElbeRix.Flow.Client.Presenter.Impl.Profile;
 using ElbeRix.Flow.Client.Presenter.Link;
+using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Framework.Storage;
 using ElbeRix.Framework.Util;
 

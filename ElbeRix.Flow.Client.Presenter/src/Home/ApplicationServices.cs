@@ -1,3 +1,4 @@
+using Client.Core.Inbox;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using Engine.Scripting2.Runtime;
@@ -18,6 +19,11 @@ public interface IApplicationService
     /// Stops the app's running execution, if any, and starts it anew.
     /// </summary>
     Task<AppLaunch> Restart(AppId appId);
+
+    /// <summary>
+    /// Starts an inbox's task, or goes on with its execution where one is running.
+    /// </summary>
+    Task<ExecutionStartInfo> StartTask(AppVersionReference inboxAppReference, InboxTaskMetadata task);
 
     /// <summary>
     /// Stops the app's running execution, if any.

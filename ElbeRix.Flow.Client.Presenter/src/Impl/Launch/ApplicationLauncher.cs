@@ -1,3 +1,4 @@
+using Client.Core.Inbox;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Home;
@@ -20,6 +21,8 @@ public class ApplicationLauncher(IApplicationService applicationService, ErrorDi
     public Task<IMaybe<ExecutionStartInfo>> StartWithParameters(AppId appId, AppContentKey contentKey, ApplicationPackageId packageId,
         Dictionary<AppId, AppVersion> componentVersions, IEnvironment<Value> startVariables) =>
         Dispatched(() => applicationService.StartWithParameters(appId, contentKey, packageId, componentVersions, startVariables));
+    public Task<IMaybe<ExecutionStartInfo>> StartTask(AppVersionReference inboxAppReference, InboxTaskMetadata task) =>
+        Dispatched(() => applicationService.StartTask(inboxAppReference, task));
 
     public async Task Stop(AppId appId) => await Dispatched(async () =>
     {

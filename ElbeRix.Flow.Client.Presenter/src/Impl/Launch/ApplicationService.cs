@@ -1,3 +1,4 @@
+using Client.Core.Inbox;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Home;
@@ -25,6 +26,9 @@ public class ApplicationService(
         await sequentialAppService.Stop(appId);
         return await Launch(appId);
     });
+
+    public Task<ExecutionStartInfo> StartTask(AppVersionReference inboxAppReference, InboxTaskMetadata task) =>
+        Worded(() => sequentialAppService.StartTask(inboxAppReference, task));
 
     public Task Stop(AppId appId) => Worded(async () =>
     {
