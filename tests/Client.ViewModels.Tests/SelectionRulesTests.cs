@@ -25,7 +25,7 @@ public class SelectionRulesTests
     private static GridRowId Id(int n) => new(new Guid(n, 0, 0, new byte[8]));
 
     private static GridTableRow Row(int id, bool selected) =>
-        new(Id(id), selected, [], Actually.No<ColorCode>(), [], true, true);
+        new(Id(id), () => selected, [], Actually.No<ColorCode>(), [], true, true);
 
     private static void Show(IGridTableView grid, SelectednessStatus status, params GridTableRow[] rows) =>
         grid.Initialize([], rows, Actually.No<GridSorting>(), new NoLayout(), GridSelectionMode.Checkmarks, false, false, false,

@@ -80,7 +80,7 @@ public sealed partial class Composition
         var factory = new ControlPresenterFactory(ControlPresenterModes.LIVE, AnnotationSupports.PEN, Resolver, cameraScanner, Fake.Of<ICameraService>(),
             Fake.Of<IFileProviderService>(), Fake.Of<IFilePicker>(), Fake.Of<IFilePreviewHandler>(), Fake.Of<IFileResizer>(), Fake.Of<IFileReader>(),
             Fake.Of<IGpsService>(), Fake.Of<ILinkHandlingService>(), Fake.Of<IExternalHandlingService>(), settings,
-            (_, _, _) => { }, (_, _, _) => { }, (_, _) => { }, (_, _) => { }, (_, _, _, _) => { }, (_, _, _, _) => { }, _ => { }, (_, _) => { },
+            (_, _, _) => { }, (_, row, detail) => GridRows[row] = detail, (_, _) => { }, (_, _) => { }, (_, _, _, _) => { }, (_, _, _, _) => { }, _ => { }, (_, _) => { },
             errorFeedback, dispatcher, Dialogs, Ui, Actions);
         var screen = new ExecutionScreen();
         var bridge = new ExecutionBridge(job, factory, Fake.Of<IGridViewModeProvider>(), new ExceptionCatcher(new CaughtLogger(Caught)), screen.Cleared.Add,
@@ -95,7 +95,7 @@ public sealed partial class Composition
             Actually.No<IDiagnosticConnectionHandler>(), Fake.Of<IBreakpointService>(), Fake.Of<IScannerIntention>(), cameraScanner,
             Actually.No<IPortalNavigationHandler>(), Fake.Of<IWedgeScannerListener>(), Actions, new BackgroundTaskRunner());
         var screenWidth = new ScreenWidthProvider();
-        screen.View = new ExecutionViewModel(presenter, Fake.Of<ITextMeasurerProvider>(), screenWidth, ScannerWedgeListenerMode.None, new GridCalculatedSizeState(),
+        screen.View = new ExecutionViewModel(presenter, new CharacterMeasurers(), screenWidth, ScannerWedgeListenerMode.None, new GridCalculatedSizeState(),
             Resolver.Resolve<IExecutionStrings>(), Resolver.Resolve<IDiagnosticPanelStrings>(), Resolver.Resolve<IUserStepStrings>(), Fake.Of<IColumnSizeLookup>());
         await screen.Until(() => screen.View.UserStepViewModel.IsSome() || screen.View.DiagnosticViewModel.IsSome());
         return screen;

@@ -1,6 +1,7 @@
 using Client.Core.Tests;
 using Client.Glossary;
 using Client.ViewModels.Controls;
+using Client.ViewModels.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Scanning;
 using ElbeRix.Flow.Client.Presenter.Home;
@@ -11,7 +12,7 @@ namespace ElbeRix.Flow.Client.Presenter.Tests;
 [Collection(nameof(LocalServer))]
 public sealed class ExecutionTests
 {
-    private static readonly AppId Inspection = new(Guid.Parse("50000000-0000-4000-8000-000000000001"));
+    internal static readonly AppId Inspection = new(Guid.Parse("50000000-0000-4000-8000-000000000001"));
     private static readonly AppId Order = new(Guid.Parse("50000000-0000-4000-8000-000000000002"));
     private static readonly AppId ColdChain = new(Guid.Parse("50000000-0000-4000-8000-000000000003"));
 
@@ -56,12 +57,12 @@ public sealed class ExecutionTests
         screen.Control<CheckBoxViewModel>().IsChecked = true;
         screen.Control<BinaryOptionViewModel>().OptionTwoSelected = true;
         await screen.Next();
-        Assert.Contains("This control is not supported.: Grid", screen.Texts);
+        Assert.Contains(nameof(GridTableViewModel), screen.Texts);
 
         await screen.Pause();
         Assert.Single(screen.Cleared);
         var resumed = await screen.Reopen();
-        Assert.Contains("This control is not supported.: Grid", resumed.Texts);
+        Assert.Contains(nameof(GridTableViewModel), resumed.Texts);
 
         await resumed.Back();
         Assert.Equal(("Ann", true, "Failed"), (resumed.Control<TextInputViewModel>().Value, resumed.Control<CheckBoxViewModel>().IsChecked,
@@ -88,7 +89,7 @@ public sealed class ExecutionTests
     /// <summary>
     /// Signs in, opens the environment and starts the app; the screen's Reopen starts it again.
     /// </summary>
-    private static async Task<(Composition, ExecutionScreen)> Open(AppId app)
+    internal static async Task<(Composition, ExecutionScreen)> Open(AppId app)
     {
         var composition = await Composition.Create();
         await composition.SignIn();

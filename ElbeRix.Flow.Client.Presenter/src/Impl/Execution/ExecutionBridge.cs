@@ -161,7 +161,7 @@ public class ExecutionBridge(
         var items = job.CurrentUserStepInstance?.InteractionItems ?? [];
         var focused = items.FirstIndexOrNone(item => autoFocusControlHandler.ShouldFocusControl(items, item, hasActiveScannerEvent: false));
         var controls = controlPresenterFactory.Create(items, step,
-            item => focused.SelectOrFalse(index => ReferenceEquals(items[index], item)), GetBannerColor());
+            item => focused.SelectOrFalse(index => ReferenceEquals(items[index], item)), GetBannerColor(), gridViewModeProvider.GetViewMode());
         return new UserStepControls(controls, focused);
     }
 

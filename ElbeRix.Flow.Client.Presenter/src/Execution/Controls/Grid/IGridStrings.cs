@@ -9,4 +9,6 @@ public interface IGridStrings : IStrings
     string CreateText { get; }
     string DeleteRow { get; }
     string Search { get; }
+    string RowsPerPage { get; }
+    string NoRows { get; }
 }

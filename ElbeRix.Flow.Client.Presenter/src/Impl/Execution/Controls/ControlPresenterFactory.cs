@@ -6,6 +6,7 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.CameraScanning;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
@@ -65,19 +66,24 @@ public sealed class ControlPresenterFactory(
 {
     /// <summary>
     /// The controls of a user step's items, then its button; <paramref name="takesFocus"/> says which
-    /// item takes the focus when the step is shown.
+    /// item takes the focus when the step is shown; a grid shown as records gives several.
     /// </summary>
-    public IReadOnlyList<IStepControl> Create(IReadOnlyList<InteractionItem> items, IUserStepNavigation step, Func<InteractionItem, bool> takesFocus, ColorCode buttonColor)
+    public IReadOnlyList<IStepControl> Create(IReadOnlyList<InteractionItem> items, IUserStepNavigation step, Func<InteractionItem, bool> takesFocus, ColorCode buttonColor,
+        GridViewMode gridViewMode)
     {
         var strings = translatedStringsResolver.Resolve<IUserStepStrings>();
-        var controls = items.Select(item => Create(new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory), strings)).ToList();
+        var controls = items.Select(item => new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory))
+            .SelectMany(context => context.Item.Control.Kind == ControlKind.Grid && gridViewMode == GridViewMode.Records
+                ? GridRecords.Of(context, translatedStringsResolver.Resolve<IGridStrings>())
+                : [Create(context, strings, buttonColor)])
+            .ToList();
         if (controls.Count == 0)
             controls.Add(new GenericNoDataIndicatorPresenter(strings.NoData, uiThreadRunner, presenterActionFactory));
         controls.Add(new UserStepButtonPresenter(step, strings.Next, buttonColor, uiThreadRunner, presenterActionFactory));
         return controls;
     }
 
-    private IStepControl Create(ControlContext context, IUserStepStrings strings) => context.Item.Control.Kind switch
+    private IStepControl Create(ControlContext context, IUserStepStrings strings, ColorCode buttonColor) => context.Item.Control.Kind switch
     {
         ControlKind.TextInput => new TextInputPresenter(context, multiline: false, settings.KeyboardCompatibility, strings),
         ControlKind.MultiLineTextInput => new TextInputPresenter(context, multiline: true, settings.KeyboardCompatibility, strings),
@@ -87,6 +93,7 @@ public sealed class ControlPresenterFactory(
         ControlKind.Header => new HeaderPresenter(context),
         ControlKind.StaticText => new StaticTextPresenter(context, settings.StaticTextFocusable),
         ControlKind.RecordField => new RecordFieldPresenter(context, settings.StaticTextFocusable),
+        ControlKind.Grid => new GridTablePresenter(context, translatedStringsResolver.Resolve<IGridStrings>(), buttonColor, gridOpenRowAction),
         _ => new UnsupportedControlPresenter(context, translatedStringsResolver.Resolve<IUnsupportedControlStrings>()),
     };
 }

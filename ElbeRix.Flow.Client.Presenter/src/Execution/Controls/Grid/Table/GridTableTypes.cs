@@ -56,11 +56,12 @@ public class GridTableColumn(string title, GridColumnType columnType, TextAlignm
 }
 
 /// <summary>
-/// One row of a grid: its cell texts, its colour and each cell's own colour.
+/// One row of a grid: its cell texts, its colour and each cell's own colour. Whether it is selected is
+/// read when asked, so a row shown keeps up with its selection.
 /// </summary>
 public class GridTableRow(
     GridRowId rowId,
-    bool isSelected,
+    Func<bool> isSelected,
     IReadOnlyList<string> values,
     IMaybe<ColorCode> color,
     IReadOnlyList<IMaybe<ColorCode>> cellColors,
@@ -68,7 +69,7 @@ public class GridTableRow(
     bool isEditable)
 {
     public GridRowId RowId { get; } = rowId;
-    public bool IsSelected() => isSelected;
+    public bool IsSelected() => isSelected();
     public int NumberOfColumns() => values.Count;
     public string Value(int column) => values[column];
     public IMaybe<ColorCode> Color() => color;

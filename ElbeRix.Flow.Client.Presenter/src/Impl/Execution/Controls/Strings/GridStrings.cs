@@ -10,4 +10,6 @@ public sealed class GridStrings(Translations translations) : IGridStrings
     public string CreateText => translations.Translate("Grid.CreateText", "Create");
     public string DeleteRow => translations.Translate("Grid.DeleteRow", "Delete row");
     public string Search => translations.Translate("Grid.Search", "Search");
+    public string RowsPerPage => translations.Translate("Grid.RowsPerPage", "Rows per page");
+    public string NoRows => translations.Translate("Grid.NoRows", "No rows yet.");
 }
