@@ -77,10 +77,11 @@ public sealed partial class Composition
         var dispatcher = CreateLaunchErrorDispatcher();
         var cameraScanner = Fake.Of<ICameraScannerService>();
         var runState = Fake.Of<IExecutionRunState>(("RunMode", RunMode.Standalone));
+        var listOpened = new Receiver<ListSelectionInstanceId>();
         var factory = new ControlPresenterFactory(ControlPresenterModes.LIVE, AnnotationSupports.PEN, Resolver, cameraScanner, Fake.Of<ICameraService>(),
             Fake.Of<IFileProviderService>(), Fake.Of<IFilePicker>(), Fake.Of<IFilePreviewHandler>(), Fake.Of<IFileResizer>(), Fake.Of<IFileReader>(),
             Fake.Of<IGpsService>(), Fake.Of<ILinkHandlingService>(), Fake.Of<IExternalHandlingService>(), settings,
-            (_, _, _) => { }, (_, _, _) => { }, (_, _) => { }, (_, _) => { }, (_, _, _, _) => { }, (_, _, _, _) => { }, _ => { }, (_, _) => { },
+            (_, _, _) => { }, (_, _, _) => { }, (id, list) => { ListPresenters[id] = list; listOpened.Publish(id); }, (_, _) => { }, (_, _, _, _) => { }, (_, _, _, _) => { }, _ => { }, (_, _) => { },
             errorFeedback, dispatcher, Dialogs, Ui, Actions);
         var screen = new ExecutionScreen();
         var bridge = new ExecutionBridge(job, factory, Fake.Of<IGridViewModeProvider>(), new ExceptionCatcher(new CaughtLogger(Caught)), screen.Cleared.Add,
@@ -88,7 +89,7 @@ public sealed partial class Composition
             ApplicationState.GetClientContainer().Otherwise(() => throw new InvalidOperationException("No environment is open.")),
             Fake.Of<IAutoFocusControlHandler>(), Fake.Of<IScannerIntention>(), runState, TimeProvider.System, Fake.Of<ILinkProvider>(), jobs, Ui, Actions);
         var presenter = new ExecutionViewPresenter(bridge, bridge, dispatcher, Actually.No<DiagnosticPanelFactory>(), Ui, Resolver,
-            new Receiver<GridInstanceId>(), new Receiver<GridInstanceId, GridRowId>(), new Receiver<ListSelectionInstanceId>(), new Receiver<SignatureInstanceId>(),
+            new Receiver<GridInstanceId>(), new Receiver<GridInstanceId, GridRowId>(), listOpened, new Receiver<SignatureInstanceId>(),
             new Receiver<CameraInstanceId>(), new Receiver<Guid, FileExtensionType>(), new Receiver<ExecutionId>(), new Receiver<Guid>(), new PinnedStepMemory(),
             new ToastFeedbackService(sound, settings), errorFeedback, Fake.Of<IExternalHandlingService>(), Fake.Of<IDeepLinkService>(), settings,
             Fake.Of<IBluetoothConnectionService>(), Fake.Of<IRequestReloadState>(), Dialogs, ControlPresenterModes.LIVE, runState,

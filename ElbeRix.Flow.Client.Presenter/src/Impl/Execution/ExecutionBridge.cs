@@ -162,7 +162,7 @@ public class ExecutionBridge(
         var focused = items.FirstIndexOrNone(item => autoFocusControlHandler.ShouldFocusControl(items, item, hasActiveScannerEvent: false));
         var controls = controlPresenterFactory.Create(items, step,
             item => focused.SelectOrFalse(index => ReferenceEquals(items[index], item)), GetBannerColor());
-        return new UserStepControls(controls, focused);
+        return new UserStepControls(controls, controls.FirstIndexOrNone(control => control.TakesFocus));
     }
 
     public Task<ExecutionStep> Start(Action<string> progress) => job.IsAtBOW ? MoveForward(progress) : Task.FromResult(GetStep());

@@ -9,4 +9,5 @@ public interface IListSelectionStrings : IStrings
     string NoSearchResultsText { get; }
     string OK { get; }
     string Search { get; }
+    string Choose { get; }
 }

@@ -16,6 +16,13 @@ public interface IUserStepNavigation
     /// Moves on to the next rest of the execution once every control of the step is valid.
     /// </summary>
     Task Forward();
+
+    /// <summary>
+    /// Shows <paramref name="controls"/> in place of the <paramref name="count"/> controls that follow
+    /// <paramref name="after"/> (a control that shows a varying number of parts, such as the items
+    /// chosen in a list selection).
+    /// </summary>
+    Task Replace(IStepControl after, int count, IReadOnlyList<IStepControl> controls);
 }
 
 /// <summary>
@@ -30,6 +37,11 @@ public interface IStepControl : IControlSelector, IControlPresenter
     Task<bool> Validate();
 
     bool TakeScannedValue(string value);
+
+    /// <summary>
+    /// Whether the control takes the focus when the step is shown.
+    /// </summary>
+    bool TakesFocus => false;
 }
 
 /// <summary>
@@ -63,6 +75,8 @@ public abstract class ControlPresenter<TView> : IStepControl where TView : class
     protected string Label => Context.Item.Label;
 
     protected bool Required => Context.Item.Control.Required;
+
+    public bool TakesFocus => Context.TakesFocus;
 
     /// <summary>
     /// The control's value; writing it (only an input can) sets the input the engine moves on with.

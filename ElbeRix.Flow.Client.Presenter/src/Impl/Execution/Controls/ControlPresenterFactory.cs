@@ -70,12 +70,22 @@ public sealed class ControlPresenterFactory(
     public IReadOnlyList<IStepControl> Create(IReadOnlyList<InteractionItem> items, IUserStepNavigation step, Func<InteractionItem, bool> takesFocus, ColorCode buttonColor)
     {
         var strings = translatedStringsResolver.Resolve<IUserStepStrings>();
-        var controls = items.Select(item => Create(new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory), strings)).ToList();
+        var controls = items.SelectMany(item => CreateAll(new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory), strings)).ToList();
         if (controls.Count == 0)
             controls.Add(new GenericNoDataIndicatorPresenter(strings.NoData, uiThreadRunner, presenterActionFactory));
         controls.Add(new UserStepButtonPresenter(step, strings.Next, buttonColor, uiThreadRunner, presenterActionFactory));
         return controls;
     }
+
+    /// <summary>
+    /// The presenters of a kind that shows in several parts, else the one presenter of the kind.
+    /// </summary>
+    private IReadOnlyList<IStepControl> CreateAll(ControlContext context, IUserStepStrings strings) => context.Item.Control.Kind switch
+    {
+        ControlKind.ListSelection => ListSelectionPresenters.Create(context, translatedStringsResolver.Resolve<IListSelectionStrings>(), strings, dialogViewer, listShowAction),
+        ControlKind.ListPresentation => ListPresentationPresenters.Create(context, translatedStringsResolver.Resolve<IListSelectionStrings>(), linkHandlingService),
+        _ => [Create(context, strings)],
+    };
 
     private IStepControl Create(ControlContext context, IUserStepStrings strings) => context.Item.Control.Kind switch
     {

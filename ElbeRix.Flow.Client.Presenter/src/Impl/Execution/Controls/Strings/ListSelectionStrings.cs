@@ -10,4 +10,5 @@ public sealed class ListSelectionStrings(Translations translations) : IListSelec
     public string NoSearchResultsText => translations.Translate("ListSelection.NoSearchResultsText", "No results found");
     public string OK => translations.Translate("ListSelection.OK", "OK");
     public string Search => translations.Translate("ListSelection.Search", "Search");
+    public string Choose => translations.Translate("ListSelection.Choose", "Choose");
 }
