@@ -75,13 +75,23 @@ public sealed class ControlPresenterFactory(
         var controls = items.Select(item => new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory))
             .SelectMany(context => context.Item.Control.Kind == ControlKind.Grid && gridViewMode == GridViewMode.Records
                 ? GridRecords.Of(context, translatedStringsResolver.Resolve<IGridStrings>())
-                : [Create(context, strings, buttonColor)])
+                : CreateAll(context, strings, buttonColor))
             .ToList();
         if (controls.Count == 0)
             controls.Add(new GenericNoDataIndicatorPresenter(strings.NoData, uiThreadRunner, presenterActionFactory));
         controls.Add(new UserStepButtonPresenter(step, strings.Next, buttonColor, uiThreadRunner, presenterActionFactory));
         return controls;
     }
+
+    /// <summary>
+    /// The presenters of a kind that shows in several parts, else the one presenter of the kind.
+    /// </summary>
+    private IReadOnlyList<IStepControl> CreateAll(ControlContext context, IUserStepStrings strings, ColorCode buttonColor) => context.Item.Control.Kind switch
+    {
+        ControlKind.ListSelection => ListSelectionPresenters.Create(context, translatedStringsResolver.Resolve<IListSelectionStrings>(), strings, dialogViewer, listShowAction),
+        ControlKind.ListPresentation => ListPresentationPresenters.Create(context, translatedStringsResolver.Resolve<IListSelectionStrings>(), linkHandlingService),
+        _ => [Create(context, strings, buttonColor)],
+    };
 
     private IStepControl Create(ControlContext context, IUserStepStrings strings, ColorCode buttonColor) => context.Item.Control.Kind switch
     {
