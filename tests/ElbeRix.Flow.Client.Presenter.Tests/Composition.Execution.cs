@@ -79,7 +79,7 @@ public sealed partial class Composition
         var runState = Fake.Of<IExecutionRunState>(("RunMode", RunMode.Standalone));
         var factory = new ControlPresenterFactory(ControlPresenterModes.LIVE, AnnotationSupports.PEN, Resolver, cameraScanner, Fake.Of<ICameraService>(),
             Fake.Of<IFileProviderService>(), Fake.Of<IFilePicker>(), Fake.Of<IFilePreviewHandler>(), Fake.Of<IFileResizer>(), Fake.Of<IFileReader>(),
-            Fake.Of<IGpsService>(), Fake.Of<ILinkHandlingService>(), Fake.Of<IExternalHandlingService>(), settings,
+            Gps, Links, Fake.Of<IExternalHandlingService>(), settings,
             (_, _, _) => { }, (_, _, _) => { }, (_, _) => { }, (_, _) => { }, (_, _, _, _) => { }, (_, _, _, _) => { }, _ => { }, (_, _) => { },
             errorFeedback, dispatcher, Dialogs, Ui, Actions);
         var screen = new ExecutionScreen();

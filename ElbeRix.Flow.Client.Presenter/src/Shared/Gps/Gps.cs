@@ -1,6 +1,11 @@
+using ElbeRix.Framework.Util;
+
 namespace ElbeRix.Flow.Client.Presenter.Shared.Gps;
 
-public record GpsLocation(double Latitude, double Longitude)
+/// <summary>
+/// A position as the device reports it; altitude and accuracy (in metres) only where it knows them.
+/// </summary>
+public record GpsLocation(double Latitude, double Longitude, double? Altitude, double? Accuracy)
 {
     public override string ToString() => FormattableString.Invariant($"{Latitude}, {Longitude}");
 }
@@ -10,4 +15,8 @@ public record GpsLocation(double Latitude, double Longitude)
 /// </summary>
 public interface IGpsService
 {
+    /// <summary>
+    /// The device's position, or none when it cannot be read within <paramref name="timeout"/> milliseconds.
+    /// </summary>
+    Task<IMaybe<GpsLocation>> GetGpsLocation(int timeout);
 }

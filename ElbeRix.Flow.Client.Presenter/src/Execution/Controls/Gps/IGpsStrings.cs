@@ -4,4 +4,7 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.Gps;
 
 public interface IGpsStrings : IStrings
 {
+    string Accuracy { get; }
+    string Locate { get; }
+    string NotFound { get; }
 }

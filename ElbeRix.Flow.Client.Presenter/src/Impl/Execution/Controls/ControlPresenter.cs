@@ -87,4 +87,13 @@ public abstract class ControlPresenter<TView> : IStepControl where TView : class
     /// Tells an input's view (a view model that is an <see cref="IControlState"/>) whether its value is in error.
     /// </summary>
     protected Task ShowInputState(bool error, string text) => View.Show(view => (view as IControlState)?.UpdateInputState(error, text));
+
+    /// <summary>
+    /// Whether the input may move on: refused when <paramref name="refused"/>, with the view told why.
+    /// </summary>
+    protected async Task<bool> Allow(bool refused, string text)
+    {
+        await ShowInputState(refused, refused ? text : "");
+        return !refused;
+    }
 }

@@ -7,12 +7,16 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Gps;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageViewer;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.MenuSelection;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature.Fullscreen;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.TimePicker;
 using ElbeRix.Flow.Client.Presenter.Settings;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.Camera;
@@ -70,12 +74,22 @@ public sealed class ControlPresenterFactory(
     public IReadOnlyList<IStepControl> Create(IReadOnlyList<InteractionItem> items, IUserStepNavigation step, Func<InteractionItem, bool> takesFocus, ColorCode buttonColor)
     {
         var strings = translatedStringsResolver.Resolve<IUserStepStrings>();
-        var controls = items.Select(item => Create(new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory), strings)).ToList();
+        var controls = items.SelectMany(item => CreateSeveral(new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory), strings)).ToList();
         if (controls.Count == 0)
             controls.Add(new GenericNoDataIndicatorPresenter(strings.NoData, uiThreadRunner, presenterActionFactory));
         controls.Add(new UserStepButtonPresenter(step, strings.Next, buttonColor, uiThreadRunner, presenterActionFactory));
         return controls;
     }
+
+    /// <summary>
+    /// The presenters of a kind that shows as several controls, else the one of its kind.
+    /// </summary>
+    private IEnumerable<IStepControl> CreateSeveral(ControlContext context, IUserStepStrings strings) => context.Item.Control.Kind switch
+    {
+        ControlKind.Calendar => CalendarPresenters.Create(context, strings),
+        ControlKind.ImageSelection => ImageSelectionPresenters.Create(context, strings),
+        _ => [Create(context, strings)],
+    };
 
     private IStepControl Create(ControlContext context, IUserStepStrings strings) => context.Item.Control.Kind switch
     {
@@ -87,6 +101,14 @@ public sealed class ControlPresenterFactory(
         ControlKind.Header => new HeaderPresenter(context),
         ControlKind.StaticText => new StaticTextPresenter(context, settings.StaticTextFocusable),
         ControlKind.RecordField => new RecordFieldPresenter(context, settings.StaticTextFocusable),
+        ControlKind.DatePicker => new DatePickerPresenter(context, translatedStringsResolver.Resolve<IDateTimeStrings>(), strings),
+        ControlKind.TimePicker => new TimePickerPresenter(context, translatedStringsResolver.Resolve<ITimePickerStrings>(), strings),
+        ControlKind.MenuSelection => new MenuSelectionPresenter(context, translatedStringsResolver.Resolve<IMenuSelectionStrings>(), strings),
+        ControlKind.Gps => new GpsPresenter(context, gpsService, translatedStringsResolver.Resolve<IGpsStrings>(), strings),
+        ControlKind.ExternalApp => new ExternalAppPresenter(context),
+        ControlKind.Link => new LinkPresenter(context, linkHandlingService),
+        ControlKind.ImageViewer => new ImageViewerPresenter(context, translatedStringsResolver.Resolve<IImageViewerStrings>()),
+        ControlKind.ColumnChart => new ColumnChartPresenter(context),
         _ => new UnsupportedControlPresenter(context, translatedStringsResolver.Resolve<IUnsupportedControlStrings>()),
     };
 }

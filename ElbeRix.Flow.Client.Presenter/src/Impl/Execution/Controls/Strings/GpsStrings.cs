@@ -3,7 +3,9 @@ using ElbeRix.Flow.Strings;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings;
 
-public sealed class GpsStrings : IGpsStrings
+public sealed class GpsStrings(Translations translations) : IGpsStrings
 {
-    public GpsStrings(Translations translations) { }
+    public string Accuracy => translations.Translate("Gps.Accuracy", "Accurate to {0} m");
+    public string Locate => translations.Translate("Gps.Locate", "Tap to find the location.");
+    public string NotFound => translations.Translate("Gps.NotFound", "The location could not be found.");
 }
