@@ -80,7 +80,7 @@ public sealed partial class Composition
         var listOpened = new Receiver<ListSelectionInstanceId>();
         var factory = new ControlPresenterFactory(ControlPresenterModes.LIVE, AnnotationSupports.PEN, Resolver, cameraScanner, Fake.Of<ICameraService>(),
             Fake.Of<IFileProviderService>(), Fake.Of<IFilePicker>(), Fake.Of<IFilePreviewHandler>(), Fake.Of<IFileResizer>(), Fake.Of<IFileReader>(),
-            Fake.Of<IGpsService>(), Fake.Of<ILinkHandlingService>(), Fake.Of<IExternalHandlingService>(), settings,
+            Gps, Links, Fake.Of<IExternalHandlingService>(), settings,
             (_, _, _) => { }, (_, row, detail) => GridRows[row] = detail, (id, list) => { ListPresenters[id] = list; listOpened.Publish(id); }, (_, _) => { }, (_, _, _, _) => { }, (_, _, _, _) => { }, _ => { }, (_, _) => { },
             errorFeedback, dispatcher, Dialogs, Ui, Actions);
         var screen = new ExecutionScreen();

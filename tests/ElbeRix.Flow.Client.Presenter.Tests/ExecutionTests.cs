@@ -44,7 +44,7 @@ public sealed class ExecutionTests
     {
         var (composition, screen) = await Open(Inspection);
         Assert.Equal("Inspection of Harbour Bakery", screen.Texts[0]);
-        Assert.Contains("This control is not supported.: DatePicker", screen.Texts);
+        Assert.Contains(nameof(DatePickerViewModel), screen.Texts);
 
         var visit = screen.Step;
         screen.Control<UserStepButtonViewModel>().Click();

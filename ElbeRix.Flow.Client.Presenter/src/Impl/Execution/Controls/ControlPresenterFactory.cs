@@ -8,12 +8,16 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.CameraScanning;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.Gps;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.ImageViewer;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.MenuSelection;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature.Fullscreen;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.TimePicker;
 using ElbeRix.Flow.Client.Presenter.Settings;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.Camera;
@@ -84,12 +88,14 @@ public sealed class ControlPresenterFactory(
     }
 
     /// <summary>
-    /// The presenters of a kind that shows in several parts, else the one presenter of the kind.
+    /// The presenters of a kind that shows as several controls, else the one presenter of its kind.
     /// </summary>
     private IReadOnlyList<IStepControl> CreateAll(ControlContext context, IUserStepStrings strings, ColorCode buttonColor) => context.Item.Control.Kind switch
     {
         ControlKind.ListSelection => ListSelectionPresenters.Create(context, translatedStringsResolver.Resolve<IListSelectionStrings>(), strings, dialogViewer, listShowAction),
         ControlKind.ListPresentation => ListPresentationPresenters.Create(context, translatedStringsResolver.Resolve<IListSelectionStrings>(), linkHandlingService),
+        ControlKind.Calendar => [.. CalendarPresenters.Create(context, strings)],
+        ControlKind.ImageSelection => [.. ImageSelectionPresenters.Create(context, strings)],
         _ => [Create(context, strings, buttonColor)],
     };
 
@@ -104,6 +110,14 @@ public sealed class ControlPresenterFactory(
         ControlKind.StaticText => new StaticTextPresenter(context, settings.StaticTextFocusable),
         ControlKind.RecordField => new RecordFieldPresenter(context, settings.StaticTextFocusable),
         ControlKind.Grid => new GridTablePresenter(context, translatedStringsResolver.Resolve<IGridStrings>(), buttonColor, gridOpenRowAction),
+        ControlKind.DatePicker => new DatePickerPresenter(context, translatedStringsResolver.Resolve<IDateTimeStrings>(), strings),
+        ControlKind.TimePicker => new TimePickerPresenter(context, translatedStringsResolver.Resolve<ITimePickerStrings>(), strings),
+        ControlKind.MenuSelection => new MenuSelectionPresenter(context, translatedStringsResolver.Resolve<IMenuSelectionStrings>(), strings),
+        ControlKind.Gps => new GpsPresenter(context, gpsService, translatedStringsResolver.Resolve<IGpsStrings>(), strings),
+        ControlKind.ExternalApp => new ExternalAppPresenter(context),
+        ControlKind.Link => new LinkPresenter(context, linkHandlingService),
+        ControlKind.ImageViewer => new ImageViewerPresenter(context, translatedStringsResolver.Resolve<IImageViewerStrings>()),
+        ControlKind.ColumnChart => new ColumnChartPresenter(context),
         _ => new UnsupportedControlPresenter(context, translatedStringsResolver.Resolve<IUnsupportedControlStrings>()),
     };
 }
