@@ -65,9 +65,10 @@ public sealed partial class Composition
 
     /// <summary>
     /// The execution view model over the presenter of the started execution, as 011's CreateExecutionPresenter
-    /// builds it (the devices this machine lacks report none), once it shows its first step.
+    /// builds it (the devices this machine lacks report none; the diagnostic panel as the settings say), once it
+    /// shows its first step.
     /// </summary>
-    public async Task<ExecutionScreen> OpenExecution(ExecutionStartInfo startInfo, IJobManager jobs)
+    public async Task<ExecutionScreen> OpenExecution(ExecutionStartInfo startInfo, IJobManager jobs, IBreakpointService? breakpoints = null)
     {
         var job = ApplicationState.GetJobContainer().Otherwise(() => throw new InvalidOperationException("No environment is open."))
             .GetMemoryState().Jobs[startInfo.ExecutionId];
@@ -87,12 +88,13 @@ public sealed partial class Composition
             startInfo, new BleIntention(Ui), errorFeedback, new TriggerContainer<UserStepRestingStateId>(), Fake.Of<IExecutionStarterState>(),
             ApplicationState.GetClientContainer().Otherwise(() => throw new InvalidOperationException("No environment is open.")),
             Fake.Of<IAutoFocusControlHandler>(), Fake.Of<IScannerIntention>(), runState, TimeProvider.System, Fake.Of<ILinkProvider>(), jobs, Ui, Actions);
-        var presenter = new ExecutionViewPresenter(bridge, bridge, dispatcher, Actually.No<DiagnosticPanelFactory>(), Ui, Resolver,
+        var presenter = new ExecutionViewPresenter(bridge, bridge, dispatcher,
+            new DiagnosticPanelFactory(job, Resolver, ClientState, ClientState, StoredSettings, SettingsKeys, Ui, Actions).ToSome(), Ui, Resolver,
             new Receiver<GridInstanceId>(), new Receiver<GridInstanceId, GridRowId>(), new Receiver<ListSelectionInstanceId>(), new Receiver<SignatureInstanceId>(),
             new Receiver<CameraInstanceId>(), new Receiver<Guid, FileExtensionType>(), new Receiver<ExecutionId>(), new Receiver<Guid>(), new PinnedStepMemory(),
             new ToastFeedbackService(sound, settings), errorFeedback, Fake.Of<IExternalHandlingService>(), Fake.Of<IDeepLinkService>(), settings,
             Fake.Of<IBluetoothConnectionService>(), Fake.Of<IRequestReloadState>(), Dialogs, ControlPresenterModes.LIVE, runState,
-            Actually.No<IDiagnosticConnectionHandler>(), Fake.Of<IBreakpointService>(), Fake.Of<IScannerIntention>(), cameraScanner,
+            Actually.No<IDiagnosticConnectionHandler>(), breakpoints ?? Fake.Of<IBreakpointService>(), Fake.Of<IScannerIntention>(), cameraScanner,
             Actually.No<IPortalNavigationHandler>(), Fake.Of<IWedgeScannerListener>(), Actions, new BackgroundTaskRunner());
         var screenWidth = new ScreenWidthProvider();
         screen.View = new ExecutionViewModel(presenter, Fake.Of<ITextMeasurerProvider>(), screenWidth, ScannerWedgeListenerMode.None, new GridCalculatedSizeState(),

@@ -2,6 +2,7 @@ using Client.Core.Tests;
 using Client.Glossary;
 using Client.ViewModels.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 using ElbeRix.Flow.Client.Presenter.Execution.Scanning;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Framework.Util;
@@ -86,9 +87,10 @@ public sealed class ExecutionTests
     }
 
     /// <summary>
-    /// Signs in, opens the environment and starts the app; the screen's Reopen starts it again.
+    /// Signs in, opens the environment and starts the app (its screen with the break points made for the
+    /// composition, if any); the screen's Reopen starts it again.
     /// </summary>
-    private static async Task<(Composition, ExecutionScreen)> Open(AppId app)
+    internal static async Task<(Composition, ExecutionScreen)> Open(AppId app, Func<Composition, IBreakpointService>? breakpoints = null)
     {
         var composition = await Composition.Create();
         await composition.SignIn();
@@ -97,7 +99,7 @@ public sealed class ExecutionTests
         async Task<ExecutionScreen> Start()
         {
             var launch = Assert.IsType<AppLaunch.Execution>((await launcher.Start(app)).Otherwise(() => throw new InvalidOperationException("No launch.")));
-            var screen = await composition.OpenExecution(launch.StartInfo, jobs);
+            var screen = await composition.OpenExecution(launch.StartInfo, jobs, breakpoints?.Invoke(composition));
             screen.Reopen = Start;
             return screen;
         }

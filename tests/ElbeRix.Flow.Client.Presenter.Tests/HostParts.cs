@@ -13,11 +13,20 @@ using ElbeRix.Framework.Util;
 namespace ElbeRix.Flow.Client.Presenter.Tests;
 
 /// <summary>
-/// Keeps the messages shown; a message's continuation starts as the user closes it.
+/// Keeps the messages shown; a message's continuation starts as the user closes it, and a question is
+/// answered as <see cref="AnswerQuestions"/> last said (until then it stays open).
 /// </summary>
 public sealed class TestDialogViewer : IDialogViewer
 {
+    private bool? _answer;
+
     public List<string> Messages { get; } = [];
+
+    public void AnswerQuestions(bool positive)
+    {
+        lock (Messages)
+            _answer = positive;
+    }
 
     // Actions show their messages from the thread pool, some at the same time.
     private void Keep(string message)
@@ -35,8 +44,15 @@ public sealed class TestDialogViewer : IDialogViewer
     public void ShowInformationDialog(string title, string message, IMaybe<string> detailText, IMaybe<IStartableCommand> continuation) =>
         ShowMessageDialog(message, detailText, continuation);
 
-    public void ShowQuestionDialog(string title, string message, bool cancelable, string positiveText, string negativeText, Action onPositiveAction, Action onNegativeAction, bool setCancelAction = true) =>
+    public void ShowQuestionDialog(string title, string message, bool cancelable, string positiveText, string negativeText, Action onPositiveAction, Action onNegativeAction, bool setCancelAction = true)
+    {
         Keep(message);
+        bool? answer;
+        lock (Messages)
+            answer = _answer;
+        if (answer is { } positive)
+            (positive ? onPositiveAction : onNegativeAction)();
+    }
 
     public void ShowItemQuestionDialog(string title, bool cancelable, string[] items, Action<int> onItemSelectedAction) => Keep(title);
 

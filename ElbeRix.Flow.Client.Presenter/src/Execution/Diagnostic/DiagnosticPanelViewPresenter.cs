@@ -21,4 +21,9 @@ public abstract class DiagnosticPanelViewPresenter : IDiagnosticPanelPresenter
     public abstract PresenterAction<bool> SetStepTracing { get; }
     public abstract PresenterAction<bool> SetHttpTracing { get; }
     public abstract PresenterAction ClearLogs { get; }
+
+    /// <summary>
+    /// Shows the panel anew for where the job rests now.
+    /// </summary>
+    public abstract Task Refresh();
 }

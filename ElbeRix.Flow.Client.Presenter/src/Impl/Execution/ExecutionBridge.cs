@@ -19,6 +19,9 @@ using ElbeRix.Flow.Engine.Runtime.Step;
 using ElbeRix.Flow.Engine.Runtime.State.Extensions;
 using ElbeRix.Framework.Util;
 using Client.Glossary;
+using Engine.Parser.Syntax.Tokens;
+using Engine.Scripting2.Runtime;
+using ElbeRix.Flow.Engine.Runtime.UI;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Execution;
 
@@ -85,6 +88,24 @@ public interface IExecutionViewMutator
     Task Quit();
 
     Task WaitFor(int milliseconds);
+
+    /// <summary>
+    /// Gives the job the designer's break points, so a run stops at them.
+    /// </summary>
+    void ApplyBreakpoints(IBreakpointService breakpointService);
+
+    /// <summary>
+    /// After an input of the step shown changed from <paramref name="before"/>: if a data source of the step names
+    /// its variable, the data sources run again and the controls after it are made anew. Gives the index of the
+    /// first control made anew; none when nothing was reloaded.
+    /// </summary>
+    Task<IMaybe<int>> ReloadOnInputChange(InteractionItem item, Value before);
+
+    /// <summary>
+    /// A scanned value for the step shown's scanner trigger: it fills the trigger's input (and, if a data source
+    /// depends on it, reloads what follows). Gives the index of the input filled; none when no trigger takes it.
+    /// </summary>
+    Task<IMaybe<int>> TakeScan(string value);
 }
 
 /// <summary>
@@ -129,6 +150,13 @@ public class ExecutionBridge(
     IUIThreadRunner uiThreadRunner,
     PresenterActionFactory presenterActionFactory) : IExecutionViewQuerist, IExecutionViewMutator
 {
+    private readonly ScanTriggerFactory _triggers = new();
+
+    /// <summary>
+    /// One move or reload of the job at a time: a reload for an input change must not run into a move.
+    /// </summary>
+    private readonly SemaphoreSlim _gate = new(1, 1);
+
     public AppId GetAppId() => job.ApplicationId;
 
     public string GetAppName() => job.AppName;
@@ -165,9 +193,15 @@ public class ExecutionBridge(
         return new UserStepControls(controls, focused);
     }
 
-    public Task<ExecutionStep> Start(Action<string> progress) => job.IsAtBOW ? MoveForward(progress) : Task.FromResult(GetStep());
+    public Task<ExecutionStep> Start(Action<string> progress)
+    {
+        if (job.IsAtBOW)
+            return MoveForward(progress);
+        StartTriggers();
+        return Task.FromResult(GetStep());
+    }
 
-    public Task<ExecutionStep> MoveForward(Action<string> progress, bool breakOnNext = false) => exceptionCatcher.Catch(async () =>
+    public Task<ExecutionStep> MoveForward(Action<string> progress, bool breakOnNext = false) => Gated(() => exceptionCatcher.Catch(async () =>
     {
         try
         {
@@ -180,20 +214,49 @@ public class ExecutionBridge(
             return new ExecutionStep.Failed(step.StepName, FailureText(failure));
         }
         await job.SaveState();
+        StartTriggers();
         return GetStep();
-    }, exception => exception);
+    }, exception => exception));
 
-    public async Task<ExecutionStep> MoveBack(bool overIrreversibleSteps = false)
+    public Task<ExecutionStep> MoveBack(bool overIrreversibleSteps = false) => Gated(async () =>
     {
         if (PreviousUserStep(overIrreversibleSteps).TryGetValue(out var previous))
         {
             job.MoveBack(previous, overIrreversibleSteps);
             await job.SaveState();
         }
+        StartTriggers();
         return GetStep();
-    }
+    });
 
-    public Task Reload() => job.Reload();
+    public Task Reload() => Gated(async () =>
+    {
+        await job.Reload();
+        return true;
+    });
+
+    public void ApplyBreakpoints(IBreakpointService breakpointService) => breakpointService.ApplyTo(job);
+
+    public Task<IMaybe<int>> ReloadOnInputChange(InteractionItem item, Value before) => Gated(async () =>
+    {
+        var index = CurrentItems().FirstIndexOrNone(current => ReferenceEquals(current, item));
+        if (!index.IsSome() || item is not InputInteractionItem input || !IsDependedOn(input.OutputVariableName) || await Same(before, item.Value))
+            return Actually.No<int>();
+        await job.ReloadStepOnVariableChange(input.OutputVariableName);
+        return index.Select(position => position + 1);
+    });
+
+    public Task<IMaybe<int>> TakeScan(string value) => Gated(async () =>
+    {
+        var variables = job.CurrentUserStepInstance?.Step.Triggers.Where(trigger => trigger.Kind == ScanTriggerFactory.Scanner).Select(trigger => trigger.Variable).ToList() ?? [];
+        var index = CurrentItems().FirstIndexOrNone(item => item is InputInteractionItem input && variables.Contains(input.OutputVariableName));
+        if (!index.TryGetValue(out var position) || !await _triggers.Scan(value))
+            return Actually.No<int>();
+        var variable = ((InputInteractionItem)CurrentItems()[position]).OutputVariableName;
+        if (IsDependedOn(variable))
+            await job.ReloadStepOnVariableChange(variable);
+        return position.ToSome();
+    });
 
     public async Task Pause()
     {
@@ -208,6 +271,44 @@ public class ExecutionBridge(
     }
 
     public Task WaitFor(int milliseconds) => Task.Delay(TimeSpan.FromMilliseconds(milliseconds), timeProvider);
+
+    private async Task<T> Gated<T>(Func<Task<T>> run)
+    {
+        await _gate.WaitAsync();
+        try
+        {
+            return await run();
+        }
+        finally
+        {
+            _gate.Release();
+        }
+    }
+
+    /// <summary>
+    /// The triggers of the user step the job rests at run (those of any other step the container ran stop);
+    /// data that no input takes is traced in the app's log.
+    /// </summary>
+    private void StartTriggers() => job.StartTriggers(triggerContainer, _triggers, failure => job.AppLogger.LogStep(failure.Message, "trigger"));
+
+    private IReadOnlyList<InteractionItem> CurrentItems() => job.CurrentUserStepInstance?.InteractionItems ?? [];
+
+    /// <summary>
+    /// Whether a data source of the step shown names the variable (as a name of its own, not as a member).
+    /// </summary>
+    private bool IsDependedOn(string variable) => variable.Length > 0 && (job.CurrentUserStepInstance?.Step.DataSources ?? []).Any(source =>
+    {
+        var tokens = Tokenizer.Tokenize(source.Expression);
+        return tokens.Where((token, position) => token.Kind == TokenKind.Identifier && token.Text == variable && (position == 0 || !tokens[position - 1].Is("."))).Any();
+    });
+
+    private static async Task<bool> Same(Value before, Value after)
+    {
+        if (ReferenceEquals(before, after))
+            return true;
+        var printed = (await before.ToPrintedExpression()).Otherwise(null!);
+        return printed != null && printed == (await after.ToPrintedExpression()).Otherwise(null!);
+    }
 
     /// <summary>
     /// The user step pass to go back to: the one before the step shown, or the last one at the end.

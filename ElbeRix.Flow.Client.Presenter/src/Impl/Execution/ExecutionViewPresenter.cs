@@ -28,8 +28,10 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution;
 /// <summary>
 /// The execution screen: the app's name, colour and icon, the step it rests at (a user step with its
 /// controls, or a failure, a stop or the end in its place), forward and back, pause (the state is
-/// saved; a start resumes it), quit, reload, auto-forward, the pinned step memory, and the views the
-/// controls open through the receivers. Failures other than the workflow's own go to the dispatcher.
+/// saved; a start resumes it), quit, reload, auto-forward, the pinned step memory, the designer's break
+/// points (given to the job as the screen takes it up), the diagnostic panel (offered when the diagnostic
+/// setting is on, open at first, renewed at each step), and the views the controls open through the
+/// receivers. Failures other than the workflow's own go to the dispatcher.
 /// </summary>
 public class ExecutionViewPresenter : IExecutionViewPresenter
 {
@@ -48,8 +50,10 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
     private readonly EnrolledView<IExecutionView> _view;
     private readonly TransitionPresenter _transition;
     private readonly PresenterAction _onQuit;
+    private readonly IMaybe<DiagnosticPanelFactory> _diagnosticPanelFactory;
     private ExecutionStep _step = new ExecutionStep.Ended();
     private IMaybe<UserStepPresenter> _userStep = Actually.No<UserStepPresenter>();
+    private IMaybe<DiagnosticPanelViewPresenter> _diagnosticPanel = Actually.No<DiagnosticPanelViewPresenter>();
 
     public ExecutionViewPresenter(
         IExecutionViewQuerist querist,
@@ -98,6 +102,7 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
         _backgroundTaskRunner = backgroundTaskRunner;
         _uiThreadRunner = uiThreadRunner;
         _actions = presenterActionFactory;
+        _diagnosticPanelFactory = diagnosticPanelFactory;
         _view = new EnrolledView<IExecutionView>(uiThreadRunner);
         _transition = new TransitionPresenter(uiThreadRunner, presenterActionFactory);
         var mask = _view.LoadMask((view, busy) => view.SetBusyness(busy));
@@ -105,12 +110,14 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
 
         OnInitialize = Masked(async () =>
         {
+            _mutator.ApplyBreakpoints(breakpointService);
             _step = await Moving(_mutator.Start);
             var step = Present(_step);
-            await _view.Show(view => view.Initialize(new NoBleStatusBar(), _transition, canToggleDiagnosticMode: false, step, [],
+            _diagnosticPanel = CreateDiagnosticPanel();
+            await _view.Show(view => view.Initialize(new NoBleStatusBar(), _transition, canToggleDiagnosticMode: _diagnosticPanel.IsSome(), step, [],
                 _pinnedStepMemory.GetActivePinnedStep(), _querist.GetBannerColor(), _querist.GetAppIcon(), _querist.GetAppName(), CanGoBack(), _querist.CanPause(),
                 canQuit: true, _querist.CanReload(), _cameraScannerService.IsCameraScannerAvailable(), _pinnedStepMemory, _settings.ShowWorkflowAnimations,
-                _querist.IsSubWorkflow(), _querist.HasBleIntention(), Actually.No<DiagnosticPanelViewPresenter>()));
+                _querist.IsSubWorkflow(), _querist.HasBleIntention(), _diagnosticPanel));
             await Arrived();
         });
         OnForward = Masked(() => Forward(breakOnNext: false));
@@ -148,7 +155,11 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
             _pinnedStepMemory.TogglePinnedStepSize();
             return _view.Show(view => view.PinnedStepDisplayModeChanged(_pinnedStepMemory));
         });
-        OnToggleDiagnosticMode = Masked(() => Task.CompletedTask);
+        OnToggleDiagnosticMode = Masked(() =>
+        {
+            _diagnosticPanel = _diagnosticPanel.IsSome() ? Actually.No<DiagnosticPanelViewPresenter>() : CreateDiagnosticPanel();
+            return _view.Show(view => view.UpdateDiagnosticPanelState(_diagnosticPanel));
+        });
         OnDeviceBack = Masked(() => _querist.IsSubWorkflow() ? _view.Show(view => view.TransitionToPreviousView()) : CanGoBack() ? GoBack(overIrreversibleSteps: false) : Task.CompletedTask);
         OnClosedPinnedStep = Masked(() =>
         {
@@ -224,7 +235,11 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
         var presented = Present(step);
         await _view.Show(view => view.UpdateStep(presented, CanGoBack(), _querist.CanPause(), canQuit: true, _querist.CanReload(),
             _cameraScannerService.IsCameraScannerAvailable(), _querist.HasBleIntention(), movement));
+        if (_diagnosticPanel.TryGetValue(out var panel))
+            await panel.Refresh();
     }
+
+    private IMaybe<DiagnosticPanelViewPresenter> CreateDiagnosticPanel() => _diagnosticPanelFactory.Bind(factory => factory.Create());
 
     /// <summary>
     /// At the end the portal hears of the completion; a user step that moves on by itself is moved
@@ -257,7 +272,8 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
         switch (step)
         {
             case ExecutionStep.User user:
-                var presenter = new UserStepPresenter(user.InstanceId, user.StepId, _querist.CreateUserStepControls, OnForward.ExecuteAsync, _uiThreadRunner, _actions);
+                var presenter = new UserStepPresenter(user.InstanceId, user.StepId, _querist.CreateUserStepControls, OnForward.ExecuteAsync,
+                    _mutator.ReloadOnInputChange, _mutator.TakeScan, _uiThreadRunner, _actions);
                 _userStep = presenter.ToSome();
                 return new Either<IUserStepPresenter, IDiagnosticStatePresenter>(presenter).ToSome();
             case ExecutionStep.Failed failed:

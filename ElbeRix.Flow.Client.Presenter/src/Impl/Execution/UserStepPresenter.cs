@@ -5,40 +5,68 @@ using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
+using ElbeRix.Flow.Engine.Runtime.UI;
 using ElbeRix.Framework.Util;
+using Engine.Scripting2.Runtime;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Execution;
 
 /// <summary>
 /// One user step on screen: its controls in rows at the width the view reports, the control that
-/// has the focus (a scanned value goes to it, else to the first control that takes one), and the
-/// move on, which every control must allow first.
+/// has the focus (a scanned value goes to the step's scanner trigger, else to it, else to the first
+/// control that takes one), the controls made anew after an input that a data source depends on
+/// changed, and the move on, which every control must allow first (and which runs once).
 /// </summary>
 public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
 {
     private readonly StepInstanceId _instanceId;
     private readonly Guid _stepId;
     private readonly Func<Task> _forward;
-    private readonly UserStepControls _controls;
+    private readonly Func<IUserStepNavigation, UserStepControls> _createControls;
+    private readonly UserStepControls _shown;
     private readonly EnrolledView<IUserStepView> _view;
+    private readonly PresenterAction<(InteractionItem Item, Value Before)> _onInputChanged;
+    private IReadOnlyList<IStepControl> _controls;
+    private ControlWidth _width = ControlWidth.Twelve;
     private IMaybe<IControlPresenter> _focused = Actually.No<IControlPresenter>();
+    private int _leaving;
 
     public UserStepPresenter(StepInstanceId instanceId, Guid stepId, Func<IUserStepNavigation, UserStepControls> createControls, Func<Task> forward,
+        Func<InteractionItem, Value, Task<IMaybe<int>>> reloadOnInputChange, Func<string, Task<IMaybe<int>>> takeScan,
         IUIThreadRunner uiThreadRunner, PresenterActionFactory presenterActionFactory)
     {
         _instanceId = instanceId;
         _stepId = stepId;
         _forward = forward;
+        _createControls = createControls;
         _view = new EnrolledView<IUserStepView>(uiThreadRunner);
-        _controls = createControls(this);
+        _shown = createControls(this);
+        _controls = _shown.Controls;
         OnInitialize = presenterActionFactory.Create<ControlWidth>(width =>
-            _view.Show(view => view.Initialize(_instanceId, _stepId, _controls.Controls, Layout(width), _controls.FocusIndex)));
-        OnUpdateLayout = presenterActionFactory.Create<ControlWidth>(width => _view.Show(view => view.UpdateLayout(Layout(width))));
-        OnScannedValue = presenterActionFactory.Create<string>(value =>
         {
-            var focused = _controls.Controls.Where(control => _focused.SelectOrFalse(presenter => ReferenceEquals(presenter, control)));
-            _ = focused.Concat(_controls.Controls).FirstOrDefault(control => control.TakeScannedValue(value));
-            return Task.CompletedTask;
+            _width = width;
+            return _view.Show(view => view.Initialize(_instanceId, _stepId, _controls, Layout(width), _shown.FocusIndex));
+        });
+        OnUpdateLayout = presenterActionFactory.Create<ControlWidth>(width =>
+        {
+            _width = width;
+            return _view.Show(view => view.UpdateLayout(Layout(width)));
+        });
+        OnScannedValue = presenterActionFactory.Create<string>(async value =>
+        {
+            if ((await takeScan(value)).TryGetValue(out var filled))
+            {
+                await Renew(filled);
+                return;
+            }
+            var controls = _controls;
+            var focused = controls.Where(control => _focused.SelectOrFalse(presenter => ReferenceEquals(presenter, control)));
+            _ = focused.Concat(controls).FirstOrDefault(control => control.TakeScannedValue(value));
+        });
+        _onInputChanged = presenterActionFactory.Create<(InteractionItem Item, Value Before)>(async change =>
+        {
+            if ((await reloadOnInputChange(change.Item, change.Before)).TryGetValue(out var first))
+                await Renew(first);
         });
         OnFocusedControl = presenterActionFactory.Create<IControlPresenter>(presenter =>
         {
@@ -65,20 +93,48 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
     public Unenroller Enrol(IUserStepView view) => _view.Enrol(view, _ => { });
 
     /// <summary>
-    /// Every control is asked (so each shows its own message); the step moves on only if all allow it.
+    /// Every control is asked (so each shows its own message); the step moves on only if all allow it,
+    /// and only once (the button, a completed input and the auto-forward may all ask).
     /// </summary>
     public async Task Forward()
     {
+        if (Interlocked.Exchange(ref _leaving, 1) == 1)
+            return;
         var valid = true;
-        foreach (var control in _controls.Controls)
+        foreach (var control in _controls)
             valid &= await control.Validate();
-        if (valid)
-            await _forward();
+        try
+        {
+            if (valid)
+                await _forward();
+            else
+                _leaving = 0;
+        }
+        catch
+        {
+            _leaving = 0;
+            throw;
+        }
+    }
+
+    public void InputChanged(InteractionItem item, Value before) => _onInputChanged.Start((item, before));
+
+    /// <summary>
+    /// The controls from <paramref name="first"/> up to the step's button are made anew from the engine's items.
+    /// </summary>
+    private Task Renew(int first)
+    {
+        var made = _createControls(this).Controls;
+        var old = _controls;
+        var count = old.Count - 1 - first;
+        var renewed = made.Skip(first).Take(made.Count - 1 - first).ToList();
+        _controls = [.. old.Take(first), .. renewed, old[^1]];
+        return _view.Show(view => view.UpdateControlRange(first, count, renewed, Layout(_width)));
     }
 
     private ControlLayout Layout(ControlWidth width) => new(width,
-        [.. _controls.Controls.Select(control => control is HeaderPresenter or UserStepButtonPresenter or GenericNoDataIndicatorPresenter)],
-        [.. _controls.Controls.Select(control => control is HeaderPresenter)]);
+        [.. _controls.Select(control => control is HeaderPresenter or UserStepButtonPresenter or GenericNoDataIndicatorPresenter)],
+        [.. _controls.Select(control => control is HeaderPresenter)]);
 }
 
 /// <summary>

@@ -16,6 +16,11 @@ public interface IUserStepNavigation
     /// Moves on to the next rest of the execution once every control of the step is valid.
     /// </summary>
     Task Forward();
+
+    /// <summary>
+    /// An input's value changed from <paramref name="before"/>: what depends on it is made anew.
+    /// </summary>
+    void InputChanged(InteractionItem item, Value before);
 }
 
 /// <summary>
@@ -65,12 +70,18 @@ public abstract class ControlPresenter<TView> : IStepControl where TView : class
     protected bool Required => Context.Item.Control.Required;
 
     /// <summary>
-    /// The control's value; writing it (only an input can) sets the input the engine moves on with.
+    /// The control's value; writing it (only an input can) sets the input the engine moves on with, and
+    /// tells the step, so the data sources that depend on it run again.
     /// </summary>
     protected Value Value
     {
         get => Context.Item.Value;
-        set => ((InputInteractionItem)Context.Item).Value = value;
+        set
+        {
+            var before = Context.Item.Value;
+            ((InputInteractionItem)Context.Item).Value = value;
+            Context.Step.InputChanged(Context.Item, before);
+        }
     }
 
     public Unenroller Enrol(TView view) => View.Enrol(view, _ => { });

@@ -76,6 +76,8 @@ public class DiagnosticPanelPresenter : DiagnosticPanelViewPresenter
 
     public override Unenroller Enrol(IDiagnosticPanelView view) => _view.Enrol(view, _ => { });
 
+    public override Task Refresh() => _view.Show(view => view.Refresh(StepPath(), Variables(), Logs(), _evaluator));
+
     private IEnvironment<Value> Environment() => FlowScriptEvaluatorPresenter.StepEnvironment(_job);
 
     /// <summary>
