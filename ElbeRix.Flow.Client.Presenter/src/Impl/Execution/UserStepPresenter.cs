@@ -30,6 +30,7 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
     private ControlWidth _width = ControlWidth.Twelve;
     private IMaybe<IControlPresenter> _focused = Actually.No<IControlPresenter>();
     private int _leaving;
+    private bool _made;
 
     public UserStepPresenter(StepInstanceId instanceId, Guid stepId, Func<IUserStepNavigation, UserStepControls> createControls, Func<Task> forward,
         Func<InteractionItem, Value, Task<IMaybe<int>>> reloadOnInputChange, Func<string, Task<IMaybe<int>>> takeScan,
@@ -40,8 +41,14 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
         _forward = forward;
         _createControls = createControls;
         _view = new EnrolledView<IUserStepView>(uiThreadRunner);
+        _onInputChanged = presenterActionFactory.Create<(InteractionItem Item, Value Before)>(async change =>
+        {
+            if ((await reloadOnInputChange(change.Item, change.Before)).TryGetValue(out var first))
+                await Renew(first);
+        });
         _shown = createControls(this);
         _controls = _shown.Controls;
+        _made = true;
         OnInitialize = presenterActionFactory.Create<ControlWidth>(width =>
         {
             _width = width;
@@ -62,11 +69,6 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
             var controls = _controls;
             var focused = controls.Where(control => _focused.SelectOrFalse(presenter => ReferenceEquals(presenter, control)));
             _ = focused.Concat(controls).FirstOrDefault(control => control.TakeScannedValue(value));
-        });
-        _onInputChanged = presenterActionFactory.Create<(InteractionItem Item, Value Before)>(async change =>
-        {
-            if ((await reloadOnInputChange(change.Item, change.Before)).TryGetValue(out var first))
-                await Renew(first);
         });
         OnFocusedControl = presenterActionFactory.Create<IControlPresenter>(presenter =>
         {
@@ -117,7 +119,14 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
         }
     }
 
-    public void InputChanged(InteractionItem item, Value before) => _onInputChanged.Start((item, before));
+    /// <summary>
+    /// A value a control sets while the controls are being made is the item's own, and changes nothing.
+    /// </summary>
+    public void InputChanged(InteractionItem item, Value before)
+    {
+        if (_made)
+            _onInputChanged.Start((item, before));
+    }
 
     /// <summary>
     /// The controls from <paramref name="first"/> up to the step's button are made anew from the engine's items.
