@@ -58,7 +58,12 @@ public sealed class NavAppTests
         view.Back();
         await back.Task.WaitAsync(TimeSpan.FromSeconds(10));
         Assert.Empty(c.Dialogs.Messages);
-        Assert.False(view.IsBusy);
+        for (var waited = 0; view.IsBusy; waited += 10)
+        {
+            // The mask is hidden once the back action has ended, just after the view was moved back.
+            Assert.True(waited < 10_000, "The mask stayed.");
+            await Task.Delay(10);
+        }
     }
 
     [Fact]

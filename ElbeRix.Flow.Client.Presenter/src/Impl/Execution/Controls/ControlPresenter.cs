@@ -23,6 +23,11 @@ public interface IUserStepNavigation
     /// chosen in a list selection).
     /// </summary>
     Task Replace(IStepControl after, int count, IReadOnlyList<IStepControl> controls);
+
+    /// <summary>
+    /// An input's value changed from <paramref name="before"/>: what depends on it is made anew.
+    /// </summary>
+    void InputChanged(InteractionItem item, Value before);
 }
 
 /// <summary>
@@ -79,12 +84,18 @@ public abstract class ControlPresenter<TView> : IStepControl where TView : class
     public bool TakesFocus => Context.TakesFocus;
 
     /// <summary>
-    /// The control's value; writing it (only an input can) sets the input the engine moves on with.
+    /// The control's value; writing it (only an input can) sets the input the engine moves on with, and
+    /// tells the step, so the data sources that depend on it run again.
     /// </summary>
     protected Value Value
     {
         get => Context.Item.Value;
-        set => ((InputInteractionItem)Context.Item).Value = value;
+        set
+        {
+            var before = Context.Item.Value;
+            ((InputInteractionItem)Context.Item).Value = value;
+            Context.Step.InputChanged(Context.Item, before);
+        }
     }
 
     public Unenroller Enrol(TView view) => View.Enrol(view, _ => { });
