@@ -77,12 +77,15 @@ public sealed partial class Composition
         var dispatcher = CreateLaunchErrorDispatcher();
         var cameraScanner = Fake.Of<ICameraScannerService>();
         var runState = Fake.Of<IExecutionRunState>(("RunMode", RunMode.Standalone));
+        var screen = new ExecutionScreen { OpenSubWorkflow = id => OpenExecution(new ExecutionStartInfo(id, Actually.No<AppVersionReference>()), jobs) };
         var factory = new ControlPresenterFactory(ControlPresenterModes.LIVE, AnnotationSupports.PEN, Resolver, cameraScanner, Fake.Of<ICameraService>(),
             Fake.Of<IFileProviderService>(), Fake.Of<IFilePicker>(), Fake.Of<IFilePreviewHandler>(), Fake.Of<IFileResizer>(), Fake.Of<IFileReader>(),
             Fake.Of<IGpsService>(), Fake.Of<ILinkHandlingService>(), Fake.Of<IExternalHandlingService>(), settings,
-            (_, _, _) => { }, (_, _, _) => { }, (_, _) => { }, (_, _) => { }, (_, _, _, _) => { }, (_, _, _, _) => { }, _ => { }, (_, _) => { },
+            (_, _, _) => { }, (_, _, _) => { }, (_, _) => { }, (_, signature) => screen.Opened.Add(signature),
+            (_, querist, mutator, listener) => screen.Opened.Add(new AnnotationPresenter(new AnnotationCameraBridge(querist, mutator),
+                new AnnotationCameraBridge(querist, mutator), listener.ToSome(), Ui, Actions)),
+            (_, _, _, _) => { }, _ => { }, (_, errands) => screen.Opened.Add(errands),
             errorFeedback, dispatcher, Dialogs, Ui, Actions);
-        var screen = new ExecutionScreen();
         var bridge = new ExecutionBridge(job, factory, Fake.Of<IGridViewModeProvider>(), new ExceptionCatcher(new CaughtLogger(Caught)), screen.Cleared.Add,
             startInfo, new BleIntention(Ui), errorFeedback, new TriggerContainer<UserStepRestingStateId>(), Fake.Of<IExecutionStarterState>(),
             ApplicationState.GetClientContainer().Otherwise(() => throw new InvalidOperationException("No environment is open.")),
@@ -110,6 +113,13 @@ public sealed class ExecutionScreen
     public ExecutionViewModel View { get; set; } = null!;
     public List<ExecutionStartInfo> Cleared { get; } = [];
     public Func<Task<ExecutionScreen>> Reopen { get; set; } = null!;
+
+    /// <summary>
+    /// The presenters of the views the controls opened (full-screen signature, annotation, errand list), last opened last.
+    /// </summary>
+    public List<object> Opened { get; } = [];
+
+    public Func<ExecutionId, Task<ExecutionScreen>> OpenSubWorkflow { get; set; } = null!;
     public bool WentHome { get; private set; }
 
     public UserStepViewModel Step => View.UserStepViewModel.Otherwise(() => throw new InvalidOperationException("No user step is shown."));

@@ -11,7 +11,7 @@ namespace ElbeRix.Flow.Client.Presenter.Tests;
 [Collection(nameof(LocalServer))]
 public sealed class ExecutionTests
 {
-    private static readonly AppId Inspection = new(Guid.Parse("50000000-0000-4000-8000-000000000001"));
+    internal static readonly AppId Inspection = new(Guid.Parse("50000000-0000-4000-8000-000000000001"));
     private static readonly AppId Order = new(Guid.Parse("50000000-0000-4000-8000-000000000002"));
     private static readonly AppId ColdChain = new(Guid.Parse("50000000-0000-4000-8000-000000000003"));
 
@@ -88,7 +88,7 @@ public sealed class ExecutionTests
     /// <summary>
     /// Signs in, opens the environment and starts the app; the screen's Reopen starts it again.
     /// </summary>
-    private static async Task<(Composition, ExecutionScreen)> Open(AppId app)
+    internal static async Task<(Composition, ExecutionScreen)> Open(AppId app)
     {
         var composition = await Composition.Create();
         await composition.SignIn();

@@ -20,4 +20,7 @@ public interface IAnnotationView
 /// <summary>
 /// Hears when an annotation is done.
 /// </summary>
-public interface IAnnotationCompleteListener;
+public interface IAnnotationCompleteListener
+{
+    Task OnAnnotationComplete();
+}

@@ -108,7 +108,7 @@ public sealed record UserStepControls(IReadOnlyList<IStepControl> Controls, IMay
 /// steps answered by Client.Core's connector task executor, queued executions handed on by the
 /// job), its saved state, and the control presenters of the user step it rests at.
 /// </summary>
-public class ExecutionBridge(
+public partial class ExecutionBridge(
     Job job,
     ControlPresenterFactory controlPresenterFactory,
     IGridViewModeProvider gridViewModeProvider,
@@ -161,7 +161,7 @@ public class ExecutionBridge(
         var items = job.CurrentUserStepInstance?.InteractionItems ?? [];
         var focused = items.FirstIndexOrNone(item => autoFocusControlHandler.ShouldFocusControl(items, item, hasActiveScannerEvent: false));
         var controls = controlPresenterFactory.Create(items, step,
-            item => focused.SelectOrFalse(index => ReferenceEquals(items[index], item)), GetBannerColor());
+            item => focused.SelectOrFalse(index => ReferenceEquals(items[index], item)), GetBannerColor(), this);
         return new UserStepControls(controls, focused);
     }
 
@@ -180,6 +180,7 @@ public class ExecutionBridge(
             return new ExecutionStep.Failed(step.StepName, FailureText(failure));
         }
         await job.SaveState();
+        EndErrand();
         return GetStep();
     }, exception => exception);
 

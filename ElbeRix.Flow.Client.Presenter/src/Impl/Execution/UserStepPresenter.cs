@@ -20,7 +20,9 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
     private readonly Guid _stepId;
     private readonly Func<Task> _forward;
     private readonly UserStepControls _controls;
+    private readonly List<IStepControl> _shown;
     private readonly EnrolledView<IUserStepView> _view;
+    private ControlWidth _width = ControlWidth.Twelve;
     private IMaybe<IControlPresenter> _focused = Actually.No<IControlPresenter>();
 
     public UserStepPresenter(StepInstanceId instanceId, Guid stepId, Func<IUserStepNavigation, UserStepControls> createControls, Func<Task> forward,
@@ -31,13 +33,14 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
         _forward = forward;
         _view = new EnrolledView<IUserStepView>(uiThreadRunner);
         _controls = createControls(this);
+        _shown = [.. _controls.Controls];
         OnInitialize = presenterActionFactory.Create<ControlWidth>(width =>
-            _view.Show(view => view.Initialize(_instanceId, _stepId, _controls.Controls, Layout(width), _controls.FocusIndex)));
-        OnUpdateLayout = presenterActionFactory.Create<ControlWidth>(width => _view.Show(view => view.UpdateLayout(Layout(width))));
+            _view.Show(view => view.Initialize(_instanceId, _stepId, [.. _shown], Layout(_width = width), _controls.FocusIndex)));
+        OnUpdateLayout = presenterActionFactory.Create<ControlWidth>(width => _view.Show(view => view.UpdateLayout(Layout(_width = width))));
         OnScannedValue = presenterActionFactory.Create<string>(value =>
         {
-            var focused = _controls.Controls.Where(control => _focused.SelectOrFalse(presenter => ReferenceEquals(presenter, control)));
-            _ = focused.Concat(_controls.Controls).FirstOrDefault(control => control.TakeScannedValue(value));
+            var focused = _shown.Where(control => _focused.SelectOrFalse(presenter => ReferenceEquals(presenter, control))).ToList();
+            _ = focused.Concat(_shown.ToList()).FirstOrDefault(control => control.TakeScannedValue(value));
             return Task.CompletedTask;
         });
         OnFocusedControl = presenterActionFactory.Create<IControlPresenter>(presenter =>
@@ -70,15 +73,24 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
     public async Task Forward()
     {
         var valid = true;
-        foreach (var control in _controls.Controls)
+        foreach (var control in _shown.ToList())
             valid &= await control.Validate();
         if (valid)
             await _forward();
     }
 
+    public Task Replace(IReadOnlyList<IStepControl> shown, IReadOnlyList<IStepControl> controls)
+    {
+        var start = _shown.FindIndex(control => ReferenceEquals(control, shown[0]));
+        _shown.RemoveRange(start, shown.Count);
+        _shown.InsertRange(start, controls);
+        var layout = Layout(_width);
+        return _view.Show(view => view.UpdateControlRange(start, shown.Count, controls, layout));
+    }
+
     private ControlLayout Layout(ControlWidth width) => new(width,
-        [.. _controls.Controls.Select(control => control is HeaderPresenter or UserStepButtonPresenter or GenericNoDataIndicatorPresenter)],
-        [.. _controls.Controls.Select(control => control is HeaderPresenter)]);
+        [.. _shown.Select(control => control is HeaderPresenter or UserStepButtonPresenter or GenericNoDataIndicatorPresenter)],
+        [.. _shown.Select(control => control is HeaderPresenter)]);
 }
 
 /// <summary>

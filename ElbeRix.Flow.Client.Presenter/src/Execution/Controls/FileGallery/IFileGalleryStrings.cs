@@ -7,4 +7,6 @@ public interface IFileGalleryStrings : IStrings
     string Browse { get; }
     string FileDropAreaText { get; }
     string ResizeTitle { get; }
+    string Images { get; }
+    string Files { get; }
 }

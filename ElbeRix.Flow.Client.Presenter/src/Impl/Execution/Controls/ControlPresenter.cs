@@ -1,3 +1,4 @@
+using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared;
@@ -16,6 +17,12 @@ public interface IUserStepNavigation
     /// Moves on to the next rest of the execution once every control of the step is valid.
     /// </summary>
     Task Forward();
+
+    /// <summary>
+    /// Shows <paramref name="controls"/> in the place of <paramref name="shown"/>: the presenters of a
+    /// control whose parts changed (a file gallery's files).
+    /// </summary>
+    Task Replace(IReadOnlyList<IStepControl> shown, IReadOnlyList<IStepControl> controls);
 }
 
 /// <summary>
@@ -35,9 +42,10 @@ public interface IStepControl : IControlSelector, IControlPresenter
 /// <summary>
 /// What a control presenter is made of: the engine's item of the control (its label, options and,
 /// for an input, the value that moving on writes to its variable), the user step it is on and
-/// whether it takes the focus when the step is shown.
+/// whether it takes the focus when the step is shown; the execution keeps its binary values and runs its errands.
 /// </summary>
-public sealed record ControlContext(InteractionItem Item, IUserStepNavigation Step, bool TakesFocus, IUIThreadRunner UiThreadRunner, PresenterActionFactory Actions);
+public sealed record ControlContext(InteractionItem Item, IUserStepNavigation Step, bool TakesFocus, IUIThreadRunner UiThreadRunner, PresenterActionFactory Actions,
+    IControlExecution Execution);
 
 /// <summary>
 /// The base of the control presenters: the view is enrolled on the UI thread and initialised by
@@ -87,4 +95,14 @@ public abstract class ControlPresenter<TView> : IStepControl where TView : class
     /// Tells an input's view (a view model that is an <see cref="IControlState"/>) whether its value is in error.
     /// </summary>
     protected Task ShowInputState(bool error, string text) => View.Show(view => (view as IControlState)?.UpdateInputState(error, text));
+
+    /// <summary>
+    /// False (and the view told so) when the control is required and <paramref name="empty"/>.
+    /// </summary>
+    protected async Task<bool> Given(bool empty, IUserStepStrings strings)
+    {
+        var refused = Required && empty;
+        await ShowInputState(refused, refused ? strings.RequiredField : "");
+        return !refused;
+    }
 }

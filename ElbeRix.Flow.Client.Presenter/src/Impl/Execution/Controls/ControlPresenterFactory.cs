@@ -4,6 +4,7 @@ using ElbeRix.Flow.Client.Presenter.Execution.Annotation;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
@@ -65,28 +66,34 @@ public sealed class ControlPresenterFactory(
 {
     /// <summary>
     /// The controls of a user step's items, then its button; <paramref name="takesFocus"/> says which
-    /// item takes the focus when the step is shown.
+    /// item takes the focus when the step is shown; <paramref name="execution"/> keeps the binary values and runs the errands.
     /// </summary>
-    public IReadOnlyList<IStepControl> Create(IReadOnlyList<InteractionItem> items, IUserStepNavigation step, Func<InteractionItem, bool> takesFocus, ColorCode buttonColor)
+    public IReadOnlyList<IStepControl> Create(IReadOnlyList<InteractionItem> items, IUserStepNavigation step, Func<InteractionItem, bool> takesFocus, ColorCode buttonColor,
+        IControlExecution execution)
     {
         var strings = translatedStringsResolver.Resolve<IUserStepStrings>();
-        var controls = items.Select(item => Create(new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory), strings)).ToList();
+        var controls = items.SelectMany(item => Create(new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory, execution), strings)).ToList();
         if (controls.Count == 0)
             controls.Add(new GenericNoDataIndicatorPresenter(strings.NoData, uiThreadRunner, presenterActionFactory));
         controls.Add(new UserStepButtonPresenter(step, strings.Next, buttonColor, uiThreadRunner, presenterActionFactory));
         return controls;
     }
 
-    private IStepControl Create(ControlContext context, IUserStepStrings strings) => context.Item.Control.Kind switch
+    private IEnumerable<IStepControl> Create(ControlContext context, IUserStepStrings strings) => context.Item.Control.Kind switch
     {
-        ControlKind.TextInput => new TextInputPresenter(context, multiline: false, settings.KeyboardCompatibility, strings),
-        ControlKind.MultiLineTextInput => new TextInputPresenter(context, multiline: true, settings.KeyboardCompatibility, strings),
-        ControlKind.NumericInput => new NumericInputPresenter(context, settings.KeyboardCompatibility, strings),
-        ControlKind.CheckBox => new CheckBoxPresenter(context),
-        ControlKind.Binary => new BinaryPresenter(context),
-        ControlKind.Header => new HeaderPresenter(context),
-        ControlKind.StaticText => new StaticTextPresenter(context, settings.StaticTextFocusable),
-        ControlKind.RecordField => new RecordFieldPresenter(context, settings.StaticTextFocusable),
-        _ => new UnsupportedControlPresenter(context, translatedStringsResolver.Resolve<IUnsupportedControlStrings>()),
+        ControlKind.TextInput => [new TextInputPresenter(context, multiline: false, settings.KeyboardCompatibility, strings)],
+        ControlKind.MultiLineTextInput => [new TextInputPresenter(context, multiline: true, settings.KeyboardCompatibility, strings)],
+        ControlKind.NumericInput => [new NumericInputPresenter(context, settings.KeyboardCompatibility, strings)],
+        ControlKind.CheckBox => [new CheckBoxPresenter(context)],
+        ControlKind.Binary => [new BinaryPresenter(context)],
+        ControlKind.Header => [new HeaderPresenter(context)],
+        ControlKind.StaticText => [new StaticTextPresenter(context, settings.StaticTextFocusable)],
+        ControlKind.RecordField => [new RecordFieldPresenter(context, settings.StaticTextFocusable)],
+        ControlKind.Signature => [new SignaturePresenter(context, signatureShowAction, errorDispatcher, strings)],
+        ControlKind.Camera => [new CameraPresenter(context, cameraService, cameraAnnotationShowAction, errorDispatcher, translatedStringsResolver.Resolve<ICameraStrings>(), strings)],
+        ControlKind.FileGallery => new FileGallery(context, new FileGalleryServices(cameraService, fileProviderService, filePreviewHandler, fileResizer, annotationSupports,
+            galleryAnnotationShowAction, errorDispatcher, translatedStringsResolver.Resolve<IFileGalleryStrings>(), strings)).Shown,
+        ControlKind.SubTask => [new SubTaskListItemPresenter(context, showErrandListAction, errorDispatcher, strings)],
+        _ => [new UnsupportedControlPresenter(context, translatedStringsResolver.Resolve<IUnsupportedControlStrings>())],
     };
 }
