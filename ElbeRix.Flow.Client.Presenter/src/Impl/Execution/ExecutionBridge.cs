@@ -129,7 +129,7 @@ public sealed record UserStepControls(IReadOnlyList<IStepControl> Controls, IMay
 /// steps answered by Client.Core's connector task executor, queued executions handed on by the
 /// job), its saved state, and the control presenters of the user step it rests at.
 /// </summary>
-public class ExecutionBridge(
+public partial class ExecutionBridge(
     Job job,
     ControlPresenterFactory controlPresenterFactory,
     IGridViewModeProvider gridViewModeProvider,
@@ -189,7 +189,7 @@ public class ExecutionBridge(
         var items = job.CurrentUserStepInstance?.InteractionItems ?? [];
         var focused = items.FirstIndexOrNone(item => autoFocusControlHandler.ShouldFocusControl(items, item, hasActiveScannerEvent: false));
         var controls = controlPresenterFactory.Create(items, step,
-            item => focused.SelectOrFalse(index => ReferenceEquals(items[index], item)), GetBannerColor(), gridViewModeProvider.GetViewMode());
+            item => focused.SelectOrFalse(index => ReferenceEquals(items[index], item)), GetBannerColor(), gridViewModeProvider.GetViewMode(), this);
         return new UserStepControls(controls, controls.FirstIndexOrNone(control => control.TakesFocus));
     }
 
@@ -214,6 +214,7 @@ public class ExecutionBridge(
             return new ExecutionStep.Failed(step.StepName, FailureText(failure));
         }
         await job.SaveState();
+        EndErrand();
         StartTriggers();
         return GetStep();
     }, exception => exception));

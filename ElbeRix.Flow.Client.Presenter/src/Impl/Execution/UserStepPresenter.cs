@@ -128,9 +128,11 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
             _onInputChanged.Start((item, before));
     }
 
-    public Task Replace(IStepControl after, int count, IReadOnlyList<IStepControl> controls)
+    public Task Replace(IStepControl after, int count, IReadOnlyList<IStepControl> controls) =>
+        Replace(_controls.ToList().IndexOf(after) + 1, count, controls);
+
+    private Task Replace(int start, int count, IReadOnlyList<IStepControl> controls)
     {
-        var start = _controls.ToList().IndexOf(after) + 1;
         _controls = [.. _controls.Take(start), .. controls, .. _controls.Skip(start + count)];
         var layout = Layout(_width);
         return _view.Show(view => view.UpdateControlRange(start, count, controls, layout));
@@ -147,6 +149,12 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
         var renewed = made.Skip(first).Take(made.Count - 1 - first).ToList();
         _controls = [.. old.Take(first), .. renewed, old[^1]];
         return _view.Show(view => view.UpdateControlRange(first, count, renewed, Layout(_width)));
+    }
+
+    public Task Replace(IReadOnlyList<IStepControl> shown, IReadOnlyList<IStepControl> controls)
+    {
+        var start = _controls.ToList().FindIndex(control => ReferenceEquals(control, shown[0]));
+        return Replace(start, shown.Count, controls);
     }
 
     private ControlLayout Layout(ControlWidth width) => new(width,

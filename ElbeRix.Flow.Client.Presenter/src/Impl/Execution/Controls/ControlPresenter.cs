@@ -1,3 +1,4 @@
+using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared;
@@ -28,6 +29,12 @@ public interface IUserStepNavigation
     /// An input's value changed from <paramref name="before"/>: what depends on it is made anew.
     /// </summary>
     void InputChanged(InteractionItem item, Value before);
+
+    /// <summary>
+    /// Shows <paramref name="controls"/> in the place of <paramref name="shown"/>: the presenters of a
+    /// control whose parts changed (a file gallery's files).
+    /// </summary>
+    Task Replace(IReadOnlyList<IStepControl> shown, IReadOnlyList<IStepControl> controls);
 }
 
 /// <summary>
@@ -52,9 +59,10 @@ public interface IStepControl : IControlSelector, IControlPresenter
 /// <summary>
 /// What a control presenter is made of: the engine's item of the control (its label, options and,
 /// for an input, the value that moving on writes to its variable), the user step it is on and
-/// whether it takes the focus when the step is shown.
+/// whether it takes the focus when the step is shown; the execution keeps its binary values and runs its errands.
 /// </summary>
-public sealed record ControlContext(InteractionItem Item, IUserStepNavigation Step, bool TakesFocus, IUIThreadRunner UiThreadRunner, PresenterActionFactory Actions);
+public sealed record ControlContext(InteractionItem Item, IUserStepNavigation Step, bool TakesFocus, IUIThreadRunner UiThreadRunner, PresenterActionFactory Actions,
+    IControlExecution Execution);
 
 /// <summary>
 /// The base of the control presenters: the view is enrolled on the UI thread and initialised by
@@ -121,4 +129,9 @@ public abstract class ControlPresenter<TView> : IStepControl where TView : class
         await ShowInputState(refused, refused ? text : "");
         return !refused;
     }
+
+    /// <summary>
+    /// False (and the view told so) when the control is required and <paramref name="empty"/>.
+    /// </summary>
+    protected Task<bool> Given(bool empty, IUserStepStrings strings) => Allow(Required && empty, strings.RequiredField);
 }

@@ -4,6 +4,7 @@ using ElbeRix.Flow.Client.Presenter.Execution.Annotation;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.File;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.CameraScanning;
@@ -70,13 +71,14 @@ public sealed class ControlPresenterFactory(
 {
     /// <summary>
     /// The controls of a user step's items, then its button; <paramref name="takesFocus"/> says which
-    /// item takes the focus when the step is shown; a grid shown as records gives several.
+    /// item takes the focus when the step is shown; a grid shown as records gives several; <paramref name="execution"/>
+    /// keeps the binary values and runs the errands.
     /// </summary>
     public IReadOnlyList<IStepControl> Create(IReadOnlyList<InteractionItem> items, IUserStepNavigation step, Func<InteractionItem, bool> takesFocus, ColorCode buttonColor,
-        GridViewMode gridViewMode)
+        GridViewMode gridViewMode, IControlExecution execution)
     {
         var strings = translatedStringsResolver.Resolve<IUserStepStrings>();
-        var controls = items.Select(item => new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory))
+        var controls = items.Select(item => new ControlContext(item, step, takesFocus(item), uiThreadRunner, presenterActionFactory, execution))
             .SelectMany(context => context.Item.Control.Kind == ControlKind.Grid && gridViewMode == GridViewMode.Records
                 ? GridRecords.Of(context, translatedStringsResolver.Resolve<IGridStrings>())
                 : CreateAll(context, strings, buttonColor))
@@ -96,6 +98,8 @@ public sealed class ControlPresenterFactory(
         ControlKind.ListPresentation => ListPresentationPresenters.Create(context, translatedStringsResolver.Resolve<IListSelectionStrings>(), linkHandlingService),
         ControlKind.Calendar => [.. CalendarPresenters.Create(context, strings)],
         ControlKind.ImageSelection => [.. ImageSelectionPresenters.Create(context, strings)],
+        ControlKind.FileGallery => new FileGallery(context, new FileGalleryServices(cameraService, fileProviderService, filePreviewHandler, fileResizer, annotationSupports,
+            galleryAnnotationShowAction, errorDispatcher, translatedStringsResolver.Resolve<IFileGalleryStrings>(), strings)).Shown,
         _ => [Create(context, strings, buttonColor)],
     };
 
@@ -118,6 +122,9 @@ public sealed class ControlPresenterFactory(
         ControlKind.Link => new LinkPresenter(context, linkHandlingService),
         ControlKind.ImageViewer => new ImageViewerPresenter(context, translatedStringsResolver.Resolve<IImageViewerStrings>()),
         ControlKind.ColumnChart => new ColumnChartPresenter(context),
+        ControlKind.Signature => new SignaturePresenter(context, signatureShowAction, errorDispatcher, strings),
+        ControlKind.Camera => new CameraPresenter(context, cameraService, cameraAnnotationShowAction, errorDispatcher, translatedStringsResolver.Resolve<ICameraStrings>(), strings),
+        ControlKind.SubTask => new SubTaskListItemPresenter(context, showErrandListAction, errorDispatcher, strings),
         _ => new UnsupportedControlPresenter(context, translatedStringsResolver.Resolve<IUnsupportedControlStrings>()),
     };
 }
