@@ -179,7 +179,7 @@ public static class CompositionServiceFactory
         var interactiveAuthenticationStateManager = new AuthenticationStateManager();
         var interactiveAuthenticationReader = resolver.GetInteractiveAuthenticationReader(applicationStateContainer);
         var interactiveAuthenticationService = new InteractiveAuthenticationService(resolver.GetInteractiveAuthenticationWriter(applicationStateContainer), interactiveAuthenticationReader,
-            new DefaultLoginHintProvider(applicationStateContainer.GetSessionStateReader), new InteractiveAuthenticationHandler(dialogBroadcaster, toastViewer, translatedStringsResolver),
+            new DefaultLoginHintProvider(applicationStateContainer.GetSessionStateReader), new InteractiveAuthenticationHandler(dialogBroadcaster, toastViewer, translatedStringsResolver, resolver.GetAuthenticationInvoker()),
             resolver.GetInteractiveEncryptionService(), interactiveAuthenticationStateManager, new TokenExchangeService(remoteChannel, environmentRequests));
 
         var authenticationTokenStateResolver = new AuthenticationTokenStateResolver(interactiveAuthenticationStateManager, interactiveAuthenticationReader, interactiveAuthenticationService, timeProvider);
@@ -273,7 +273,7 @@ public static class CompositionServiceFactory
             annotationSupports: resolver.GetAnnotationSupports(),
             bannerSupports: resolver.GetBannerSupport(),
             executionRunState: resolver.GetExecutionRunState(),
-            executionStarterState: new ExecutionStarterState(),
+            executionStarterState: resolver.GetExecutionStarterState(),
             cleanupService: cleanupService,
             triggerContainer: new TriggerContainer<UserStepRestingStateId>(),
             pinnedStepMemories: new Dictionary<Guid, IPinnedStepMemory>(),
@@ -404,6 +404,7 @@ public interface IInjectorResolver
 
     bool GetSupportsDiagnosticPanel();
     IExecutionRunState GetExecutionRunState();
+    IExecutionStarterState GetExecutionStarterState();
 
     /// <summary>
     /// None when the platform has no portal navigation.

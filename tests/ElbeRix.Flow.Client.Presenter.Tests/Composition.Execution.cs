@@ -52,15 +52,14 @@ public sealed partial class Composition
 {
     /// <summary>
     /// Client.Core's connector task executor over a channel of the session that also takes the execution
-    /// tokens of app packages, as 011 gives it to the execution service.
+    /// tokens of app packages, with the connectors' sign-in, as 011 gives it to the execution service.
     /// </summary>
     public IConnectorTaskExecutor CreateConnectorTasks() => new ConnectorTaskExecutorService(new RemoteChannel(new HttpMessageInvoker(new SocketsHttpHandler()),
             new InstallationAddressResolver(), new CurrentSession(ApplicationState),
             new ExecutionTokenManager(new ExecutionTokenFetcher(Channel, new CloudRequests()), new MemoryCache(new MemoryCacheOptions()), TimeProvider.System),
             OidcServer.ClientIdOfDesktop), new EnvironmentRequests(),
         new DefaultMachineStepsConnectorRetryOptions(), Fake.Of<IExecutionStorageManager>(), Fake.Of<ITreasureUploaderService>(),
-        Fake.Of<IAuthenticationTokenStateResolver>(("GetAuthTokenState", new ValueTask<IMaybe<AuthenticationTokenState>>(Actually.No<AuthenticationTokenState>()))),
-        new ConnectorErrorHandlerFactory(Fake.Of<IInteractiveAuthenticationService>()),
+        ConnectorSignIn.TokenStates, new ConnectorErrorHandlerFactory(ConnectorSignIn.Service),
         Fake.Of<IForegroundWaiter>(("WaitForForeground", new ValueTask<bool>(true))), new MemoryCache(new MemoryCacheOptions()));
 
     /// <summary>

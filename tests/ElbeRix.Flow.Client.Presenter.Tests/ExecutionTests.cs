@@ -88,7 +88,7 @@ public sealed class ExecutionTests
     /// <summary>
     /// Signs in, opens the environment and starts the app; the screen's Reopen starts it again.
     /// </summary>
-    private static async Task<(Composition, ExecutionScreen)> Open(AppId app)
+    internal static async Task<(Composition, ExecutionScreen)> Open(AppId app)
     {
         var composition = await Composition.Create();
         await composition.SignIn();

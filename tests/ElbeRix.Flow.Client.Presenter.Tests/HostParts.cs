@@ -40,8 +40,28 @@ public sealed class TestDialogViewer : IDialogViewer
 
     public void ShowItemQuestionDialog(string title, bool cancelable, string[] items, Action<int> onItemSelectedAction) => Keep(title);
 
-    public void ShowBasicAuthenticationDialog(BasicAuthDialogParameters parameters, Action<string, string> onSubmit, Action onCancel) =>
+    private (string User, string Password)? _signIn;
+
+    /// <summary>
+    /// The user name and password a sign-in dialog is answered with; until then it is cancelled.
+    /// </summary>
+    public void AnswerSignIns(string user, string password)
+    {
+        lock (Messages)
+            _signIn = (user, password);
+    }
+
+    public void ShowBasicAuthenticationDialog(BasicAuthDialogParameters parameters, Action<string, string> onSubmit, Action onCancel)
+    {
         Keep(parameters.Title);
+        (string User, string Password)? signIn;
+        lock (Messages)
+            signIn = _signIn;
+        if (signIn is (var user, var password))
+            onSubmit(user, password);
+        else
+            onCancel();
+    }
 }
 
 /// <summary>

@@ -462,6 +462,14 @@ public class BlazorInjectorResolver : IInjectorResolver
         return _executionRunState;
     }
 
+    /// <summary>
+    /// The starter state registered in the container, so 011's presenters and the components share one.
+    /// </summary>
+    public IExecutionStarterState GetExecutionStarterState()
+    {
+        return _serviceProvider.GetRequiredService<IExecutionStarterState>();
+    }
+
     public IMaybe<IPortalNavigationHandler> GetPortalNavigationHandler()
     {
         // Read from the container on each call, as for the diagnostic handler.

@@ -4,4 +4,6 @@ namespace ElbeRix.Flow.Client.Presenter.Login;
 
 public interface IBasicAuthenticationStrings : IStrings
 {
+    string Password { get; }
+    string UserName { get; }
 }

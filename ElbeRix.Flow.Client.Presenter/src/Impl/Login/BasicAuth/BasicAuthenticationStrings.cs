@@ -3,7 +3,8 @@ using ElbeRix.Flow.Strings;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl.Login.BasicAuth;
 
-public sealed class BasicAuthenticationStrings : IBasicAuthenticationStrings
+public sealed class BasicAuthenticationStrings(Translations translations) : IBasicAuthenticationStrings
 {
-    public BasicAuthenticationStrings(Translations translations) { }
+    public string Password => translations.Translate("BasicAuthentication.Password", "Password");
+    public string UserName => translations.Translate("BasicAuthentication.UserName", "User name");
 }
