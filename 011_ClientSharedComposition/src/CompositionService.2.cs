@@ -259,7 +259,7 @@ public static class CompositionServiceFactory
             filePreviewHandler: resolver.CreateFilePreviewHandler(translatedStringsResolver),
             exceptionCaughtLogger: exceptionCaughtLogger,
             gridViewModeProvider: settingsGridViewModeProvider,
-            breakpointService: new BreakpointService(),
+            breakpointService: new BreakpointService(applicationStateContainer),
             scannerIntention: new ScannerIntention(),
             bluetoothScanningService: bluetoothScanningService,
             bluetoothConnectionService: bluetoothConnectionService,
