@@ -33,6 +33,13 @@ public class LocalDataResourceViewModel
 
     public PreloadReference PreloadReference => _localDataResource.PreloadReference;
     public DownloadStatus Status => _localDataResource.Status;
+    public string Title => _localDataResource.Title;
+    public IMaybe<string> ErrorMessage => _localDataResource.ErrorMessage;
+
+    /// <summary>
+    /// When the data expires, as short date and time of the current culture; empty when it does not.
+    /// </summary>
+    public string GetFormattedExpirationTime() => _localDataResource.ExpiresAt?.ToShortDateAndTimeString() ?? string.Empty;
 
     public event EventHandler<LocalDataContextualMenuOpenEventArgs>? ContextualOpened;
 

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using ElbeRix.Framework.Util;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.MyData;
@@ -22,6 +24,16 @@ public class SyncWorkItemViewModel
     public QueuedExecutionId QueuedExecutionId => _syncWorkItem.QueuedExecutionId;
     public string Title => _syncWorkItem.Title;
     public SyncStatus Status => _syncWorkItem.Status;
+    public string ErrorTitle => _syncWorkItem.ErrorTitle;
+    public IMaybe<string> ErrorMessage => _syncWorkItem.ErrorMessage;
+    public string ErrorDetails => _syncWorkItem.ErrorDetails.Otherwise(string.Empty);
+    public DateTimeOffset QueuedAt => _syncWorkItem.QueuedAt;
+
+    /// <summary>
+    /// The failure as it is copied out: its title, message and details, each on its own line.
+    /// </summary>
+    public string ErrorClipboardText => string.Join(Environment.NewLine,
+        new[] { ErrorTitle, ErrorMessage.Otherwise(string.Empty), ErrorDetails }.Where(text => !string.IsNullOrWhiteSpace(text)));
 
     public void OpenContextualMenu()
     {

@@ -12,6 +12,7 @@ using MudBlazor.Services;
 using Syncfusion.Blazor;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Execution;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
@@ -50,7 +51,7 @@ namespace Client.Web.Component.Shared
         /// first, then the app's singleton, scoped and transient services, ending with the view
         /// models.
         /// </summary>
-        public static void Configure(IServiceCollection services)
+        public static void Configure(this IServiceCollection services)
         {
             services.AddMudServices();
             services.AddMemoryCache();

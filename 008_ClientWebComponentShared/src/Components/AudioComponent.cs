@@ -5,8 +5,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using MudBlazor;
-using ElbeRix.Client.Shared.Classes;
-using ElbeRix.Client.Shared.Utils;
 
 namespace Client.Web.Component.Shared.Components;
 

@@ -2,8 +2,6 @@ using Client.Web.Component.Shared.Misc;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using ElbeRix.Client.Shared.Classes;
-using ElbeRix.Client.Shared.Utils;
 using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Components;

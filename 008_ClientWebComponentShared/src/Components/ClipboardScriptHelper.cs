@@ -1,7 +1,5 @@
 using Client.Web.Component.Shared.Misc;
 using Microsoft.JSInterop;
-using ElbeRix.Client.Shared.Classes;
-using ElbeRix.Client.Shared.Utils;
 using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Components;

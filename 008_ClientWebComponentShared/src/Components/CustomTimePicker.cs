@@ -107,7 +107,7 @@ public class CustomTimePicker : MudTimePicker
             return null;
         }
 
-        if (DateTime.TryParseExact(value, Converter.Format, CultureInfo.CurrentUICulture,
+        if (DateTime.TryParseExact(value, TimeFormat, CultureInfo.CurrentUICulture,
                 DateTimeStyles.None, out var tempTime))
         {
             _hasInvalidText = false;
@@ -155,7 +155,7 @@ public class CustomTimePicker : MudTimePicker
             // The new procedure is to check if the modified format can be parsed correctly,
             // In that case keep the text but clear the error state/display the value as ok.
 
-            if (DateTime.TryParseExact(fixedValue, Converter.Format, CultureInfo.CurrentUICulture,
+            if (DateTime.TryParseExact(fixedValue, TimeFormat, CultureInfo.CurrentUICulture,
                     DateTimeStyles.None, out var fixedTime))
             {
                 _hasInvalidText = false;

@@ -1,7 +1,5 @@
 using Client.Web.Component.Shared.Misc;
 using Microsoft.JSInterop;
-using ElbeRix.Client.Shared.Classes;
-using ElbeRix.Client.Shared.Utils;
 using ElbeRix.Flow.Client.Presenter.Execution.Scripting;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Framework.Util;

@@ -12,8 +12,6 @@ public partial class OrganizationLogoView: ComponentBase, IDisposable
     
     [Parameter]
     public ISubscriber? OnForceImage { get; set; }
-    
-    private Guid? _subscriptionId;
 
     [Parameter, EditorRequired]
     public string OrganizationShortName { get; set; } = "N/A";
@@ -40,7 +38,7 @@ public partial class OrganizationLogoView: ComponentBase, IDisposable
     {
         // The subscription lets an outside publisher force the preview to reload its image. It is
         // released in Dispose.
-        _subscriptionId = OnForceImage?.Subscribe(ForceImageReRender);
+        OnForceImage?.Subscribe(ForceImageReRender);
 
         base.OnInitialized();
     }
@@ -77,9 +75,6 @@ public partial class OrganizationLogoView: ComponentBase, IDisposable
 
     public void Dispose()
     {
-        if (_subscriptionId.HasValue)
-        {
-            OnForceImage?.Unsubscribe(_subscriptionId.Value);
-        }
+        OnForceImage?.Unsubscribe(ForceImageReRender);
     }
 }

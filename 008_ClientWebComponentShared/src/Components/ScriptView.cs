@@ -98,7 +98,7 @@ namespace Client.Web.Component.Shared.Components
                 {
                     // TextDefined keeps the model's own line endings, so the comparison sees the
                     // exact stored text.
-                    var currentScript = await model.GetValue(EndOfLinePreference.TextDefined);
+                    var currentScript = await model.GetValue(EndOfLinePreference.TextDefined, false);
 
                     // The text is only written back when it differs, since SetValue raises
                     // OnDidChangeModelContent and would otherwise re-report the host's own value

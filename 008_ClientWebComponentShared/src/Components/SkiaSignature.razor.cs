@@ -413,8 +413,8 @@ public partial class SkiaSignature : ComponentBase
         var dx2 = s2.X - s3.X;
         var dy2 = s2.Y - s3.Y;
 
-        var m1 = new TimedPoint((s1.X + s2.X) / 2.0f, (s1.Y + s2.Y) / 2.0f);
-        var m2 = new TimedPoint((s2.X + s3.X) / 2.0f, (s2.Y + s3.Y) / 2.0f);
+        var m1 = new TimedPoint().Set((s1.X + s2.X) / 2.0f, (s1.Y + s2.Y) / 2.0f);
+        var m2 = new TimedPoint().Set((s2.X + s3.X) / 2.0f, (s2.Y + s3.Y) / 2.0f);
 
         var l1 = (float)Math.Sqrt(dx1 * dx1 + dy1 * dy1);
         var l2 = (float)Math.Sqrt(dx2 * dx2 + dy2 * dy2);
@@ -426,7 +426,7 @@ public partial class SkiaSignature : ComponentBase
         // and k is forced to 0 instead of NaN.
         var k = l2 / (l1 + l2);
         if (float.IsNaN(k)) k = 0.0f;
-        var cm = new TimedPoint(m2.X + dxm * k, m2.Y + dym * k);
+        var cm = new TimedPoint().Set(m2.X + dxm * k, m2.Y + dym * k);
 
         // Shifting both midpoints by the offset from cm to s2 makes the control points pass
         // through s2 while keeping the tangent direction.

@@ -292,7 +292,7 @@ public class BlazorInjectorResolver : IInjectorResolver
 
     public ILogOutInvoker CreateLogOutInvoker(IAppSource appSource)
     {
-        return new WebLogoutInvoker(appSource, _navigationManager);
+        return new WebLogoutInvoker(appSource, _navigationManager, _exceptionCaughtLogger);
     }
 
     public IBluetoothConnectionService CreateBluetoothConnectionService(

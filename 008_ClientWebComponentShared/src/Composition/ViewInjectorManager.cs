@@ -26,7 +26,6 @@ using ElbeRix.Flow.Client.Presenter.Execution.Controls.ListSelection.List;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Signature.Fullscreen;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.SubTask.ErrandList;
-using ElbeRix.Flow.Client.Presenter.Execution.Controls.Telephone;
 using ElbeRix.Flow.Client.Presenter.Home;
 using ElbeRix.Flow.Client.Presenter.Home.Contextual;
 using ElbeRix.Flow.Client.Presenter.Home.Inboxes;
@@ -39,7 +38,6 @@ using ElbeRix.Flow.Client.Presenter.MyData.Contextual.SyncWork;
 using ElbeRix.Flow.Client.Presenter.Profile;
 using ElbeRix.Flow.Client.Presenter.Shared.SoundService;
 using ElbeRix.Framework.Util;
-using ElbeRix.Utility.Scheduling;
 using Client.Shared.Composition;
 
 namespace Client.Web.Component.Shared.Composition;

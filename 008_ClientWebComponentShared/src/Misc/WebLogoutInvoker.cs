@@ -1,5 +1,6 @@
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
 
 namespace Client.Web.Component.Shared.Misc;
 
@@ -8,11 +9,11 @@ public class WebLogoutInvoker : ILogOutInvoker
     private readonly IAppSource _appSource;
     private readonly INavigationManager _navigationManager;
 
-    public WebLogoutInvoker(IAppSource appSource, INavigationManager navigationManager)
+    public WebLogoutInvoker(IAppSource appSource, INavigationManager navigationManager, IExceptionCaughtLogger exceptionCaughtLogger)
     {
         // The command is created before the fields are assigned, but LogOut reads them only when
-        // it runs.
-        OnLogOut = new CommandStarter(new Command(LogOut));
+        // it runs; a failed log-out goes to the caught-exception logger.
+        OnLogOut = new PresenterAction(LogOut, exceptionCaughtLogger.Caught);
         _appSource = appSource;
         _navigationManager = navigationManager;
     }

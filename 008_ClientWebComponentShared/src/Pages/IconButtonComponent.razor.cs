@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
-using ElbeRix.Flow.Core.UI;
 using Client.Web.Component.Shared.Services;
 
 namespace Client.Web.Component.Shared.Pages

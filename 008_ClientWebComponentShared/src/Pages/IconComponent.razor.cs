@@ -2,7 +2,6 @@ using Client.Web.Component.Shared.Services;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
-using ElbeRix.Flow.Core.UI;
 using static ElbeRix.Framework.Util.MaybeExtensions;
 
 namespace Client.Web.Component.Shared.Pages

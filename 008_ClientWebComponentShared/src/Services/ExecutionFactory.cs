@@ -1,9 +1,6 @@
 using Client.Glossary;
 using Client.ViewModels;
-using Client.ViewModels.Execution;
-using Client.ViewModels.Execution.BoundControls;
 using Client.ViewModels.Misc;
-using Client.Viewmodels.Execution;
 using Client.Web.Component.Shared.Composition;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;

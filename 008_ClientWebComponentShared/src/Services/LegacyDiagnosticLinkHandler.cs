@@ -36,13 +36,13 @@ public class LegacyDiagnosticLinkHandler
         // not report it themselves.
         if (state.CustomerEnvironment.Organization != webLink.OrganizationId)
         {
-            _dialogViewer.ShowMessageDialog(_translatedStringsResolver.Resolve<IDiagnosticModeStrings>().AppIsInADifferentOrganizationText);
+            _dialogViewer.ShowMessageDialog(_translatedStringsResolver.Resolve<IDiagnosticModeStrings>().AppIsInADifferentOrganizationText, Actually.No<string>(), Actually.No<IStartableCommand>());
             return Actually.No<ILegacyDiagnosticStartInfo>();
         }
 
         if (!state.IsDev())
         {
-            _dialogViewer.ShowMessageDialog(_translatedStringsResolver.Resolve<IDiagnosticModeStrings>().InDevSwitchToLaunchAppText);
+            _dialogViewer.ShowMessageDialog(_translatedStringsResolver.Resolve<IDiagnosticModeStrings>().InDevSwitchToLaunchAppText, Actually.No<string>(), Actually.No<IStartableCommand>());
             return Actually.No<ILegacyDiagnosticStartInfo>();
         }
 
@@ -63,7 +63,7 @@ public class LegacyDiagnosticLinkHandler
                     .ToSome<ILegacyDiagnosticStartInfo>();
             }
 
-            _dialogViewer.ShowMessageDialog(_translatedStringsResolver.Resolve<IDiagnosticModeStrings>().TryToStartDiagnosticWithMalformedLinkText);
+            _dialogViewer.ShowMessageDialog(_translatedStringsResolver.Resolve<IDiagnosticModeStrings>().TryToStartDiagnosticWithMalformedLinkText, Actually.No<string>(), Actually.No<IStartableCommand>());
 
             return Actually.No<ILegacyDiagnosticStartInfo>();
         }

@@ -12,6 +12,14 @@ public interface IExecutionRunState
 }
 
 /// <summary>
+/// The run mode the host sets (standalone until a portal says otherwise).
+/// </summary>
+public class ExecutionRunModeState : IExecutionRunState
+{
+    public RunMode RunMode { get; set; }
+}
+
+/// <summary>
 /// Tells whether an execution is being started, so a second start waits.
 /// </summary>
 public interface IExecutionStarterState;

@@ -87,7 +87,7 @@ public class AnnotationDialog : PresenterViewComponentBase<AnnotationViewModel, 
             return ViewInjector.GetGalleryAnnotationPresenter(GalleryInstanceId.Value);
 
         if (CameraInstanceId is not null)
-            return ViewInjector.GetCameraAnnotationPresenter(CameraInstanceId);
+            return ViewInjector.GetCameraAnnotationPresenter(CameraInstanceId.Value);
 
         return new None<IAnnotationPresenter>();
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Client.ViewModels.Shared;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;

@@ -12,11 +12,9 @@ using MudBlazor;
 using MudBlazor.Interfaces;
 using MudBlazor.Utilities;
 using ElbeRix.Flow.Client.Presenter.Execution;
-using ElbeRix.Flow.Client.Presenter.Logout;
 using ElbeRix.Flow.Client.Presenter.Profile;
 using ElbeRix.Flow.Client.Presenter.Settings;
 using ElbeRix.Flow.Client.Presenter.Shared;
-using ElbeRix.Flow.Client.Presenter.StateController;
 
 namespace Client.Web.Component.Shared.Pages.Dialogs;
 

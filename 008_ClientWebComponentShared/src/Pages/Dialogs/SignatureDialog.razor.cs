@@ -238,8 +238,8 @@ public partial class SignatureDialog : ComponentBase, IAsyncDisposable, IKeyList
             _vm.OnStarted -= Restore;
         }
 
-        await ScrollLock.SetScrollbarVisibility(visible: true, ScrollLockElement.Html);
-        await ScrollLock.SetScrollbarVisibility(visible: true, ScrollLockElement.Body);
+        await ScrollLock.SetScrollbarVisibility(show: true, ScrollLockElement.Html);
+        await ScrollLock.SetScrollbarVisibility(show: true, ScrollLockElement.Body);
     }
 
     /// <summary>

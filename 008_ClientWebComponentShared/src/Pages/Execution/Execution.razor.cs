@@ -596,7 +596,7 @@ public class Execution : ComponentBase, IAsyncDisposable, IKeyListener
         if (_loadedExecutionId != ExecutionId)
         {
             DisposeCurrentViewModel();
-            ViewInjector.SetExecutionStartInfo(new ExecutionStartInfo(ExecutionId, Actually.No<AppVersionReference>()));
+            ViewInjector.SetExecutionStartInfo(new ExecutionStartInfo((ExecutionId)ExecutionId, Actually.No<AppVersionReference>()));
             OnInitialize();
             // Set after OnInitialize so a failed initialization (which navigates home) still
             // records the id and is not retried on the next parameter set.
@@ -1377,7 +1377,7 @@ public class Execution : ComponentBase, IAsyncDisposable, IKeyListener
 
     private void NotifyScanNotAccepted()
     {
-        var settings = (ISettings<string, bool, int>) ViewInjector.GetSettings();
+        var settings = ViewInjector.GetSettings();
         var soundService = ViewInjector.GetSoundService();
         
         if (settings.ErrorSound)

@@ -2,7 +2,6 @@ using MudBlazor;
 namespace Client.Web.Component.Shared.Pages.Execution;
 
 using System.ComponentModel;
-using Client.Glossary.Models;
 using Client.ViewModels;
 using Client.Web.Component.Shared.Components;
 using Client.Web.Component.Shared.Pages.Execution.Diagnostics;

@@ -298,7 +298,7 @@ public class ProfileMenuViewContent : PresenterViewComponentBase<ProfileViewMode
     {
         // Resets card focus to the start step before logging out, so the home page opens at its
         // first step afterwards.
-        CardFocusState.ChangeCardFocus(HomeDesignStep.Start);
+        CardFocusState.ChangeCardFocus(HomeCardFocus.Cards);
         ComponentViewModel.Logout();
     }
 

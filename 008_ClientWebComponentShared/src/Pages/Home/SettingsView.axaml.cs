@@ -30,6 +30,9 @@ public class SettingsView : PresenterViewComponentBase<SettingsViewModel, ISetti
     [Inject]
     private IDialogService DialogService { get; set; } = default!;
 
+    [Inject]
+    private IThemeManager ThemeManager { get; set; } = default!;
+
     /// <summary>
     /// The overlay is rendered before the settings content and follows IsBusy on every render.
     /// </summary>

@@ -51,7 +51,7 @@ public class Login :
 
     private LoginInstallation Installation
     {
-        get => ComponentViewModel.LoginInstallation;
+        get => ComponentViewModel.LoginInstallation.GetValueOrDefault();
 
         // Changing the installation also changes the port, so both stay in step whenever the radio
         // group sets a value.

@@ -2,7 +2,6 @@ using System;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
-using ElbeRix.Flow.Client.ViewModels.Organization;
 using Client.Web.Component.Shared.Services;
 
 namespace Client.Web.Component.Shared.Pages.Organization

@@ -81,11 +81,12 @@ public class LocalDataContentViewBridge(
     {
         var expiresAt = (await preloadService.GetExpirationTime(app, reference)).Match(time => (DateTimeOffset?)time, () => null);
         var downloaded = (await preloadStateStorage.ReadStateCollection()).Match(states => states.PreloadStates.ContainsKey(reference), () => false);
+        var failure = preloadService.GetPreloadResourceFailure(reference);
         var status = preloadService.IsProcessingPreloadResource(reference) ? DownloadStatus.Downloading
-            : preloadService.GetPreloadResourceFailure(reference).IsSome() ? DownloadStatus.DataFailure
+            : failure.IsSome() ? DownloadStatus.DataFailure
             : !downloaded ? DownloadStatus.Required
             : await preloadService.IsPreloadResourceExpired(app, reference) ? DownloadStatus.Expired
             : DownloadStatus.Available;
-        return new LocalDataResource(reference, name, status, expiresAt);
+        return new LocalDataResource(reference, name, status, expiresAt, failure.Select(exception => exception.Message));
     }
 }

@@ -65,6 +65,8 @@ public class SyncWorkContentViewBridge(
             item.Id,
             item.Name,
             SyncWorkStatuses.OfItem(item.Status),
+            item.Failure.ToMaybe().Select(failure => failure.OperationContext is OperationContext.WorkflowStep step ? step.StepName : string.Empty)
+                .Otherwise(string.Empty),
             item.Failure.ToMaybe().Select(failure => failureMessageFactory.Create(new OperationFailedException(failure)).Message),
             item.Failure.ToMaybe().Select(failure => failure.Details),
             item.QueuedAt))

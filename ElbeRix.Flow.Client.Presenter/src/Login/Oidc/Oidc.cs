@@ -34,10 +34,4 @@ public interface IOidcLoginHandler
 public interface IReAuthenticator
 {
     Task<IEither<OidcLoginResult, OidcLoginFailure>> Authenticate(OidcConfiguration config);
-
-    /// <summary>
-    /// New tokens for the refresh token of a sign-in (the identity token stays when none comes), or
-    /// None when the identity provider refuses it.
-    /// </summary>
-    Task<IMaybe<OidcLoginResult>> Refresh(OidcConfiguration config, OidcLoginResult signIn);
 }

@@ -9,7 +9,7 @@ public class FileInputData
 {
     public string FileName { get; init; } = string.Empty;
     public string FileExtension { get; init; } = string.Empty;
-    public IMaybe<Func<Task<Stream>>> FileDirectStream { get; init; } = Actually.No<Func<Task<Stream>>>();
+    public IMaybe<Func<Task<Stream>>> FileDirectStream { get; set; } = Actually.No<Func<Task<Stream>>>();
 }
 
 /// <summary>

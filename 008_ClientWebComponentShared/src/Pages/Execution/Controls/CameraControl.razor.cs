@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Camera;
-using ElbeRix.Flow.Client.Presenter.Shared.Base;
 using ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
 using System.ComponentModel;
 using System.IO;

@@ -173,7 +173,7 @@ public class DatePickerControl : BaseControl<DatePickerViewModel>
         switch (args.Key)
         {
             case "ArrowDown" when args.AltKey:
-                _picker.Open();
+                _ = _picker.OpenAsync();
                 break;
             case "Escape":
                 _ = _picker.CloseAsync(true);

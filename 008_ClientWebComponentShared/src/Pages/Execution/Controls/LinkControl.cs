@@ -51,7 +51,7 @@ public class LinkControl : BaseControl<LinkViewModel>
 
     private static string LinkIcon(LinkType linkType) => linkType switch
     {
-        LinkType.Email => Icons.Material.Filled.Email,
+        LinkType.Mail => Icons.Material.Filled.Email,
         LinkType.Phone => Icons.Material.Filled.Phone,
         _ => Icons.Material.Filled.Link
     };

@@ -1,4 +1,3 @@
-using Client.Shared.Conventions;
 using Client.ViewModels.Controls;
 using Client.ViewModels.Controls.ListPresentation;
 using Client.Web.Component.Shared.Components;

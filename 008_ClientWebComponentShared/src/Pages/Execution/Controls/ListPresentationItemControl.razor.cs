@@ -1,4 +1,3 @@
-using Client.Shared.Conventions;
 using Client.ViewModels.Controls;
 using Client.Web.Component.Shared.Misc;
 using Microsoft.AspNetCore.Components;

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using ElbeRix.Flow.Client.Presenter.Shared.Numeric;
 using ElbeRix.Framework.Util;
 
 namespace Client.Web.Component.Shared.Pages.Execution.Controls

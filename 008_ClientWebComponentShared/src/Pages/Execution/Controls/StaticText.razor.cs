@@ -1,4 +1,3 @@
-using Client.Theming;
 using Client.ViewModels.Controls;
 using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Impl;

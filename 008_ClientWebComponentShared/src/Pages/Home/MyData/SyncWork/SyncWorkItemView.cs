@@ -22,7 +22,7 @@ namespace Client.Web.Component.Shared.Pages.Home.MyData.SyncWork
         /// and view model instead of updating this one in place.
         /// </summary>
         [Parameter,EditorRequired]
-        public ExecutionId ApplicationWithSyncWorkId { get; set; } = null!;
+        public ExecutionId ApplicationWithSyncWorkId { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
