@@ -8,10 +8,12 @@ using ElbeRix.Flow.Client.Presenter;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Detail;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls.Grid.Table;
+using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls.Strings;
 using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
 using ElbeRix.Flow.Client.Presenter.Shared.Typography;
 using ElbeRix.Flow.Client.Presenter.Values;
 using ElbeRix.Flow.Client.Presenter.Version4Compatibility;
+using ElbeRix.Flow.Strings;
 using ElbeRix.Framework.Util;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
@@ -19,7 +21,7 @@ using MudBlazor.Services;
 
 namespace Client.Web.Component.Shared.Tests;
 
-public class GridControlTests : BunitContext
+public class GridControlTests : ComponentTest
 {
     private readonly List<string> _calls = [];
     private readonly PresenterActionFactory _actions = new(e => throw e);
@@ -33,15 +35,6 @@ public class GridControlTests : BunitContext
         public int GetRowsPerPage(Guid id) => 2;
         public void PutRowsPerPage(Guid id, int rowsPerPage) => Put.Add(rowsPerPage);
         public void ClearRowsPerPage() { }
-    }
-
-    private sealed class Strings : IGridStrings
-    {
-        public string AddText => "Add";
-        public string Cancel => "Cancel";
-        public string CreateText => "Create";
-        public string DeleteRow => "Delete";
-        public string Search => "Search";
     }
 
     private sealed class Layout(GridControlTests test) : IGridLayoutFactory, ITextMeasurerProvider
@@ -109,15 +102,15 @@ public class GridControlTests : BunitContext
     private static GridRowId Id(int n) => new(new Guid(n, 0, 0, new byte[8]));
 
     private static GridTableRow Row(int id) =>
-        new(Id(id), false, [$"name {id}", $"city {id}"], Actually.No<ColorCode>(), [Actually.No<ColorCode>(), Actually.No<ColorCode>()], true, true);
+        new(Id(id), () => false, [$"name {id}", $"city {id}"], Actually.No<ColorCode>(), [Actually.No<ColorCode>(), Actually.No<ColorCode>()], true, true);
 
     private IRenderedComponent<DataGridControl> RenderGrid()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
-        Services.AddMudServices();
+        Services.Configure();
         Services.AddSingleton<IGridRowProvider>(_rowsPerPage);
         Services.AddSingleton(_sizer);
-        Services.AddSingleton<IGridStrings>(new Strings());
+        Services.AddSingleton<IGridStrings>(new GridStrings(new Translations()));
         Services.AddSingleton<FocusManager>();
         Services.AddSingleton<TextAreaResizerService>();
         Render<MudPopoverProvider>();

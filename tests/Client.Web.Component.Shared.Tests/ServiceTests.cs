@@ -2,7 +2,11 @@ using Bunit;
 using Client.Web.Component.Shared.Misc;
 using Client.Web.Component.Shared.Pages.Dialogs;
 using Client.Web.Component.Shared.Services;
+using ElbeRix.Flow.Client.Presenter.Impl;
+using ElbeRix.Flow.Client.Presenter.Settings;
 using ElbeRix.Flow.Client.Presenter.Shared;
+using ElbeRix.Flow.Client.Presenter.Tests;
+using ElbeRix.Flow.Strings;
 using ElbeRix.Framework.Util;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
@@ -12,7 +16,7 @@ using MudBlazor.Services;
 
 namespace Client.Web.Component.Shared.Tests;
 
-public class ServiceTests : BunitContext
+public class ServiceTests : ComponentTest
 {
     private sealed class Listener(List<string> heard, string name, bool handles) : IKeyListener
     {
@@ -21,14 +25,6 @@ public class ServiceTests : BunitContext
             heard.Add($"{name} {args.Key}");
             return ValueTask.FromResult(handles);
         }
-    }
-
-    private sealed class DialogStrings : IDialogStrings
-    {
-        public string Add => "Add";
-        public string Cancel => "Cancel";
-        public string Details => "Details";
-        public string Ok => "Ok";
     }
 
     [Fact]
@@ -58,7 +54,7 @@ public class ServiceTests : BunitContext
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddMudServices();
         Services.AddSingleton(new KeyEventService(JSInterop.JSRuntime));
-        Services.AddSingleton<IDialogStrings>(new DialogStrings());
+        Services.AddSingleton<IDialogStrings>(new DialogStrings(new Translations()));
         var provider = Render<MudDialogProvider>();
         var viewer = new DialogViewer(Services.GetRequiredService<IDialogService>());
 
@@ -99,5 +95,20 @@ public class ServiceTests : BunitContext
         await focus.Setup();
         await focus.FocusElement("name");
         module.VerifyInvoke("focusElement");
+    }
+
+    [Fact]
+    public void TheWedgeScannerTakesAScanAsTheModeSetAtEachKeySays()
+    {
+        var store = new MemorySettingsStore();
+        var keys = new SettingsKeyCollection("", "", "", "", "", "", "", "", "", "", "", "", "", "", "SuffixKey", "ScannerWedgeMode", "", "");
+        var scanner = new SettingsAwareWedgeScannerListener(new SettingsFromStoreWithDefaults("", store, keys, new DefaultSettings("en")), () => "##");
+        string Type(string typed) => string.Join("|", typed.Select(key => scanner.ReceiveKeyEvent(key).Match(scan => scan.Value, () => "")).Where(scan => scan != ""));
+
+        Assert.Equal("", Type("12\n"));
+        store.PutInt("ScannerWedgeMode", (int)ScannerWedgeListenerMode.PreSuffix);
+        Assert.Equal("4711|08", Type("x##4711##y##08##"));
+        store.PutInt("ScannerWedgeMode", (int)ScannerWedgeListenerMode.Enter);
+        Assert.Equal("4711", Type("4711\n\n"));
     }
 }

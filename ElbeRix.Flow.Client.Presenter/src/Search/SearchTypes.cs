@@ -24,15 +24,17 @@ public abstract record SearchResult
 }
 
 /// <summary>
-/// An app found by a search, with its package, its architecture where known and its colour where it has one.
+/// An app found by a search, with its package, its architecture where known, and its colour, title and icon where it
+/// has them.
 /// </summary>
 public record AppSearchResult(AppId ApplicationId, ApplicationPackageId ApplicationPackageId,
-    IMaybe<AppArchitectureType> AppArchitectureType, IMaybe<string> Color) : SearchResult;
+    IMaybe<AppArchitectureType> AppArchitectureType, IMaybe<string> Color, IMaybe<string> Title, IMaybe<string> Icon) : SearchResult;
 
 /// <summary>
-/// An app's inbox found by a search, with its package and its colour where it has one.
+/// An app's inbox found by a search, with its package, and its colour, title and icon where it has them.
 /// </summary>
-public record InboxSearchResult(AppId AppId, ApplicationPackageId AppPackageId, IMaybe<string> Color) : SearchResult;
+public record InboxSearchResult(AppId AppId, ApplicationPackageId AppPackageId, IMaybe<string> Color, IMaybe<string> Title, IMaybe<string> Icon)
+    : SearchResult;
 
 /// <summary>
 /// An application package found by a search, with its title, icon and colour where it has them.

@@ -59,8 +59,8 @@ public class SearchViewBridge(
     public void ToggleFavorite(AppId appId) => favoriteService.ToggleFavorite(appId);
 
     internal static SearchResult Result(AppPackage package, App app) => app.IsInbox
-        ? new InboxSearchResult(app.AppId, package.Id, app.Color.ToSome())
-        : new AppSearchResult(app.AppId, package.Id, app.Architecture.ToSome(), app.Color.ToSome());
+        ? new InboxSearchResult(app.AppId, package.Id, app.Color.ToSome(), app.Title.ToSome(), app.Icon.ToSome())
+        : new AppSearchResult(app.AppId, package.Id, app.Architecture.ToSome(), app.Color.ToSome(), app.Title.ToSome(), app.Icon.ToSome());
 }
 
 /// <summary>
