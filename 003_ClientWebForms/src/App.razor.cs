@@ -14,9 +14,10 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using ElbeRix.Flow.Client.Presenter.Login;
-using ElbeRix.Framework.Util;
 
 namespace Client.Web.Forms;
+
+using ElbeRix.Framework.Util;
 
 /// <summary>
 /// Root component, written as a hand-built render tree: dialog, snackbar and popover providers, the

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Client.Core.Network.Endpoints;
 using ElbeRix.Flow.Client.Presenter.Values;
 using ElbeRix.Framework.Util;
 using NuGet.Common;
@@ -31,7 +32,7 @@ public class UpdateService
         _isDev = installation != LoginInstallation.Live;
         try
         {
-            var packageSource = new PackageSource(_isDev ? DevNugetFeed : ProdNugetFeed);
+            var packageSource = new PackageSource(FeedAddress());
             var sourceRepository = new SourceRepository(packageSource, Repository.Provider.GetCoreV3());
             var metaDataResource = await sourceRepository.GetResourceAsync<MetadataResource>();
             using var cacheContext = new SourceCacheContext{NoCache = true};
@@ -62,7 +63,7 @@ public class UpdateService
         SetIsUpdating(true);
         try
         {
-            var packageSource = new PackageSource(_isDev ? DevNugetFeed : ProdNugetFeed);
+            var packageSource = new PackageSource(FeedAddress());
             var sourceRepository = new SourceRepository(packageSource, Repository.Provider.GetCoreV3());
             var metaDataResource = await sourceRepository.GetResourceAsync<MetadataResource>();
             using var cacheContext = new SourceCacheContext{NoCache = true};
@@ -127,6 +128,18 @@ public class UpdateService
         {
             SetIsUpdating(false);
         }
+    }
+
+    /// <summary>
+    /// The installation's feed; CLIENT_SERVER_BASE_ADDRESS, when set, points it at that server (its path kept), as it
+    /// points the installation's other addresses.
+    /// </summary>
+    private string FeedAddress()
+    {
+        var feed = _isDev ? DevNugetFeed : ProdNugetFeed;
+        return Environment.GetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable) is { Length: > 0 } server
+            ? server.TrimEnd('/') + new Uri(feed).AbsolutePath
+            : feed;
     }
 
     private void SetIsUpdating(bool value)

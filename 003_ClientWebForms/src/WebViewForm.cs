@@ -13,7 +13,6 @@ using Microsoft.Web.WebView2.Core;
 using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 using ElbeRix.Flow.Client.Presenter.Impl.Links;
 using ElbeRix.Framework.Util;
-using OpenTelemetry.Resources;
 using Telemetry;
 
 namespace Client.Web.Forms
@@ -62,20 +61,7 @@ namespace Client.Web.Forms
                 collection.AddWindowsFormsBlazorWebView();
                 var startup = new Startup();
                 collection.AddSingleton<ITelemetryOrganizationProvider, TelemetryOrganizationProvider>();
-                collection.ConfigureFlowTelemetry(res =>
-                {
-                    res
-                        .AddService("flow_client",
-                            serviceVersion: typeof(ViewInjector).Assembly.GetName().Version?.ToString() ??
-                                            "0.0.0")
-                        .AddAttributes(new Dictionary<string, object>
-                        {
-                            ["flow.client.type"] = "forms",
-                            ["os.type"] = "windows",
-                            ["os.name"] = "Windows",
-                            ["os.version"] = Environment.OSVersion.VersionString
-                        });
-                });
+                collection.ConfigureFlowTelemetry(FormsTelemetryResource.Describe);
                 startup.ConfigureServices(collection, this);
                 var serviceProvider = collection.BuildServiceProvider();
                 serviceProvider.GetService<DiagnosticContainer>()!.ConnectionHandler = new Maybe<IDiagnosticConnectionHandler>(_pipeHandler);

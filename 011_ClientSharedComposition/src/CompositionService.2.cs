@@ -116,8 +116,8 @@ public static class CompositionServiceFactory
         var loggingOutState = new LoggingOutState();
         
         // OidcServer.Create runs inside the lambda, so it runs each time a configuration is
-        // requested rather than once here.
-        var loginService = new LoginService(new OidcConfigurationProvider(() => OidcServer.Create(installation)),
+        // requested rather than once here; the sign-in calls back at the host's address.
+        var loginService = new LoginService(new OidcConfigurationProvider(() => OidcServer.Create(installation) with { RedirectUri = resolver.GetCallbackUrl() }),
             new OidcLoginHandler(new OidcClientFactory(static options => new global::IdentityModel.OidcClient.OidcClient(options)), resolver.GetAuthenticationInvoker()), installation);
         
         var executionSpanStorage = new ExecutionSpanStorage();

@@ -84,6 +84,7 @@ public sealed class CompositionTests
                 "ErrorSound", "diagnosticEnabled", "soundOnCheckpoint", "GPSPosition", "ShowWorkflowAnimations", "AutoFocusInputField", "TestTextFocusable",
                 "fullscreenMode", "NumberOfGridRows", "SuffixKey", "ScannerWedgeMode", "UserStepExpandedPerDefault", "ThemeKey")),
             ("GetHttpFactory", new ClientHttpFactory(new SocketsHttpHandler())),
+            ("GetCallbackUrl", "nccloud://openid"),
             ("GetAuthenticationInvoker", new AuthenticationBrowserInvokerHandler(browser)),
             ("CreateLogOutInvoker", (IAppSource source) => new TestLogOutInvoker(source)),
             ("GetDialogViewerBroadcaster", new TestDialogViewer()),

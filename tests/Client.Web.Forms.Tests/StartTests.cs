@@ -1,0 +1,85 @@
+using System.Net;
+using Bunit;
+using Client.Blazor.Pages;
+using Client.Core.Network.Endpoints;
+using Client.Glossary;
+using Client.Web.Component.Shared.Pages.Environment;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Components.Server.Circuits;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Client.Web.Forms.Tests;
+
+public sealed class StartTests : IAsyncLifetime
+{
+    private static readonly EnvironmentId NorthwindProd = new(Guid.Parse("20000000-0000-4000-8000-000000000003"));
+
+    private WebApplication _server = null!;
+    private WebViewForm _window = null!;
+
+    public async Task InitializeAsync()
+    {
+        var folder = Directory.CreateTempSubdirectory("start-tests").FullName;
+        _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", Path.Combine(folder, "traces")]);
+        await _server.StartAsync();
+        Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, _server.Urls.First());
+        // The window keeps its storage under the user's local data folder, here a folder of the test's own.
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+        _window = new WebViewForm(null, "http://127.0.0.1:0");
+        await _window.StartAsync();
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _window.DisposeAsync();
+        await _server.DisposeAsync();
+    }
+
+    /// <summary>
+    /// A page of the window: App over the window's services, bunit's script runtime answering the page's scripts.
+    /// </summary>
+    private async Task<(BunitContext Page, IRenderedComponent<App> App)> Open()
+    {
+        var page = new BunitContext();
+        page.JSInterop.Mode = JSRuntimeMode.Loose;
+        _window.SetupServices(page.Services);
+        // bunit has no circuit: the page opens as a circuit opens.
+        foreach (var handler in page.Services.GetServices<CircuitHandler>())
+            await handler.OnCircuitOpenedAsync(null!, CancellationToken.None);
+        return (page, page.Render<App>());
+    }
+
+    [Fact]
+    public async Task ANewUserStartsAtTheLoginSignsInThroughTheBrowserAndAStartWithTheStoredSessionOpensHome()
+    {
+        var (page, app) = await Open();
+        await using (page)
+        {
+            app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), TimeSpan.FromSeconds(20));
+            await app.Find("button").ClickAsync(new());
+
+            // The sign-in page opens in a new tab; the user signs in there and the sign-in calls back at the window.
+            // Opening it renders nothing, so bunit's waits (which look at each render) don't see it.
+            for (var tries = 0; page.JSInterop.Invocations["openLink"].Count == 0 && tries < 200; tries++)
+                await Task.Delay(100);
+            var signIn = page.JSInterop.Invocations["openLink"][0].Arguments[0]!.ToString()!;
+            var form = QueryHelpers.ParseQuery(new Uri(signIn).Query).ToDictionary(field => field.Key, field => field.Value.ToString());
+            Assert.Equal(_window.CallbackAddress, form["redirect_uri"]);
+            using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
+            form["username"] = "ann@example.org";
+            form["password"] = "flow";
+            using var signedIn = await browser.PostAsync(signIn.Split('?')[0], new FormUrlEncodedContent(form));
+            using var callback = await browser.GetAsync(signedIn.Headers.Location);
+            Assert.Equal(HttpStatusCode.OK, callback.StatusCode);
+
+            app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), TimeSpan.FromSeconds(20));
+            await app.InvokeAsync(() => app.FindComponent<EnvironmentSelectionView>().Instance.OnEnvironmentSelected(NorthwindProd));
+            app.WaitForAssertion(() => Assert.Single(app.FindComponents<Home>()), TimeSpan.FromSeconds(20));
+        }
+
+        var (restarted, home) = await Open();
+        await using (restarted)
+            home.WaitForAssertion(() => Assert.Single(home.FindComponents<Home>()), TimeSpan.FromSeconds(20));
+    }
+}
