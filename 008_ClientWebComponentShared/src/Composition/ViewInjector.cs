@@ -236,11 +236,12 @@ public class ViewInjector : IViewInjector
     }
 
     /// <summary>
-    /// Decides from the app state whether to navigate to the login page or the home page; the
-    /// picker chooses which of the two callbacks runs.
+    /// Shows the texts in the language the user chose, then decides from the app state whether to
+    /// navigate to the login page or the home page; the picker chooses which of the two callbacks runs.
     /// </summary>
     public void CheckRegularAuthState()
     {
+        _compositionService.GetLanguageService().ApplyStoredLanguage();
         new ApplicationStartPicker(
             _compositionService.GetAppStateReader(),
             _compositionService.GetApplicationStateSwitcher())

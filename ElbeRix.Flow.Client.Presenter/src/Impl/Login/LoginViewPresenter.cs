@@ -45,7 +45,7 @@ public class LoginViewPresenter : ILoginViewPresenter
     public PresenterAction<LoginInstallation> OnChangePort { get; }
 
     /// <summary>
-    /// The login view is the first one shown, so the user's language is applied here.
+    /// The login view shows after a log-out too, so the user's language is applied here as at the start.
     /// </summary>
     public Unenroller Enrol(ILoginView view)
     {

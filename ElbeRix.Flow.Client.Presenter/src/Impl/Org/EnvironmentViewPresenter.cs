@@ -30,7 +30,7 @@ public class EnvironmentViewPresenter : IEnvironmentViewPresenter
         var loadMask = _view.LoadMask((view, busy) => view.UpdateLoadingStatus(busy));
         var errorDispatcher = new ErrorDispatcher(new ErrorMessageConsequenceHandler(dialogViewer), new LoggedOutConsequenceHandler(dialogViewer, logOutInvoker.OnLogOut));
         var later = presenterActionFactory.Create<Func<Task>>(loadMask, errorDispatcher, leave => leave());
-        var confirmation = new LeaveConfirmation(dialogViewer, translatedStringsResolver, later.Start);
+        var confirmation = new LeaveConfirmation(dialogViewer, translatedStringsResolver, later.Start, uiThreadRunner);
         OnInitialize = presenterActionFactory.Create(loadMask, errorDispatcher, async () =>
         {
             var environments = await querist.GetEnvironments();

@@ -32,7 +32,7 @@ public class ProfileViewPresenter : IProfileViewPresenter
         var loadMask = _view.LoadMask((_, _) => { });
         var errorDispatcher = new ErrorDispatcher(new ErrorMessageConsequenceHandler(dialogViewer), new LoggedOutConsequenceHandler(dialogViewer, logOutInvoker.OnLogOut));
         var later = presenterActionFactory.Create<Func<Task>>(loadMask, errorDispatcher, leave => leave());
-        var confirmation = new LeaveConfirmation(dialogViewer, translatedStringsResolver, later.Start);
+        var confirmation = new LeaveConfirmation(dialogViewer, translatedStringsResolver, later.Start, uiThreadRunner);
         OnStarted = presenterActionFactory.Create(loadMask, errorDispatcher, async () =>
         {
             var (severalOrganizations, severalEnvironments) = await bridge.GetChoices();
