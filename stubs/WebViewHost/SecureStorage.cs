@@ -7,7 +7,7 @@ namespace Client.Web.Forms;
 /// </summary>
 public class SecureStorage
 {
-    private static readonly string Root = Path.Combine(
+    private static string Root => Path.Combine(
         Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CalreVexWebApp", "Protection");
 
     public void SetValue(string id, string value)

@@ -39,11 +39,11 @@ public sealed class StartTests : IAsyncLifetime
     /// <summary>
     /// A page of the window: App over the window's services, bunit's script runtime answering the page's scripts.
     /// </summary>
-    private async Task<(BunitContext Page, IRenderedComponent<App> App)> Open()
+    internal static async Task<(BunitContext Page, IRenderedComponent<App> App)> Open(WebViewForm window)
     {
         var page = new BunitContext();
         page.JSInterop.Mode = JSRuntimeMode.Loose;
-        _window.SetupServices(page.Services);
+        window.SetupServices(page.Services);
         // bunit has no circuit: the page opens as a circuit opens.
         foreach (var handler in page.Services.GetServices<CircuitHandler>())
             await handler.OnCircuitOpenedAsync(null!, CancellationToken.None);
@@ -53,7 +53,7 @@ public sealed class StartTests : IAsyncLifetime
     [Fact]
     public async Task ANewUserStartsAtTheLoginSignsInThroughTheBrowserAndAStartWithTheStoredSessionOpensHome()
     {
-        var (page, app) = await Open();
+        var (page, app) = await Open(_window);
         await using (page)
         {
             app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), TimeSpan.FromSeconds(20));
@@ -78,7 +78,7 @@ public sealed class StartTests : IAsyncLifetime
             app.WaitForAssertion(() => Assert.Single(app.FindComponents<Home>()), TimeSpan.FromSeconds(20));
         }
 
-        var (restarted, home) = await Open();
+        var (restarted, home) = await Open(_window);
         await using (restarted)
             home.WaitForAssertion(() => Assert.Single(home.FindComponents<Home>()), TimeSpan.FromSeconds(20));
     }

@@ -1,0 +1,234 @@
+using System.Net;
+using Bunit;
+using Client.Blazor.Pages;
+using Client.Core.Network.Endpoints;
+using Client.Glossary;
+using Client.Shared.Composition;
+using Client.Web.Component.Shared.Components;
+using Client.Web.Component.Shared.Pages.Environment;
+using Client.Web.Component.Shared.Pages.Home;
+using Client.Web.Component.Shared.Pages.Organization;
+using ElbeRix.Flow.Strings;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+
+// The window's settings (server address, storage folder) are the process's own: one window at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Client.Web.Forms.Tests;
+
+/// <summary>
+/// The start, the sign-in and sign-out, the choice of organisation and environment, and the profile's settings, as a
+/// user meets them in the window against the server stand-in.
+/// </summary>
+public sealed class SessionTests : IAsyncLifetime
+{
+    private static readonly TimeSpan Patience = TimeSpan.FromSeconds(20);
+
+    private readonly string _folder = Directory.CreateTempSubdirectory("session-tests").FullName;
+    private WebApplication _server = null!;
+    private WebViewForm _window = null!;
+
+    public async Task InitializeAsync()
+    {
+        _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", Path.Combine(_folder, "traces")]);
+        await _server.StartAsync();
+        Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, _server.Urls.First());
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
+        _window = new WebViewForm(null, "http://127.0.0.1:0");
+        await _window.StartAsync();
+    }
+
+    public async Task DisposeAsync()
+    {
+        // The texts' language is the process's: the next test starts in English.
+        IInjectorResolver.GetTranslatedStringsResolver().SetNewTranslation(new Translations("en"));
+        await _window.DisposeAsync();
+        await _server.DisposeAsync();
+    }
+
+    private Task<(BunitContext Page, IRenderedComponent<App> App)> Open() => StartTests.Open(_window);
+
+    /// <summary>
+    /// Signs in from the login through the sign-in page that opens in the browser; a wrong password first when given.
+    /// </summary>
+    private static async Task SignIn(BunitContext page, IRenderedComponent<App> app, string user, string? wrongPassword = null)
+    {
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), Patience);
+        var opened = page.JSInterop.Invocations["openLink"].Count;
+        await Click(app, () => app.FindComponent<Login>().Find("button"));
+        await Eventually(() => page.JSInterop.Invocations["openLink"].Count > opened);
+        var address = page.JSInterop.Invocations["openLink"][opened].Arguments[0]!.ToString()!;
+        var fields = QueryHelpers.ParseQuery(new Uri(address).Query).ToDictionary(field => field.Key, field => field.Value.ToString());
+        fields["username"] = user;
+        using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
+        if (wrongPassword is not null)
+        {
+            fields["password"] = wrongPassword;
+            using var refused = await browser.PostAsync(address.Split('?')[0], new FormUrlEncodedContent(fields));
+            Assert.Equal(HttpStatusCode.OK, refused.StatusCode);
+            Assert.Contains("The user name or password is wrong.", await refused.Content.ReadAsStringAsync());
+        }
+        fields["password"] = "flow";
+        using var form = await browser.PostAsync(address.Split('?')[0], new FormUrlEncodedContent(fields));
+        (await browser.GetAsync(form.Headers.Location)).Dispose();
+    }
+
+    private static async Task Eventually(Func<bool> condition)
+    {
+        for (var tries = 0; !condition() && tries < 200; tries++)
+            await Task.Delay(100);
+        Assert.True(condition());
+    }
+
+    /// <summary>
+    /// Finds and clicks at once, as the page may render anew between the two.
+    /// </summary>
+    private static Task Click(IRenderedComponent<App> app, Func<AngleSharp.Dom.IElement> element) =>
+        app.InvokeAsync(() => element().ClickAsync(new()));
+
+    private static async Task ClickText(IRenderedComponent<App> app, string text)
+    {
+        bool Named(AngleSharp.Dom.IElement element) => element.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase);
+        app.WaitForAssertion(() => Assert.Contains(app.FindAll("button, a"), Named), Patience);
+        await Click(app, () => app.FindAll("button, a").Last(Named));
+    }
+
+    private static Task ChooseOrganization(IRenderedComponent<App> app, string name) => app.InvokeAsync(() =>
+        app.FindComponents<OrganizationSelectionCard>().Single(card => card.Instance.Title == name).Instance.OnClick.InvokeAsync());
+
+    /// <summary>
+    /// Chooses the environment of the stand-in's data by its id's last digits (Northwind's Prod is 3, Harbour's Test 12).
+    /// </summary>
+    private static async Task ChooseEnvironment(IRenderedComponent<App> app, int environment)
+    {
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), Patience);
+        await app.InvokeAsync(() => app.FindComponent<EnvironmentSelectionView>().Instance.OnEnvironmentSelected(
+            new EnvironmentId(Guid.Parse($"20000000-0000-4000-8000-{environment:D12}"))));
+    }
+
+    private static Task Choose<T>(IRenderedComponent<App> app, int select, T value) => app.InvokeAsync(() =>
+        app.FindComponent<SettingsView>().FindComponents<MudSelect<T>>()[select].Instance.ValueChanged.InvokeAsync(value));
+
+    private static Task Toggle(IRenderedComponent<App> app, int @switch) => app.InvokeAsync(() =>
+    {
+        var toggle = app.FindComponent<SettingsView>().FindComponents<MudSwitch<bool>>()[@switch].Instance;
+        return toggle.ValueChanged.InvokeAsync(!toggle.Value);
+    });
+
+    private static async Task OpenSettings(IRenderedComponent<App> app, string settings)
+    {
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Home>()), Patience);
+        await Click(app, () => app.Find(".profileIconButton button"));
+        app.WaitForAssertion(() => Assert.Contains(settings, app.Markup), Patience);
+        await ClickText(app, settings);
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<SettingsView>()), Patience);
+    }
+
+    /// <summary>
+    /// What the settings show: the selects' values (language, theme, rows, scanner mode, suffix) and the switches.
+    /// </summary>
+    private static string Shown(IRenderedComponent<App> app)
+    {
+        var view = app.FindComponent<SettingsView>();
+        return string.Join(" ", [.. view.FindComponents<MudSelect<string>>().Select(select => select.Instance.Value),
+            .. view.FindComponents<MudSelect<int>>().Select(select => select.Instance.Value.ToString()),
+            .. view.FindComponents<MudSwitch<bool>>().Select(toggle => toggle.Instance.Value.ToString())]);
+    }
+
+    [Fact]
+    public async Task TheFirstStartShowsTheLoginAndASecondStartHandsItsArgumentToTheRunningOne()
+    {
+        var (page, app) = await Open();
+        await using var _ = page;
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), Patience);
+
+        const string link = "nccloud://open?orgid=10000000-0000-4000-8000-000000000001&appid=50000000-0000-4000-8000-000000000003";
+        var address = _window.Address;
+        Assert.True(await WebViewForm.HandToRunning(link, address));
+        await _window.DisposeAsync();
+        Assert.False(await WebViewForm.HandToRunning(link, address));
+        _window = new WebViewForm(null, "http://127.0.0.1:0");
+    }
+
+    [Fact]
+    public async Task AWrongPasswordIsRefusedTheRightOneLeadsToTheOrganisationsAndSignOutBackToTheLogin()
+    {
+        var (page, app) = await Open();
+        await using var _ = page;
+        await SignIn(page, app, "ben@example.org", wrongPassword: "wolf");
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<OrganizationSelectionView>()), Patience);
+
+        await ClickText(app, "Sign out");
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), Patience);
+    }
+
+    [Fact]
+    public async Task TheSearchNarrowsTheOrganisationsAndBackFromTheEnvironmentsLeadsToThem()
+    {
+        var (page, app) = await Open();
+        await using var _ = page;
+        await SignIn(page, app, "ben@example.org");
+        app.WaitForAssertion(() => Assert.Equal(2, app.FindComponents<OrganizationSelectionCard>().Count), Patience);
+
+        await app.InvokeAsync(() => app.FindComponent<EnvironmentOrganizationSearchField>().Find("input").Input("HARB"));
+        app.WaitForAssertion(() => Assert.Equal("Harbour Logistics", Assert.Single(app.FindComponents<OrganizationSelectionCard>()).Instance.Title));
+        await app.InvokeAsync(() => app.FindComponent<EnvironmentOrganizationSearchField>().Find("input").Input(""));
+        app.WaitForAssertion(() => Assert.Equal(2, app.FindComponents<OrganizationSelectionCard>().Count));
+
+        await ChooseOrganization(app, "Northwind Field Service");
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), Patience);
+        await ClickText(app, "Organizations");
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<OrganizationSelectionView>()), Patience);
+        await ChooseOrganization(app, "Harbour Logistics");
+        await ChooseEnvironment(app, 12);
+        app.WaitForAssertion(() => Assert.Contains("Harbour Logistics Test", app.FindComponent<Home>().Markup), Patience);
+    }
+
+    [Fact]
+    public async Task EverySettingChangesWhatItShowsAndIsKeptAfterARestartInTheChosenLanguage()
+    {
+        var (page, app) = await Open();
+        await using (page)
+        {
+            await SignIn(page, app, "ben@example.org");
+            app.WaitForAssertion(() => Assert.Equal(2, app.FindComponents<OrganizationSelectionCard>().Count), Patience);
+            await ChooseOrganization(app, "Northwind Field Service");
+            await ChooseEnvironment(app, 3);
+            await OpenSettings(app, "Settings");
+            Assert.EndsWith("Default 10 0 True False True False", Shown(app));
+
+            await Choose(app, 1, "Dark");
+            await Choose(app, 0, 25);
+            await Choose(app, 1, 1);
+            app.WaitForAssertion(() => Assert.Equal(3, app.FindComponent<SettingsView>().FindComponents<MudSelect<string>>().Count));
+            await Choose(app, 2, ",");
+            for (var toggle = 0; toggle < 4; toggle++)
+                await Toggle(app, toggle);
+            await Choose(app, 0, "de");
+            app.WaitForAssertion(() => Assert.Equal("Deutsch Dark , 25 1 False True False True", Shown(app)));
+            Assert.Contains("Einstellungen", app.Markup);
+
+            await ClickText(app, "Tastenkürzel");
+            app.WaitForAssertion(() => Assert.Contains("Workflow starten", app.Markup));
+        }
+
+        await _window.DisposeAsync();
+        _window = new WebViewForm(null, "http://127.0.0.1:0");
+        await _window.StartAsync();
+        (page, app) = await Open();
+        await using (page)
+        {
+            await OpenSettings(app, "Einstellungen");
+            Assert.Equal("Deutsch Dark , 25 1 False True False True", Shown(app));
+            Assert.Contains("Anwendungspakete", app.FindComponent<Home>().Markup);
+
+            await ClickText(app, "Umgebung wechseln");
+            app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), Patience);
+            await ClickText(app, "Organisationen");
+            app.WaitForAssertion(() => Assert.Single(app.FindComponents<OrganizationSelectionView>()), Patience);
+        }
+    }
+}
