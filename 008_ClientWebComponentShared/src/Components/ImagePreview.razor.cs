@@ -51,6 +51,7 @@ namespace Client.Web.Component.Shared.Components
         public EventCallback OnImagePreviewClick { get; set; }
 
         private bool _shouldRenderImage;
+        private int _loads;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -92,7 +93,11 @@ namespace Client.Web.Component.Shared.Components
             bool success; 
             if ((firstRender || _shouldRenderImage) && GetImageToDisplay != null)
             {
+                var load = ++_loads;
                 success = await ImagePreviewService.ShowImage(_id.ToString(), GetImageToDisplay);
+                // A load started meanwhile replaced this one's picture (and failed its decoding): the latest decides.
+                if (load != _loads)
+                    return;
                 // StateHasChanged below re-renders, so the img or the icon is swapped to match the
                 // result.
                 _imageLoadingFailed = !success;

@@ -117,6 +117,7 @@ public partial class ApplicationSearchField : ComponentBase, IAsyncDisposable
             SearchViewModel.PropertyChanged += OnPropertyChanged;
             SearchViewModel.ContextualOpened += OnContextualMenuOpened;
             SearchViewModel.RefreshedItems += OnRefreshItems;
+            SearchViewModel.Enrol(SearchViewModel);
         }
 
         // The field starts open on every breakpoint except Xs. On Xs only the toggle button is
@@ -446,6 +447,7 @@ public partial class ApplicationSearchField : ComponentBase, IAsyncDisposable
             SearchViewModel.PropertyChanged -= OnPropertyChanged;
             SearchViewModel.ContextualOpened -= OnContextualMenuOpened;
             SearchViewModel.RefreshedItems -= OnRefreshItems;
+            SearchViewModel.Unenrol();
         }
     }
 }
