@@ -159,6 +159,12 @@ public class TextInputControl : BaseControl<TextInputViewModel>
                     // keeps its own text.
                     _textControl?.ForceRender(true);
                 }
+
+                // The field asks Validation for the model's error only when it validates.
+                if (eventArgs.PropertyName == nameof(TextInputViewModel.ErrorText))
+                {
+                    _textControl?.Validate();
+                }
             }
 
             base.OnPropertyChanged(sender, eventArgs);
