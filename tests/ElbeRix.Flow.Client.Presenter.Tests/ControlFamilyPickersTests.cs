@@ -68,7 +68,7 @@ public sealed class ControlFamilyPickersTests
             menu.SelectedIndex = 1;
             menu.Complete();
         });
-        Assert.IsType<EndDiagnosticEvent>(screen.Event);
+        Assert.StartsWith("Next: Report a problem;", screen.Texts[2]);
         await screen.Back();
         Assert.Equal(1, screen.Control<MenuSelectionViewModel>().SelectedIndex);
 

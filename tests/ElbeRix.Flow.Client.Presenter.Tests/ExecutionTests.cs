@@ -70,6 +70,7 @@ public sealed class ExecutionTests
             resumed.Control<BinaryOptionViewModel>().OptionTwoSelected ? resumed.Control<BinaryOptionViewModel>().OptionTwo : ""));
         await resumed.Next();
         await resumed.Next();
+        await resumed.Next();
         Assert.IsType<EndDiagnosticEvent>(resumed.Event);
     }
 

@@ -52,8 +52,8 @@ public class AnnotationDialog : PresenterViewComponentBase<AnnotationViewModel, 
             }));
             content.CloseComponent();
 
-            // Only image files get an editor; any other extension type renders the overlay alone.
-            if (ExtensionType == FileExtensionType.Image)
+            // Only pictures get an editor (a camera's is a JPG); any other extension type renders the overlay alone.
+            if (ExtensionType is FileExtensionType.Image or FileExtensionType.Jpg)
             {
                 content.OpenComponent<ImageAnnotation>(11);
                 content.AddComponentParameter(12, "ViewModel", ComponentViewModel);

@@ -57,11 +57,12 @@ public sealed class GridTablePresenter : ControlPresenter<IGridTableView>, IGrid
             _content.Delete([.. ShownRowIds().Where(_content.IsSelected)]);
             return ShowRows();
         });
-        OnAddRow = context.Actions.Create(async () =>
+        OnAddRow = context.Actions.Create(() =>
         {
+            // The table shows the new row once its detail is accepted: a row shown first keeps the cells it was shown with.
             var rowId = _content.Add();
-            await ShowRows();
             openRow(_instanceId, rowId, DetailOf(rowId, isNew: true));
+            return Task.CompletedTask;
         });
     }
 
