@@ -150,7 +150,8 @@ public class Execution : ComponentBase, IAsyncDisposable, IKeyListener
             EventCallback.Factory.Create<LocationChangingContext>(this, HandleInternalNavigation));
         builder.CloseComponent();
 
-        if (_viewModel == null)
+        // The presenter initializes the view model once the execution has started: until then only the overlay shows.
+        if (_viewModel?.BannerColor == null)
         {
             return;
         }
