@@ -2,6 +2,7 @@ using Client.Core;
 using Client.Core.Network;
 using Client.Core.Network.Endpoints;
 using Client.Core.Session;
+using Client.Core.Telemetry;
 using Client.Core.Tests;
 using Client.Glossary;
 using Client.ViewModels;
@@ -16,6 +17,7 @@ using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
 using ElbeRix.Flow.Strings;
 using ElbeRix.Framework.Util;
+using Telemetry;
 
 namespace ElbeRix.Flow.Client.Presenter.Tests;
 
@@ -65,7 +67,9 @@ public sealed partial class Composition
     {
         folder ??= Directory.CreateTempSubdirectory("presenter-tests").FullName;
         var sessionStorage = new FileSessionStorage(Path.Combine(folder, "session.json"));
-        return new Composition(folder, sessionStorage, await ApplicationStateContainer.Create(sessionStorage));
+        var telemetry = new FlowTelemetrySession();
+        return new Composition(folder, sessionStorage, await ApplicationStateContainer.Create(sessionStorage, new SessionTelemetryHandler(telemetry, telemetry,
+            FlowTelemetryBuilder.CreateFlowTelemetry(telemetry, new TelemetryOrganizationProvider()))));
     }
 
     /// <summary>

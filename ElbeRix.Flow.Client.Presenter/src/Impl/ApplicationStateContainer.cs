@@ -3,6 +3,7 @@ using Client.Core.Authentication;
 using Client.Core.Execution;
 using Client.Core.Login;
 using Client.Core.Session;
+using Client.Core.Telemetry;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Services;
 using ElbeRix.Framework.Util;
@@ -13,23 +14,26 @@ namespace ElbeRix.Flow.Client.Presenter.Impl;
 /// The state of the signed-in user. The session (tokens and environment) is written through the
 /// session storage the container is made with, so a restart finds it again; the client state (apps,
 /// variables) and the jobs of the chosen environment are held in memory while the session lasts and
-/// exist only once an environment is chosen.
+/// exist only once an environment is chosen. The session telemetry starts with each session opened in an environment
+/// and ends with the session.
 /// </summary>
 public sealed class ApplicationStateContainer : IApplicationStateReader
 {
     private readonly ISessionStateStorage _sessionStateStorage;
+    private readonly ISessionTelemetryHandler _sessionTelemetryHandler;
     private IMaybe<SessionAccess> _session = Actually.No<SessionAccess>();
     private IMaybe<(IClientStateContainer Client, IJobStateContainer Jobs)> _environment =
         Actually.No<(IClientStateContainer, IJobStateContainer)>();
 
-    private ApplicationStateContainer(ISessionStateStorage sessionStateStorage) => _sessionStateStorage = sessionStateStorage;
+    private ApplicationStateContainer(ISessionStateStorage sessionStateStorage, ISessionTelemetryHandler sessionTelemetryHandler) =>
+        (_sessionStateStorage, _sessionTelemetryHandler) = (sessionStateStorage, sessionTelemetryHandler);
 
     /// <summary>
     /// A session found in the storage is resumed in its environment.
     /// </summary>
-    public static async Task<ApplicationStateContainer> Create(ISessionStateStorage sessionStateStorage)
+    public static async Task<ApplicationStateContainer> Create(ISessionStateStorage sessionStateStorage, ISessionTelemetryHandler sessionTelemetryHandler)
     {
-        var container = new ApplicationStateContainer(sessionStateStorage);
+        var container = new ApplicationStateContainer(sessionStateStorage, sessionTelemetryHandler);
         (await SessionStateContainer.FromStorage(sessionStateStorage)).IfSome(session => container.Open(session, true));
         return container;
     }
@@ -59,6 +63,7 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
         var session = _session;
         _environment = Actually.No<(IClientStateContainer, IJobStateContainer)>();
         _session = Actually.No<SessionAccess>();
+        _sessionTelemetryHandler.OnSessionEnded();
         if (session.TryGetValue(out var access))
             await access.Clear();
         else
@@ -71,6 +76,8 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
         _environment = environmentChosen
             ? (ClientStateContainer.CreateNew(UnsavedState.Instance, session), (IJobStateContainer)JobStateContainer.CreateNew(UnsavedState.Instance)).ToSome()
             : Actually.No<(IClientStateContainer, IJobStateContainer)>();
+        if (environmentChosen)
+            session.GetState().IfSome(_sessionTelemetryHandler.OnSessionStarted);
     }
 
     /// <summary>
