@@ -7,7 +7,8 @@ namespace Server;
 /// <summary>
 /// Builds the server. Settings (arguments <c>--name value</c> or environment variables): <c>port</c> (default
 /// 5080, on 127.0.0.1) or <c>urls</c>; <c>data</c>, the data folder (default data/ beside the program);
-/// <c>traces</c>, where OTLP trace bodies are kept (default traces/ beside the program).
+/// <c>traces</c>, where OTLP trace bodies are kept (default traces/ beside the program); <c>feed</c>, the folder of the
+/// client's update feed (<see cref="UpdateFeed"/>; none by default).
 /// </summary>
 public static class ServerApp
 {
@@ -25,6 +26,7 @@ public static class ServerApp
         var tokens = new TokenService();
 
         SignInEndpoints.Map(app, data, tokens);
+        UpdateFeed.Map(app, app.Configuration["feed"] is { } feed ? Path.Combine(AppContext.BaseDirectory, feed) : null);
         var user = Authorized(app.MapGroup(""), tokens, TokenService.ApiAudience);
         MapCloud(user, data, tokens);
         var execution = new ExecutionEndpoints(data, tokens);
