@@ -1,0 +1,185 @@
+using Bunit;
+using Client.Blazor.Pages;
+using Client.Core.Network.Endpoints;
+using Client.Glossary;
+using Client.Web.Component.Shared.Components;
+using Client.Web.Component.Shared.Pages.Dialogs;
+using Client.Web.Component.Shared.Pages.Environment;
+using Client.Web.Component.Shared.Pages.Execution;
+using Client.Web.Component.Shared.Pages.Home.Components;
+using ElbeRix.Flow.Client.Presenter.Impl.Links;
+using ElbeRix.Framework.Util;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Components.Server.Circuits;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Extensions.DependencyInjection;
+
+// The window's settings (server address, storage folder) are the process's own: one window at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Client.Web.Forms.Tests;
+
+/// <summary>
+/// The designer's session, the update check and the telemetry, each as a user meets them in the window against the
+/// server stand-in (with its update feed).
+/// </summary>
+public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
+{
+    private const string Northwind = "10000000-0000-4000-8000-000000000001";
+
+    /// <summary>
+    /// The designer's link to the stand-in's diagnostic session of the cold chain app.
+    /// </summary>
+    private const string DiagnosticLink =
+        $"nccloud://open?orgid={Northwind}&appid=50000000-0000-4000-8000-000000000003&sessionid=90000000-0000-4000-8000-000000000001";
+
+    private static readonly TimeSpan Patience = TimeSpan.FromSeconds(20);
+
+    private readonly string _folder = Directory.CreateTempSubdirectory("designer-tests").FullName;
+    private WebApplication _server = null!;
+    private WebViewForm _window = null!;
+
+    public async Task InitializeAsync()
+    {
+        _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", Traces, "--feed", "data/feed"]);
+        await _server.StartAsync();
+        Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, _server.Urls.First());
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
+    }
+
+    public async Task DisposeAsync()
+    {
+        await _window.DisposeAsync();
+        await _server.DisposeAsync();
+    }
+
+    private string Traces => Path.Combine(_folder, "traces");
+
+    /// <summary>
+    /// The window started with the argument, its page open.
+    /// </summary>
+    private async Task<(BunitContext Page, IRenderedComponent<App> App)> Start(string? argument)
+    {
+        _window = new WebViewForm(argument, "http://127.0.0.1:0");
+        await _window.StartAsync();
+        var page = new BunitContext();
+        page.JSInterop.Mode = JSRuntimeMode.Loose;
+        _window.SetupServices(page.Services);
+        // The page's services are its own here: the argument's link reaches them as the window hands it on.
+        if (new RegistryLinkParser(new LinkFactory()).Parse(argument).TryGetValue(out var link))
+            page.Services.GetRequiredService<WindowsLinkService>().SetLink(link.ToSome());
+        foreach (var handler in page.Services.GetServices<CircuitHandler>())
+            await handler.OnCircuitOpenedAsync(null!, CancellationToken.None);
+        return (page, page.Render<App>());
+    }
+
+    /// <summary>
+    /// Ann signs in through the browser's sign-in page and opens Northwind's Prod environment.
+    /// </summary>
+    private async Task SignIn(BunitContext page, IRenderedComponent<App> app)
+    {
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), Patience);
+        await app.FindComponent<Login>().Find("button").ClickAsync(new());
+        await Eventually(() => page.JSInterop.Invocations["openLink"].Count > 0);
+        var address = page.JSInterop.Invocations["openLink"][0].Arguments[0]!.ToString()!;
+        var fields = QueryHelpers.ParseQuery(new Uri(address).Query).ToDictionary(field => field.Key, field => field.Value.ToString());
+        fields["username"] = "ann@example.org";
+        fields["password"] = "flow";
+        using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
+        using var form = await browser.PostAsync(address.Split('?')[0], new FormUrlEncodedContent(fields));
+        (await browser.GetAsync(form.Headers.Location)).Dispose();
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), Patience);
+        await app.InvokeAsync(() => app.FindComponent<EnvironmentSelectionView>().Instance
+            .OnEnvironmentSelected(new EnvironmentId(Guid.Parse("20000000-0000-4000-8000-000000000003"))));
+    }
+
+    /// <summary>
+    /// Waits for what no render tells of (bunit's waits look at each render).
+    /// </summary>
+    private static async Task Eventually(Func<bool> condition)
+    {
+        for (var tries = 0; !condition() && tries < 200; tries++)
+            await Task.Delay(100);
+        Assert.True(condition());
+    }
+
+    private static Task Type(IRenderedComponent<ScriptView> editor, string script) =>
+        editor.InvokeAsync(() => editor.Instance.OnScriptChanged.InvokeAsync(script));
+
+    /// <summary>
+    /// Finds and clicks at once, as the page may render anew between the two.
+    /// </summary>
+    private static Task Click(IRenderedComponent<App> app, Func<AngleSharp.Dom.IElement> element) =>
+        app.InvokeAsync(() => element().ClickAsync(new()));
+
+    private static AngleSharp.Dom.IElement Button(IRenderedComponent<App> app, string text) =>
+        app.FindAll("button").Single(button => button.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase));
+
+    [Fact]
+    public async Task TheDesignersLinkStartsItsSessionsAppAtItsBreakpointWithVariablesTraceAndEvaluator()
+    {
+        var (page, app) = await Start(DiagnosticLink);
+        await using var _ = page;
+        await SignIn(page, app);
+
+        // The session's app has start parameters: the script dialog asks for them and refuses a script of the wrong type.
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<ScriptView>()), Patience);
+        await Type(app.FindComponent<ScriptView>(), "{temperature: 'warm'}");
+        app.WaitForAssertion(() => Assert.True(Button(app, "OK").HasAttribute("disabled")));
+        await Type(app.FindComponent<ScriptView>(), "{temperature: 12}");
+        app.WaitForAssertion(() => Assert.False(Button(app, "OK").HasAttribute("disabled")));
+        await Click(app, () => Button(app, "OK"));
+
+        // The app runs with the diagnostic panel; the next step stops at the session's breakpoint.
+        app.WaitForAssertion(() => Assert.Contains("Cold chain check / Reading", app.FindComponent<DiagnosticPanel>().Markup), Patience);
+        await Click(app, () => Button(app, "Next"));
+        app.WaitForAssertion(() => Assert.Contains("Cold chain check / Plausible", app.FindComponent<DiagnosticPanel>().Markup), Patience);
+        var panel = app.FindComponent<DiagnosticPanel>();
+        Assert.Contains("temperature", panel.Markup);
+        Assert.Contains("53.6", panel.Markup);
+        await Click(app, () => app.FindAll(".mud-tab").Single(tab => tab.TextContent.Contains("Trace Logs")));
+        app.WaitForAssertion(() => Assert.Contains("UserEntryPoint", app.FindComponent<DiagnosticPanel>().Markup), Patience);
+
+        await Click(app, () => app.Find(".flowscriptEvaluatorToggleButton"));
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<FlowScriptEvaluatorWindow>()), Patience);
+        await Type(app.FindComponent<FlowScriptEvaluatorWindow>().FindComponent<ScriptView>(), "temperature * 2 + 1");
+        await Click(app, () => Button(app, "Evaluate"));
+        app.WaitForAssertion(() => Assert.Equal("25", app.Find(".flowscriptEvaluatorResultText").TextContent.Trim()), Patience);
+    }
+
+    [Fact]
+    public async Task TheUpdateCheckFindsTheFeedsNewerPackageAndTheUpdateUnpacksIt()
+    {
+        var (page, app) = await Start(null);
+        await using var _ = page;
+        app.WaitForAssertion(() => Assert.Contains("A new version is available.", app.Markup), Patience);
+        var started = DateTime.UtcNow;
+        await Click(app, () => Button(app, "Update"));
+
+        // Here the installer cannot run (Windows only): the update ends after unpacking it and the client goes on.
+        List<string> Unpacked() => [.. Directory.EnumerateDirectories(Path.GetTempPath())
+            .Where(folder => Directory.GetCreationTimeUtc(folder) >= started.AddSeconds(-1) && File.Exists(Path.Combine(folder, "Setup.exe")))];
+        await Eventually(() => Unpacked().Count == 1);
+        Directory.Delete(Unpacked()[0], true);
+        app.WaitForAssertion(() => Assert.DoesNotContain("A new version is available.", app.Markup), Patience);
+    }
+
+    [Fact]
+    public async Task TheSpansOfAnAppStartedInTheSessionReachTheServersTraces()
+    {
+        var (page, app) = await Start(null);
+        await using var _ = page;
+        await SignIn(page, app);
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Home>()), Patience);
+        app.WaitForAssertion(() => Assert.NotEmpty(app.FindAll("div.applicationPackageCardItem")), Patience);
+        await Click(app, () => app.Find("div.applicationPackageCardItem"));
+        app.WaitForAssertion(() => Assert.Contains(app.FindComponents<ApplicationItemCard>(), card => card.Instance.Title == "Cold chain check"), Patience);
+        await Click(app, () => app.FindComponents<ApplicationItemCard>().First(card => card.Instance.Title == "Cold chain check")
+            .Find("[data-test=applicationCard]"));
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Client.Blazor.Pages.Execution>()), Patience);
+
+        // The exporter sends a batch every 5 seconds, through the session's trace sender.
+        await Eventually(() => Directory.Exists(Traces) && Directory.GetFiles(Traces).Select(File.ReadAllText)
+            .Any(body => body.Contains("PrepareExecution") && body.Contains(Northwind) && body.Contains("Cold chain check")));
+    }
+}
