@@ -7,7 +7,10 @@ namespace Client.Web.Forms;
 /// </summary>
 public class SecureStorage
 {
-    private static readonly string Root = Path.Combine(
+    /// <summary>
+    /// Read at each use, as the window's other storage is (a process may open windows over other folders, as the tests do).
+    /// </summary>
+    private static string Root => Path.Combine(
         Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CalreVexWebApp", "Protection");
 
     public void SetValue(string id, string value)

@@ -76,6 +76,7 @@ public sealed class CompositionTests
         IInteractiveAuthenticationContainer? interactiveAuthentication = null;
         Func<ApplicationStateContainer, IInteractiveAuthenticationContainer> getInteractiveAuthentication = state =>
             interactiveAuthentication ??= new DefaultInteractiveAuthenticationContainerFactory().Create(state);
+        var telemetry = new FlowTelemetrySession();
         var resolver = Fake.Of<IInjectorResolver>(
             ("GetLogger", Fake.Of<IExceptionCaughtLogger>()),
             ("GetLanguageCode", "en-GB"),
@@ -96,7 +97,9 @@ public sealed class CompositionTests
             ("GetInteractiveAuthenticationReader", getInteractiveAuthentication),
             ("GetInteractiveAuthenticationWriter", getInteractiveAuthentication),
             ("CreateFlowScriptLocalStorageProvider", (IPersistentStorage storage, IEnvironmentKeyProvider keys) => new FlowScriptLocalStorageProvider(storage, keys)),
-            ("GetTelemetry", FlowTelemetryBuilder.CreateFlowTelemetry(new FlowTelemetrySession(), new TelemetryOrganizationProvider())),
+            ("GetTelemetry", FlowTelemetryBuilder.CreateFlowTelemetry(telemetry, new TelemetryOrganizationProvider())),
+            ("GetTelemetrySessionReader", telemetry),
+            ("GetTelemetrySessionWriter", telemetry),
             ("GetClientVersion", "1.0.0"),
             ("GetDiagnosticConnectionHandler", Actually.No<IDiagnosticConnectionHandler>()));
         return CompositionServiceFactory.Create(new PersistentStorageFactory(Path.Combine(folder, "storage"), new FileSessionStorage(Path.Combine(folder, "session.json")),
