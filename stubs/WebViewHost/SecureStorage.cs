@@ -7,7 +7,8 @@ namespace Client.Web.Forms;
 /// </summary>
 public class SecureStorage
 {
-    private static readonly string Root = Path.Combine(
+    // Read at each use, as a window's other storage is: a later window of the same process (a test's) gets its own folder.
+    private static string Root => Path.Combine(
         Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "CalreVexWebApp", "Protection");
 
     public void SetValue(string id, string value)

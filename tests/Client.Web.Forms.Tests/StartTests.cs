@@ -39,7 +39,7 @@ public sealed class StartTests : IAsyncLifetime
     /// <summary>
     /// A page of the window: App over the window's services, bunit's script runtime answering the page's scripts.
     /// </summary>
-    private async Task<(BunitContext Page, IRenderedComponent<App> App)> Open()
+    internal async Task<(BunitContext Page, IRenderedComponent<App> App)> Open()
     {
         var page = new BunitContext();
         page.JSInterop.Mode = JSRuntimeMode.Loose;

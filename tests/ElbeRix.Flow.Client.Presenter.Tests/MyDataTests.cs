@@ -70,11 +70,11 @@ public sealed class MyDataTests
         apps.Enrol(apps);
         resources.Enrol(resources);
         await Until(() => apps.ApplicationsWithLocalData is { Count: 1 } && resources.LocalData.Count == 1);
-        Assert.Equal(("Price list", DownloadStatus.Required), (apps.ApplicationsWithLocalData![0].Title, apps.ApplicationsWithLocalData[0].Status));
+        Assert.Equal(("Price list", DownloadStatus.RequiresDownload), (apps.ApplicationsWithLocalData![0].Title, apps.ApplicationsWithLocalData[0].Status));
         Assert.Equal(("Price list", DownloadStatus.Required), (resources.ApplicationTitle, resources.LocalData[0].Status));
 
         apps.StartDownloadingLocalDataResources();
-        await Until(() => apps.ApplicationsWithLocalData[0].Status == DownloadStatus.Available && resources.LocalData[0].Status == DownloadStatus.Available);
+        await Until(() => apps.ApplicationsWithLocalData[0].Status == DownloadStatus.Ready && resources.LocalData[0].Status == DownloadStatus.Available);
         var first = await LatestDownload(services, resources.LocalData[0].PreloadReference);
 
         LocalDataResourceContextualMenuViewModel? menu = null;

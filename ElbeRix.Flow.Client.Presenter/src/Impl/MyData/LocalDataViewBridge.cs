@@ -64,16 +64,17 @@ public class LocalDataViewBridge(
         new(app.AppId, app.Title, app.Icon, app.Color, await StatusOf(new AppVersionReference(app.AppId, app.VersionId)));
 
     /// <summary>
-    /// Downloading first, then failed, not yet downloaded, expired; else the data is there.
+    /// An app's status as its row shows it: downloading first, then failed (corrupted), not yet downloaded or expired
+    /// (a download required); else ready.
     /// </summary>
     private async Task<DownloadStatus> StatusOf(AppVersionReference app)
     {
         if (await preloadService.IsProcessingPreloadResourcesForApp(app))
             return DownloadStatus.Downloading;
         if (await preloadService.HasAnyPreloadResourceFailedForApp(app))
-            return DownloadStatus.DataFailure;
+            return DownloadStatus.Corrupted;
         if (!await preloadService.HasProcessedAllResources(app))
-            return DownloadStatus.Required;
-        return await preloadService.IsAnyPreloadResourceExpiredForApp(app) ? DownloadStatus.Expired : DownloadStatus.Available;
+            return DownloadStatus.RequiresDownload;
+        return await preloadService.IsAnyPreloadResourceExpiredForApp(app) ? DownloadStatus.RequiresDownload : DownloadStatus.Ready;
     }
 }
