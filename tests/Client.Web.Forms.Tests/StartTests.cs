@@ -39,6 +39,8 @@ public sealed class StartTests : IAsyncLifetime
     /// <summary>
     /// A page of the window: App over the window's services, bunit's script runtime answering the page's scripts.
     /// </summary>
+    internal Task<(BunitContext Page, IRenderedComponent<App> App)> Open() => Open(_window);
+
     internal static async Task<(BunitContext Page, IRenderedComponent<App> App)> Open(WebViewForm window)
     {
         var page = new BunitContext();
