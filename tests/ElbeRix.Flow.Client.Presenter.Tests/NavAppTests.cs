@@ -40,8 +40,10 @@ public sealed class NavAppTests
         Assert.Equal(["title", "visits", "offline"], root.Children.Select(child => child.Id.Value));
         var visits = Assert.IsType<RepeaterElementInstance>(root.Children[1]);
         Assert.Equal(["visits/0/card", "visits/1/card"], visits.Children.Select(child => child.Id.Value));
+        // The items are placed in the repeater's parent, where the page draws them.
+        Assert.Equal([56f, 128f], visits.Children.Select(child => child.Layout.Y));
         var offline = Assert.IsType<ToggleElementInstance>(root.Children[2]);
-        Assert.Equal((false, 16f, 20f), (offline.Value, offline.Layout.Y, offline.Layout.Height));
+        Assert.Equal((false, 200f, 20f), (offline.Value, offline.Layout.Y, offline.Layout.Height));
 
         var switched = Changed(view, nameof(view.RootElement));
         view.ReportInteraction(new NavAppInteraction.ToggleChanged(offline.Id, true));

@@ -59,17 +59,21 @@ public sealed class NavAppLayoutEvaluator(IFlexLayoutEngine flexLayoutEngine, IN
     }
 
     /// <summary>
-    /// An element made into its flex node, waiting for the engine's result to become the laid-out element.
+    /// An element made into its flex node, waiting for the engine's result to become the laid-out element. A
+    /// repeater's items are drawn in the repeater's parent, so they are placed in the parent's frame.
     /// </summary>
     private sealed record Draft(
         FlexNode Node,
         Func<Layout, FlexLayoutResult, IReadOnlyList<IElementInstance>, IElementInstance> Create,
-        IReadOnlyList<Draft> Children)
+        IReadOnlyList<Draft> Children,
+        bool ItemsInParent = false)
     {
-        public IElementInstance Place(FlexLayoutResult result) => Create(
-            new Layout(result.X, result.Y, result.Width, result.Height, result.Border),
-            result,
-            [.. Children.Zip(result.Children, (child, childResult) => child.Place(childResult))]);
+        public IElementInstance Place(FlexLayoutResult result, float x = 0, float y = 0)
+        {
+            var layout = new Layout(x + result.X, y + result.Y, result.Width, result.Height, result.Border);
+            return Create(layout, result,
+                [.. Children.Zip(result.Children, (child, childResult) => ItemsInParent ? child.Place(childResult, layout.X, layout.Y) : child.Place(childResult))]);
+        }
     }
 
     private sealed class Evaluation(NavAppState state, INavAppComponentMeasurer componentMeasurer)
@@ -99,7 +103,7 @@ public sealed class NavAppLayoutEvaluator(IFlexLayoutEngine flexLayoutEngine, IN
                 case NavAppRepeaterElement repeater:
                 {
                     var children = await Items(repeater, id, scope);
-                    return new Draft(Node(style, children), (layout, _, placed) => new RepeaterElementInstance(id, layout, placed), children);
+                    return new Draft(Node(style, children), (layout, _, placed) => new RepeaterElementInstance(id, layout, placed), children, ItemsInParent: true);
                 }
                 case NavAppRectangleElement:
                     return new Draft(FlexNode.Container(style), (layout, _, _) => new RectangleElementInstance(id, layout, properties.Color()), []);
