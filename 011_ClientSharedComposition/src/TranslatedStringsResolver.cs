@@ -115,13 +115,10 @@ public class TranslatedStringsResolver:ITranslatedStringsResolver
         if(_stringsImplInterfaces.TryGetValue(typeof(T),out var implType))
         {
             var translated = IStrings.Create<T>(implType, _translation);
-            // If another thread cached T first, TryAdd fails and this call throws instead of
-            // returning its own or the other thread's instance.
-            if(_translations.TryAdd(typeof(T),translated)) 
-                return translated;
+            // If another thread cached T first, its instance is returned.
+            return (T)_translations.GetOrAdd(typeof(T),translated);
         }
-        // Reached when T has no mapped implementation or when the concurrent add above lost the
-        // race.
+        // Reached when T has no mapped implementation.
         throw new ProgrammerSanityException($"Something is wrong when trying to resolve: {typeof(T)}");
     }
 

@@ -1,0 +1,171 @@
+using AngleSharp.Dom;
+using Bunit;
+using Client.Blazor.Pages;
+using Client.Core.Network.Endpoints;
+using Client.Web.Component.Shared.Components;
+using Client.Web.Component.Shared.Misc;
+using Client.Web.Component.Shared.Pages.Environment;
+using Client.Web.Component.Shared.Pages.Execution;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Server.Circuits;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Extensions.DependencyInjection;
+
+// The window's tests start it over process-wide settings (the server's address, the storage folder): one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Client.Web.Forms.Tests;
+
+/// <summary>
+/// Apps run in the window as a user runs them: signed in as Ann in Northwind's Prod, each started from its card.
+/// </summary>
+public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFixture<RunningAppsTests.Window>, IAsyncLifetime
+{
+    private static readonly TimeSpan Patience = TimeSpan.FromSeconds(20);
+
+    private BunitContext _page = null!;
+    private IRenderedComponent<App> _app = null!;
+
+    /// <summary>
+    /// The server stand-in and the window, for the tests of this class; the session they sign in with is cleared after.
+    /// </summary>
+    public sealed class Window : IAsyncLifetime
+    {
+        private WebApplication _server = null!;
+
+        public WebViewForm Form { get; private set; } = null!;
+
+        public async Task InitializeAsync()
+        {
+            var folder = Directory.CreateTempSubdirectory("running-apps").FullName;
+            _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", Path.Combine(folder, "traces")]);
+            await _server.StartAsync();
+            Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, _server.Urls.First());
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+            Form = new WebViewForm(null, "http://127.0.0.1:0");
+            await Form.StartAsync();
+            await StoredSession().Clear();
+        }
+
+        public async Task DisposeAsync()
+        {
+            await StoredSession().Clear();
+            await Form.DisposeAsync();
+            await _server.DisposeAsync();
+        }
+
+        private static SessionPersistentStorage StoredSession() => new(new SecureSessionStorage(), new ExceptionCaughtLogger());
+    }
+
+    public async Task InitializeAsync()
+    {
+        _page = new BunitContext();
+        _page.JSInterop.Mode = JSRuntimeMode.Loose;
+        window.Form.SetupServices(_page.Services);
+        foreach (var handler in _page.Services.GetServices<CircuitHandler>())
+            await handler.OnCircuitOpenedAsync(null!, CancellationToken.None);
+        _app = _page.Render<App>();
+        _app.WaitForAssertion(() => Assert.NotEmpty(_app.FindComponents<Login>().Cast<object>().Concat(_app.FindComponents<Home>())), Patience);
+        if (_app.FindComponents<Login>().Count > 0)
+            await SignInToProd();
+    }
+
+    public Task DisposeAsync() => _page.DisposeAsync().AsTask();
+
+    [Fact]
+    public async Task AnEmptyRequiredFieldIsRefusedTheNextStepShowsTheInputAndTheOrdersMachineStepsSignInToTheirConnector()
+    {
+        await Start("Site inspection");
+        await Shows("Inspection of Harbour Bakery");
+        await Click(Button("Next"));
+        await Shows("Please fill in this field.");
+        await _app.InvokeAsync(() => _app.Find(".textInputControl input").Input("Eva"));
+        await Click(Button("Next"));
+        await Shows("Eva: 4 °C on , arrived , next visit ,  floor, , clean false, , at .");
+
+        // Pausing goes home; the order's machine steps answer from the connectors, the last one after its sign-in.
+        await Click(() => _app.Find("#nc-execution-pause"));
+        await Start("New order");
+        await Shows("Butter 10 kg");
+        await Click(Text("Butter 10 kg"));
+        await Click(Button("Next"));
+        await Shows("Total 64");
+        await Shows("of Butter 10 kg in stock.");
+        await Click(Button("Next"));
+        await Shows("Sign in to Orders");
+        await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[0].Input("ann@example.org"));
+        await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[1].Input("flow"));
+        await Click(Button("Sign in"));
+        await Shows("Submitted by Ann Example.");
+    }
+
+    [Fact]
+    public async Task TheDashboardLaysOutItsElementsAndItsToggleFollowsATap()
+    {
+        await Start("Dashboard");
+        var view = _app.WaitForComponent<NavAppExecutionView>(Patience);
+        // The page's script tells the size of the layout's container.
+        await _app.InvokeAsync(() => view.Instance.OnViewportResize(1000, 700));
+        _app.WaitForAssertion(() => Assert.Equal(
+            ["top:0px;width:1000px;height:48px", "top:56px;width:1000px;height:64px", "top:128px;width:1000px;height:64px"],
+            _app.FindAll("#nc-navapp-layout-container div[style*='background-color:rgb']")
+                .Select(element => string.Join(';', element.GetAttribute("style")!.Split(';').Where(part => part.StartsWith("top") || part.StartsWith("width") || part.StartsWith("height"))))),
+            Patience);
+        await _app.InvokeAsync(() => _app.Find(".navAppToggleInput").Change(true));
+        _app.WaitForAssertion(() => Assert.True(_app.Find(".navAppToggleInput").HasAttribute("checked")), Patience);
+    }
+
+    private async Task SignInToProd()
+    {
+        await _app.Find("button").ClickAsync(new());
+        for (var tries = 0; _page.JSInterop.Invocations["openLink"].Count == 0 && tries < 200; tries++)
+            await Task.Delay(100);
+        var signIn = new Uri(_page.JSInterop.Invocations["openLink"][0].Arguments[0]!.ToString()!);
+        var form = QueryHelpers.ParseQuery(signIn.Query).ToDictionary(field => field.Key, field => field.Value.ToString());
+        (form["username"], form["password"]) = ("ann@example.org", "flow");
+        using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
+        using var signedIn = await browser.PostAsync(signIn.GetLeftPart(UriPartial.Path), new FormUrlEncodedContent(form));
+        (await browser.GetAsync(signedIn.Headers.Location)).Dispose();
+        _app.WaitForComponent<EnvironmentSelectionView>(Patience);
+        await Click(Text("Prod"));
+        _app.WaitForAssertion(() => Assert.Single(_app.FindComponents<Home>()), Patience);
+    }
+
+    private async Task Start(string app)
+    {
+        await Click(Text("Field service"));
+        await Click(Text(app));
+    }
+
+    /// <summary>
+    /// Waits until the page shows the text; meanwhile the lists load their items as the page's script asks them
+    /// to when their end comes into view.
+    /// </summary>
+    private async Task Shows(string text)
+    {
+        for (var waited = TimeSpan.Zero; !string.Concat(_app.Nodes.Select(node => node.TextContent)).Contains(text); waited += TimeSpan.FromMilliseconds(200))
+        {
+            Assert.True(waited < Patience, $"The page does not show \"{text}\".");
+            await _app.InvokeAsync(() => Task.WhenAll(_app.FindComponents<IComponent>().Select(component => component.Instance)
+                .Where(component => component.GetType().IsGenericType && component.GetType().GetGenericTypeDefinition() == typeof(InfiniteScroll<>))
+                .Select(list => (Task)((dynamic)list).LoadMoreItems())));
+            await Task.Delay(200);
+        }
+    }
+
+    private Func<IElement> Button(string text) => () => _app.FindAll("button").Last(button => button.TextContent.Trim() == text);
+
+    private Func<IElement> Text(string text) => () => _app.FindAll("p").Last(paragraph => paragraph.TextContent.Trim() == text);
+
+    /// <summary>
+    /// Clicks the element once it is shown (the click bubbles up to the handler, as in the browser).
+    /// </summary>
+    private async Task Click(Func<IElement> element)
+    {
+        _app.WaitForAssertion(() => element(), Patience);
+        await _app.InvokeAsync(() => element().ClickAsync(new MouseEventArgs()));
+    }
+
+}
