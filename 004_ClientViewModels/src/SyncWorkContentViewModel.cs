@@ -33,7 +33,7 @@ public class SyncWorkContentViewModel(ISyncWorkContentViewPresenter presenter) :
         }
     }
 
-    private ImmutableList<SyncWorkItemViewModel> _syncWork;
+    private ImmutableList<SyncWorkItemViewModel> _syncWork = [];
     public ImmutableList<SyncWorkItemViewModel> SyncWork
     {
         get => _syncWork;

@@ -7,7 +7,8 @@ namespace Server;
 /// <summary>
 /// Builds the server. Settings (arguments <c>--name value</c> or environment variables): <c>port</c> (default
 /// 5080, on 127.0.0.1) or <c>urls</c>; <c>data</c>, the data folder (default data/ beside the program);
-/// <c>traces</c>, where OTLP trace bodies are kept (default traces/ beside the program); <c>feed</c>, the folder of the
+/// <c>traces</c>, where OTLP trace bodies are kept (default traces/ beside the program); <c>signingKey</c>, the file of the
+/// key tokens are signed with (default signing-key.pem beside the program); <c>feed</c>, the folder of the
 /// client's update feed (<see cref="UpdateFeed"/>; none by default).
 /// </summary>
 public static class ServerApp
@@ -23,7 +24,7 @@ public static class ServerApp
 
         var data = ServerData.Load(app.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data"));
         var traces = app.Configuration["traces"] ?? Path.Combine(AppContext.BaseDirectory, "traces");
-        var tokens = new TokenService();
+        var tokens = new TokenService(app.Configuration["signingKey"] ?? Path.Combine(AppContext.BaseDirectory, "signing-key.pem"));
 
         SignInEndpoints.Map(app, data, tokens);
         UpdateFeed.Map(app, app.Configuration["feed"] is { } feed ? Path.Combine(AppContext.BaseDirectory, feed) : null);

@@ -14,11 +14,12 @@ namespace Server;
 public sealed record Grant(User User, string ClientId, string? Nonce);
 
 /// <summary>
-/// Signs with an RSA key made at start (so tokens do not outlive the process). Access tokens carry the
-/// audience <see cref="ApiAudience"/>, execution tokens <see cref="ExecutionAudience"/>; codes are single use
-/// and checked against their PKCE challenge; refresh tokens are opaque and replaced on each use.
+/// Signs with an RSA key kept in a file (made at the first start), so the tokens it gave out are still taken
+/// after a restart, as a server's are. Access tokens carry the audience <see cref="ApiAudience"/>, execution
+/// tokens <see cref="ExecutionAudience"/>; codes are single use and checked against their PKCE challenge;
+/// refresh tokens are opaque, replaced on each use and end with the process.
 /// </summary>
-public sealed class TokenService
+public sealed class TokenService(string signingKeyFile)
 {
     public const string ApiAudience = "flow-api";
     public const string ExecutionAudience = "flow-execution";
@@ -26,7 +27,7 @@ public sealed class TokenService
     public static readonly TimeSpan AccessTokenLifetime = TimeSpan.FromHours(1);
     public static readonly TimeSpan RefreshTokenLifetime = TimeSpan.FromDays(30);
 
-    private readonly RsaSecurityKey _signingKey = new(RSA.Create(2048)) { KeyId = Guid.NewGuid().ToString("N") };
+    private readonly RsaSecurityKey _signingKey = SigningKey(signingKeyFile);
     private readonly RSA _encryptionKey = RSA.Create(2048);
     private readonly JsonWebTokenHandler _handler = new();
     private readonly ConcurrentDictionary<string, (Grant Grant, string RedirectUri, string? Challenge, DateTimeOffset Expires)> _codes = new();
@@ -106,6 +107,25 @@ public sealed class TokenService
 
     public Grant? Refresh(string? refreshToken) =>
         refreshToken is not null && _refreshTokens.TryRemove(refreshToken, out var entry) && entry.Expires > DateTimeOffset.UtcNow ? entry.Grant : null;
+
+    /// <summary>
+    /// The key in the file; a start that finds none makes one and writes it there (unless another start wrote
+    /// one meanwhile, which it then takes). Its id is the hash of its public part.
+    /// </summary>
+    private static RsaSecurityKey SigningKey(string file)
+    {
+        if (!File.Exists(file))
+        {
+            using var made = RSA.Create(2048);
+            var written = $"{file}.{Guid.NewGuid():N}";
+            File.WriteAllText(written, made.ExportRSAPrivateKeyPem());
+            try { File.Move(written, file); }
+            catch (IOException) { File.Delete(written); }
+        }
+        var key = RSA.Create();
+        key.ImportFromPem(File.ReadAllText(file));
+        return new RsaSecurityKey(key) { KeyId = Base64UrlEncoder.Encode(SHA256.HashData(key.ExportSubjectPublicKeyInfo()))[..16] };
+    }
 
     private static string RandomToken() => Base64UrlEncoder.Encode(RandomNumberGenerator.GetBytes(32));
 }

@@ -91,7 +91,7 @@ public sealed class CompositionTests
             ("GetDialogViewerBroadcaster", new TestDialogViewer()),
             ("GetUiThreadRunner", new InlineUiThreadRunner()),
             ("CreateInstallationSelection", new TestInstallationSelection()),
-            ("GetDeviceConnectivityProvider", Fake.Of<IDeviceConnectivityProvider>(("GetCurrent", new DeviceConnectivity(NetworkReachability.Internet, [])))),
+            ("GetDeviceConnectivityProvider", Fake.Of<IDeviceConnectivityProvider>(("GetCurrent", new DeviceConnectivity(NetworkReachability.InternetAccess, [])))),
             ("GetAppForegroundStateProvider", new AlwaysForegroundStateProvider()),
             ("GetInteractiveEncryptionService", new DefaultClientInteractiveEncryptionService()),
             ("GetInteractiveAuthenticationReader", getInteractiveAuthentication),

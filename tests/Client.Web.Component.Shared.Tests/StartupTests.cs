@@ -46,7 +46,7 @@ public class StartupTests : ComponentTest
 
     private sealed class Online : IDeviceConnectivityProvider
     {
-        public DeviceConnectivity GetCurrent() => new(NetworkReachability.Internet, []);
+        public DeviceConnectivity GetCurrent() => new(NetworkReachability.InternetAccess, []);
         public event EventHandler<DeviceConnectivity>? Changed { add { } remove { } }
     }
 

@@ -41,6 +41,10 @@ public sealed class SignedInWindow : IAsyncLifetime
         await _start.DisposeAsync();
     }
 
+    public ValueTask StopServer() => _start.StopServer();
+
+    public Task StartServer() => _start.StartServer();
+
     /// <summary>
     /// Ann signs in on the sign-in page the window opens in the browser and opens Northwind's Prod.
     /// </summary>
@@ -68,6 +72,7 @@ public sealed class SignedInWindow : IAsyncLifetime
 /// </summary>
 public sealed class HomeTests : IClassFixture<SignedInWindow>
 {
+    private readonly SignedInWindow _window;
     private readonly IRenderedComponent<App> _app;
 
     /// <summary>
@@ -75,6 +80,7 @@ public sealed class HomeTests : IClassFixture<SignedInWindow>
     /// </summary>
     public HomeTests(SignedInWindow window)
     {
+        _window = window;
         _app = window.App;
         _app.InvokeAsync(() => window.Page.Services.GetRequiredService<NavigationManager>().NavigateTo("/")).Wait();
         Until(() => Assert.Contains("Field service", _app.FindComponent<Home>().Markup));
@@ -203,5 +209,38 @@ public sealed class HomeTests : IClassFixture<SignedInWindow>
 
         await Click(".localDataDownloadAllButton");
         Until(() => Assert.Contains("Ready to use", _app.FindComponent<MyDataDialog>().Markup));
+    }
+
+    [Fact]
+    public async Task SyncWorkListsTheOrdersStockCheckQueuedWhileTheServerIsDownAndARetrySyncsItOnceItIsBack()
+    {
+        await OpenPackage();
+        await Click("[data-test=applicationCard] p", "New order");
+        await RunningAppsTests.Shows(_app, "Butter 10 kg");
+        await Click("p", "Butter 10 kg");
+        await Click("button", "Next");
+        await RunningAppsTests.Shows(_app, "of Butter 10 kg in stock.");
+        await Click("button", "Next");
+        await RunningAppsTests.Shows(_app, "Sign in to Orders");
+        await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[0].Input("ann@example.org"));
+        await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[1].Input("flow"));
+        await Click("button", "Sign in");
+        await RunningAppsTests.Shows(_app, "Submitted by Ann Example.");
+
+        // The order ends while the server is down: its stock check waits in the sync work, failed.
+        await _window.StopServer();
+        await Click("button", "Next");
+        await RunningAppsTests.Shows(_app, "The application has ended.");
+        await Click("button", "Exit");
+        await Click("#nc-home-my-data");
+        await Click(".mud-tab", "Sync work");
+        await Click(".syncWorkApplicationListItem", null);
+        await RunningAppsTests.Shows(_app, "Stock of Butter 10 kg after order");
+        Until(() => Assert.Contains("The server cannot be reached.", _app.FindComponent<MyDataDialog>().Markup));
+
+        await _window.StartServer();
+        await Click(".myDataSyncWorkButtonContainer button", "Retry sync");
+        Until(() => Assert.Empty(_app.FindAll(".myDataSyncWorkButtonContainer")));
+        Until(() => Assert.Contains("1/1", _app.FindComponent<MyDataDialog>().Markup));
     }
 }

@@ -140,12 +140,14 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
     /// Waits until the page shows the text; meanwhile the lists load their items as the page's script asks them
     /// to when their end comes into view.
     /// </summary>
-    private async Task Shows(string text)
+    private Task Shows(string text) => Shows(_app, text);
+
+    internal static async Task Shows(IRenderedComponent<App> app, string text)
     {
-        for (var waited = TimeSpan.Zero; !string.Concat(_app.Nodes.Select(node => node.TextContent)).Contains(text); waited += TimeSpan.FromMilliseconds(200))
+        for (var waited = TimeSpan.Zero; !string.Concat(app.Nodes.Select(node => node.TextContent)).Contains(text); waited += TimeSpan.FromMilliseconds(200))
         {
             Assert.True(waited < Patience, $"The page does not show \"{text}\".");
-            await _app.InvokeAsync(() => Task.WhenAll(_app.FindComponents<IComponent>().Select(component => component.Instance)
+            await app.InvokeAsync(() => Task.WhenAll(app.FindComponents<IComponent>().Select(component => component.Instance)
                 .Where(component => component.GetType().IsGenericType && component.GetType().GetGenericTypeDefinition() == typeof(InfiniteScroll<>))
                 .Select(list => (Task)((dynamic)list).LoadMoreItems())));
             await Task.Delay(200);

@@ -17,11 +17,13 @@ public sealed class StartTests : IAsyncLifetime
 
     private WebApplication _server = null!;
     private WebViewForm _window = null!;
+    private string _traces = null!;
 
     public async Task InitializeAsync()
     {
         var folder = Directory.CreateTempSubdirectory("start-tests").FullName;
-        _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", Path.Combine(folder, "traces")]);
+        _traces = Path.Combine(folder, "traces");
+        _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", _traces]);
         await _server.StartAsync();
         Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, _server.Urls.First());
         // The window keeps its storage under the user's local data folder, here a folder of the test's own.
@@ -34,6 +36,17 @@ public sealed class StartTests : IAsyncLifetime
     {
         await _window.DisposeAsync();
         await _server.DisposeAsync();
+    }
+
+    /// <summary>
+    /// Stops the server stand-in: nothing answers at its address until it starts again there.
+    /// </summary>
+    internal ValueTask StopServer() => _server.DisposeAsync();
+
+    internal async Task StartServer()
+    {
+        _server = Server.ServerApp.Create(["--urls", Environment.GetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable)!, "--traces", _traces]);
+        await _server.StartAsync();
     }
 
     /// <summary>

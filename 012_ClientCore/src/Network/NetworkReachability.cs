@@ -3,6 +3,5 @@ namespace Client.Core.Network;
 public enum NetworkReachability
 {
     None,
-    Internet,
     InternetAccess,
 }

@@ -44,6 +44,8 @@ public sealed class StableInternetStatusProvider : IInternetStatusProvider, IOnl
                 ? _timeProvider.GetTimestamp()
                 : default(long?);
             _lastRecordedNetworkConnectionTypes = ToTransportSet(connectivity);
+            if (_currentStatus == NetworkStatus.Online)
+                StartStabilityTimer();
         }
     }
 
@@ -63,7 +65,7 @@ public sealed class StableInternetStatusProvider : IInternetStatusProvider, IOnl
         }
     }
 
-    private static bool IsOnline(DeviceConnectivity connectivity) => connectivity.Reachability == NetworkReachability.Internet;
+    private static bool IsOnline(DeviceConnectivity connectivity) => connectivity.Reachability == NetworkReachability.InternetAccess;
     
     private static HashSet<NetworkConnectionType> ToTransportSet(DeviceConnectivity connectivity) {
         var transports = new HashSet<NetworkConnectionType>();
