@@ -96,8 +96,12 @@ public sealed class SessionTests : IAsyncLifetime
         await Click(app, () => app.FindAll("button, a").Last(Named));
     }
 
-    private static Task ChooseOrganization(IRenderedComponent<App> app, string name) => app.InvokeAsync(() =>
-        app.FindComponents<OrganizationSelectionCard>().Single(card => card.Instance.Title == name).Instance.OnClick.InvokeAsync());
+    private static async Task ChooseOrganization(IRenderedComponent<App> app, string name)
+    {
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<OrganizationSelectionCard>(), card => card.Instance.Title == name), Patience);
+        await app.InvokeAsync(() =>
+            app.FindComponents<OrganizationSelectionCard>().Single(card => card.Instance.Title == name).Instance.OnClick.InvokeAsync());
+    }
 
     /// <summary>
     /// Chooses the environment of the stand-in's data by its id's last digits (Northwind's Prod is 3, Harbour's Test 12).
@@ -174,9 +178,9 @@ public sealed class SessionTests : IAsyncLifetime
         app.WaitForAssertion(() => Assert.Equal(2, app.FindComponents<OrganizationSelectionCard>().Count), Patience);
 
         await app.InvokeAsync(() => app.FindComponent<EnvironmentOrganizationSearchField>().Find("input").Input("HARB"));
-        app.WaitForAssertion(() => Assert.Equal("Harbour Logistics", Assert.Single(app.FindComponents<OrganizationSelectionCard>()).Instance.Title));
+        app.WaitForAssertion(() => Assert.Equal("Harbour Logistics", Assert.Single(app.FindComponents<OrganizationSelectionCard>()).Instance.Title), Patience);
         await app.InvokeAsync(() => app.FindComponent<EnvironmentOrganizationSearchField>().Find("input").Input(""));
-        app.WaitForAssertion(() => Assert.Equal(2, app.FindComponents<OrganizationSelectionCard>().Count));
+        app.WaitForAssertion(() => Assert.Equal(2, app.FindComponents<OrganizationSelectionCard>().Count), Patience);
 
         await ChooseOrganization(app, "Northwind Field Service");
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), Patience);
