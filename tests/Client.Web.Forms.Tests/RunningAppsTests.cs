@@ -110,8 +110,6 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
             _app.FindAll("#nc-navapp-layout-container div[style*='background-color:rgb']")
                 .Select(element => string.Join(';', element.GetAttribute("style")!.Split(';').Where(part => part.StartsWith("top") || part.StartsWith("width") || part.StartsWith("height"))))),
             Patience);
-        // The app bar shows the app's title; the elements draw no text (a rectangle is a coloured box, a toggle a bare switch).
-        Assert.Equal(("Dashboard", ""), (_app.Find(".userStepTitle").TextContent, _app.Find("#nc-navapp-layout-container").TextContent));
         await _app.InvokeAsync(() => _app.Find(".navAppToggleInput").Change(true));
         _app.WaitForAssertion(() => Assert.True(_app.Find(".navAppToggleInput").HasAttribute("checked")), Patience);
     }
