@@ -72,7 +72,7 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
     public Task DisposeAsync() => _page.DisposeAsync().AsTask();
 
     [Fact]
-    public async Task AnEmptyRequiredFieldIsRefusedTheNextStepShowsTheInputAndTheOrdersMachineStepsSignInToTheirConnector()
+    public async Task AnEmptyRequiredFieldIsRefusedTheNextStepShowsTheInputTheOrdersMachineStepsSignInToTheirConnectorAndItsPinnedStepOpensBeside()
     {
         await Start("Site inspection");
         await Shows("Inspection of Harbour Bakery");
@@ -86,10 +86,17 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
         await Click(() => _app.Find("#nc-execution-pause"));
         await Start("New order");
         await Shows("Butter 10 kg");
+        Assert.Empty(_app.FindAll(".pinnedStepButton"));
         await Click(Text("Butter 10 kg"));
         await Click(Button("Next"));
         await Shows("Total 64");
         await Shows("of Butter 10 kg in stock.");
+
+        // The order line, pinned once passed, opens beside the summary from its button; a tap again hides it.
+        await Click(() => _app.Find(".pinnedStepButton"));
+        await Shows("Order for Harbour Bakery");
+        await Click(() => _app.Find(".pinnedStepButton"));
+        _app.WaitForAssertion(() => Assert.DoesNotContain("Order for", _app.Markup), Patience);
         await Click(Button("Next"));
         await Shows("Sign in to Orders");
         await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[0].Input("ann@example.org"));

@@ -131,6 +131,36 @@ public sealed class ExecutionTests
     }
 
     [Fact]
+    public async Task APinnedUserStepIsKeptAtHandOncePassedUntilTheExecutionMovesBackToIt()
+    {
+        using var fixture = new Fixture(await Fixture.Read("""
+            {
+              "name": "Pinned",
+              "steps": [
+                { "kind": "userStart", "id": "00000000-0000-0000-0000-000000000001", "next": "00000000-0000-0000-0000-000000000002" },
+                { "kind": "user", "id": "00000000-0000-0000-0000-000000000002", "name": "Checklist", "pin": { "icon": "checklist", "color": "#F9A825" },
+                  "next": "00000000-0000-0000-0000-000000000003" },
+                { "kind": "user", "id": "00000000-0000-0000-0000-000000000003", "name": "Work", "next": "00000000-0000-0000-0000-000000000004" },
+                { "kind": "end", "id": "00000000-0000-0000-0000-000000000004" }
+              ]
+            }
+            """));
+        var execution = await fixture.Start(Variables());
+        await Forward(execution);
+        var checklist = (UserStepInstance)execution.State.GetLastStepInstanceFromFullTrail();
+        Assert.Empty(execution.State.GetPinnedStepInstances());
+
+        await Forward(execution);
+        Assert.Same(checklist, Assert.Single(execution.State.GetPinnedStepInstances()));
+        Assert.Equal(new StepPin("checklist", "#F9A825"), checklist.Step.Pin);
+        Assert.True(await Forward(execution));
+        Assert.Same(checklist, Assert.Single(execution.State.GetPinnedStepInstances()));
+
+        execution.MoveBack(checklist);
+        Assert.Empty(execution.State.GetPinnedStepInstances());
+    }
+
+    [Fact]
     public async Task RunsAMachineWorkflowThroughAConnectorTask()
     {
         using var fixture = new Fixture(await Fixture.Read(OneStep.Replace("STEP", """

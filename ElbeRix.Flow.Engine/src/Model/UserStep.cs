@@ -18,4 +18,9 @@ public sealed class UserStep : WorkflowStep
     /// Moves forward by itself after this many milliseconds.
     /// </summary>
     public int? AutoForwardMs { get; init; }
+
+    /// <summary>
+    /// Pinned: passed once, the step stays at hand beside the steps after it.
+    /// </summary>
+    public StepPin? Pin { get; init; }
 }

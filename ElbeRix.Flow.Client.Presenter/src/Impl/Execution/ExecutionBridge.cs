@@ -53,6 +53,12 @@ public interface IExecutionViewQuerist
     /// The control presenters of the user step the execution rests at, and the one to focus.
     /// </summary>
     UserStepControls CreateUserStepControls(IUserStepNavigation step);
+
+    /// <summary>
+    /// The pinned step passes of the job and of the jobs it runs under, each with a user step presenter of the pass as it
+    /// was left (its controls without the step's button: it moves nothing on).
+    /// </summary>
+    IReadOnlyList<PinnedStepItem> GetPinnedSteps();
 }
 
 public interface IExecutionViewMutator
@@ -193,6 +199,9 @@ public partial class ExecutionBridge(
         return new UserStepControls(controls, controls.FirstIndexOrNone(control => control.TakesFocus));
     }
 
+    public IReadOnlyList<PinnedStepItem> GetPinnedSteps() => [.. PinnedPasses(job).Select(pass => new PinnedStepItem(new PinnedStepId(pass.Id.Value), pass.Step.Pin!.Icon,
+        ColorCode.Parse(pass.Step.Pin.Color).Otherwise(GetBannerColor()), () => PinnedStepPresenter(pass)))];
+
     public Task<ExecutionStep> Start(Action<string> progress)
     {
         if (job.IsAtBOW)
@@ -291,6 +300,17 @@ public partial class ExecutionBridge(
     /// data that no input takes is traced in the app's log.
     /// </summary>
     private void StartTriggers() => job.StartTriggers(triggerContainer, _triggers, failure => job.AppLogger.LogStep(failure.Message, "trigger"));
+
+    /// <summary>
+    /// The pass as it was left: its controls without the step's button, none focused; it moves nothing on and reloads nothing.
+    /// </summary>
+    private UserStepPresenter PinnedStepPresenter(UserStepInstance pass) => new(pass.Id, pass.Step.Id.Value,
+        step => new UserStepControls([.. controlPresenterFactory.Create(pass.InteractionItems, step, _ => false, GetBannerColor(), gridViewModeProvider.GetViewMode(), this).SkipLast(1)],
+            Actually.No<int>()),
+        () => Task.CompletedTask, (_, _) => Task.FromResult(Actually.No<int>()), _ => Task.FromResult(Actually.No<int>()), uiThreadRunner, presenterActionFactory);
+
+    private static IEnumerable<UserStepInstance> PinnedPasses(Job of) =>
+        of.ParentJob.Select(PinnedPasses).Otherwise([]).Concat(of.CurrentExecutionState.GetPinnedStepInstances());
 
     private IReadOnlyList<InteractionItem> CurrentItems() => job.CurrentUserStepInstance?.InteractionItems ?? [];
 

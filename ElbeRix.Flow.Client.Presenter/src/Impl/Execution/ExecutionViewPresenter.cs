@@ -28,7 +28,8 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution;
 /// <summary>
 /// The execution screen: the app's name, colour and icon, the step it rests at (a user step with its
 /// controls, or a failure, a stop or the end in its place), forward and back, pause (the state is
-/// saved; a start resumes it), quit, reload, auto-forward, the pinned step memory, the designer's break
+/// saved; a start resumes it), quit, reload, auto-forward, the pinned steps (added and removed as the execution passes
+/// them or moves back over them; which one is open and how large, in the pinned step memory), the designer's break
 /// points (given to the job as the screen takes it up), the diagnostic panel (offered when the diagnostic
 /// setting is on, open at first, renewed at each step), and the views the controls open through the
 /// receivers. Failures other than the workflow's own go to the dispatcher.
@@ -54,6 +55,11 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
     private ExecutionStep _step = new ExecutionStep.Ended();
     private IMaybe<UserStepPresenter> _userStep = Actually.No<UserStepPresenter>();
     private IMaybe<DiagnosticPanelViewPresenter> _diagnosticPanel = Actually.No<DiagnosticPanelViewPresenter>();
+
+    /// <summary>
+    /// The pinned steps the view was given; none before its initialisation, which gives it those of the time.
+    /// </summary>
+    private IReadOnlyList<PinnedStepId>? _pinnedSteps;
 
     public ExecutionViewPresenter(
         IExecutionViewQuerist querist,
@@ -114,7 +120,9 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
             _step = await Moving(_mutator.Start);
             var step = Present(_step);
             _diagnosticPanel = CreateDiagnosticPanel();
-            await _view.Show(view => view.Initialize(new NoBleStatusBar(), _transition, canToggleDiagnosticMode: _diagnosticPanel.IsSome(), step, [],
+            var pinnedSteps = _querist.GetPinnedSteps().ToList();
+            _pinnedSteps = [.. pinnedSteps.Select(pinned => pinned.Id)];
+            await _view.Show(view => view.Initialize(new NoBleStatusBar(), _transition, canToggleDiagnosticMode: _diagnosticPanel.IsSome(), step, pinnedSteps,
                 _pinnedStepMemory.GetActivePinnedStep(), _querist.GetBannerColor(), _querist.GetAppIcon(), _querist.GetAppName(), CanGoBack(), _querist.CanPause(),
                 canQuit: true, _querist.CanReload(), _cameraScannerService.IsCameraScannerAvailable(), _pinnedStepMemory, _settings.ShowWorkflowAnimations,
                 _querist.IsSubWorkflow(), _querist.HasBleIntention(), _diagnosticPanel));
@@ -235,8 +243,29 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
         var presented = Present(step);
         await _view.Show(view => view.UpdateStep(presented, CanGoBack(), _querist.CanPause(), canQuit: true, _querist.CanReload(),
             _cameraScannerService.IsCameraScannerAvailable(), _querist.HasBleIntention(), movement));
+        await UpdatePinnedSteps();
         if (_diagnosticPanel.TryGetValue(out var panel))
             await panel.Refresh();
+    }
+
+    /// <summary>
+    /// The steps pinned since are added to the view, those no longer pinned (moved back over) removed; an open one
+    /// removed is no longer the open one. Before the view's initialisation (a state check may come first) nothing.
+    /// </summary>
+    private async Task UpdatePinnedSteps()
+    {
+        if (_pinnedSteps is not { } shown)
+            return;
+        var pinnedSteps = _querist.GetPinnedSteps();
+        var removed = shown.Except(pinnedSteps.Select(pinned => pinned.Id)).ToList();
+        var added = pinnedSteps.Where(pinned => !shown.Contains(pinned.Id)).ToList();
+        _pinnedSteps = [.. pinnedSteps.Select(pinned => pinned.Id)];
+        if (_pinnedStepMemory.GetActivePinnedStep().SelectOrFalse(removed.Contains))
+            _pinnedStepMemory.SetActivePinnedStep(Actually.No<PinnedStepId>());
+        if (removed.Count > 0)
+            await _view.Show(view => view.RemovePinnedSteps(removed));
+        if (added.Count > 0)
+            await _view.Show(view => view.AddPinnedSteps(added));
     }
 
     private IMaybe<DiagnosticPanelViewPresenter> CreateDiagnosticPanel() => _diagnosticPanelFactory.Bind(factory => factory.Create());

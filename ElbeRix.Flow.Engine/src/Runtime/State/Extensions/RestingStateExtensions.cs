@@ -21,4 +21,14 @@ public static class RestingStateExtensions
     /// The step pass the execution came to last; throws before the first step.
     /// </summary>
     public static WorkflowStepInstance GetLastStepInstanceFromFullTrail(this RestingState state) => state.LastStepInstance;
+
+    /// <summary>
+    /// The passes kept at hand: of each pinned user step on the trail its last pass, in the order the steps
+    /// were first passed; none of the step the execution rests at (it is shown), none that moving back took off.
+    /// </summary>
+    public static IReadOnlyList<UserStepInstance> GetPinnedStepInstances(this RestingState state) =>
+        [.. state.Trail.OfType<UserStepInstance>()
+            .Where(pass => pass.Step.Pin != null && !(state.AsUser(out var user) && user.UserStepInstance.Step == pass.Step))
+            .GroupBy(pass => pass.Step)
+            .Select(passes => passes.Last())];
 }
