@@ -180,7 +180,7 @@ public static class CompositionServiceFactory
         var interactiveAuthenticationStateManager = new AuthenticationStateManager();
         var interactiveAuthenticationReader = resolver.GetInteractiveAuthenticationReader(applicationStateContainer);
         var interactiveAuthenticationService = new InteractiveAuthenticationService(resolver.GetInteractiveAuthenticationWriter(applicationStateContainer), interactiveAuthenticationReader,
-            new DefaultLoginHintProvider(applicationStateContainer.GetSessionStateReader), new InteractiveAuthenticationHandler(dialogBroadcaster, toastViewer, translatedStringsResolver, resolver.GetAuthenticationInvoker()),
+            new DefaultLoginHintProvider(applicationStateContainer.GetSessionStateReader), new InteractiveAuthenticationHandler(dialogBroadcaster, toastViewer, translatedStringsResolver, resolver.GetAuthenticationInvoker(), resolver.GetCallbackUrl()),
             resolver.GetInteractiveEncryptionService(), interactiveAuthenticationStateManager, new TokenExchangeService(remoteChannel, environmentRequests));
 
         var authenticationTokenStateResolver = new AuthenticationTokenStateResolver(interactiveAuthenticationStateManager, interactiveAuthenticationReader, interactiveAuthenticationService, timeProvider);

@@ -32,6 +32,7 @@ public sealed class ConnectorOperations(ServerData data)
         "listProducts" => new() { ["products"] = new FlowTable(ProductColumns, data.Products.OfType<JsonObject>()
             .Select(product => new object?[] { (string?)product["name"], (decimal)product["price"]!, (decimal)product["stock"]! }).ToList()) },
         "submitOrder" => SubmitOrder(Text(arguments, "customer"), Lines(arguments), signedIn!),
+        "sendInvoice" => new() { ["invoice"] = "I-" + Text(arguments, "order"), ["sentBy"] = signedIn!.Name },
         _ => throw new ConnectorFailure($"The task operation '{operation}' is unknown."),
     };
 

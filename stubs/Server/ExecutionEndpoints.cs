@@ -9,7 +9,8 @@ namespace Server;
 /// <summary>
 /// Blobs and finished task results are kept in memory. A task marked <c>later</c> answers 202 and is done on
 /// the second poll; a connector answers 415 with <c>Allow</c> for a flowdata version it does not read; one
-/// with basic sign-in wants the user's encrypted credentials and answers <c>X-Code</c> until it has them.
+/// with basic sign-in wants the user's encrypted credentials and answers <c>X-Code</c> until it has them, one with
+/// OAuth sign-in a connector token of the token exchange.
 /// </summary>
 public sealed class ExecutionEndpoints(ServerData data, TokenService tokens)
 {
@@ -96,6 +97,20 @@ public sealed class ExecutionEndpoints(ServerData data, TokenService tokens)
                 ["authenticationNeeded"] = true,
                 ["publicEncryptionKey"] = tokens.PublicEncryptionKey,
             }, statusCode: StatusCodes.Status403Forbidden);
+        if (connector.SignIn == "oauth" && (signedIn = await OAuthSignIn(context, body)) is null)
+            return Results.Json(new Dictionary<string, object>
+            {
+                ["$type"] = "OAuth",
+                ["timestamp"] = connector.Timestamp,
+                ["externalSystemDisplayName"] = connector.Name,
+                ["prefillLoginHint"] = false,
+                ["authority"] = SignInEndpoints.Issuer(context.Request),
+                ["clientId"] = connector.Name,
+                ["scopes"] = "openid profile",
+                ["extraQueryParameters"] = new Dictionary<string, string>(),
+                ["privateSession"] = false,
+                ["pkce"] = true,
+            }, statusCode: StatusCodes.Status403Forbidden);
 
         Dictionary<string, object?> results;
         try
@@ -139,6 +154,19 @@ public sealed class ExecutionEndpoints(ServerData data, TokenService tokens)
         if (user is not null)
             context.Response.Headers.Remove("X-Code");
         return user is not null;
+    }
+
+    /// <summary>
+    /// The user named by <c>connectorAuthorization</c>: a connector token of the token exchange (the code of the
+    /// sign-in form the OAuth contract points at). None or an invalid one answers X-Code sign-in needed.
+    /// </summary>
+    private async Task<User?> OAuthSignIn(HttpContext context, JsonDocument body)
+    {
+        var identity = Text(body, "connectorAuthorization") is { } token ? await tokens.Validate(token, TokenService.ConnectorAudience) : null;
+        var user = Guid.TryParse(identity?.FindFirst("flowaccountid")?.Value, out var accountId) ? data.FindUser(accountId) : null;
+        if (user is null)
+            context.Response.Headers["X-Code"] = "RequiresUserAuthenticationInteraction";
+        return user;
     }
 
     /// <summary>

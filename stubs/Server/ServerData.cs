@@ -19,7 +19,7 @@ public sealed record ConnectorTask(Guid TaskId, string Name, string Operation, b
 
 /// <summary>
 /// A connector reads the flowdata versions it lists; one with <see cref="SignIn"/> "basic" wants the
-/// user's credentials with each call.
+/// user's credentials with each call, one with "oauth" a connector token.
 /// </summary>
 public sealed record Connector(Guid ConnectorId, string Name, IReadOnlyList<int> FlowdataVersions, string? SignIn, long Timestamp,
     IReadOnlyList<ConnectorTask> Tasks);

@@ -96,6 +96,10 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
         await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[1].Input("flow"));
         await Click(Button("Sign in"));
         await Shows("Submitted by Ann Example.");
+        await Click(Button("Next"));
+        await Shows("Sign in to Invoices");
+        await SignInOnTheNextPageOpened(() => Button("Sign in")().ClickAsync(new MouseEventArgs()));
+        await Shows("Invoice I-O-1001-0001 sent by Ann Example.");
     }
 
     [Fact]
@@ -116,18 +120,28 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
 
     private async Task SignInToProd()
     {
-        await _app.Find("button").ClickAsync(new());
-        for (var tries = 0; _page.JSInterop.Invocations["openLink"].Count == 0 && tries < 200; tries++)
+        await SignInOnTheNextPageOpened(() => _app.Find("button").ClickAsync(new()));
+        _app.WaitForComponent<EnvironmentSelectionView>(Patience);
+        await Click(Text("Prod"));
+        _app.WaitForAssertion(() => Assert.Single(_app.FindComponents<Home>()), Patience);
+    }
+
+    /// <summary>
+    /// Signs Ann in on the sign-in page that the click opens in a new tab, as she does there; the page calls back at
+    /// the address it was given.
+    /// </summary>
+    private async Task SignInOnTheNextPageOpened(Func<Task> click)
+    {
+        var opened = _page.JSInterop.Invocations["openLink"].Count;
+        await _app.InvokeAsync(click);
+        for (var tries = 0; _page.JSInterop.Invocations["openLink"].Count == opened && tries < 200; tries++)
             await Task.Delay(100);
-        var signIn = new Uri(_page.JSInterop.Invocations["openLink"][0].Arguments[0]!.ToString()!);
+        var signIn = new Uri(_page.JSInterop.Invocations["openLink"][opened].Arguments[0]!.ToString()!);
         var form = QueryHelpers.ParseQuery(signIn.Query).ToDictionary(field => field.Key, field => field.Value.ToString());
         (form["username"], form["password"]) = ("ann@example.org", "flow");
         using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
         using var signedIn = await browser.PostAsync(signIn.GetLeftPart(UriPartial.Path), new FormUrlEncodedContent(form));
         (await browser.GetAsync(signedIn.Headers.Location)).Dispose();
-        _app.WaitForComponent<EnvironmentSelectionView>(Patience);
-        await Click(Text("Prod"));
-        _app.WaitForAssertion(() => Assert.Single(_app.FindComponents<Home>()), Patience);
     }
 
     private async Task Start(string app)

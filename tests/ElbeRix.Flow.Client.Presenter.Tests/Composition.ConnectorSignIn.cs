@@ -2,6 +2,7 @@ using Client.Core.Authentication;
 using Client.Core.Network.Endpoints;
 using Client.Core.Tests;
 using ElbeRix.Flow.Client.Presenter.Impl.Login;
+using ElbeRix.Flow.Client.Presenter.Impl.Login.Oidc;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.Network;
 
@@ -25,7 +26,7 @@ public sealed partial class Composition
         var pending = new AuthenticationStateManager();
         var toasts = Fake.Of<IToastViewer>(("ShowToastMessage", (Action<string, string?, bool, bool>)((title, _, _, _) => { lock (Toasts) Toasts.Add(title); })));
         var service = new InteractiveAuthenticationService(stored, stored, new DefaultLoginHintProvider(ApplicationState.GetSessionStateReader),
-            new InteractiveAuthenticationHandler(Dialogs, toasts, Resolver, Fake.Of<IAuthBrowserOpener>()), new DefaultClientInteractiveEncryptionService(), pending,
+            new InteractiveAuthenticationHandler(Dialogs, toasts, Resolver, Fake.Of<IAuthBrowserOpener>(), OidcServer.CallbackUri), new DefaultClientInteractiveEncryptionService(), pending,
             new TokenExchangeService(Channel, new EnvironmentRequests()));
         return (service, new AuthenticationTokenStateResolver(pending, stored, service, TimeProvider.System));
     }

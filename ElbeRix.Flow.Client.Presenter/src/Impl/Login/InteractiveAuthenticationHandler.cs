@@ -21,10 +21,11 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Login;
 /// contract asks the user for name and password in the dialog viewer's sign-in dialog; an OpenID or OAuth
 /// contract, once the user agrees, opens the provider's page in the host's browser and hands back the
 /// tokens (OpenID) or the code with its verifier (OAuth, which the server exchanges). Its outcome is told
-/// as a toast; a failed sign-in asks whether to try again.
+/// as a toast; a failed sign-in asks whether to try again. The provider's page calls back at the host's callback
+/// address, as the login's does.
 /// </summary>
 public sealed class InteractiveAuthenticationHandler(IDialogViewer dialogViewer, IToastViewer toastViewer,
-    ITranslatedStringsResolver translatedStringsResolver, IAuthBrowserOpener authBrowserOpener) : IInteractiveAuthenticationHandler
+    ITranslatedStringsResolver translatedStringsResolver, IAuthBrowserOpener authBrowserOpener, string callbackUrl) : IInteractiveAuthenticationHandler
 {
     private IExternalAuthenticationStrings Strings => translatedStringsResolver.Resolve<IExternalAuthenticationStrings>();
     private IInteractiveAuthenticationStrings Prompts => translatedStringsResolver.Resolve<IInteractiveAuthenticationStrings>();
@@ -88,7 +89,7 @@ public sealed class InteractiveAuthenticationHandler(IDialogViewer dialogViewer,
             return Prompts.UserCanceledReauthentication;
         var verifier = contract.Pkce ? CryptoRandom.CreateUniqueId(32) : "";
         var url = new RequestUrl($"{contract.Authority.TrimEnd('/')}/authorize").CreateAuthorizeUrl(contract.ClientId, OidcConstants.ResponseTypes.Code,
-            contract.Scopes, OidcServer.CallbackUri, CryptoRandom.CreateUniqueId(16),
+            contract.Scopes, callbackUrl, CryptoRandom.CreateUniqueId(16),
             codeChallenge: contract.Pkce ? Base64Url.Encode(SHA256.HashData(Encoding.ASCII.GetBytes(verifier))) : null,
             codeChallengeMethod: contract.Pkce ? OidcConstants.CodeChallengeMethods.Sha256 : null, extra: Parameters(contract.ExtraQueryParameters, loginHint));
         var (response, error) = await OpenBrowser(url, contract.PrivateSession);
@@ -97,7 +98,7 @@ public sealed class InteractiveAuthenticationHandler(IDialogViewer dialogViewer,
         var answer = new AuthorizeResponse(response);
         return answer.IsError || answer.Code is null
             ? answer.ErrorDescription ?? answer.Error ?? Strings.SignInFailed
-            : new InteractiveOAuthResult(answer.Code, verifier, OidcServer.CallbackUri);
+            : new InteractiveOAuthResult(answer.Code, verifier, callbackUrl);
     }
 
     private Task<bool> Confirm(InteractiveAuthenticationContractBaseDto contract) =>
@@ -115,9 +116,9 @@ public sealed class InteractiveAuthenticationHandler(IDialogViewer dialogViewer,
     /// address, which the host's browser hands back (the handler opens the browser itself, so the client has
     /// none).
     /// </summary>
-    private static OidcClientOptions Options(OpenIdInteractiveAuthenticationContract contract)
+    private OidcClientOptions Options(OpenIdInteractiveAuthenticationContract contract)
     {
-        var options = OptionsTransformer.ToOptions(new OidcConfiguration(contract.Authority, contract.ClientId, contract.Scopes, OidcServer.CallbackUri), null!);
+        var options = OptionsTransformer.ToOptions(new OidcConfiguration(contract.Authority, contract.ClientId, contract.Scopes, callbackUrl), null!);
         options.Policy.ValidateTokenIssuerName = contract.ValidateTokenIssuerName;
         options.Policy.Discovery.RequireHttps = contract.RequireHttps;
         options.Policy.Discovery.ValidateEndpoints = contract.ValidateEndpoints;
