@@ -1,8 +1,10 @@
 using AngleSharp.Dom;
+using System.Globalization;
 using Bunit;
 using Client.Blazor.Pages;
 using Client.Core.Network.Endpoints;
 using Client.Web.Component.Shared.Components;
+using Client.Web.Component.Shared.Helpers.TimeFormat;
 using Client.Web.Component.Shared.Misc;
 using Client.Web.Component.Shared.Pages.Environment;
 using Client.Web.Component.Shared.Pages.Execution;
@@ -79,8 +81,12 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
         await Click(Button("Next"));
         await Shows("Please fill in this field.");
         await _app.InvokeAsync(() => _app.Find(".textInputControl input").Input("Eva"));
+        // The time is typed as the field's mask of the page's culture takes it.
+        await _app.InvokeAsync(() => _app.Find(".timePicker input").Input(DateTime.Today.AddHours(9.5).ToString(TimePickerFormatHelper.TimeFormat, CultureInfo.CurrentUICulture)));
         await Click(Button("Next"));
-        await Shows("Eva: 4 °C on , arrived , next visit ,  floor, , clean false, , at .");
+        await Shows("Eva: 4 °C on , arrived ");
+        await Shows("9:30:00");
+        await Shows(", next visit ,  floor, , clean false, , at .");
 
         // Pausing goes home; the order's machine steps answer from the connectors, the last one after its sign-in.
         await Click(() => _app.Find("#nc-execution-pause"));
