@@ -11,7 +11,6 @@ using ElbeRix.Flow.Client.Presenter.Impl.Links;
 using ElbeRix.Framework.Util;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components.Server.Circuits;
-using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.DependencyInjection;
 
 // The window's settings (server address, storage folder) are the process's own: one window at a time.
@@ -78,15 +77,7 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
     private async Task SignIn(BunitContext page, IRenderedComponent<App> app)
     {
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), Patience);
-        await app.FindComponent<Login>().Find("button").ClickAsync(new());
-        await Eventually(() => page.JSInterop.Invocations["openLink"].Count > 0);
-        var address = page.JSInterop.Invocations["openLink"][0].Arguments[0]!.ToString()!;
-        var fields = QueryHelpers.ParseQuery(new Uri(address).Query).ToDictionary(field => field.Key, field => field.Value.ToString());
-        fields["username"] = "ann@example.org";
-        fields["password"] = "flow";
-        using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
-        using var form = await browser.PostAsync(address.Split('?')[0], new FormUrlEncodedContent(fields));
-        (await browser.GetAsync(form.Headers.Location)).Dispose();
+        await StartTests.SignInOnTheNextPageOpened(page, app, () => app.FindComponent<Login>().Find("button").ClickAsync(new()));
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), Patience);
         await app.InvokeAsync(() => app.FindComponent<EnvironmentSelectionView>().Instance
             .OnEnvironmentSelected(new EnvironmentId(Guid.Parse("20000000-0000-4000-8000-000000000003"))));

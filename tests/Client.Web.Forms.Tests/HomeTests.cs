@@ -9,7 +9,6 @@ using Client.Web.Component.Shared.Pages.Home;
 using Client.Web.Component.Shared.Pages.Home.Components;
 using ElbeRix.Framework.Util;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.DependencyInjection;
 using DatePicker = Client.Web.Component.Shared.Components.CustomDatePicker.MudDatePicker;
 using Execution = Client.Web.Component.Shared.Pages.Execution.Execution;
@@ -51,16 +50,7 @@ public sealed class SignedInWindow : IAsyncLifetime
     private async Task SignIn()
     {
         App.WaitForAssertion(() => Assert.Single(App.FindComponents<Login>()), Patience);
-        await App.Find("button").ClickAsync(new());
-        for (var tries = 0; Page.JSInterop.Invocations["openLink"].Count == 0 && tries < 200; tries++)
-            await Task.Delay(100);
-        var signIn = Page.JSInterop.Invocations["openLink"][0].Arguments[0]!.ToString()!;
-        var form = QueryHelpers.ParseQuery(new Uri(signIn).Query).ToDictionary(field => field.Key, field => field.Value.ToString());
-        form["username"] = "ann@example.org";
-        form["password"] = "flow";
-        using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
-        using var signedIn = await browser.PostAsync(signIn.Split('?')[0], new FormUrlEncodedContent(form));
-        (await browser.GetAsync(signedIn.Headers.Location)).Dispose();
+        await StartTests.SignInOnTheNextPageOpened(Page, App, () => App.Find("button").ClickAsync(new()));
         App.WaitForAssertion(() => Assert.Single(App.FindComponents<EnvironmentSelectionView>()), Patience);
         await App.InvokeAsync(() => App.FindComponent<EnvironmentSelectionView>().Instance.OnEnvironmentSelected(NorthwindProd));
         App.WaitForAssertion(() => Assert.Contains("Field service", App.FindComponent<Home>().Markup), Patience);
@@ -226,6 +216,10 @@ public sealed class HomeTests : IClassFixture<SignedInWindow>
         await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[1].Input("flow"));
         await Click("button", "Sign in");
         await RunningAppsTests.Shows(_app, "Submitted by Ann Example.");
+        await Click("button", "Next");
+        await RunningAppsTests.Shows(_app, "Sign in to Invoices");
+        await StartTests.SignInOnTheNextPageOpened(_window.Page, _app, () => _app.FindAll("button").Last(button => button.TextContent.Trim() == "Sign in").ClickAsync(new()));
+        await RunningAppsTests.Shows(_app, "sent by Ann Example.");
 
         // The order ends while the server is down: its stock check waits in the sync work, failed.
         await _window.StopServer();

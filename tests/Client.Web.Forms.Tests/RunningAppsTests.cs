@@ -1,8 +1,10 @@
 using AngleSharp.Dom;
+using System.Globalization;
 using Bunit;
 using Client.Blazor.Pages;
 using Client.Core.Network.Endpoints;
 using Client.Web.Component.Shared.Components;
+using Client.Web.Component.Shared.Helpers.TimeFormat;
 using Client.Web.Component.Shared.Misc;
 using Client.Web.Component.Shared.Pages.Environment;
 using Client.Web.Component.Shared.Pages.Execution;
@@ -10,7 +12,6 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Server.Circuits;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Client.Web.Forms.Tests;
@@ -79,8 +80,12 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
         await Click(Button("Next"));
         await Shows("Please fill in this field.");
         await _app.InvokeAsync(() => _app.Find(".textInputControl input").Input("Eva"));
+        // The time is typed as the field's mask of the page's culture takes it.
+        await _app.InvokeAsync(() => _app.Find(".timePicker input").Input(DateTime.Today.AddHours(9.5).ToString(TimePickerFormatHelper.TimeFormat, CultureInfo.CurrentUICulture)));
         await Click(Button("Next"));
-        await Shows("Eva: 4 °C on , arrived , next visit ,  floor, , clean false, , at .");
+        await Shows("Eva: 4 °C on , arrived ");
+        await Shows("9:30:00");
+        await Shows(", next visit ,  floor, , clean false, , at .");
 
         // Pausing goes home; the order's machine steps answer from the connectors, the last one after its sign-in.
         await Click(() => _app.Find("#nc-execution-pause"));
@@ -103,6 +108,10 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
         await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[1].Input("flow"));
         await Click(Button("Sign in"));
         await Shows("Submitted by Ann Example.");
+        await Click(Button("Next"));
+        await Shows("Sign in to Invoices");
+        await StartTests.SignInOnTheNextPageOpened(_page, _app, () => Button("Sign in")().ClickAsync(new MouseEventArgs()));
+        await Shows("Invoice I-O-1001-0001 sent by Ann Example.");
     }
 
     [Fact]
@@ -123,15 +132,7 @@ public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFix
 
     private async Task SignInToProd()
     {
-        await _app.Find("button").ClickAsync(new());
-        for (var tries = 0; _page.JSInterop.Invocations["openLink"].Count == 0 && tries < 200; tries++)
-            await Task.Delay(100);
-        var signIn = new Uri(_page.JSInterop.Invocations["openLink"][0].Arguments[0]!.ToString()!);
-        var form = QueryHelpers.ParseQuery(signIn.Query).ToDictionary(field => field.Key, field => field.Value.ToString());
-        (form["username"], form["password"]) = ("ann@example.org", "flow");
-        using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
-        using var signedIn = await browser.PostAsync(signIn.GetLeftPart(UriPartial.Path), new FormUrlEncodedContent(form));
-        (await browser.GetAsync(signedIn.Headers.Location)).Dispose();
+        await StartTests.SignInOnTheNextPageOpened(_page, _app, () => _app.Find("button").ClickAsync(new()));
         _app.WaitForComponent<EnvironmentSelectionView>(Patience);
         await Click(Text("Prod"));
         _app.WaitForAssertion(() => Assert.Single(_app.FindComponents<Home>()), Patience);

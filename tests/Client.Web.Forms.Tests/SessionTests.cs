@@ -1,4 +1,3 @@
-using System.Net;
 using Bunit;
 using Client.Blazor.Pages;
 using Client.Core.Network.Endpoints;
@@ -10,7 +9,6 @@ using Client.Web.Component.Shared.Pages.Home;
 using Client.Web.Component.Shared.Pages.Organization;
 using ElbeRix.Flow.Strings;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 
@@ -57,30 +55,7 @@ public sealed class SessionTests : IAsyncLifetime
     private static async Task SignIn(BunitContext page, IRenderedComponent<App> app, string user, string? wrongPassword = null)
     {
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), Patience);
-        var opened = page.JSInterop.Invocations["openLink"].Count;
-        await Click(app, () => app.FindComponent<Login>().Find("button"));
-        await Eventually(() => page.JSInterop.Invocations["openLink"].Count > opened);
-        var address = page.JSInterop.Invocations["openLink"][opened].Arguments[0]!.ToString()!;
-        var fields = QueryHelpers.ParseQuery(new Uri(address).Query).ToDictionary(field => field.Key, field => field.Value.ToString());
-        fields["username"] = user;
-        using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
-        if (wrongPassword is not null)
-        {
-            fields["password"] = wrongPassword;
-            using var refused = await browser.PostAsync(address.Split('?')[0], new FormUrlEncodedContent(fields));
-            Assert.Equal(HttpStatusCode.OK, refused.StatusCode);
-            Assert.Contains("The user name or password is wrong.", await refused.Content.ReadAsStringAsync());
-        }
-        fields["password"] = "flow";
-        using var form = await browser.PostAsync(address.Split('?')[0], new FormUrlEncodedContent(fields));
-        (await browser.GetAsync(form.Headers.Location)).Dispose();
-    }
-
-    private static async Task Eventually(Func<bool> condition)
-    {
-        for (var tries = 0; !condition() && tries < 200; tries++)
-            await Task.Delay(100);
-        Assert.True(condition());
+        await StartTests.SignInOnTheNextPageOpened(page, app, () => app.FindComponent<Login>().Find("button").ClickAsync(new()), user, wrongPassword);
     }
 
     /// <summary>

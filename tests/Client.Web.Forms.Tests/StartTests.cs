@@ -65,6 +65,34 @@ public sealed class StartTests : IAsyncLifetime
         return (page, page.Render<App>());
     }
 
+    /// <summary>
+    /// The user signs in on the sign-in page that the click opens in a new tab (a wrong password refused there first, when
+    /// given); the page calls back at the address it was given, whose answer this returns.
+    /// </summary>
+    internal static async Task<HttpStatusCode> SignInOnTheNextPageOpened(BunitContext page, IRenderedComponent<App> app, Func<Task> click,
+        string user = "ann@example.org", string? wrongPassword = null)
+    {
+        var opened = page.JSInterop.Invocations["openLink"].Count;
+        await app.InvokeAsync(click);
+        // Opening it renders nothing, so bunit's waits (which look at each render) don't see it.
+        for (var tries = 0; page.JSInterop.Invocations["openLink"].Count == opened && tries < 200; tries++)
+            await Task.Delay(100);
+        var signIn = new Uri(page.JSInterop.Invocations["openLink"][opened].Arguments[0]!.ToString()!);
+        var form = QueryHelpers.ParseQuery(signIn.Query).ToDictionary(field => field.Key, field => field.Value.ToString());
+        form["username"] = user;
+        using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
+        if (wrongPassword is not null)
+        {
+            form["password"] = wrongPassword;
+            using var refused = await browser.PostAsync(signIn.GetLeftPart(UriPartial.Path), new FormUrlEncodedContent(form));
+            Assert.Contains("The user name or password is wrong.", await refused.Content.ReadAsStringAsync());
+        }
+        form["password"] = "flow";
+        using var signedIn = await browser.PostAsync(signIn.GetLeftPart(UriPartial.Path), new FormUrlEncodedContent(form));
+        using var callback = await browser.GetAsync(signedIn.Headers.Location);
+        return callback.StatusCode;
+    }
+
     [Fact]
     public async Task ANewUserStartsAtTheLoginSignsInThroughTheBrowserAndAStartWithTheStoredSessionOpensHome()
     {
@@ -72,21 +100,11 @@ public sealed class StartTests : IAsyncLifetime
         await using (page)
         {
             app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), TimeSpan.FromSeconds(20));
-            await app.Find("button").ClickAsync(new());
 
             // The sign-in page opens in a new tab; the user signs in there and the sign-in calls back at the window.
-            // Opening it renders nothing, so bunit's waits (which look at each render) don't see it.
-            for (var tries = 0; page.JSInterop.Invocations["openLink"].Count == 0 && tries < 200; tries++)
-                await Task.Delay(100);
-            var signIn = page.JSInterop.Invocations["openLink"][0].Arguments[0]!.ToString()!;
-            var form = QueryHelpers.ParseQuery(new Uri(signIn).Query).ToDictionary(field => field.Key, field => field.Value.ToString());
-            Assert.Equal(_window.CallbackAddress, form["redirect_uri"]);
-            using var browser = new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = false });
-            form["username"] = "ann@example.org";
-            form["password"] = "flow";
-            using var signedIn = await browser.PostAsync(signIn.Split('?')[0], new FormUrlEncodedContent(form));
-            using var callback = await browser.GetAsync(signedIn.Headers.Location);
-            Assert.Equal(HttpStatusCode.OK, callback.StatusCode);
+            Assert.Equal(HttpStatusCode.OK, await SignInOnTheNextPageOpened(page, app, () => app.Find("button").ClickAsync(new())));
+            var signIn = new Uri(page.JSInterop.Invocations["openLink"][0].Arguments[0]!.ToString()!);
+            Assert.Equal(_window.CallbackAddress, QueryHelpers.ParseQuery(signIn.Query)["redirect_uri"]);
 
             app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), TimeSpan.FromSeconds(20));
             await app.InvokeAsync(() => app.FindComponent<EnvironmentSelectionView>().Instance.OnEnvironmentSelected(NorthwindProd));
