@@ -1,7 +1,6 @@
 #nullable disable
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Components.Web;
-using Syncfusion.Blazor.Navigations;
 
 namespace Syncfusion.Blazor.ImageEditor.Internal
 {
@@ -59,30 +58,16 @@ namespace Syncfusion.Blazor.ImageEditor.Internal
     /// <summary>
     /// A toolbar item of the quick access toolbar, with its sub-items.
     /// </summary>
-    public class ImageEditorToolbarItemModel
+    public class ImageEditorToolbarItemModel : Syncfusion.Blazor.ImageEditor.ImageEditorToolbarItemModel
     {
-        public string BackIcon { get; set; }
-        public string CssClass { get; set; }
-        public string DeleteButtonClass { get; set; }
-        public bool Disabled { get; set; }
-        public string Id { get; set; }
-        public string ItemName { get; set; }
-        public string PrefixIcon { get; set; }
-        public string Text { get; set; }
-        public string TooltipText { get; set; }
-        public ItemType Type { get; set; }
-        public bool Separator { get; set; }
-        public bool SplitButton { get; set; }
-        public ColorPickerArgs ColorPickerSettings { get; set; }
-        public List<ImageEditorToolbarItemModel> Types { get; set; }
+        public new List<ImageEditorToolbarItemModel> Types { get; set; }
     }
 
     /// <summary>
     /// A click handed to the clicking and clicked handlers.
     /// </summary>
-    public class ImageEditorClickEventArgs
+    public class ImageEditorClickEventArgs : Syncfusion.Blazor.ImageEditor.ImageEditorClickEventArgs
     {
-        public ClientClickEventArgs ClientArgs { get; set; }
     }
 
     /// <summary>
@@ -173,10 +158,8 @@ namespace Syncfusion.Blazor.ImageEditor.Internal
     {
     }
 
-    public class RotateEventArgs
+    public class RotateEventArgs : Syncfusion.Blazor.ImageEditor.RotateEventArgs
     {
-        public bool IsPreventable { get; set; }
-        public RotateValueSettings Value { get; set; }
     }
 
     public class RotatedEventArgs : Syncfusion.Blazor.ImageEditor.RotatedEventArgs
@@ -187,10 +170,8 @@ namespace Syncfusion.Blazor.ImageEditor.Internal
     {
     }
 
-    public class FlipEventArgs
+    public class FlipEventArgs : Syncfusion.Blazor.ImageEditor.FlipEventArgs
     {
-        public bool IsPreventable { get; set; }
-        public FlipValueSettings Value { get; set; }
     }
 
     public class FlippedEventArgs
@@ -202,10 +183,8 @@ namespace Syncfusion.Blazor.ImageEditor.Internal
     {
     }
 
-    public class CropEventArgs
+    public class CropEventArgs : Syncfusion.Blazor.ImageEditor.CropEventArgs
     {
-        public bool IsPreventable { get; set; }
-        public CropValueSettings Value { get; set; }
     }
 
     public class CroppedEventArgs : Syncfusion.Blazor.ImageEditor.CroppedEventArgs
@@ -216,10 +195,8 @@ namespace Syncfusion.Blazor.ImageEditor.Internal
     {
     }
 
-    public class ShapeChangeEventArgs
+    public class ShapeChangeEventArgs : Syncfusion.Blazor.ImageEditor.ShapeChangeEventArgs
     {
-        public bool IsPreventable { get; set; }
-        public ShapeChangeSettings Value { get; set; }
     }
 
     public class ShapeChangedEventArgs : ShapeChangeSettings
