@@ -23,7 +23,7 @@ public class DiagnosticPanelFactory(
 {
     public IMaybe<DiagnosticPanelViewPresenter> Create() =>
         settingsStore.GetBool(settingsKeyCollection.DiagnosticEnabled).Otherwise(false)
-            ? new DiagnosticPanelPresenter(job, translatedStringsResolver.Resolve<IDiagnosticPanelStrings>(), clientStateReader,
+            ? new DiagnosticPanelViewPresenter(job, translatedStringsResolver.Resolve<IDiagnosticPanelStrings>(), clientStateReader,
                 clientStateContainer, uiThreadRunner, presenterActionFactory).ToSome<DiagnosticPanelViewPresenter>()
             : Actually.No<DiagnosticPanelViewPresenter>();
 }
