@@ -2,69 +2,29 @@ using AngleSharp.Dom;
 using System.Globalization;
 using Bunit;
 using Client.Blazor.Pages;
-using Client.Core.Network.Endpoints;
 using Client.Web.Component.Shared.Components;
 using Client.Web.Component.Shared.Helpers.TimeFormat;
 using Client.Web.Component.Shared.Misc;
 using Client.Web.Component.Shared.Pages.Environment;
 using Client.Web.Component.Shared.Pages.Execution;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Server.Circuits;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.Extensions.DependencyInjection;
 
 namespace Client.Web.Forms.Tests;
 
 /// <summary>
 /// Apps run in the window as a user runs them: signed in as Ann in Northwind's Prod, each started from its card.
 /// </summary>
-public sealed class RunningAppsTests(RunningAppsTests.Window window) : IClassFixture<RunningAppsTests.Window>, IAsyncLifetime
+public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTests>, IAsyncLifetime
 {
     private static readonly TimeSpan Patience = TimeSpan.FromSeconds(20);
 
     private BunitContext _page = null!;
     private IRenderedComponent<App> _app = null!;
 
-    /// <summary>
-    /// The server stand-in and the window, for the tests of this class; the session they sign in with is cleared after.
-    /// </summary>
-    public sealed class Window : IAsyncLifetime
-    {
-        private WebApplication _server = null!;
-
-        public WebViewForm Form { get; private set; } = null!;
-
-        public async Task InitializeAsync()
-        {
-            var folder = Directory.CreateTempSubdirectory("running-apps").FullName;
-            _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", Path.Combine(folder, "traces")]);
-            await _server.StartAsync();
-            Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, _server.Urls.First());
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-            Form = new WebViewForm(null, "http://127.0.0.1:0");
-            await Form.StartAsync();
-            await StoredSession().Clear();
-        }
-
-        public async Task DisposeAsync()
-        {
-            await StoredSession().Clear();
-            await Form.DisposeAsync();
-            await _server.DisposeAsync();
-        }
-
-        private static SessionPersistentStorage StoredSession() => new(new SecureSessionStorage(), new ExceptionCaughtLogger());
-    }
-
     public async Task InitializeAsync()
     {
-        _page = new BunitContext();
-        _page.JSInterop.Mode = JSRuntimeMode.Loose;
-        window.Form.SetupServices(_page.Services);
-        foreach (var handler in _page.Services.GetServices<CircuitHandler>())
-            await handler.OnCircuitOpenedAsync(null!, CancellationToken.None);
-        _app = _page.Render<App>();
+        (_page, _app) = await window.Open();
         _app.WaitForAssertion(() => Assert.NotEmpty(_app.FindComponents<Login>().Cast<object>().Concat(_app.FindComponents<Home>())), Patience);
         if (_app.FindComponents<Login>().Count > 0)
             await SignInToProd();
