@@ -2,5 +2,4 @@ namespace Client.Core;
 
 public interface ICancellationStateMutator
 {
-    void Reset();
 }

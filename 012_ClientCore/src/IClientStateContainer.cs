@@ -12,6 +12,5 @@ public interface IClientStateContainer : IClientStateReader
     Task UnpinPath(AppId appId, PinPath path);
     Task PutAppPackages(IEnumerable<AppPackage> appPackages);
     Task PutEnvironmentVariables(IEnumerable<SystemVariable> variables);
-    Task Clear();
     ISessionStateContainer GetSessionStateContainer();
 }

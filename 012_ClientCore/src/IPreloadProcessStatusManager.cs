@@ -13,5 +13,4 @@ public interface IPreloadProcessStatusManager
     void RemoveStaleFailures(HashSet<PreloadReference> keepReferences);
     bool IsProcessingAny();
     bool HasAnyFailures();
-    void Reset();
 }

@@ -12,7 +12,6 @@ public interface IPreloadService
     IMaybe<Exception> GetPreloadResourceFailure(PreloadReference preloadReference);
     ValueTask<bool> HasAnyPreloadResourceFailedForApp(AppVersionReference reference);
     bool HasAnyPreloadResourcesFailed();
-    ValueTask<bool> HasAnyPreloadResourcesToProcess();
     bool IsProcessingAnyPreloadResources();
     ValueTask<bool> IsPreloadResourceExpired(AppVersionReference appVersionReference, PreloadReference preloadReference);
     ValueTask<bool> IsAnyPreloadResourceExpiredForApp(AppVersionReference reference);

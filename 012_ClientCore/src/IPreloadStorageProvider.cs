@@ -8,5 +8,4 @@ public interface IPreloadStorageProvider
     IPreloadResourceStorage GetPreloadResourceStorage(PreloadResourceId id);
     IPreloadStateStorage GetPreloadStateStorage();
     ValueTask DeletePreloadResourceStorage(PreloadResourceId id);
-    ValueTask Clear();
 }

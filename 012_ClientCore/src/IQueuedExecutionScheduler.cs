@@ -8,6 +8,4 @@ public interface IQueuedExecutionScheduler
     IMaybe<IQueuedExecutionRunner> CurrentlyOngoingRunner { get; }
     event EventHandler<OngoingRunnerChangedEventArgs>? OngoingRunnerChanged;
     void QueueExecutionGroup(ExecutionId executionId);
-    void SetCanStartQueuedRuns(bool canStartQueuedRuns);
-    void ClearQueue();
 }

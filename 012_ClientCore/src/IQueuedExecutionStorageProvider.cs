@@ -7,6 +7,5 @@ public interface IQueuedExecutionStorageProvider
 {
     IQueuedExecutionGroupStorage GetGroupStorage(ExecutionId executionId);
     ValueTask<IReadOnlyDictionary<ExecutionId, QueuedExecutionGroupStorage>> GetAllExecutionIdsToGroupStorages();
-    Task ClearAllGroups();
     Task ClearGroupSector(ExecutionId executionId);
 }

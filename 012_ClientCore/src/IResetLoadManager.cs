@@ -2,5 +2,4 @@ namespace Client.Core;
 
 public interface IResetLoadManager
 {
-    ValueTask Reset();
 }

@@ -23,8 +23,6 @@ public sealed class CharacterMeasurers : ITextMeasurerProvider, ITextMeasurer
 
     public Task Setup() => Task.CompletedTask;
 
-    public int MeasureHeight(string text, int width, bool wrapText, int maxLines) => 20;
-
     public ValueTask<Dictionary<int, int>> MeasureWidths(Dictionary<int, List<string>> textsByColumn) =>
         ValueTask.FromResult(textsByColumn.ToDictionary(column => column.Key, column => column.Value.Select(text => text.Length * 8).DefaultIfEmpty(0).Max()));
 }

@@ -153,8 +153,6 @@ public sealed partial class Composition
     {
         public ValueTask<PreparedExecution> PrepareAppExecution(AppId appId, IMaybe<AppVersion> appVersion, IMaybe<IEnvironment<Value>> environment, bool shouldLog,
             bool ignoreExpiredIfAllowed, IReadonlyTreasurer? readonlyTreasurer = null) => throw new NotSupportedException();
-        public ValueTask<PreparedExecution> PrepareAppExecutionFromLink(AppId appId, IReadOnlyDictionary<string, string> startingParameters, bool shouldLog,
-            bool ignoreExpiredIfAllowed) => throw new NotSupportedException();
         public ValueTask<PreparedExecution> PrepareInboxTaskExecution(AppVersionReference inboxAppReference, string key, bool ignoreExpiredIfAllowed) => throw new NotSupportedException();
         public ValueTask<PreparedExecution> PrepareComponentExecution(ApplicationPackageId packageId, AppId appId, AppContentKey contentKey,
             IMaybe<IEnvironment<Value>> environment, Dictionary<AppId, AppVersion> componentVersions) => throw new NotSupportedException();

@@ -145,15 +145,12 @@ public class FlowScriptTests
     private sealed class ListLogger(List<Value> logged, bool enabled) : ITraceLogger
     {
         public bool LoggingTraceModuleEnabled => enabled;
-        public bool LoggingHttpEnabled => false;
 
         public ValueTask Log(Value message)
         {
             logged.Add(message);
             return ValueTask.CompletedTask;
         }
-
-        public ValueTask LogHttp(Func<ValueTask<HttpLog>> getMessage) => ValueTask.CompletedTask;
     }
 
     private sealed class MemoryStorage : ILocalStorage

@@ -2,5 +2,4 @@ namespace Client.Core.Authentication;
 
 public interface IExecutionTokenCacheCleaner
 {
-    void Clear();
 }

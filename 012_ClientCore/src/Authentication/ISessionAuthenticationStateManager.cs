@@ -2,5 +2,4 @@ namespace Client.Core.Authentication;
 
 public interface ISessionAuthenticationStateManager
 {
-    Task<T> ExecuteWithPendingState<T>(Func<Task<T>> operation);
 }

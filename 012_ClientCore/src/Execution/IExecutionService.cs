@@ -12,7 +12,6 @@ namespace Client.Core;
 public interface IExecutionService
 {
     ValueTask<PreparedExecution> PrepareAppExecution(AppId appId, IMaybe<AppVersion> appVersion, IMaybe<IEnvironment<Value>> environment, bool shouldLog, bool ignoreExpiredIfAllowed, IReadonlyTreasurer? readonlyTreasurer = null);
-    ValueTask<PreparedExecution> PrepareAppExecutionFromLink(AppId appId, IReadOnlyDictionary<string, string> startingParameters, bool shouldLog, bool ignoreExpiredIfAllowed);
     ValueTask<PreparedExecution> PrepareInboxTaskExecution(AppVersionReference inboxAppReference, string key, bool ignoreExpiredIfAllowed);
     ValueTask<PreparedExecution> PrepareComponentExecution(ApplicationPackageId packageId, AppId appId, AppContentKey contentKey, IMaybe<IEnvironment<Value>> environment, Dictionary<AppId, AppVersion> componentVersions);
     ValueTask<PausedExecution> GetPausedExecution(LocalRunningJobState localJob);

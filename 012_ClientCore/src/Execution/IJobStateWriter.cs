@@ -4,7 +4,6 @@ namespace Client.Core.Execution;
 
 public interface IJobStateWriter
 {
-    ValueTask Clear();
     ValueTask PutMainJob(Job job);
     ValueTask PutSubJob(Job job);
     ValueTask PutDiagnosticQueuedExecutionJob(Job job);

@@ -8,5 +8,4 @@ public interface ILibraryItemStorage
     ValueTask PutLibraryItem(LibraryItemId id, LibraryItemContentKey contentKey, Stream dataStream, CancellationToken cancellationToken);
     ValueTask<IMaybe<Stream>> GetLibraryItem(LibraryItemId id, LibraryItemContentKey contentKey);
     ValueTask<bool> ContainsLibraryItem(LibraryItemId id, LibraryItemContentKey contentKey);
-    ValueTask Clear();
 }

@@ -9,5 +9,4 @@ public interface IInboxService
     Task<InboxStatusUpdateEvent> GetCurrentInboxStatus(AppVersionReference inboxAppReference);
     void SubscribeToInboxTaskChanges(IInboxTaskUpdatesListener listener);
     void UnsubscribeToInboxTaskChanges(IInboxTaskUpdatesListener listener);
-    Task<IMaybe<ExecutionId>> GetExecutionIdForTask(AppId appId, string key);
 }

@@ -6,5 +6,4 @@ namespace Client.Core.Languages;
 
 public interface IOrganizationLanguageService
 {
-    ValueTask<List<Language>> GetLanguages(Installation installation, AccessToken accessToken, OrganizationId organizationId, ILanguageStorage languageStorage, CancellationToken cancellationToken);
 }

@@ -45,12 +45,8 @@ public interface IExecutionView
     void TransitionToGridFullscreenView(GridInstanceId gridInstanceId);
     void ShowBleDevicePicker();
     void TransitionToExecutionView(ExecutionId executionId);
-    void TransitionToContentView(ApplicationPackageId packageId, AppId appId);
-    void TransitionToInboxView(IMaybe<ApplicationPackageId> packageId, InboxTransition inboxTransition);
-    void TransitionToSearchView(IMaybe<AppId> appId);
     void TransitionToAnnotationView(CameraInstanceId instanceId);
     void TransitionToAnnotationView(Guid instanceId, FileExtensionType fileExtensionType);
-    void ShowBleDataError(string message);
     void UpdateDiagnosticPanelState(IMaybe<DiagnosticPanelViewPresenter> diagnosticPanelPresenter);
     void SetBusyness(bool isBusy);
 }

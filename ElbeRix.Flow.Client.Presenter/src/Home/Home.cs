@@ -25,8 +25,6 @@ public interface IHomeView : IView
     void TransitionToExecutionView(ExecutionId executionId);
     void TransitionToNavAppExecutionView(NavAppExecutionStartParameters startParameters);
     void TransitionToInboxView(InboxTransition inboxTransition);
-    void TransitionToOrganizationView();
-    void TransitionToEnvironmentView(OrganizationId organizationId);
     void OpenContextualMenu(IContextualMenuPresenter presenter);
     void OnInboxStatusChanged(bool isAnyInboxStillLoading);
     void OnLogoChanged(OrganizationLogoSource organizationLogoSource, bool hasDownloadedComplete);

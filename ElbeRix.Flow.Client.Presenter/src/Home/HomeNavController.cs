@@ -15,7 +15,4 @@ public interface IHomeNavControllerView : IView
     void Initialize(string fullEnvironmentName, string userInitials);
     void UpdateMyDataStatus(MyDataStatus status);
     void StartWorkflowFromDeepLinkQuestion(DeepLinkEvent deepLinkEvent);
-    void TransitionToExecutionView(ExecutionId executionId);
-    void TransitionToProfileView();
-    void SetBusyness(bool isBusy);
 }

@@ -16,7 +16,6 @@ public interface ILocalDataView
     void Initialize(List<AppWithLocalData> apps);
     void UpdateItem(AppWithLocalData app);
     void UpdateItems(List<AppWithLocalData> apps);
-    void TransitionToLocalDataContentView(AppId appId);
 }
 
 public interface ILocalDataContentViewPresenter : IViewPresenter<ILocalDataContentView>

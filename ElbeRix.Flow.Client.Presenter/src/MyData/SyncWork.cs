@@ -17,7 +17,6 @@ public interface ISyncWorkView
     void Initialize();
     void Started(List<IEither<SyncWorkCategory, SyncWorkGroupInfo>> items);
     void UpdateSyncWorkGroupStatus(SyncWorkGroupInfo groupInfo);
-    void TransitionToSyncWorkContentView(ExecutionId executionId);
 }
 
 public interface ISyncWorkContentViewPresenter : IViewPresenter<ISyncWorkContentView>
@@ -30,5 +29,4 @@ public interface ISyncWorkContentView
     void Initialize(string appTitle, ImmutableList<SyncWorkItem> items);
     void UpdateSyncWorkItemStatus(SyncWorkItem item);
     void OpenContextualMenu(ISyncWorkItemContextualMenuPresenter presenter);
-    void CopyErrorMessage(SyncWorkItem item);
 }

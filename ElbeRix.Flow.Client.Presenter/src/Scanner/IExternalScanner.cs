@@ -6,14 +6,6 @@ namespace ElbeRix.Flow.Client.Presenter.Scanner;
 /// </summary>
 public interface IExternalScanner
 {
-    bool HasSettings { get; }
-    void DisableScanner();
-    void EditSettings(object context);
-    void EnableScanner();
-    void OnScanned(string value);
-    void RegisterScannerReceiver(IExternalScannerReceiver receiver);
-    ScannerSettingsUpdateResult SetSettings(ScannerSettings settings);
-    void UnregisterScannerReceiver(IExternalScannerReceiver receiver);
 }
 
 public interface IExternalScannerReceiver;

@@ -6,5 +6,4 @@ namespace ElbeRix.Flow.Client.Presenter.Shared;
 public interface IUIThreadRunner
 {
     Task InvokeAsync(Action action);
-    void Run(Action action);
 }

@@ -6,6 +6,5 @@ public interface IUserWorkflowExecutionListener
 {
     void OnEnteredStep(WorkflowStepInstance stepInstance);
     void OnExitedStep(WorkflowStepInstance stepInstance);
-    void OnBacktrack(IEnumerable<WorkflowStepInstance> stepInstances);
     Task OnQueuedExecutions(IEnumerable<QueuedExecutionEntryPoint> entryPoints, ExecutionMode mode);
 }

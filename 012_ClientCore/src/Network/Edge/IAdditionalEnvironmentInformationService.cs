@@ -5,5 +5,4 @@ namespace Client.Core.Network.Edge;
 
 public interface IAdditionalEnvironmentInformationService
 {
-    Task<EdgeUrl?> ResolveEdgeUrl(Installation installation, OrganizationId organizationId, EnvironmentId environmentId, AccessToken accessToken, CancellationToken cancellationToken);
 }

@@ -10,6 +10,4 @@ public interface ICombinedUserStepButtonsPresenter : IControlPresenter, IViewPre
 
 public interface ICombinedUserStepButtonsView
 {
-    void Initialize(IReadOnlyList<UserStepButtonItem> buttons);
-    void UpdateEnabledness();
 }

@@ -80,22 +80,16 @@ public interface IControlMapper<out T>
     T ListSelectionGroupedList(IListSelectionListPresenter presenter);
     T ListSelectionChosenItem(IListSelectionChosenItemPresenter presenter);
     T ListSelectionDisclosureButton(IListSelectionDisclosureButtonPresenter presenter);
-    T ListSelectionInlineCategory(IListSelectionInlineCategoryPresenter presenter);
-    T ListSelectionInlineItemMulti(IListSelectionInlineItemPresenter presenter);
-    T ListSelectionInlineItemSingle(IListSelectionInlineItemPresenter presenter);
     T ListSelectionPrompt(IListSelectionPromptPresenter presenter);
     T MenuSelection(IMenuSelectionPresenter presenter);
     T NumericInput(INumericInputPresenter presenter);
     T RecordField(IRecordFieldPresenter presenter);
     T Signature(ISignaturePresenter presenter);
     T StaticText(IStaticTextPresenter presenter);
-    T SubTaskInlineErrand(ISubTaskInlineErrandPresenter presenter);
-    T SubTaskInlineHeader(ISubTaskInlineHeaderPresenter presenter);
     T SubTaskListItem(ISubTaskListItemPresenter presenter);
     T TextInput(ITextInputPresenter presenter);
     T TextInputMultiLine(ITextInputPresenter presenter);
     T TimePicker(ITimePickerPresenter presenter);
     T UserStepButton(IUserStepButtonPresenter presenter);
-    T CombinedUserStepButtons(ICombinedUserStepButtonsPresenter presenter);
     T ColumnChart(IColumnChartPresenter presenter);
 }

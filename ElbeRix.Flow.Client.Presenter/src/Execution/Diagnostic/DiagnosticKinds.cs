@@ -70,9 +70,7 @@ public interface ILegacyDiagnosticStartInfo;
 public interface IDiagnosticConnectionHandler
 {
     void SetStarter(IDiagnosticConnectionStarter starter);
-    void RemoveStarter(IDiagnosticConnectionStarter starter);
     void SetBreakpointReceiver(IDiagnosticBreakpointReceiver receiver);
-    void RemoveReceiver(IDiagnosticBreakpointReceiver receiver);
 
     /// <summary>
     /// Asks the designer for what to start.

@@ -33,5 +33,4 @@ public interface IOidcLoginHandler
 /// </summary>
 public interface IReAuthenticator
 {
-    Task<IEither<OidcLoginResult, OidcLoginFailure>> Authenticate(OidcConfiguration config);
 }

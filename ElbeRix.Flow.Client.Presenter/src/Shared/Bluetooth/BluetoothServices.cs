@@ -2,7 +2,6 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Bluetooth;
 
 public interface IBluetoothPermissionHandler
 {
-    Task<bool> RequestBluetoothPermission();
 }
 
 public interface IBluetoothScanningService;

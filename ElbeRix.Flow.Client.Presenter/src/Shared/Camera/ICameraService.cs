@@ -9,5 +9,4 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Camera;
 public interface ICameraService
 {
     bool IsCameraAvailable();
-    Task<IMaybe<FileInputData>> TakePicture();
 }

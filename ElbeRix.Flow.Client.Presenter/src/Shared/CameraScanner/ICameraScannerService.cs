@@ -8,7 +8,6 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.CameraScanner;
 public interface ICameraScannerService
 {
     bool IsCameraScannerAvailable();
-    Task<IMaybe<string>> TryScan(CameraScanOverlay overlay);
 }
 
 /// <summary>

@@ -8,9 +8,6 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.FileProvider;
 /// </summary>
 public interface IFilePicker
 {
-    Task<IMaybe<FileInputData>> SelectFile(IEnumerable<string> allowedSuffixes);
-    Task<IMaybe<List<FileInputData>>> SelectFiles(IEnumerable<string> allowedSuffixes);
-    Task<IMaybe<FileInputData>> SelectImage();
 }
 
 /// <summary>
@@ -35,10 +32,5 @@ public interface IFilePreviewHandler
 /// </summary>
 public interface IFileProviderService
 {
-    bool DeleteFile(string path);
-    IMaybe<string> GetFileExtension(string path);
-    IMaybe<string> GetFileName(string path);
-    IMaybe<long> GetFileSize(string path);
-    IMaybe<Task<Stream>> GetFileStream(string path);
     FileGalleryFileType GetFileType(string extension);
 }

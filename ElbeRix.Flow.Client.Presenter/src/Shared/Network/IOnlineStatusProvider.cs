@@ -5,6 +5,5 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Network;
 /// </summary>
 public interface IOnlineStatusProvider
 {
-    bool IsOnline();
     event EventHandler<bool>? OnlineChanged;
 }

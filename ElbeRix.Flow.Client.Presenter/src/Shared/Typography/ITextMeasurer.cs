@@ -5,7 +5,6 @@ namespace ElbeRix.Flow.Client.Presenter.Shared.Typography;
 /// </summary>
 public interface ITextMeasurer
 {
-    int MeasureHeight(string text, int width, bool wrapText, int maxLines);
 
     /// <summary>
     /// The widest text of each column, by column index.

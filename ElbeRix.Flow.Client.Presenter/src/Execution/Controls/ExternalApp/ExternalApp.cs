@@ -10,5 +10,4 @@ public interface IExternalAppPresenter : IControlPresenter, IViewPresenter<IExte
 public interface IExternalAppView
 {
     void Initialize(string prompt, string largeText, string smallText, string icon, bool canRun);
-    void UpdateControl(string largeText, string smallText, bool canRun);
 }

@@ -8,9 +8,6 @@ namespace ElbeRix.Flow.Client.Presenter.Execution.Controls.ExternalApp;
 /// </summary>
 public interface IExternalHandlingService
 {
-    void DeepLinkResult(bool result, Dictionary<string, string> @params, IMaybe<IUserStepPresenter> presenter);
-    void LaunchExternalApp(Guid controlId, ExecutionId executionId, Func<ExternalClient, string> resolveUri);
-    void SaveJson(string json);
 }
 
 /// <summary>

@@ -13,5 +13,4 @@ public interface INumericInputView
 {
     void Initialize(string prompt, string value, bool canUseCameraScanner, bool keyboardComp, bool allowEmpty, bool focusInput);
     void UpdateValue(string value);
-    void UpdateCanMoveStatus(bool canMovePrevious, bool couldMoveNext);
 }

@@ -13,5 +13,4 @@ public interface ITextInputView
 {
     void Initialize(string prompt, string value, bool canUseCameraScanner, bool multiline, bool uppercase, bool suggestions, bool password, bool numeric, bool keyboardComp, bool url, bool email, bool allowEmpty, bool focusInput, bool isGridTextInput);
     void UpdateValue(string value);
-    void UpdateCanMoveStatus(bool canMovePrevious, bool couldMoveNext);
 }

@@ -17,6 +17,4 @@ public class OnlineStatusProvider : IOnlineStatusProvider
     }
 
     public event EventHandler<bool>? OnlineChanged;
-
-    public bool IsOnline() => _internetStatusProvider.GetCurrentStatus() != NetworkStatus.Disconnected;
 }

@@ -7,7 +7,5 @@ namespace Engine.Scripting2.Runtime.Lib.Logging;
 public interface ITraceLogger
 {
     bool LoggingTraceModuleEnabled { get; }
-    bool LoggingHttpEnabled { get; }
     ValueTask Log(Value message);
-    ValueTask LogHttp(Func<ValueTask<HttpLog>> getMessage);
 }

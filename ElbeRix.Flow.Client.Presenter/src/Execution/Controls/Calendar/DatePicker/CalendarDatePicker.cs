@@ -15,5 +15,4 @@ public interface ICalendarDatePickerView
     void Initialize(Day minDay, Day maxDay);
     void Started(MonthOverview month, IReadOnlyList<MonthOverview> cachedMonths, int selectedDayOfMonth);
     void Update(MonthOverview month, IReadOnlyList<MonthOverview> cachedMonths);
-    void MonthStylesChanged(MonthOverview month);
 }

@@ -11,5 +11,4 @@ public interface IFileGalleryCategoryPresenter : IControlPresenter, IViewPresent
 public interface IFileGalleryCategoryView
 {
     void Initialize(string title, bool collapsed);
-    void UpdateCollapsed(bool collapsed);
 }

@@ -13,5 +13,4 @@ public interface IFileGalleryFilePresenter : IControlPresenter, IViewPresenter<I
 public interface IFileGalleryFileView
 {
     void Initialize(string name, FileGalleryFileType fileType, bool deletable, bool isDownloading, bool isAnnotationEditable);
-    void UpdateIsDownloading(bool isDownloading);
 }

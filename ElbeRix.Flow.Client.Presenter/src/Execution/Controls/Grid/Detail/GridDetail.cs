@@ -15,8 +15,6 @@ public interface IGridDetailView
 {
     void Initialize(IEnumerable<IGridCellSelector> cellSelectors, bool isNew, string titleText, bool hasPrevious, bool hasNext, bool isDeletable, bool isBusy, ColorCode buttonColorCode);
     void Close();
-    void Update(GridDetailMovement movement, IEnumerable<IGridCellSelector> cellSelectors, bool isNew, string titleText, bool hasPrevious, bool hasNext, bool isDeletable, bool isBusy);
-    void UpdateBusyness(bool busy);
 }
 
 public enum GridDetailMovement

@@ -11,6 +11,4 @@ public interface IGridHeaderPresenter : IControlPresenter, IViewPresenter<IGridH
 public interface IGridHeaderView
 {
     void Initialize(string title, GridViewMode viewMode, string filter, bool isBusy, bool supportCameraScan, IGridStrings strings);
-    void UpdateViewMode(GridViewMode viewMode);
-    void UpdateBusyness(bool isBusy);
 }

@@ -12,5 +12,4 @@ public interface IGridRecordPresenter : IControlPresenter, IViewPresenter<IGridR
 public interface IGridRecordView
 {
     void Initialize(IMaybe<ColorCode> rowColor, IReadOnlyList<(string title, string value, IMaybe<ColorCode> color)> fields, bool isSelectable, bool isSelected, bool isEditable);
-    void UpdateSelectedness(bool isSelected);
 }

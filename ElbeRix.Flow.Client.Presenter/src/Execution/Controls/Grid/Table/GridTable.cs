@@ -26,12 +26,9 @@ public interface IGridTableView
     void Initialize(IReadOnlyList<GridTableColumn> columns, IReadOnlyList<GridTableRow> rows, IMaybe<GridSorting> sorting, IGridLayoutFactory layoutFactory, GridSelectionMode gridSelectionMode, bool isReadOnly, bool allowAdd, bool allowDelete, string addText, string deleteText, string searchText, string rowsPerPageText, bool showMore, string showMoreText, string title, string searchFilter, bool isBusy, bool deleteEnabled, SelectednessStatus selectedStatus, GridInstanceId gridInstanceId, GridRowHeight rowHeight, bool supportsCameraScanning, Guid controlId, string cancelText);
     void DeselectAll();
     void SelectAll();
-    void UpdateBusyness(bool busy);
     void UpdateDeleteEnabledness(bool enabled);
     void UpdateMultiselectStatus(SelectednessStatus selectedStatus);
     void UpdateRows(IReadOnlyList<GridTableRow> rows, IMaybe<GridSorting> sorting, bool showMore, string showMoreText);
-    void EditRow(IGridDetailPresenter presenter);
-    void UpdateAllowAddEnabledness(bool enabled);
     void ValueChanged();
     void UpdateSelectedness(GridRowId rowId);
 }

@@ -10,6 +10,4 @@ public interface IListSelectionInlineCategoryPresenter : IControlPresenter, IVie
 
 public interface IListSelectionInlineCategoryView
 {
-    void Initialize(string title, bool collapsed);
-    void Update(bool collapsed);
 }

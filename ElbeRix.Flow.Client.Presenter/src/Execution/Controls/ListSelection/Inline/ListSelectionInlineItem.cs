@@ -12,6 +12,4 @@ public interface IListSelectionInlineItemPresenter : IControlPresenter, IViewPre
 
 public interface IListSelectionInlineItemView
 {
-    void Initialize(string largeText, string smallText, bool isSelected, bool allowMultiSelection, IMaybe<ColorCode> itemColor, bool makeItemStyleSpace, IMaybe<string> iconSource, IMaybe<Func<Task<Stream>>> fileIconSource, bool containsImages, bool isFirstItemOfCategory, bool isLastItemOfCategory);
-    void UpdateSelectedness(bool selected, bool allowMultiSelect);
 }

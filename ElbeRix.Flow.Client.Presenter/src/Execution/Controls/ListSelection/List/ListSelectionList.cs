@@ -16,7 +16,6 @@ public interface IListSelectionListView
 {
     void Initialize(string title, IEnumerable<Either<ListSelectionListCategory, ListSelectionListRow>> list, IListSelectionStrings strings, bool allowMulti, string searchFilter, bool makeItemStyleSpace, bool canUseCameraScanner, int totalAmount, bool takeFocus, bool containsImages, int currentVisibleAmountOfRows);
     void Close();
-    void UpdateBusyness(bool busy);
     void UpdateItemSelectedness(ListSelectionPosition position, bool selected);
     void UpdateList(IEnumerable<Either<ListSelectionListCategory, ListSelectionListRow>> list, string searchFilter, int currentVisibleAmountOfRows);
     void UpdateList(IEnumerable<Either<ListSelectionListCategory, ListSelectionListRow>> list, UpdateRange rangeToReplace);

@@ -12,5 +12,4 @@ public interface ISubTaskInlineErrandPresenter : IControlPresenter, IViewPresent
 
 public interface ISubTaskInlineErrandView
 {
-    void Initialize(Errand errand);
 }

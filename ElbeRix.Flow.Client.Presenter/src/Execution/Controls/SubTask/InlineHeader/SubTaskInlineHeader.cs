@@ -10,5 +10,4 @@ public interface ISubTaskInlineHeaderPresenter : IControlPresenter, IViewPresent
 
 public interface ISubTaskInlineHeaderView
 {
-    void Initialize(string title, string icon, ColorCode themeColorCode, IReadOnlyCollection<string> pills);
 }

@@ -10,5 +10,4 @@ public interface IGridStaticCellPresenter : IViewPresenter<IGridStaticCellView>
 public interface IGridStaticCellView
 {
     void Initialize(string title, string text);
-    void UpdateText(string text);
 }

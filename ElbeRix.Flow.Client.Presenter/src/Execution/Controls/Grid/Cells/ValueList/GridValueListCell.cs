@@ -11,5 +11,4 @@ public interface IGridValueListCellPresenter : IViewPresenter<IGridValueListCell
 public interface IGridValueListCellView
 {
     void Initialize(string title, IReadOnlyList<string> items, int selectedIndex);
-    void Update(IReadOnlyList<string> items, int selectedIndex);
 }
