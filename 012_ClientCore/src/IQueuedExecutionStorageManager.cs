@@ -11,8 +11,6 @@ public interface IQueuedExecutionStorageManager
 {
     Task<QueuedExecutionId> CreateQueuedExecution(Job job, StepId startStepId, string? resolvedName, DateTimeOffset createdAt, IEnvironment<Value> values);
     Task<QueuedExecution> UpdateQueuedExecutionStatus(ExecutionId executionId, QueuedExecutionId queuedExecutionId, QueuedExecutionStatus newStatus, OperationFailure? failure = null);
-    Task DeleteQueuedExecutionGroup(ExecutionId executionId);
-    Task<IReadOnlySet<TreasureId>> GetReferencedTreasures(ExecutionId executionId);
     Task<IReadOnlyDictionary<ExecutionId, IReadOnlySet<TreasureId>>> GetAllExecutionIdsWithReferencedTreasures();
     Task<IMaybe<IEnvironment<Value>>> GetEnvironment(ExecutionId executionId, QueuedExecutionId queuedExecutionId, ITreasurer treasurer);
     IAsyncEnumerable<PreloadResourceId> GetAllReferencedPreloadResourceIds();

@@ -110,6 +110,5 @@ public sealed class UtilTests
         runner.FireAndForget(() => Task.FromException(new InvalidOperationException()));
 
         Assert.True(ran);
-        Assert.Equal(4, await ValueTask.FromResult("four").Then(s => s.Length));
     }
 }

@@ -74,11 +74,6 @@ public class Receiver<T>
         lock (_listeners) _listeners.Add(listener);
     }
 
-    public void Unsubscribe(Action<T> listener)
-    {
-        lock (_listeners) _listeners.Remove(listener);
-    }
-
     public void Publish(T value)
     {
         Action<T>[] listeners;

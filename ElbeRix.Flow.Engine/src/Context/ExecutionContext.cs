@@ -42,15 +42,11 @@ public sealed class ExecutionContext(
     public IEnvironment<Value> PreloadResourceEnvironment => preloadResourceEnvironment;
     public ExecutionId RootExecutionIdentity => executionIdentity;
     public ExecutionId ExecutionIdentity => executionStepIdentity;
-    public IPackingKit Serializer => serializer;
-    public string LanguageCode => executionLanguageCode;
     public IWorkflowSupplier WorkflowSupplier => availableWorkflowSupplier;
     public IModuleVersionedSupplier ModuleSupplier => moduleVersionedSupplier;
-    public IFlowScriptModuleCompiler ModuleCompiler => moduleCompiler;
     public IConnectorTaskExecutor ConnectorTaskExecutor => connectorTaskExecutor;
     public IExecutionStateStorage StateStorage => stateStorage;
     public ITreasurer Treasurer => treasurer;
-    public ClientType ClientType => clientType;
     public FlowScriptContext FlowScriptContext => scriptContext;
     public bool PreventUserGoBack => preventUserGoBack;
     public bool PreventUserToPause => preventUserToPause;

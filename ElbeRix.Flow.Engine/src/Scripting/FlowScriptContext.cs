@@ -15,8 +15,6 @@ public sealed class FlowScriptContext(IHttpSender httpSender, RuntimeOptions bas
     private readonly Dictionary<ModuleId, ModuleMap<Value>> _modules = [];
     private readonly Dictionary<AppId, IReadOnlyList<ModuleId>> _appModules = [];
 
-    public IHttpSender HttpSender => httpSender;
-
     public RuntimeOptions BaseRuntimeOptions => baseRuntimeOptions;
 
     public RuntimeOptions GetScriptRuntimeOptions(ITraceLogger traceLogger) => baseRuntimeOptions with { TraceLogger = traceLogger };

@@ -18,8 +18,4 @@ public static class TaskExtensions
             Trace.TraceError(e.ToString());
         }
     }
-
-    public static async ValueTask<TResult> Then<T, TResult>(this ValueTask<T> task, Func<T, TResult> next) => next(await task);
-
-    public static async ValueTask Then<T>(this ValueTask<T> task, Action<T> next) => next(await task);
 }

@@ -6,5 +6,4 @@ namespace Engine.Scripting2.Runtime.Lib;
 /// </summary>
 public interface IHttpSender
 {
-    Task<HttpResponseMessage> SendAsync(Func<ValueTask<HttpRequestMessage>> messageFactory, OpenIDConnectParameters? authParameters, CancellationToken cancellationToken);
 }
