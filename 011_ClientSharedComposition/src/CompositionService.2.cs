@@ -91,7 +91,8 @@ public static class CompositionServiceFactory
         var storage = await storageFactory.Create();
 
         var applicationStateContainer = await ApplicationStateContainer.Create(storage.PersistentSessionStorage,
-            new SessionTelemetryHandler(resolver.GetTelemetrySessionReader(), resolver.GetTelemetrySessionWriter(), resolver.GetTelemetry()));
+            new SessionTelemetryHandler(resolver.GetTelemetrySessionReader(), resolver.GetTelemetrySessionWriter(), resolver.GetTelemetry(),
+                storage.PersistentSessionStorage));
         
         // Every time-dependent service takes this one provider, so tests can swap the clock in a
         // single place.

@@ -6,7 +6,9 @@ using Client.Core.Failures;
 using Client.Core.Login;
 using Client.Core.Network;
 using Client.Core.Network.Endpoints;
+using Client.Core.Session;
 using Client.Core.Storage;
+using Client.Core.Telemetry;
 using Client.Glossary;
 using ElbeRix.Flow.Engine.Context;
 using ElbeRix.Flow.Engine.Json;
@@ -158,5 +160,18 @@ public sealed class ServerCallTests
         Assert.False((await exchange.RefreshTokenAsync(configuration, new RefreshToken(tokens.RefreshToken), CancellationToken.None)).TryGetSuccessOrFailure(out _, out _));
         Assert.NotEqual(tokens.RefreshToken, refreshed.RefreshToken);
         Assert.True(refreshed.AccessTokenExpiresAt > DateTimeOffset.UtcNow);
+    }
+
+    [Fact]
+    public async Task Traces_are_uploaded_with_the_token_the_session_holds_at_the_upload_once_it_is_renewed()
+    {
+        var renewed = await server.SignIn();
+        var started = renewed with { TokenState = renewed.TokenState with { AccessToken = new AccessToken("token-before-renewal") } };
+        ISessionStateStorage Holding(IMaybe<SessionState> session) => Fake.Of<ISessionStateStorage>(("Read", new ValueTask<IMaybe<SessionState>>(session)));
+
+        Assert.Equal(TraceDeliveryResult.RejectedPermanently, await new SessionTraceSender(started, Holding(new None<SessionState>()))
+            .Upload("{}"u8.ToArray(), "application/json", CancellationToken.None));
+        Assert.Equal(TraceDeliveryResult.Delivered, await new SessionTraceSender(started, Holding(new Some<SessionState>(renewed)))
+            .Upload("{}"u8.ToArray(), "application/json", CancellationToken.None));
     }
 }

@@ -69,7 +69,7 @@ public sealed partial class Composition
         var sessionStorage = new FileSessionStorage(Path.Combine(folder, "session.json"));
         var telemetry = new FlowTelemetrySession();
         return new Composition(folder, sessionStorage, await ApplicationStateContainer.Create(sessionStorage, new SessionTelemetryHandler(telemetry, telemetry,
-            FlowTelemetryBuilder.CreateFlowTelemetry(telemetry, new TelemetryOrganizationProvider()))));
+            FlowTelemetryBuilder.CreateFlowTelemetry(telemetry, new TelemetryOrganizationProvider()), sessionStorage)));
     }
 
     /// <summary>

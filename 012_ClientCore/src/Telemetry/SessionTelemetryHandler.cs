@@ -8,9 +8,10 @@ namespace Client.Core.Telemetry;
 
 /// <summary>
 /// Stamps the telemetry session with the signed-in organization, user and environment, and gives it
-/// a trace sender that uploads for that session; ending the session clears the stamps.
+/// a trace sender that uploads for that session with its current token (read from the session storage); ending the session clears the stamps.
 /// </summary>
-public sealed class SessionTelemetryHandler(IFlowTelemetrySessionReader reader, IFlowTelemetrySessionWriter writer, IFlowTelemetry telemetry) : ISessionTelemetryHandler
+public sealed class SessionTelemetryHandler(IFlowTelemetrySessionReader reader, IFlowTelemetrySessionWriter writer, IFlowTelemetry telemetry,
+    ISessionStateStorage sessionStorage) : ISessionTelemetryHandler
 {
     private readonly ILogger _logger = telemetry.CreateLogger(nameof(SessionTelemetryHandler));
 
@@ -19,7 +20,7 @@ public sealed class SessionTelemetryHandler(IFlowTelemetrySessionReader reader, 
         writer.SetOrganization(session.CustomerEnvironment.Organization);
         writer.SetUser(session.TokenState.GetIdOfUser().TryGetValue(out var userId) ? userId : null);
         writer.SetEnvironment(session.CustomerEnvironment.Environment, session.CustomerEnvironment.EnvironmentType);
-        writer.SetTraceSender(new SessionTraceSender(session));
+        writer.SetTraceSender(new SessionTraceSender(session, sessionStorage));
         _logger.LogInformation("Telemetry session started for organization {OrganizationId}", reader.OrganizationId);
     }
 

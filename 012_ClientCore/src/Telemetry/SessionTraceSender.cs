@@ -3,15 +3,17 @@ using System.Net.Http.Headers;
 using Client.Core.Network;
 using Client.Core.Network.Endpoints;
 using Client.Core.Session;
+using ElbeRix.Framework.Util;
 using Telemetry;
 
 namespace Client.Core.Telemetry;
 
 /// <summary>
 /// Posts trace payloads to the telemetry host of the session's installation with the session's
-/// access token and organization headers.
+/// access token and organization headers, as the session storage holds them at each upload (the token renewed
+/// since the start included); the session it was made with while the storage holds none.
 /// </summary>
-public sealed class SessionTraceSender(SessionState session, HttpMessageInvoker? invoker = null) : IFlowTelemetryTraceSender, ITraceUploader
+public sealed class SessionTraceSender(SessionState startedSession, ISessionStateStorage sessionStorage, HttpMessageInvoker? invoker = null) : IFlowTelemetryTraceSender, ITraceUploader
 {
     private static readonly HttpClient SharedClient = new();
     private readonly HttpMessageInvoker _invoker = invoker ?? SharedClient;
@@ -21,6 +23,7 @@ public sealed class SessionTraceSender(SessionState session, HttpMessageInvoker?
 
     public async ValueTask<TraceDeliveryResult> Upload(ReadOnlyMemory<byte> payload, string contentType, CancellationToken cancellationToken)
     {
+        var session = (await sessionStorage.Read()).Otherwise(startedSession);
         var address = new InstallationAddressResolver().Resolve(new CloudRequests().TelemetryTraces().Address, new RemoteIdentity.Session(session));
         using var request = new HttpRequestMessage(HttpMethod.Post, address) { Content = new ReadOnlyMemoryContent(payload) };
         request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(contentType);
