@@ -7,8 +7,12 @@ using Client.Web.Component.Shared.Helpers.TimeFormat;
 using Client.Web.Component.Shared.Misc;
 using Client.Web.Component.Shared.Pages.Environment;
 using Client.Web.Component.Shared.Pages.Execution;
+using Client.Web.Component.Shared.Pages.Execution.Controls;
+using Client.Web.Component.Shared.Services;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Client.Web.Forms.Tests;
 
@@ -35,6 +39,8 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
     [Fact]
     public async Task AnEmptyRequiredFieldIsRefusedTheNextStepShowsTheInputTheOrdersMachineStepsSignInToTheirConnectorAndItsPinnedStepOpensBeside()
     {
+        // The page's script tells the window's width: four controls a row.
+        await _app.InvokeAsync(() => _page.Services.GetRequiredService<WindowSizeManagerService>().WindowSize(1280));
         await Start("Site inspection");
         await Shows("Inspection of Harbour Bakery");
         await Click(Button("Next"));
@@ -46,6 +52,12 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
         await Shows("Eva: 4 °C on , arrived ");
         await Shows("9:30:00");
         await Shows(", next visit ,  floor, , clean false, , at .");
+
+        // The documents' header, a file's category, the file and the add button each fill a row, one under the other.
+        _app.FindComponent<FileGalleryButtonControl>().FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("Fridge log", "notes.txt"));
+        await Shows("notes");
+        Assert.Equal(["Documents", "Files", "notes", "Drop files here or"], _app.FindAll(".userStepGridContainerItem.mud-grid-item-xs-12")
+            .Select(cell => cell.TextContent.Trim().Split('\n')[0]).Where(text => !text.StartsWith("Eva") && text != "Next"));
 
         // Pausing goes home; the order's machine steps answer from the connectors, the last one after its sign-in.
         await Click(() => _app.Find("#nc-execution-pause"));

@@ -1,6 +1,9 @@
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Controls;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.Button;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.Category;
+using ElbeRix.Flow.Client.Presenter.Execution.Controls.FileGallery.Header;
 using ElbeRix.Flow.Client.Presenter.Impl.Execution.Controls;
 using ElbeRix.Flow.Client.Presenter.Impl.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared;
@@ -158,13 +161,15 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
     }
 
     private ControlLayout Layout(ControlWidth width) => new(width,
-        [.. _controls.Select(control => control is HeaderPresenter or UserStepButtonPresenter or GenericNoDataIndicatorPresenter)],
+        [.. _controls.Select(control => control is HeaderPresenter or UserStepButtonPresenter or GenericNoDataIndicatorPresenter
+            or IFileGalleryHeaderPresenter or IFileGalleryCategoryPresenter or IFileGalleryButtonPresenter)],
         [.. _controls.Select(control => control is HeaderPresenter)]);
 }
 
 /// <summary>
 /// Rows of as many controls as fit twelve columns at the control width; a control that takes a row
-/// of its own (a header, the step's button, the no-data indicator) breaks the rows, and a header
+/// of its own (a header, the step's button, the no-data indicator, a file gallery's header, categories and
+/// add button, so that the gallery's files stand in rows between them) breaks the rows, and a header
 /// begins a new group.
 /// </summary>
 public sealed class ControlLayout : IControlLayout
