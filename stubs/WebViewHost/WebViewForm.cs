@@ -6,6 +6,7 @@ using Client.Blazor.Pages;
 using Client.Core.Telemetry;
 using Client.Shared.Composition;
 using Client.Web.Forms.Designer;
+using ElbeRix.Flow.Client.Presenter.Execution;
 using ElbeRix.Flow.Client.Presenter.Execution.Diagnostic;
 using ElbeRix.Flow.Client.Presenter.Impl.Links;
 using ElbeRix.Framework.Util;
@@ -90,7 +91,8 @@ public class WebViewForm : System.Windows.Forms.Form, IAsyncDisposable
     {
         collection.AddSingleton<ITelemetryOrganizationProvider, TelemetryOrganizationProvider>();
         collection.ConfigureFlowTelemetry(FormsTelemetryResource.Describe);
-        collection.AddScoped<CircuitHandler>(provider => new Page(this, provider.GetRequiredService<IJSRuntime>()));
+        collection.AddScoped<CircuitHandler>(provider => new Page(this, provider.GetRequiredService<IJSRuntime>(),
+            provider.GetRequiredService<WindowsLinkService>()));
         new Startup().ConfigureServices(collection, this);
     }
 
@@ -155,13 +157,15 @@ public class WebViewForm : System.Windows.Forms.Form, IAsyncDisposable
     }
 
     /// <summary>
-    /// A browser page of the window as it opens.
+    /// A browser page of the window as it opens. The window shows one page a start: the start's link reaches the first
+    /// page (a second start's the page open then); a page after it (a reload, another tab) starts without it.
     /// </summary>
-    private sealed class Page(WebViewForm window, IJSRuntime page) : CircuitHandler
+    private sealed class Page(WebViewForm window, IJSRuntime page, WindowsLinkService links) : CircuitHandler
     {
         public override Task OnCircuitOpenedAsync(Circuit circuit, CancellationToken cancellationToken)
         {
-            window._page = page;
+            if (Interlocked.Exchange(ref window._page, page) is not null)
+                links.SetLink(new Maybe<ILink>());
             return Task.CompletedTask;
         }
     }
