@@ -43,6 +43,9 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
         await _app.InvokeAsync(() => _page.Services.GetRequiredService<WindowSizeManagerService>().WindowSize(1280));
         await Start("Site inspection");
         await Shows("Inspection of Harbour Bakery");
+        // The calendar's month picker, the floor's label and rows of images, the defects' prompt and button each fill a row.
+        Assert.Equal(["Inspection of Harbour Bakery", $"{DateTime.Today.Year}", "Floor", "Tiles", "Concrete", "Defects", "Choose", "Next"],
+            FullRows().Where(text => text.Length > 0));
         await Click(Button("Next"));
         await Shows("Please fill in this field.");
         await _app.InvokeAsync(() => _app.Find(".textInputControl input").Input("Eva"));
@@ -53,11 +56,10 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
         await Shows("9:30:00");
         await Shows(", next visit ,  floor, , clean false, , at .");
 
-        // The documents' header, a file's category, the file and the add button each fill a row, one under the other.
+        // The defects' prompt, the documents' header, a file's category, the file and the add button each fill a row, one under the other.
         _app.FindComponent<FileGalleryButtonControl>().FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("Fridge log", "notes.txt"));
         await Shows("notes");
-        Assert.Equal(["Documents", "Files", "notes", "Drop files here or"], _app.FindAll(".userStepGridContainerItem.mud-grid-item-xs-12")
-            .Select(cell => cell.TextContent.Trim().Split('\n')[0]).Where(text => !text.StartsWith("Eva") && text != "Next"));
+        Assert.Equal(["Defects found", "Documents", "Files", "notes", "Drop files here or"], FullRows().Where(text => !text.StartsWith("Eva") && text != "Next"));
 
         // Pausing goes home; the order's machine steps answer from the connectors, the last one after its sign-in.
         await Click(() => _app.Find("#nc-execution-pause"));
@@ -101,6 +103,11 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
         await _app.InvokeAsync(() => _app.Find(".navAppToggleInput").Change(true));
         _app.WaitForAssertion(() => Assert.True(_app.Find(".navAppToggleInput").HasAttribute("checked")), Patience);
     }
+
+    /// <summary>
+    /// The first line of each control that fills its row, top to bottom.
+    /// </summary>
+    private IEnumerable<string> FullRows() => _app.FindAll(".userStepGridContainerItem.mud-grid-item-xs-12").Select(cell => cell.TextContent.Trim().Split('\n')[0]);
 
     private async Task SignInToProd()
     {

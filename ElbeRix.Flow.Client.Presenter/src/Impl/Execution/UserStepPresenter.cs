@@ -162,15 +162,22 @@ public sealed class UserStepPresenter : IUserStepPresenter, IUserStepNavigation
 
     private ControlLayout Layout(ControlWidth width) => new(width,
         [.. _controls.Select(control => control is HeaderPresenter or UserStepButtonPresenter or GenericNoDataIndicatorPresenter
-            or IFileGalleryHeaderPresenter or IFileGalleryCategoryPresenter or IFileGalleryButtonPresenter)],
+            or IFileGalleryHeaderPresenter or IFileGalleryCategoryPresenter or IFileGalleryButtonPresenter or ImageSelectionHeaderPresenter
+            or ImageSelectionRowPresenter or ListPresentationPromptPresenter or ListPresentationCategoryPresenter or ListPresentationItemPresenter
+            or CalendarDatePickerPresenter or CalendarBlurbsPresenter or CalendarAdderPresenter or ListSelectionPromptPresenter
+            or ListSelectionDisclosureButtonPresenter)],
         [.. _controls.Select(control => control is HeaderPresenter)]);
 }
 
 /// <summary>
 /// Rows of as many controls as fit twelve columns at the control width; a control that takes a row
-/// of its own (a header, the step's button, the no-data indicator, a file gallery's header, categories and
-/// add button, so that the gallery's files stand in rows between them) breaks the rows, and a header
-/// begins a new group.
+/// of its own breaks the rows: a header, the step's button, the no-data indicator and, of a control made of
+/// several parts, those that head it (a file gallery's header and categories, an image selection's label, a
+/// list presentation's prompt and headings, a calendar's month picker and notes, a list selection's prompt),
+/// those that close it (the gallery's and the calendar's add buttons, the list selection's button) and those
+/// that are rows themselves (the rows of images, a list presentation's rows), so that its other parts (a
+/// gallery's files, a calendar's entries, the items chosen) stand in rows between them. A header begins a
+/// new group.
 /// </summary>
 public sealed class ControlLayout : IControlLayout
 {
