@@ -26,11 +26,14 @@ public sealed class SignedInWindow : IAsyncLifetime
     private readonly StartTests _start = new();
     public BunitContext Page { get; private set; } = null!;
     public IRenderedComponent<App> App { get; private set; } = null!;
+    public JSRuntimeInvocationHandler<bool> Pictures { get; private set; } = null!;
 
     public async Task InitializeAsync()
     {
         await _start.InitializeAsync();
         (Page, App) = await _start.Open();
+        // The pictures the page is given show once the logo test lets them.
+        Pictures = Page.JSInterop.Setup<bool>("setImage", _ => true);
         await SignIn();
     }
 
@@ -116,7 +119,13 @@ public sealed class HomeTests : IClassFixture<SignedInWindow>
     [Fact]
     public async Task HomeShowsThePackagesTheLogoAndFindsAppsBySearchAndReloads()
     {
-        Until(() => Assert.NotEmpty(_app.FindComponent<OrganizationLogoView>().FindComponents<ImagePreview>()));
+        // The logo that home downloaded after the sign-in, the window's first picture, is loaded once while its loading
+        // lasts: loads at once would race to the picture, and the one that loses shows the failure icon for good.
+        JSRuntimeInvocation[] loads = [];
+        Until(() => Assert.NotEmpty(loads = [.. _window.Page.JSInterop.Invocations["setImage"]]));
+        Assert.Single(loads, load => Equals(load.Arguments[0], loads[0].Arguments[0]));
+        _window.Pictures.SetResult(true);
+        Until(() => Assert.NotEmpty(_app.FindComponent<OrganizationLogoView>().FindAll("img")));
         Assert.Contains("6 applications", _app.FindComponent<ApplicationPackageCard>().Markup, StringComparison.OrdinalIgnoreCase);
 
         var search = _app.FindComponent<ApplicationSearchField>();
@@ -158,6 +167,8 @@ public sealed class HomeTests : IClassFixture<SignedInWindow>
         await Menu(0);
         await Click(".mud-popover-open .mud-menu-item", "Stop");
         Until(() => Assert.False(_app.FindComponents<ApplicationItemCard>()[0].Instance.IsPaused));
+        // The card's menu opens again after a choice.
+        Assert.Equal(["Start", "Remove from favourites"], await Menu(0));
     }
 
     [Fact]

@@ -51,7 +51,7 @@ namespace Client.Web.Component.Shared.Components
         public EventCallback OnImagePreviewClick { get; set; }
 
         private bool _shouldRenderImage;
-        private int _loads;
+        private bool _loading;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -91,19 +91,17 @@ namespace Client.Web.Component.Shared.Components
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
             bool success; 
-            if ((firstRender || _shouldRenderImage) && GetImageToDisplay != null)
+            // One load at a time: loads at once race to the picture, and the one whose decoding another's picture cuts
+            // off shows the icon for good. A load asked for meanwhile runs at the render after this one.
+            if ((firstRender || _shouldRenderImage) && GetImageToDisplay != null && !_loading)
             {
-                var load = ++_loads;
+                _loading = true;
+                _shouldRenderImage = false;
                 success = await ImagePreviewService.ShowImage(_id.ToString(), GetImageToDisplay);
-                // A load started meanwhile replaced this one's picture (and failed its decoding): the latest decides.
-                if (load != _loads)
-                    return;
+                _loading = false;
                 // StateHasChanged below re-renders, so the img or the icon is swapped to match the
                 // result.
                 _imageLoadingFailed = !success;
-                // The flag is cleared before re-rendering, so the render that follows does not
-                // trigger another load.
-                _shouldRenderImage = false;
                 await InvokeAsync(StateHasChanged);
             }
 

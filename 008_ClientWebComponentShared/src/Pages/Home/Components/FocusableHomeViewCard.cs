@@ -41,7 +41,10 @@ public abstract class FocusableHomeViewCard : ComponentBase, IDisposable
 
     protected string CardClass => IsContextualMenuOpen ? "favoriteApplicationCard" : "favoriteApplicationCard favoriteApplicationCardHoverStyle";
 
-    protected void ToggleContextualMenuOpen() => IsContextualMenuOpen = !IsContextualMenuOpen;
+    /// <summary>
+    /// A chosen item closes the menu, so the card's next menu opens again.
+    /// </summary>
+    protected void ContextualMenuClosed() => IsContextualMenuOpen = false;
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
