@@ -169,6 +169,21 @@ public sealed class HomeTests : IClassFixture<SignedInWindow>
         Until(() => Assert.False(_app.FindComponents<ApplicationItemCard>()[0].Instance.IsPaused));
         // The card's menu opens again after a choice.
         Assert.Equal(["Start", "Remove from favourites"], await Menu(0));
+
+        // So does the favourite's on home, after a choice and after Escape, and its hover style shows only while it is shut.
+        await Click(".mud-popover-open .mud-menu-item", "Start");
+        await Click("#nc-execution-pause");
+        Until(() => Assert.True(_app.FindComponent<FavoriteApplicationCard>().Instance.IsPaused));
+        await Menu(0);
+        await Click(".mud-popover-open .mud-menu-item", "Stop");
+        Until(() => Assert.False(_app.FindComponent<FavoriteApplicationCard>().Instance.IsPaused));
+        await Menu(0);
+        Assert.DoesNotContain("HoverStyle", _app.FindComponent<FavoriteApplicationCard>().Find("div").ClassName);
+        await _app.InvokeAsync(() => _app.Find(".mud-popover-open .applicationContextMenuContainer").KeyUp(Key.Escape));
+        Until(() => Assert.Contains("HoverStyle", _app.FindComponent<FavoriteApplicationCard>().Find("div").ClassName));
+        Assert.Equal(["Start", "Remove from favourites"], await Menu(0));
+        await Click(".mud-popover-open .mud-menu-item", "Remove from favourites");
+        Until(() => Assert.Empty(_app.FindComponents<FavoriteApplicationCard>()));
     }
 
     [Fact]

@@ -41,10 +41,7 @@ public abstract class FocusableHomeViewCard : ComponentBase, IDisposable
 
     protected string CardClass => IsContextualMenuOpen ? "favoriteApplicationCard" : "favoriteApplicationCard favoriteApplicationCardHoverStyle";
 
-    /// <summary>
-    /// A chosen item closes the menu, so the card's next menu opens again.
-    /// </summary>
-    protected void ContextualMenuClosed() => IsContextualMenuOpen = false;
+    protected void ToggleContextualMenuOpen() => IsContextualMenuOpen = !IsContextualMenuOpen;
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {

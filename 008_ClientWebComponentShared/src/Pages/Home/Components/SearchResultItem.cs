@@ -9,8 +9,7 @@ namespace Client.Web.Component.Shared.Pages.Home.Components;
 
 /// <summary>
 /// One found app or inbox in the search list: its icon in the given colour, its title and its contextual menu. The
-/// search field is told when the menu opens (true) and when one of its items is chosen (false), so that its list
-/// stays open meanwhile.
+/// search field is told when the menu opens (true) and when it shuts (false), so that its list stays open meanwhile.
 /// </summary>
 public abstract class SearchResultItem : ComponentBase
 {
@@ -18,6 +17,8 @@ public abstract class SearchResultItem : ComponentBase
     [Parameter] public Action<bool>? OnContextualMenuOpen { get; set; }
     [Parameter] public Action? OnContextualClick { get; set; }
     [Parameter] public IMaybe<ContextualMenuViewModel> ContextViewModel { get; set; } = Actually.No<ContextualMenuViewModel>();
+
+    private bool _isContextualMenuOpen;
 
     protected abstract IMaybe<string> Icon { get; }
     protected abstract IMaybe<string> Title { get; }
@@ -40,7 +41,7 @@ public abstract class SearchResultItem : ComponentBase
         builder.CloseComponent();
         builder.OpenComponent<ApplicationContextMenu>(13);
         builder.AddComponentParameter(14, "OnContextualClick", (Action)OpenContextualMenu);
-        builder.AddComponentParameter(15, "OnContextualMenuOpen", EventCallback.Factory.Create<Action>(this, _ => OnContextualMenuOpen?.Invoke(false)));
+        builder.AddComponentParameter(15, "OnContextualMenuOpen", EventCallback.Factory.Create<Action>(this, _ => OnContextualMenuOpen?.Invoke(_isContextualMenuOpen = !_isContextualMenuOpen)));
         builder.AddComponentParameter(16, "ContextViewModel", ContextViewModel);
         builder.CloseComponent();
         builder.CloseElement();
