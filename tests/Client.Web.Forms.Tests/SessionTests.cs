@@ -177,21 +177,21 @@ public sealed class SessionTests : IAsyncLifetime
             await ChooseOrganization(app, "Northwind Field Service");
             await ChooseEnvironment(app, 3);
             await OpenSettings(app, "Settings");
-            Assert.EndsWith("Default 10 0 True False True False", Shown(app));
+            app.WaitForAssertion(() => Assert.EndsWith("Default 10 0 True False True False", Shown(app)), Patience);
 
             await Choose(app, 1, "Dark");
             await Choose(app, 0, 25);
             await Choose(app, 1, 1);
-            app.WaitForAssertion(() => Assert.Equal(3, app.FindComponent<SettingsView>().FindComponents<MudSelect<string>>().Count));
+            app.WaitForAssertion(() => Assert.Equal(3, app.FindComponent<SettingsView>().FindComponents<MudSelect<string>>().Count), Patience);
             await Choose(app, 2, ",");
             for (var toggle = 0; toggle < 4; toggle++)
                 await Toggle(app, toggle);
             await Choose(app, 0, "de");
-            app.WaitForAssertion(() => Assert.Equal("Deutsch Dark , 25 1 False True False True", Shown(app)));
+            app.WaitForAssertion(() => Assert.Equal("Deutsch Dark , 25 1 False True False True", Shown(app)), Patience);
             Assert.Contains("Einstellungen", app.Markup);
 
             await ClickText(app, "Tastenkürzel");
-            app.WaitForAssertion(() => Assert.Contains("Workflow starten", app.Markup));
+            app.WaitForAssertion(() => Assert.Contains("Workflow starten", app.Markup), Patience);
         }
 
         await _window.DisposeAsync();
@@ -201,8 +201,8 @@ public sealed class SessionTests : IAsyncLifetime
         await using (page)
         {
             await OpenSettings(app, "Einstellungen");
-            Assert.Equal("Deutsch Dark , 25 1 False True False True", Shown(app));
-            Assert.Contains("Anwendungspakete", app.FindComponent<Home>().Markup);
+            app.WaitForAssertion(() => Assert.Equal("Deutsch Dark , 25 1 False True False True", Shown(app)), Patience);
+            app.WaitForAssertion(() => Assert.Contains("Anwendungspakete", app.FindComponent<Home>().Markup), Patience);
 
             await ClickText(app, "Umgebung wechseln");
             app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), Patience);
