@@ -137,13 +137,14 @@ public sealed class ExecutionEndpoints(ServerData data, TokenService tokens)
 
     /// <summary>
     /// The user named by <c>connectorAuthorization</c>: base64 of "user:password", encrypted with the
-    /// server's public encryption key. Wrong credentials answer X-Code access denied, none X-Code sign-in needed.
+    /// server's public encryption key. None or wrong ones (also ones encrypted with the key of an earlier start)
+    /// answer X-Code sign-in needed, so the user is asked again.
     /// </summary>
     private bool TryBasicSignIn(HttpContext context, Connector connector, JsonDocument body, out User? user)
     {
         user = null;
         var authorization = Text(body, "connectorAuthorization");
-        context.Response.Headers["X-Code"] = authorization is null ? "RequiresUserAuthenticationInteraction" : "UserAuthenticationInteractionAccessDenied";
+        context.Response.Headers["X-Code"] = "RequiresUserAuthenticationInteraction";
         try
         {
             var credentials = authorization is null ? null : System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(tokens.Decrypt(authorization))).Split(':', 2);

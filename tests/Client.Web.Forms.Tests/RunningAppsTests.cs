@@ -77,10 +77,14 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
         await Click(() => _app.Find(".pinnedStepButton"));
         _app.WaitForAssertion(() => Assert.DoesNotContain("Order for", _app.Markup), Patience);
         await Click(Button("Next"));
-        await Shows("Sign in to Orders");
-        await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[0].Input("ann@example.org"));
-        await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[1].Input("flow"));
-        await Click(Button("Sign in"));
+        // A wrong password is refused and the sign-in asked for again.
+        foreach (var password in new[] { "wolf", "flow" })
+        {
+            await Shows("Sign in to Orders");
+            await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[0].Input("ann@example.org"));
+            await _app.InvokeAsync(() => _app.FindAll(".mud-dialog input")[1].Input(password));
+            await Click(Button("Sign in"));
+        }
         await Shows("Submitted by Ann Example.");
         await Click(Button("Next"));
         await Shows("Sign in to Invoices");
