@@ -5,6 +5,7 @@ using Client.Core.Execution;
 using Client.Core.Inbox;
 using Client.Core.Network;
 using Client.Core.Network.Endpoints;
+using Client.Core.Session;
 using Client.Core.Storage;
 using Client.Core.Tests;
 using Client.ViewModels;
@@ -56,20 +57,32 @@ public sealed partial class Composition
 
     public async Task<HomeServices> OpenHome()
     {
-        await SignIn();
-        await Switcher.SwitchTo(LoginStateMemory.GetEnvironments().Single(environment => environment.Environment == LocalServer.NorthwindProd));
-        var session = ApplicationState.GetSessionStateReader().Bind(reader => reader.GetState()).Otherwise(() => throw new InvalidOperationException("No session."));
-        var services = await CreateExecutions(new ConnectorTaskExecutorService(LocalServer.Channel(session), new EnvironmentRequests(), new DefaultMachineStepsConnectorRetryOptions(),
-            Fake.Of<IExecutionStorageManager>(), Fake.Of<ITreasureUploaderService>(),
-            Fake.Of<IAuthenticationTokenStateResolver>(("GetAuthTokenState", new ValueTask<IMaybe<AuthenticationTokenState>>(new None<AuthenticationTokenState>()))),
-            new ConnectorErrorHandlerFactory(Fake.Of<IInteractiveAuthenticationService>()),
-            Fake.Of<global::Client.Core.Network.Resilience.IForegroundWaiter>(("WaitForForeground", new ValueTask<bool>(true))), new MemoryCache(new MemoryCacheOptions())));
+        var services = await CreateExecutions(CreateConnectorTasks(LocalServer.Channel(await OpenNorthwindProd())));
         var (launcher, jobs) = CreateApplicationLauncher(services);
         var key = new EnvironmentKeyProvider(ApplicationState.GetSessionStateReader).GetCurrentEnvironmentKey();
         var inbox = new InboxService(new InboxTaskGenerator(new BackgroundTaskRunner(), services.Executions, new GlobalCancellationState()),
             Inboxes!, Inboxes!, TimeProvider.System, services.Reload, Fake.Of<IPreloadService>(), new BackgroundTaskRunner());
         return new HomeServices(launcher, jobs, services.Reload, inbox, new FavoriteService(StoredSettings, key), new RecentApplicationService(StoredSettings, key));
     }
+
+    /// <summary>
+    /// Signs Ann in and opens Northwind's Prod environment; its session.
+    /// </summary>
+    private async Task<SessionState> OpenNorthwindProd()
+    {
+        await SignIn();
+        await Switcher.SwitchTo(LoginStateMemory.GetEnvironments().Single(environment => environment.Environment == LocalServer.NorthwindProd));
+        return ApplicationState.GetSessionStateReader().Bind(reader => reader.GetState()).Otherwise(() => throw new InvalidOperationException("No session."));
+    }
+
+    /// <summary>
+    /// Client.Core's connector task executor over the channel, without the connectors' sign-in.
+    /// </summary>
+    private static ConnectorTaskExecutorService CreateConnectorTasks(IRemoteChannel channel) => new(channel, new EnvironmentRequests(),
+        new DefaultMachineStepsConnectorRetryOptions(), Fake.Of<IExecutionStorageManager>(), Fake.Of<ITreasureUploaderService>(),
+        Fake.Of<IAuthenticationTokenStateResolver>(("GetAuthTokenState", new ValueTask<IMaybe<AuthenticationTokenState>>(new None<AuthenticationTokenState>()))),
+        new ConnectorErrorHandlerFactory(Fake.Of<IInteractiveAuthenticationService>()),
+        Fake.Of<global::Client.Core.Network.Resilience.IForegroundWaiter>(("WaitForForeground", new ValueTask<bool>(true))), new MemoryCache(new MemoryCacheOptions()));
 
     public (HomeViewModel View, HomeViewPresenter Presenter) CreateHomeView(HomeServices home)
     {

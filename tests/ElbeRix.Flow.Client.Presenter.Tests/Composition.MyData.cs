@@ -1,6 +1,5 @@
 using System.Text.Json;
 using Client.Core;
-using Client.Core.Authentication;
 using Client.Core.Contract;
 using Client.Core.Execution;
 using Client.Core.Network;
@@ -20,7 +19,6 @@ using ElbeRix.Framework;
 using ElbeRix.Framework.Storage;
 using ElbeRix.Framework.Util;
 using Engine.Scripting2.Runtime;
-using Microsoft.Extensions.Caching.Memory;
 
 namespace ElbeRix.Flow.Client.Presenter.Tests;
 
@@ -51,10 +49,7 @@ public sealed partial class Composition
     /// </summary>
     public async Task<MyDataServices> OpenMyData()
     {
-        await SignIn();
-        await Switcher.SwitchTo(LoginStateMemory.GetEnvironments().Single(environment => environment.Environment == LocalServer.NorthwindProd));
-        var session = ApplicationState.GetSessionStateReader().Bind(reader => reader.GetState()).Otherwise(() => throw new InvalidOperationException("No session."));
-        var channel = LocalServer.Channel(session);
+        var channel = LocalServer.Channel(await OpenNorthwindProd());
         var client = ApplicationState.GetClientContainer().Otherwise(() => throw new InvalidOperationException("No environment."));
         using (var response = await channel.Get(new CloudRequests().ListAppPackages("en"), CancellationToken.None))
         {
@@ -160,11 +155,7 @@ public sealed partial class Composition
         public Task<IReadOnlyList<global::Client.Core.Inbox.InboxTask>> CreateInboxTasks(AppVersionReference inboxAppReference, bool ignoreExpiredIfAllowed,
             CancellationToken cancellationToken) => throw new NotSupportedException();
 
-        private readonly ConnectorTaskExecutorService _connectors = new(channel, new EnvironmentRequests(), new DefaultMachineStepsConnectorRetryOptions(),
-            Fake.Of<IExecutionStorageManager>(), Fake.Of<ITreasureUploaderService>(),
-            Fake.Of<IAuthenticationTokenStateResolver>(("GetAuthTokenState", new ValueTask<IMaybe<AuthenticationTokenState>>(new None<AuthenticationTokenState>()))),
-            new ConnectorErrorHandlerFactory(Fake.Of<IInteractiveAuthenticationService>()),
-            Fake.Of<global::Client.Core.Network.Resilience.IForegroundWaiter>(("WaitForForeground", new ValueTask<bool>(true))), new MemoryCache(new MemoryCacheOptions()));
+        private readonly ConnectorTaskExecutorService _connectors = CreateConnectorTasks(channel);
 
         public Task<MachineWorkflowExecution.RunResult?> ExecuteMachineWorkflowExecutionWithResult(ApplicationPackageId packageId,
             Dictionary<AppId, AppVersion> componentVersions, Workflow workflow, ITreasurer? treasurer, CancellationToken cancellationToken) =>
