@@ -1,17 +1,10 @@
 using Bunit;
 using Client.Blazor.Pages;
-using Client.Core.Network.Endpoints;
-using Client.Glossary;
 using Client.Web.Component.Shared.Components;
 using Client.Web.Component.Shared.Pages.Dialogs;
-using Client.Web.Component.Shared.Pages.Environment;
 using Client.Web.Component.Shared.Pages.Execution;
 using Client.Web.Component.Shared.Pages.Home.Components;
-using ElbeRix.Flow.Client.Presenter.Impl.Links;
-using ElbeRix.Framework.Util;
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Components.Server.Circuits;
-using Microsoft.Extensions.DependencyInjection;
 
 // The window's settings (server address, storage folder) are the process's own: one window at a time.
 
@@ -39,10 +32,7 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", Traces, "--feed", "data/feed"]);
-        await _server.StartAsync();
-        Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, _server.Urls.First());
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
+        _server = await StartTests.Serve(_folder, "--feed", "data/feed");
     }
 
     public async Task DisposeAsync()
@@ -60,27 +50,7 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
     {
         _window = new WebViewForm(argument, "http://127.0.0.1:0");
         await _window.StartAsync();
-        var page = new BunitContext();
-        page.JSInterop.Mode = JSRuntimeMode.Loose;
-        _window.SetupServices(page.Services);
-        // The page's services are its own here: the argument's link reaches them as the window hands it on.
-        if (new RegistryLinkParser(new LinkFactory()).Parse(argument).TryGetValue(out var link))
-            page.Services.GetRequiredService<WindowsLinkService>().SetLink(link.ToSome());
-        foreach (var handler in page.Services.GetServices<CircuitHandler>())
-            await handler.OnCircuitOpenedAsync(null!, CancellationToken.None);
-        return (page, page.Render<App>());
-    }
-
-    /// <summary>
-    /// Ann signs in through the browser's sign-in page and opens Northwind's Prod environment.
-    /// </summary>
-    private async Task SignIn(BunitContext page, IRenderedComponent<App> app)
-    {
-        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), Patience);
-        await StartTests.SignInOnTheNextPageOpened(page, app, () => app.FindComponent<Login>().Find("button").ClickAsync(new()));
-        app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), Patience);
-        await app.InvokeAsync(() => app.FindComponent<EnvironmentSelectionView>().Instance
-            .OnEnvironmentSelected(new EnvironmentId(Guid.Parse("20000000-0000-4000-8000-000000000003"))));
+        return await StartTests.Open(_window, argument);
     }
 
     /// <summary>
@@ -96,12 +66,6 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
     private static Task Type(IRenderedComponent<ScriptView> editor, string script) =>
         editor.InvokeAsync(() => editor.Instance.OnScriptChanged.InvokeAsync(script));
 
-    /// <summary>
-    /// Finds and clicks at once, as the page may render anew between the two.
-    /// </summary>
-    private static Task Click(IRenderedComponent<App> app, Func<AngleSharp.Dom.IElement> element) =>
-        app.InvokeAsync(() => element().ClickAsync(new()));
-
     private static AngleSharp.Dom.IElement Button(IRenderedComponent<App> app, string text) =>
         app.FindAll("button").Single(button => button.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase));
 
@@ -110,7 +74,7 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
     {
         var (page, app) = await Start(DiagnosticLink);
         await using var _ = page;
-        await SignIn(page, app);
+        await StartTests.SignInToNorthwindProd(page, app);
 
         // The session's app has start parameters: the script dialog asks for them and refuses a script of the wrong type.
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<ScriptView>()), Patience);
@@ -118,22 +82,22 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
         app.WaitForAssertion(() => Assert.True(Button(app, "OK").HasAttribute("disabled")));
         await Type(app.FindComponent<ScriptView>(), "{temperature: 12}");
         app.WaitForAssertion(() => Assert.False(Button(app, "OK").HasAttribute("disabled")));
-        await Click(app, () => Button(app, "OK"));
+        await StartTests.Click(app, () => Button(app, "OK"));
 
         // The app runs with the diagnostic panel; the next step stops at the session's breakpoint.
         app.WaitForAssertion(() => Assert.Contains("Cold chain check / Reading", app.FindComponent<DiagnosticPanel>().Markup), Patience);
-        await Click(app, () => Button(app, "Next"));
+        await StartTests.Click(app, () => Button(app, "Next"));
         app.WaitForAssertion(() => Assert.Contains("Cold chain check / Plausible", app.FindComponent<DiagnosticPanel>().Markup), Patience);
         var panel = app.FindComponent<DiagnosticPanel>();
         Assert.Contains("temperature", panel.Markup);
         Assert.Contains("53.6", panel.Markup);
-        await Click(app, () => app.FindAll(".mud-tab").Single(tab => tab.TextContent.Contains("Trace Logs")));
+        await StartTests.Click(app, () => app.FindAll(".mud-tab").Single(tab => tab.TextContent.Contains("Trace Logs")));
         app.WaitForAssertion(() => Assert.Contains("UserEntryPoint", app.FindComponent<DiagnosticPanel>().Markup), Patience);
 
-        await Click(app, () => app.Find(".flowscriptEvaluatorToggleButton"));
+        await StartTests.Click(app, () => app.Find(".flowscriptEvaluatorToggleButton"));
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<FlowScriptEvaluatorWindow>()), Patience);
         await Type(app.FindComponent<FlowScriptEvaluatorWindow>().FindComponent<ScriptView>(), "temperature * 2 + 1");
-        await Click(app, () => Button(app, "Evaluate"));
+        await StartTests.Click(app, () => Button(app, "Evaluate"));
         app.WaitForAssertion(() => Assert.Equal("25", app.Find(".flowscriptEvaluatorResultText").TextContent.Trim()), Patience);
     }
 
@@ -144,7 +108,7 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
         await using var _ = page;
         app.WaitForAssertion(() => Assert.Contains("A new version is available.", app.Markup), Patience);
         var started = DateTime.UtcNow;
-        await Click(app, () => Button(app, "Update"));
+        await StartTests.Click(app, () => Button(app, "Update"));
 
         // Here the installer cannot run (Windows only): the update ends after unpacking it and the client goes on.
         List<string> Unpacked() => [.. Directory.EnumerateDirectories(Path.GetTempPath())
@@ -159,12 +123,12 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
     {
         var (page, app) = await Start(null);
         await using var _ = page;
-        await SignIn(page, app);
+        await StartTests.SignInToNorthwindProd(page, app);
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<Home>()), Patience);
         app.WaitForAssertion(() => Assert.NotEmpty(app.FindAll("div.applicationPackageCardItem")), Patience);
-        await Click(app, () => app.Find("div.applicationPackageCardItem"));
+        await StartTests.Click(app, () => app.Find("div.applicationPackageCardItem"));
         app.WaitForAssertion(() => Assert.Contains(app.FindComponents<ApplicationItemCard>(), card => card.Instance.Title == "Cold chain check"), Patience);
-        await Click(app, () => app.FindComponents<ApplicationItemCard>().First(card => card.Instance.Title == "Cold chain check")
+        await StartTests.Click(app, () => app.FindComponents<ApplicationItemCard>().First(card => card.Instance.Title == "Cold chain check")
             .Find("[data-test=applicationCard]"));
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<Client.Blazor.Pages.Execution>()), Patience);
 

@@ -1,10 +1,8 @@
 using Bunit;
 using Bunit.Rendering;
 using Client.Blazor.Pages;
-using Client.Glossary;
 using Client.Web.Component.Shared.Components;
 using Client.Web.Component.Shared.Pages.Dialogs;
-using Client.Web.Component.Shared.Pages.Environment;
 using Client.Web.Component.Shared.Pages.Home;
 using Client.Web.Component.Shared.Pages.Home.Components;
 using ElbeRix.Framework.Util;
@@ -20,7 +18,6 @@ namespace Client.Web.Forms.Tests;
 /// </summary>
 public sealed class SignedInWindow : IAsyncLifetime
 {
-    private static readonly EnvironmentId NorthwindProd = new(Guid.Parse("20000000-0000-4000-8000-000000000003"));
     public static readonly TimeSpan Patience = TimeSpan.FromSeconds(20);
 
     private readonly StartTests _start = new();
@@ -52,10 +49,7 @@ public sealed class SignedInWindow : IAsyncLifetime
     /// </summary>
     private async Task SignIn()
     {
-        App.WaitForAssertion(() => Assert.Single(App.FindComponents<Login>()), Patience);
-        await StartTests.SignInOnTheNextPageOpened(Page, App, () => App.Find("button").ClickAsync(new()));
-        App.WaitForAssertion(() => Assert.Single(App.FindComponents<EnvironmentSelectionView>()), Patience);
-        await App.InvokeAsync(() => App.FindComponent<EnvironmentSelectionView>().Instance.OnEnvironmentSelected(NorthwindProd));
+        await StartTests.SignInToNorthwindProd(Page, App);
         App.WaitForAssertion(() => Assert.Contains("Field service", App.FindComponent<Home>().Markup), Patience);
     }
 }

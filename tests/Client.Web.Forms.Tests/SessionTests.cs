@@ -1,6 +1,5 @@
 using Bunit;
 using Client.Blazor.Pages;
-using Client.Core.Network.Endpoints;
 using Client.Glossary;
 using Client.Shared.Composition;
 using Client.Web.Component.Shared.Components;
@@ -31,10 +30,7 @@ public sealed class SessionTests : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", Path.Combine(_folder, "traces")]);
-        await _server.StartAsync();
-        Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, _server.Urls.First());
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _folder);
+        _server = await StartTests.Serve(_folder);
         _window = new WebViewForm(null, "http://127.0.0.1:0");
         await _window.StartAsync();
     }
@@ -49,26 +45,11 @@ public sealed class SessionTests : IAsyncLifetime
 
     private Task<(BunitContext Page, IRenderedComponent<App> App)> Open() => StartTests.Open(_window);
 
-    /// <summary>
-    /// Signs in from the login through the sign-in page that opens in the browser; a wrong password first when given.
-    /// </summary>
-    private static async Task SignIn(BunitContext page, IRenderedComponent<App> app, string user, string? wrongPassword = null)
-    {
-        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), Patience);
-        await StartTests.SignInOnTheNextPageOpened(page, app, () => app.FindComponent<Login>().Find("button").ClickAsync(new()), user, wrongPassword);
-    }
-
-    /// <summary>
-    /// Finds and clicks at once, as the page may render anew between the two.
-    /// </summary>
-    private static Task Click(IRenderedComponent<App> app, Func<AngleSharp.Dom.IElement> element) =>
-        app.InvokeAsync(() => element().ClickAsync(new()));
-
     private static async Task ClickText(IRenderedComponent<App> app, string text)
     {
         bool Named(AngleSharp.Dom.IElement element) => element.TextContent.Trim().Equals(text, StringComparison.OrdinalIgnoreCase);
         app.WaitForAssertion(() => Assert.Contains(app.FindAll("button, a"), Named), Patience);
-        await Click(app, () => app.FindAll("button, a").Last(Named));
+        await StartTests.Click(app, () => app.FindAll("button, a").Last(Named));
     }
 
     private static async Task ChooseOrganization(IRenderedComponent<App> app, string name)
@@ -100,7 +81,7 @@ public sealed class SessionTests : IAsyncLifetime
     private static async Task OpenSettings(IRenderedComponent<App> app, string settings)
     {
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<Home>()), Patience);
-        await Click(app, () => app.Find(".profileIconButton button"));
+        await StartTests.Click(app, () => app.Find(".profileIconButton button"));
         app.WaitForAssertion(() => Assert.Contains(settings, app.Markup), Patience);
         await ClickText(app, settings);
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<SettingsView>()), Patience);
@@ -137,7 +118,7 @@ public sealed class SessionTests : IAsyncLifetime
     {
         var (page, app) = await Open();
         await using var _ = page;
-        await SignIn(page, app, "ben@example.org", wrongPassword: "wolf");
+        await StartTests.SignIn(page, app, "ben@example.org", wrongPassword: "wolf");
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<OrganizationSelectionView>()), Patience);
 
         await ClickText(app, "Sign out");
@@ -149,7 +130,7 @@ public sealed class SessionTests : IAsyncLifetime
     {
         var (page, app) = await Open();
         await using var _ = page;
-        await SignIn(page, app, "ben@example.org");
+        await StartTests.SignIn(page, app, "ben@example.org");
         app.WaitForAssertion(() => Assert.Equal(2, app.FindComponents<OrganizationSelectionCard>().Count), Patience);
 
         await app.InvokeAsync(() => app.FindComponent<EnvironmentOrganizationSearchField>().Find("input").Input("HARB"));
@@ -172,7 +153,7 @@ public sealed class SessionTests : IAsyncLifetime
         var (page, app) = await Open();
         await using (page)
         {
-            await SignIn(page, app, "ben@example.org");
+            await StartTests.SignIn(page, app, "ben@example.org");
             app.WaitForAssertion(() => Assert.Equal(2, app.FindComponents<OrganizationSelectionCard>().Count), Patience);
             await ChooseOrganization(app, "Northwind Field Service");
             await ChooseEnvironment(app, 3);

@@ -4,6 +4,8 @@ using Client.Blazor.Pages;
 using Client.Core.Network.Endpoints;
 using Client.Glossary;
 using Client.Web.Component.Shared.Pages.Environment;
+using ElbeRix.Flow.Client.Presenter.Impl.Links;
+using ElbeRix.Framework.Util;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components.Server.Circuits;
 using Microsoft.AspNetCore.WebUtilities;
@@ -23,11 +25,7 @@ public sealed class StartTests : IAsyncLifetime
     {
         var folder = Directory.CreateTempSubdirectory("start-tests").FullName;
         _traces = Path.Combine(folder, "traces");
-        _server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", _traces]);
-        await _server.StartAsync();
-        Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, _server.Urls.First());
-        // The window keeps its storage under the user's local data folder, here a folder of the test's own.
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+        _server = await Serve(folder);
         _window = new WebViewForm(null, "http://127.0.0.1:0");
         await _window.StartAsync();
     }
@@ -36,6 +34,20 @@ public sealed class StartTests : IAsyncLifetime
     {
         await _window.DisposeAsync();
         await _server.DisposeAsync();
+    }
+
+    /// <summary>
+    /// The server stand-in at a free port of this machine (with the arguments), its traces in the folder; the window's
+    /// server address points at it.
+    /// </summary>
+    internal static async Task<WebApplication> Serve(string folder, params string[] arguments)
+    {
+        var server = Server.ServerApp.Create(["--urls", "http://127.0.0.1:0", "--traces", Path.Combine(folder, "traces"), .. arguments]);
+        await server.StartAsync();
+        Environment.SetEnvironmentVariable(InstallationAddressResolver.BaseAddressVariable, server.Urls.First());
+        // The window keeps its storage under the user's local data folder, here a folder of the test's own.
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+        return server;
     }
 
     /// <summary>
@@ -50,15 +62,19 @@ public sealed class StartTests : IAsyncLifetime
     }
 
     /// <summary>
-    /// A page of the window: App over the window's services, bunit's script runtime answering the page's scripts.
+    /// A page of the window: App over the window's services, bunit's script runtime answering the page's scripts; the
+    /// link of the window's argument, when it has one, handed on to the page's services.
     /// </summary>
     internal Task<(BunitContext Page, IRenderedComponent<App> App)> Open() => Open(_window);
 
-    internal static async Task<(BunitContext Page, IRenderedComponent<App> App)> Open(WebViewForm window)
+    internal static async Task<(BunitContext Page, IRenderedComponent<App> App)> Open(WebViewForm window, string? argument = null)
     {
         var page = new BunitContext();
         page.JSInterop.Mode = JSRuntimeMode.Loose;
         window.SetupServices(page.Services);
+        // The page's services are its own here: the argument's link reaches them as the window hands it on.
+        if (new RegistryLinkParser(new LinkFactory()).Parse(argument).TryGetValue(out var link))
+            page.Services.GetRequiredService<WindowsLinkService>().SetLink(link.ToSome());
         // bunit has no circuit: the page opens as a circuit opens.
         foreach (var handler in page.Services.GetServices<CircuitHandler>())
             await handler.OnCircuitOpenedAsync(null!, CancellationToken.None);
@@ -92,6 +108,31 @@ public sealed class StartTests : IAsyncLifetime
         using var callback = await browser.GetAsync(signedIn.Headers.Location);
         return callback.StatusCode;
     }
+
+    /// <summary>
+    /// Signs in from the login through the sign-in page that opens in the browser; a wrong password first when given.
+    /// </summary>
+    internal static async Task SignIn(BunitContext page, IRenderedComponent<App> app, string user = "ann@example.org", string? wrongPassword = null)
+    {
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<Login>()), TimeSpan.FromSeconds(20));
+        await SignInOnTheNextPageOpened(page, app, () => app.FindComponent<Login>().Find("button").ClickAsync(new()), user, wrongPassword);
+    }
+
+    /// <summary>
+    /// Ann signs in and opens Northwind's Prod environment.
+    /// </summary>
+    internal static async Task SignInToNorthwindProd(BunitContext page, IRenderedComponent<App> app)
+    {
+        await SignIn(page, app);
+        app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), TimeSpan.FromSeconds(20));
+        await app.InvokeAsync(() => app.FindComponent<EnvironmentSelectionView>().Instance.OnEnvironmentSelected(NorthwindProd));
+    }
+
+    /// <summary>
+    /// Finds and clicks at once, as the page may render anew between the two.
+    /// </summary>
+    internal static Task Click(IRenderedComponent<App> app, Func<AngleSharp.Dom.IElement> element) =>
+        app.InvokeAsync(() => element().ClickAsync(new()));
 
     [Fact]
     public async Task ANewUserStartsAtTheLoginSignsInThroughTheBrowserAndAStartWithTheStoredSessionOpensHome()
