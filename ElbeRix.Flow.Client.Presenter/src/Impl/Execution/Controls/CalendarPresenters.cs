@@ -116,7 +116,7 @@ public sealed class CalendarDatePickerPresenter : ControlPresenter<ICalendarDate
 
     public override T Select<T>(IControlMapper<T> mapper) => mapper.CalendarDatePicker(this);
 
-    public override Task<bool> Validate() => Allow(Required && Value.IsNull(), _strings.RequiredField);
+    public override Task<bool> Validate() => Given(Value.IsNull(), _strings);
 
     protected override void Initialize(ICalendarDatePickerView view)
     {

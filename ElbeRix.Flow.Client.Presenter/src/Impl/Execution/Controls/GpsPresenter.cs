@@ -50,7 +50,7 @@ public sealed class GpsPresenter : ControlPresenter<IGpsView>, IGpsPresenter
 
     public override T Select<T>(IControlMapper<T> mapper) => mapper.Gps(this);
 
-    public override Task<bool> Validate() => Allow(Required && Held.IsNone(), _strings.RequiredField);
+    public override Task<bool> Validate() => Given(Held.IsNone(), _strings);
 
     protected override void Initialize(IGpsView view)
     {

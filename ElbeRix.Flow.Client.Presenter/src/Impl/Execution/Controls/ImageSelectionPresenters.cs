@@ -34,7 +34,7 @@ public sealed class ImageSelectionHeaderPresenter(ControlContext context, IUserS
 {
     public override T Select<T>(IControlMapper<T> mapper) => mapper.ImageSelectionHeader(this);
 
-    public override Task<bool> Validate() => Allow(Required && Value.IsNull(), strings.RequiredField);
+    public override Task<bool> Validate() => Given(Value.IsNull(), strings);
 
     protected override void Initialize(IImageSelectionHeaderView view) => view.Initialize(Label);
 }

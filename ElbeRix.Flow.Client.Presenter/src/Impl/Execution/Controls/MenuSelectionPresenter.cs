@@ -37,7 +37,7 @@ public sealed class MenuSelectionPresenter : ControlPresenter<IMenuSelectionView
 
     public override T Select<T>(IControlMapper<T> mapper) => mapper.MenuSelection(this);
 
-    public override Task<bool> Validate() => Allow(Required && Value.IsNull(), _strings.RequiredField);
+    public override Task<bool> Validate() => Given(Value.IsNull(), _strings);
 
     protected override void Initialize(IMenuSelectionView view) =>
         view.Initialize(Label, [.. Options.Select(ValueTexts.Of)], SelectedIndex, _menuStrings, Context.TakesFocus);

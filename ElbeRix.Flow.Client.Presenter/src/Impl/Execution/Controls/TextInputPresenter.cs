@@ -34,12 +34,7 @@ public sealed class TextInputPresenter : ControlPresenter<ITextInputView>, IText
 
     public override T Select<T>(IControlMapper<T> mapper) => _multiline ? mapper.TextInputMultiLine(this) : mapper.TextInput(this);
 
-    public override async Task<bool> Validate()
-    {
-        var empty = Required && ValueTexts.Of(Value).Length == 0;
-        await ShowInputState(empty, empty ? _strings.RequiredField : "");
-        return !empty;
-    }
+    public override Task<bool> Validate() => Given(ValueTexts.Of(Value).Length == 0, _strings);
 
     public override bool TakeScannedValue(string value)
     {
