@@ -45,7 +45,7 @@ public sealed class FileGallery
 
     public IReadOnlyList<IStepControl> Shown { get; private set; }
 
-    private IReadOnlyList<Value> Files => _context.Item.Value.IsMaterializedSequence(out var files) ? files : [];
+    private IReadOnlyList<Value> Files => _context.Item.Value.Items();
 
     private IReadOnlyList<IStepControl> Build()
     {
@@ -93,9 +93,7 @@ public sealed class FileGallery
         await Change(files);
     }
 
-    private static string Text(Value file, string member) => file.IsRecord(out var fields) && fields.TryGetValue(member, out var value) ? ValueTexts.Of(value) : "";
-
-    private static Value Content(Value file) => file.IsRecord(out var fields) && fields.TryGetValue("file", out var content) ? content : ValueFactory.Instance.Null();
+    private static string Text(Value file, string member) => ValueTexts.Of(file.Field(member));
 
     private sealed class FileGalleryHeaderPresenter(ControlContext context) : ControlPresenter<IFileGalleryHeaderView>(context), IFileGalleryHeaderPresenter
     {
@@ -166,7 +164,7 @@ public sealed class FileGallery
         public override T Select<T>(IControlMapper<T> mapper) => mapper.FileGalleryFile(this);
 
         public Task<Stream> OpenFile() =>
-            BinaryValues.Content(Content(_gallery.Files[_index])).TryGetValue(out var open) ? open() : throw new InvalidOperationException("The file has no content.");
+            BinaryValues.Content(_gallery.Files[_index].Field("file")).TryGetValue(out var open) ? open() : throw new InvalidOperationException("The file has no content.");
 
         public async Task SaveFile(Func<Task<Stream>> content)
         {

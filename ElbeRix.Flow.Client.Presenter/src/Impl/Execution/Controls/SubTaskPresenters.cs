@@ -25,11 +25,11 @@ public static class Errands
     private const string Done = "done";
     private const string Execution = "execution";
 
-    public static IReadOnlyList<Value> Of(Value subTask) => subTask.IsMaterializedSequence(out var errands) ? errands : [];
+    public static IReadOnlyList<Value> Of(Value subTask) => subTask.Items();
 
-    public static bool IsDone(Value errand) => Fields(errand).TryGetValue(Done, out var done) && done.IsBoolean(out var isDone) && isDone;
+    public static bool IsDone(Value errand) => errand.Field(Done).IsBoolean(out var isDone) && isDone;
 
-    public static string TitleOf(Value errand, int index, string label) => ValueTexts.Of(Fields(errand).GetValueOrDefault(Title, ValueFactory.Instance.Null())) is { Length: > 0 } title
+    public static string TitleOf(Value errand, int index, string label) => ValueTexts.Of(errand.Field(Title)) is { Length: > 0 } title
         ? title
         : $"{label} {index + 1}";
 
@@ -55,7 +55,7 @@ public static class Errands
     public static Value Ended(Value subTask, ExecutionId execution, IReadOnlyDictionary<string, Value> variables)
     {
         var errands = Of(subTask);
-        var ended = errands.Select(errand => ValueTexts.Of(Fields(errand).GetValueOrDefault(Execution, ValueFactory.Instance.Null())) == execution.Value.ToString()
+        var ended = errands.Select(errand => ValueTexts.Of(errand.Field(Execution)) == execution.Value.ToString()
             ? Record(Fields(errand).Where(field => field.Key is not (Execution or Done))
                 .Select(field => new KeyValuePair<string, Value>(field.Key, field.Key != Title ? variables.GetValueOrDefault(field.Key, field.Value) : field.Value))
                 .Append(new(Done, ValueFactory.Instance.Boolean(true))))
