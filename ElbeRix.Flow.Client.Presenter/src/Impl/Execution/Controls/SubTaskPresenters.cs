@@ -98,10 +98,15 @@ public sealed class SubTaskListItemPresenter : ControlPresenter<ISubTaskListItem
 
     public override T Select<T>(IControlMapper<T> mapper) => mapper.SubTaskListItem(this);
 
-    public override Task<bool> Validate() => Given(Errands.Of(Value).Count == 0 || !Errands.Of(Value).All(Errands.IsDone), _strings);
+    public override Task<bool> Validate() => Given(Open, _strings);
 
     protected override void Initialize(ISubTaskListItemView view) =>
-        view.Initialize(Label, icon: "", isEnabled: Errands.Of(Value).Count == 0 || !Errands.Of(Value).All(Errands.IsDone), Pills(), ColorCode.Black, _identity);
+        view.Initialize(Label, icon: "", isEnabled: Open, Pills(), ColorCode.Black, _identity);
+
+    /// <summary>
+    /// Whether the sub-task is still open: it has no errands, or not all of them are done.
+    /// </summary>
+    private bool Open => !(Errands.Of(Value) is { Count: > 0 } errands && errands.All(Errands.IsDone));
 
     private IReadOnlyCollection<string> Pills() => Errands.Of(Value) is { Count: > 0 } errands ? [$"{errands.Count(Errands.IsDone)}/{errands.Count}"] : [];
 
