@@ -37,9 +37,7 @@ public sealed class GridContent
     public GridContent(Value value, IReadOnlyList<Value> options, Action<Value> write)
     {
         _write = write;
-        var records = value.IsMaterializedSequence(out var items)
-            ? items.Select(item => item.IsRecord(out var fields) ? fields : new Dictionary<string, Value>()).ToList()
-            : [];
+        var records = value.Items().Select(item => item.IsRecord(out var fields) ? fields : new Dictionary<string, Value>()).ToList();
         var choices = options.SelectMany(option => option.IsRecord(out var fields) ? fields : new Dictionary<string, Value>())
             .Where(field => field.Value.IsMaterializedSequence(out _))
             .ToDictionary(field => field.Key, field => Texts(field.Value));
@@ -110,8 +108,7 @@ public sealed class GridContent
 
     private static Value Null => ValueFactory.Instance.Null();
 
-    private static IReadOnlyList<string> Texts(Value sequence) =>
-        sequence.IsMaterializedSequence(out var items) ? [.. items.Select(ValueTexts.Of)] : [];
+    private static IReadOnlyList<string> Texts(Value sequence) => [.. sequence.Items().Select(ValueTexts.Of)];
 
     private static GridCellKind KindOf(Value? value) =>
         value is null || value.IsText(out _) ? GridCellKind.Text

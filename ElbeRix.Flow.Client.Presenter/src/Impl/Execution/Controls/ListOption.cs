@@ -20,11 +20,10 @@ public sealed record ListOption(Value Value, string Text, string Detail, string 
 
     public static ListOption Of(Value value)
     {
-        if (!value.IsRecord(out var members))
+        if (!value.IsRecord(out _))
             return new(value, ValueTexts.Of(value), "", "", Actually.No<ColorCode>(), Actually.No<string>());
-        string Member(string name) => members.TryGetValue(name, out var member) ? ValueTexts.Of(member) : "";
-        return new(value, Member("text"), Member("detail"), Member("category"), ColorCode.Parse(Member("color")),
-            Member("link") is { Length: > 0 } link ? link.ToSome() : Actually.No<string>());
+        string Member(string name) => ValueTexts.Of(value.Field(name));
+        return new(value, Member("text"), Member("detail"), Member("category"), ColorCode.Parse(Member("color")), value.Field("link").Text());
     }
 
     /// <summary>
