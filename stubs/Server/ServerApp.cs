@@ -36,9 +36,12 @@ public static class ServerApp
 
         user.MapPost("/v1/traces", async (HttpRequest request) =>
         {
-            Directory.CreateDirectory(traces);
-            await using var file = File.Create(Path.Combine(traces, $"{DateTime.UtcNow:yyyyMMddHHmmssfff}-{Guid.NewGuid():N}.otlp"));
-            await request.Body.CopyToAsync(file);
+            // Written in a folder of its own and moved in whole, so a reader of the folder never meets a body being written.
+            var name = $"{DateTime.UtcNow:yyyyMMddHHmmssfff}-{Guid.NewGuid():N}.otlp";
+            var writing = Directory.CreateDirectory(Path.Combine(traces, "writing")).FullName;
+            await using (var file = File.Create(Path.Combine(writing, name)))
+                await request.Body.CopyToAsync(file);
+            File.Move(Path.Combine(writing, name), Path.Combine(traces, name));
             return Results.Ok();
         });
         return app;
