@@ -80,9 +80,9 @@ internal sealed class AppCatalog(IApplicationStateReader applicationStateReader,
         _inboxChanged(updateEvent.InboxAppReference);
     }
 
-    public async Task<bool> IsAnyInboxLoading()
+    public async Task<bool> IsAnyInboxLoading(IEnumerable<App> inboxes)
     {
-        foreach (var (_, inbox) in GetInboxes())
+        foreach (var inbox in inboxes)
             if ((await GetInboxState(inbox)).IsLoading)
                 return true;
         return false;

@@ -70,13 +70,7 @@ public class ApplicationPackageContentBridge(
         return new ApplicationPackageContentCollection(cards);
     }
 
-    public async Task<bool> IsAnyInboxLoading()
-    {
-        foreach (var (_, app) in Apps().Where(entry => entry.App.IsInbox))
-            if ((await _catalog.GetInboxState(app)).IsLoading)
-                return true;
-        return false;
-    }
+    public Task<bool> IsAnyInboxLoading() => _catalog.IsAnyInboxLoading(Inboxes());
 
     public Task<IApplication> GetApplication(AppId appId) => _catalog.GetApplication(appId);
 
@@ -104,11 +98,12 @@ public class ApplicationPackageContentBridge(
         await RefreshInboxes();
     }
 
-    public Task RefreshInboxes() =>
-        _catalog.RefreshInboxes(Apps().Where(entry => entry.App.IsInbox).Select(entry => entry.App), InboxTaskRefreshContext.ShowPreview);
+    public Task RefreshInboxes() => _catalog.RefreshInboxes(Inboxes(), InboxTaskRefreshContext.ShowPreview);
 
     public void ToggleFavorite(AppId appId) => favoriteService.ToggleFavorite(appId);
 
     private IEnumerable<(AppPackage Package, App App)> Apps() =>
         _catalog.GetApps().Where(entry => entry.Package.Id == applicationPackageId);
+
+    private IEnumerable<App> Inboxes() => Apps().Where(entry => entry.App.IsInbox).Select(entry => entry.App);
 }

@@ -75,7 +75,7 @@ public class HomeViewBridge(
 
     public async Task<FavorizedAppsCollection> GetFavorites() => new(await _catalog.GetFavoriteCards());
 
-    public Task<bool> IsAnyInboxLoading() => _catalog.IsAnyInboxLoading();
+    public Task<bool> IsAnyInboxLoading() => _catalog.IsAnyInboxLoading(_catalog.GetInboxes().Select(entry => entry.App));
 
     public IMaybe<OrganizationId> GetOrganization() => applicationStateReader.GetSessionStateReader()
         .Bind(reader => reader.GetState()).Select(session => session.CustomerEnvironment.Organization);
