@@ -24,7 +24,7 @@ public class SyncWorkItemHelper(QueuedExecutionService queuedExecutionService, I
         if (!open.TryGetValue(out var environment) || environment.Environment == next)
             return false;
         await foreach (var group in queuedExecutionService.GetAllQueuedExecutionGroups())
-            if (group.QueuedExecutions.Any(execution => execution.Status is not (QueuedExecutionStatus.Completed or QueuedExecutionStatus.Skipped)))
+            if (group.QueuedExecutions.Any(execution => !SyncWorkStatuses.IsFinished(execution.Status)))
                 return true;
         return false;
     }
