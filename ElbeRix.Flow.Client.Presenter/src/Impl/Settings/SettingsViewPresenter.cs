@@ -62,22 +62,11 @@ public class SettingsViewPresenter : ISettingsViewPresenter
         OnChangeWorkflowAnimations = ChangeBool(keys.ShowWorkflowAnimations);
         OnChangeUserStepExpanded = ChangeBool(keys.UserStepExpandedPerDefault);
 
-        var clear = presenterActionFactory.Create(async () =>
-        {
-            mask.Show();
-            try
-            {
-                await _bridge.ClearFlowScriptLocalStorage();
-            }
-            finally
-            {
-                mask.Hide();
-            }
-        });
+        var clear = presenterActionFactory.Create(() => _bridge.ClearFlowScriptLocalStorage().AsTask()).InLoadMask(mask);
         OnClearFlowScriptLocalStorage = presenterActionFactory.Create(() =>
         {
             var strings = translatedStringsResolver.Resolve<ISettingsStrings>();
-            dialogViewer.ShowQuestionDialog(strings.ClearLocalStorage, strings.AreYouSure, true, strings.Yes, strings.No, clear.Start, () => { });
+            dialogViewer.ShowQuestionDialog(strings.ClearLocalStorage, strings.AreYouSure, true, strings.Yes, strings.No, clear.Run, () => { });
             return Task.CompletedTask;
         });
     }
