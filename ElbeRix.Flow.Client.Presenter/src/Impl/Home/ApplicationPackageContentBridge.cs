@@ -86,15 +86,8 @@ public class ApplicationPackageContentBridge(
 
     public async Task Reload()
     {
-        try
-        {
-            await reloadService.ReloadPackages(applicationStateReader.GetClientContainer()
-                .Otherwise(() => throw new InvalidOperationException("No environment is open.")), CancellationToken.None);
-        }
-        catch (Exception exception)
-        {
-            throw failureMessageFactory.Create(exception);
-        }
+        await failureMessageFactory.Worded(() => reloadService.ReloadPackages(applicationStateReader.GetClientContainer()
+            .Otherwise(() => throw new InvalidOperationException("No environment is open.")), CancellationToken.None));
         await RefreshInboxes();
     }
 

@@ -19,26 +19,22 @@ public class ApplicationService(
     IRecentApplicationService recentApplicationService,
     FailureMessageFactory failureMessageFactory) : IApplicationService
 {
-    public Task<AppLaunch> Start(AppId appId) => Worded(() => Launch(appId));
+    public Task<AppLaunch> Start(AppId appId) => failureMessageFactory.Worded(() => Launch(appId));
 
-    public Task<AppLaunch> Restart(AppId appId) => Worded(async () =>
+    public Task<AppLaunch> Restart(AppId appId) => failureMessageFactory.Worded(async () =>
     {
         await sequentialAppService.Stop(appId);
         return await Launch(appId);
     });
 
     public Task<ExecutionStartInfo> StartTask(AppVersionReference inboxAppReference, InboxTaskMetadata task) =>
-        Worded(() => sequentialAppService.StartTask(inboxAppReference, task));
+        failureMessageFactory.Worded(() => sequentialAppService.StartTask(inboxAppReference, task));
 
-    public Task Stop(AppId appId) => Worded(async () =>
-    {
-        await sequentialAppService.Stop(appId);
-        return true;
-    });
+    public Task Stop(AppId appId) => failureMessageFactory.Worded(() => sequentialAppService.Stop(appId));
 
     public Task<ExecutionStartInfo> StartWithParameters(AppId appId, AppContentKey contentKey, ApplicationPackageId packageId,
         Dictionary<AppId, AppVersion> componentVersions, IEnvironment<Value> startVariables) =>
-        Worded(() => sequentialAppService.StartWithParameters(appId, contentKey, packageId, componentVersions, startVariables));
+        failureMessageFactory.Worded(() => sequentialAppService.StartWithParameters(appId, contentKey, packageId, componentVersions, startVariables));
 
     private async Task<AppLaunch> Launch(AppId appId)
     {
@@ -47,17 +43,5 @@ public class ApplicationService(
             : (AppLaunch)new AppLaunch.Execution(await sequentialAppService.Start(appId));
         recentApplicationService.Add(appId);
         return launch;
-    }
-
-    private async Task<T> Worded<T>(Func<Task<T>> work)
-    {
-        try
-        {
-            return await work();
-        }
-        catch (Exception exception)
-        {
-            throw failureMessageFactory.Create(exception);
-        }
     }
 }

@@ -31,19 +31,8 @@ public class NavAppExecutionViewPresenter : INavAppExecutionViewPresenter
         OnBack = presenterActionFactory.Create(() => _view.Show(view => view.TransitionToPreviousView()));
         var errorDispatcher = new ErrorDispatcher(new ErrorMessageConsequenceHandler(dialogViewer), new LoggedOutConsequenceHandler(dialogViewer, OnBack));
 
-        PresenterAction Create(Func<Task> run) => presenterActionFactory.Create(loadMask, errorDispatcher, () => Worded(run));
-        PresenterAction<T> CreateOf<T>(Func<T, Task> run) => presenterActionFactory.Create<T>(loadMask, errorDispatcher, argument => Worded(() => run(argument)));
-        async Task Worded(Func<Task> run)
-        {
-            try
-            {
-                await run();
-            }
-            catch (Exception exception)
-            {
-                throw failures.Create(exception);
-            }
-        }
+        PresenterAction Create(Func<Task> run) => presenterActionFactory.Create(loadMask, errorDispatcher, () => failures.Worded(run));
+        PresenterAction<T> CreateOf<T>(Func<T, Task> run) => presenterActionFactory.Create<T>(loadMask, errorDispatcher, argument => failures.Worded(() => run(argument)));
 
         OnInitialize = Create(mutator.Load);
         // The banner waits for the download that OnInitialize starts, and that action tells of its failure.

@@ -63,12 +63,12 @@ public class DiagnosticConnectionPresenter : IDiagnosticConnectionPresenter, IDi
                 handler.SetBreakpointReceiver(this);
                 handler.RequestStartingParameters();
             });
-            var session = await Worded(failures, bridge.TakeSession);
+            var session = await failures.Worded(bridge.TakeSession);
             if (session.TryGetValue(out var taken))
                 await Start(taken.Start, taken.Breakpoints);
         });
         _onStart = presenterActionFactory.Create<Func<Task<DiagnosticStart>>>(loadMask, errorDispatcher,
-            async find => await Start(await Worded(failures, find), null));
+            async find => await Start(await failures.Worded(find), null));
     }
 
     public PresenterAction OnInitialize { get; }
@@ -118,17 +118,5 @@ public class DiagnosticConnectionPresenter : IDiagnosticConnectionPresenter, IDi
                 break;
         }
         _diagnosticConnectionHandler.IfSome(handler => handler.SessionStarted());
-    }
-
-    private static async Task<T> Worded<T>(FailureMessageFactory failures, Func<Task<T>> work)
-    {
-        try
-        {
-            return await work();
-        }
-        catch (Exception exception)
-        {
-            throw failures.Create(exception);
-        }
     }
 }

@@ -13,6 +13,27 @@ public class FailureMessageFactory(ITranslatedStringsResolver translatedStringsR
     public FailureMessageException Create(Exception exception) =>
         exception as FailureMessageException ?? new FailureMessageException(Text(exception), exception);
 
+    /// <summary>
+    /// The work, what it throws put into words for the user.
+    /// </summary>
+    public async Task<T> Worded<T>(Func<Task<T>> work)
+    {
+        try
+        {
+            return await work();
+        }
+        catch (Exception exception)
+        {
+            throw Create(exception);
+        }
+    }
+
+    public Task Worded(Func<Task> work) => Worded(async () =>
+    {
+        await work();
+        return true;
+    });
+
     private string Text(Exception exception)
     {
         var strings = translatedStringsResolver.Resolve<IFailureStrings>();
