@@ -192,7 +192,7 @@ public partial class ExecutionBridge(
 
     public UserStepControls CreateUserStepControls(IUserStepNavigation step)
     {
-        var items = job.CurrentUserStepInstance?.InteractionItems ?? [];
+        var items = CurrentItems();
         var focused = items.FirstIndexOrNone(item => autoFocusControlHandler.ShouldFocusControl(items, item, hasActiveScannerEvent: false));
         var controls = controlPresenterFactory.Create(items, step,
             item => focused.SelectOrFalse(index => ReferenceEquals(items[index], item)), GetBannerColor(), gridViewModeProvider.GetViewMode(), this);
