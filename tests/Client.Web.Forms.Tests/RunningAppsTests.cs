@@ -93,6 +93,20 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
     }
 
     [Fact]
+    public async Task AnAppAtItsEndOffersNoPauseAndItsCardStartsItAnew()
+    {
+        await Start("Cold chain check");
+        await Shows("Temperature in the fridge");
+        await Click(Button("Next"));
+        await Shows("The application has ended.");
+        // Paused there, it would come back ended: only Exit leaves it, and its card starts it anew.
+        Assert.Empty(_app.FindAll("#nc-execution-pause"));
+        await Click(Button("Exit"));
+        await Start("Cold chain check");
+        await Shows("Temperature in the fridge");
+    }
+
+    [Fact]
     public async Task TheDashboardLaysOutItsElementsAndItsToggleFollowsATap()
     {
         await Start("Dashboard");

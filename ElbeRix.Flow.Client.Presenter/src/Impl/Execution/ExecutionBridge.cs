@@ -46,6 +46,9 @@ public interface IExecutionViewQuerist
     /// </summary>
     bool CanGoBackWithConsequences();
 
+    /// <summary>
+    /// Not at the end: a start would take an ended execution up again instead of beginning anew.
+    /// </summary>
     bool CanPause();
     bool CanReload();
 
@@ -186,7 +189,7 @@ public partial class ExecutionBridge(
 
     public bool CanGoBackWithConsequences() => !job.PreventUserGoBack && !CanGoBack() && PreviousUserStep(overIrreversibleSteps: true).IsSome();
 
-    public bool CanPause() => job.CanPause;
+    public bool CanPause() => job.CanPause && !job.IsAtEOW;
 
     public bool CanReload() => job.CanReload;
 
