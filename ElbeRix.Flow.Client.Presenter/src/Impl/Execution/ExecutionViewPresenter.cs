@@ -157,7 +157,9 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
             return _view.Show(_ => _dialogViewer.ShowQuestionDialog(strings.Exit, strings.QuitQuestion, true, strings.Exit,
                 _strings.Resolve<IDialogStrings>().Cancel, _onQuit.Start, () => { }));
         });
-        OnStateCheck = Masked(() => Show(_step is ExecutionStep.Failed ? _step : _querist.GetStep(), ExecutionMovement.None));
+        // Before the view's initialisation the job may still be at its beginning, which GetStep gives as the end: the
+        // initialisation shows its step.
+        OnStateCheck = Masked(() => _pinnedSteps is null ? Task.CompletedTask : Show(_step is ExecutionStep.Failed ? _step : _querist.GetStep(), ExecutionMovement.None));
         OnTogglePinnedStepSize = Masked(() =>
         {
             _pinnedStepMemory.TogglePinnedStepSize();
@@ -250,7 +252,7 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
 
     /// <summary>
     /// The steps pinned since are added to the view, those no longer pinned (moved back over) removed; an open one
-    /// removed is no longer the open one. Before the view's initialisation (a state check may come first) nothing.
+    /// removed is no longer the open one. Before the view's initialisation nothing.
     /// </summary>
     private async Task UpdatePinnedSteps()
     {
