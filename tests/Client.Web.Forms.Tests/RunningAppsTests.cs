@@ -108,6 +108,19 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
         _app.WaitForAssertion(() => Assert.True(_app.Find(".navAppToggleInput").HasAttribute("checked")), Patience);
     }
 
+    [Fact]
+    public async Task AContinuedStepShowsWhatItsDataSourceComputedFromTheInputAsItWasLeft()
+    {
+        await Start("Cold chain check");
+        await Shows("39.2 °F");
+        await _app.InvokeAsync(() => _app.Find(".numericInputControl input").Input("12"));
+        await Shows("53.6 °F");
+        // The paused app comes back from its saved state.
+        await Click(() => _app.Find("#nc-execution-pause"));
+        await Start("Cold chain check");
+        await Shows("53.6 °F");
+    }
+
     /// <summary>
     /// The first line of each control that fills its row, top to bottom.
     /// </summary>

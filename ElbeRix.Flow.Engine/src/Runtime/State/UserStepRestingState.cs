@@ -54,7 +54,7 @@ public sealed class UserStepRestingState(IReadOnlyDictionary<string, Value> vari
                     (item as InputInteractionItem)?.Value = old.Value;
             }
             userStepInstance.InteractionItems = [.. items.Take(kept), .. rebuilt];
-            Variables = values;
+            Variables = userStepInstance.Variables = values;
             return new Unit();
         }
         catch (MachineWorkflowFailureException e)

@@ -11,5 +11,5 @@ public class WorkflowStepInstance(StepInstanceId id, WorkflowStep step, IReadOnl
 {
     public StepInstanceId Id => id;
     public WorkflowStep Step => step;
-    public IReadOnlyDictionary<string, Value> Variables => variables;
+    public IReadOnlyDictionary<string, Value> Variables { get; internal set; } = variables;
 }
