@@ -84,13 +84,16 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
         app.WaitForAssertion(() => Assert.False(Button(app, "OK").HasAttribute("disabled")));
         await StartTests.Click(app, () => Button(app, "OK"));
 
-        // The app runs with the diagnostic panel; the next step stops at the session's breakpoint.
+        // The app runs with the diagnostic panel, which follows an input the step reloads for; the next step stops at the
+        // session's breakpoint.
         app.WaitForAssertion(() => Assert.Contains("Cold chain check / Reading", app.FindComponent<DiagnosticPanel>().Markup), Patience);
+        await app.InvokeAsync(() => app.Find(".numericInputControl input").Input("9.5"));
+        app.WaitForAssertion(() => Assert.Contains("49.1", app.FindComponent<DiagnosticPanel>().Markup), Patience);
         await StartTests.Click(app, () => Button(app, "Next"));
         app.WaitForAssertion(() => Assert.Contains("Cold chain check / Plausible", app.FindComponent<DiagnosticPanel>().Markup), Patience);
         var panel = app.FindComponent<DiagnosticPanel>();
         Assert.Contains("temperature", panel.Markup);
-        Assert.Contains("53.6", panel.Markup);
+        Assert.Contains("49.1", panel.Markup);
         await StartTests.Click(app, () => app.FindAll(".mud-tab").Single(tab => tab.TextContent.Contains("Trace Logs")));
         app.WaitForAssertion(() => Assert.Contains("UserEntryPoint", app.FindComponent<DiagnosticPanel>().Markup), Patience);
 
@@ -98,7 +101,7 @@ public sealed class DesignerUpdateTelemetryTests : IAsyncLifetime
         app.WaitForAssertion(() => Assert.Single(app.FindComponents<FlowScriptEvaluatorWindow>()), Patience);
         await Type(app.FindComponent<FlowScriptEvaluatorWindow>().FindComponent<ScriptView>(), "temperature * 2 + 1");
         await StartTests.Click(app, () => Button(app, "Evaluate"));
-        app.WaitForAssertion(() => Assert.Equal("25", app.Find(".flowscriptEvaluatorResultText").TextContent.Trim()), Patience);
+        app.WaitForAssertion(() => Assert.Equal("20.0", app.Find(".flowscriptEvaluatorResultText").TextContent.Trim()), Patience);
     }
 
     [Fact]

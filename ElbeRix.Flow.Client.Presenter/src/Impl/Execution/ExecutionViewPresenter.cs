@@ -31,8 +31,8 @@ namespace ElbeRix.Flow.Client.Presenter.Impl.Execution;
 /// saved; a start resumes it), quit, reload, auto-forward, the pinned steps (added and removed as the execution passes
 /// them or moves back over them; which one is open and how large, in the pinned step memory), the designer's break
 /// points (given to the job as the screen takes it up), the diagnostic panel (offered when the diagnostic
-/// setting is on, open at first, renewed at each step), and the views the controls open through the
-/// receivers. Failures other than the workflow's own go to the dispatcher.
+/// setting is on, open at first, renewed at each step and after an input the step reloads for), and the views
+/// the controls open through the receivers. Failures other than the workflow's own go to the dispatcher.
 /// </summary>
 public class ExecutionViewPresenter : IExecutionViewPresenter
 {
@@ -302,7 +302,8 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
         {
             case ExecutionStep.User user:
                 var presenter = new UserStepPresenter(user.InstanceId, user.StepId, _querist.CreateUserStepControls, OnForward.ExecuteAsync,
-                    _mutator.ReloadOnInputChange, _mutator.TakeScan, _uiThreadRunner, _actions);
+                    async (item, before) => await Refreshed(await _mutator.ReloadOnInputChange(item, before)),
+                    async value => await Refreshed(await _mutator.TakeScan(value)), _uiThreadRunner, _actions);
                 _userStep = presenter.ToSome();
                 return new Either<IUserStepPresenter, IDiagnosticStatePresenter>(presenter).ToSome();
             case ExecutionStep.Failed failed:
@@ -312,6 +313,16 @@ public class ExecutionViewPresenter : IExecutionViewPresenter
             default:
                 return Event(new EndDiagnosticEvent());
         }
+    }
+
+    /// <summary>
+    /// After an input that the step shown took (and reloaded for), the open diagnostic panel shows the variables afresh.
+    /// </summary>
+    private async Task<IMaybe<int>> Refreshed(IMaybe<int> changed)
+    {
+        if (changed.IsSome() && _diagnosticPanel.TryGetValue(out var panel))
+            await panel.Refresh();
+        return changed;
     }
 
     private IMaybe<Either<IUserStepPresenter, IDiagnosticStatePresenter>> Event(DiagnosticEvent diagnosticEvent) =>
