@@ -13,7 +13,7 @@ namespace ElbeRix.Flow.Client.Presenter.Tests;
 public sealed class ExecutionFlowTests
 {
     private static readonly AppId ColdChain = new(Guid.Parse("50000000-0000-4000-8000-000000000003"));
-    private static readonly Guid Plausible = Guid.Parse("00000000-0000-0000-0000-000000000003");
+    private static readonly Guid Plausible = Guid.Parse("5ddf668e-11d0-49ed-8117-811441f79431");
 
     public ExecutionFlowTests(LocalServer server) => server.PointClientHere();
 

@@ -16,8 +16,8 @@ public sealed class MyDataTests
 {
     private static readonly AppId NewOrder = new(Guid.Parse("50000000-0000-4000-8000-000000000002"));
     private static readonly AppId PriceList = new(Guid.Parse("50000000-0000-4000-8000-000000000005"));
-    private static readonly StepId AddLine = new(Guid.Parse("00000000-0000-0000-0000-000000000006"));
-    private static readonly StepId Customer = new(Guid.Parse("00000000-0000-0000-0000-000000000002"));
+    private static readonly StepId AddLine = new(Guid.Parse("f80093e0-6139-490a-8f7d-9336d015f611"));
+    private static readonly StepId Customer = new(Guid.Parse("83f28fec-5601-4747-96be-ae424210243e"));
     private static readonly ValueFactory Values = ValueFactory.Instance;
 
     public MyDataTests(LocalServer server) => server.PointClientHere();
