@@ -92,7 +92,7 @@ public static class CompositionServiceFactory
 
         var applicationStateContainer = await ApplicationStateContainer.Create(storage.PersistentSessionStorage,
             new SessionTelemetryHandler(resolver.GetTelemetrySessionReader(), resolver.GetTelemetrySessionWriter(), resolver.GetTelemetry(),
-                storage.PersistentSessionStorage));
+                storage.PersistentSessionStorage), storage.RootPersistentStorage);
         
         // Every time-dependent service takes this one provider, so tests can swap the clock in a
         // single place.

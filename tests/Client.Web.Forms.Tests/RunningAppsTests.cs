@@ -123,7 +123,7 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
     }
 
     [Fact]
-    public async Task AContinuedStepShowsWhatItsDataSourceComputedFromTheInputAsItWasLeft()
+    public async Task AContinuedStepShowsWhatItsDataSourceComputedFromTheInputAsItWasLeftAlsoAfterARestart()
     {
         await Start("Cold chain check");
         await Shows("39.2 °F");
@@ -133,6 +133,17 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
         await Click(() => _app.Find("#nc-execution-pause"));
         await Start("Cold chain check");
         await Shows("53.6 °F");
+
+        // Paused again, it is kept over a restart of the window: its card's menu continues it.
+        await Click(() => _app.Find("#nc-execution-pause"));
+        _app.WaitForAssertion(() => Assert.Single(_app.FindComponents<Home>()), Patience);
+        await DisposeAsync();
+        await InitializeAsync();
+        await Click(Text("Field service"));
+        await Click(() => _app.Find("button[aria-label=contextual][id='2']"));
+        await Click(() => _app.FindAll(".mud-popover-open .mud-menu-item").Single(item => item.TextContent.Trim() == "Continue"));
+        await Shows("53.6 °F");
+        Assert.Equal("12", _app.Find(".numericInputControl input").GetAttribute("value"));
     }
 
     /// <summary>

@@ -16,6 +16,7 @@ using ElbeRix.Flow.Client.Presenter.Login;
 using ElbeRix.Flow.Client.Presenter.Shared;
 using ElbeRix.Flow.Client.Presenter.Shared.PresenterActions;
 using ElbeRix.Flow.Strings;
+using ElbeRix.Framework.Storage;
 using ElbeRix.Framework.Util;
 using Telemetry;
 
@@ -69,7 +70,8 @@ public sealed partial class Composition
         var sessionStorage = new FileSessionStorage(Path.Combine(folder, "session.json"));
         var telemetry = new FlowTelemetrySession();
         return new Composition(folder, sessionStorage, await ApplicationStateContainer.Create(sessionStorage, new SessionTelemetryHandler(telemetry, telemetry,
-            FlowTelemetryBuilder.CreateFlowTelemetry(telemetry, new TelemetryOrganizationProvider()), sessionStorage)));
+            FlowTelemetryBuilder.CreateFlowTelemetry(telemetry, new TelemetryOrganizationProvider()), sessionStorage),
+            IOFilePersistentStorage.Create(Path.Combine(folder, "storage"))));
     }
 
     /// <summary>

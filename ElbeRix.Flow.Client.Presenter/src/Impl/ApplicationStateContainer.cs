@@ -6,6 +6,7 @@ using Client.Core.Session;
 using Client.Core.Telemetry;
 using Client.Glossary;
 using ElbeRix.Flow.Client.Presenter.Services;
+using ElbeRix.Framework.Storage;
 using ElbeRix.Framework.Util;
 
 namespace ElbeRix.Flow.Client.Presenter.Impl;
@@ -13,7 +14,8 @@ namespace ElbeRix.Flow.Client.Presenter.Impl;
 /// <summary>
 /// The state of the signed-in user. The session (tokens and environment) is written through the
 /// session storage the container is made with, so a restart finds it again; the client state (apps,
-/// variables) and the jobs of the chosen environment are held in memory while the session lasts and
+/// variables) of the chosen environment is held in memory while the session lasts, and its jobs are kept
+/// in an entry of the user's storage in that environment, so a restart finds a paused app again; both
 /// exist only once an environment is chosen. The session telemetry starts with each session opened in an environment
 /// and ends with the session.
 /// </summary>
@@ -21,20 +23,23 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
 {
     private readonly ISessionStateStorage _sessionStateStorage;
     private readonly ISessionTelemetryHandler _sessionTelemetryHandler;
+    private readonly IPersistentStorage _rootStorage;
     private IMaybe<SessionAccess> _session = Actually.No<SessionAccess>();
     private IMaybe<(IClientStateContainer Client, IJobStateContainer Jobs)> _environment =
         Actually.No<(IClientStateContainer, IJobStateContainer)>();
 
-    private ApplicationStateContainer(ISessionStateStorage sessionStateStorage, ISessionTelemetryHandler sessionTelemetryHandler) =>
-        (_sessionStateStorage, _sessionTelemetryHandler) = (sessionStateStorage, sessionTelemetryHandler);
+    private ApplicationStateContainer(ISessionStateStorage sessionStateStorage, ISessionTelemetryHandler sessionTelemetryHandler, IPersistentStorage rootStorage) =>
+        (_sessionStateStorage, _sessionTelemetryHandler, _rootStorage) = (sessionStateStorage, sessionTelemetryHandler, rootStorage);
 
     /// <summary>
     /// A session found in the storage is resumed in its environment.
     /// </summary>
-    public static async Task<ApplicationStateContainer> Create(ISessionStateStorage sessionStateStorage, ISessionTelemetryHandler sessionTelemetryHandler)
+    public static async Task<ApplicationStateContainer> Create(ISessionStateStorage sessionStateStorage, ISessionTelemetryHandler sessionTelemetryHandler,
+        IPersistentStorage rootStorage)
     {
-        var container = new ApplicationStateContainer(sessionStateStorage, sessionTelemetryHandler);
-        (await SessionStateContainer.FromStorage(sessionStateStorage)).IfSome(session => container.Open(session, true));
+        var container = new ApplicationStateContainer(sessionStateStorage, sessionTelemetryHandler, rootStorage);
+        if ((await SessionStateContainer.FromStorage(sessionStateStorage)).TryGetValue(out var session))
+            await container.Open(session, true);
         return container;
     }
 
@@ -53,7 +58,7 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
     /// that the user chose.
     /// </summary>
     internal async Task Begin(SessionState sessionState, bool environmentChosen) =>
-        Open(await SessionStateContainer.CreateNew(_sessionStateStorage, sessionState), environmentChosen);
+        await Open(await SessionStateContainer.CreateNew(_sessionStateStorage, sessionState), environmentChosen);
 
     /// <summary>
     /// Drops the state and clears the session storage.
@@ -70,14 +75,26 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
             await _sessionStateStorage.Clear();
     }
 
-    private void Open(ISessionStateContainer session, bool environmentChosen)
+    private async Task Open(ISessionStateContainer session, bool environmentChosen)
     {
-        _session = new SessionAccess(session).ToSome();
-        _environment = environmentChosen
-            ? (ClientStateContainer.CreateNew(UnsavedState.Instance, session), (IJobStateContainer)JobStateContainer.CreateNew(UnsavedState.Instance)).ToSome()
+        // The jobs are read before the session is set: no one meets the new session with the jobs of the one before.
+        var access = new SessionAccess(session);
+        var jobs = environmentChosen ? await JobStateContainer.FromStorage(CreateJobStateStorage(access)) : null;
+        _session = access.ToSome();
+        _environment = jobs is not null
+            ? (ClientStateContainer.CreateNew(UnsavedState.Instance, session), jobs).ToSome()
             : Actually.No<(IClientStateContainer, IJobStateContainer)>();
         if (environmentChosen)
             session.GetState().IfSome(_sessionTelemetryHandler.OnSessionStarted);
+    }
+
+    /// <summary>
+    /// The job states' entry of the session's user in its environment (named by their key, as the library items').
+    /// </summary>
+    private JobStateStorage CreateJobStateStorage(ISessionStateReader session)
+    {
+        var entry = new StorageEntry(_rootStorage.Subsector("jobs"), new EnvironmentKeyProvider(session.ToSome).GetCurrentEnvironmentKey().ToShortString());
+        return new JobStateStorage(entry, entry);
     }
 
     /// <summary>
@@ -96,15 +113,24 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
     }
 
     /// <summary>
-    /// Storage of the client state and jobs that keeps nothing: the containers hold them in memory.
+    /// Storage of the client state that keeps nothing: the container holds it in memory.
     /// </summary>
-    private sealed class UnsavedState : IClientStateStorage, IJobStateStorage
+    private sealed class UnsavedState : IClientStateStorage
     {
         public static readonly UnsavedState Instance = new();
         Task<IMaybe<ClientState>> IClientStateStorage.Read() => Task.FromResult(Actually.No<ClientState>());
         public Task Write(ClientState state) => Task.CompletedTask;
-        Task<IMaybe<JobStates>> IJobStateStorage.Read() => Task.FromResult(Actually.No<JobStates>());
-        public Task Write(JobStates state) => Task.CompletedTask;
         public Task Clear() => Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// One entry of a storage sector, read and written by its key.
+    /// </summary>
+    private sealed class StorageEntry(IPersistentStorage storage, string key) : IPersistentStorageEntryReader, IPersistentStorageEntryWriter
+    {
+        public ValueTask<bool> Exists() => storage.ContainsEntry(key);
+        public ValueTask<Stream> Read() => storage.ReadEntry(key);
+        public ValueTask Write(Func<Stream, ValueTask> write) => storage.WriteEntry(key, write);
+        public ValueTask Clear() => storage.DeleteEntry(key);
     }
 }
