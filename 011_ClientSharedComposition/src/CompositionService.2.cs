@@ -199,7 +199,7 @@ public static class CompositionServiceFactory
         var tokenStateProvider = new TokenStateProvider(applicationStateContainer, loginService, timeProvider);
 
         var environmentSelection = new EnvironmentSelection();
-        var sessionStateSwitcher = new SessionStateSwitcher(applicationStateContainer, environmentSelection);
+        var sessionStateSwitcher = new SessionStateSwitcher(applicationStateContainer, environmentSelection, cleanupService);
         var themeManager = new ThemeManager(settingsFromStore);
         var externalStateService = resolver.CreateExternalStateService(storage.SettingsStore);
         var linkStore = new LinkStore();

@@ -8,6 +8,7 @@ using Client.Web.Component.Shared.Pages.Home;
 using Client.Web.Component.Shared.Pages.Organization;
 using ElbeRix.Flow.Strings;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 
@@ -145,6 +146,40 @@ public sealed class SessionTests : IAsyncLifetime
         await ChooseOrganization(app, "Harbour Logistics");
         await ChooseEnvironment(app, 12);
         app.WaitForAssertion(() => Assert.Contains("Harbour Logistics Test", app.FindComponent<Home>().Markup), Patience);
+    }
+
+    [Fact]
+    public async Task AnAppPausedInProdIsOfferedAsPausedOnlyInProd()
+    {
+        var (page, app) = await Open();
+        await using var _ = page;
+        await StartTests.SignInToNorthwindProd(page, app);
+        async Task<string[]> ColdChainCheckMenu()
+        {
+            app.WaitForAssertion(() => app.Find(".applicationPackageContainer > div"), Patience);
+            await StartTests.Click(app, () => app.Find(".applicationPackageContainer > div"));
+            app.WaitForAssertion(() => app.Find("button[aria-label=contextual][id='2']"), Patience);
+            await StartTests.Click(app, () => app.Find("button[aria-label=contextual][id='2']"));
+            string[] items = [];
+            app.WaitForAssertion(() => Assert.NotEmpty(items = [.. app.FindAll(".mud-popover-open .mud-menu-item").Select(item => item.TextContent.Trim())]), Patience);
+            return items;
+        }
+        async Task SwitchTo(int environment)
+        {
+            await app.InvokeAsync(() => page.Services.GetRequiredService<NavigationManager>().NavigateTo("/"));
+            await OpenSettings(app, "Settings");
+            await ClickText(app, "Switch environment");
+            await ChooseEnvironment(app, environment);
+        }
+
+        Assert.Equal("Start", (await ColdChainCheckMenu())[0]);
+        await StartTests.Click(app, () => app.Find(".mud-popover-open .mud-menu-item"));
+        app.WaitForAssertion(() => app.Find("#nc-execution-pause"), Patience);
+        await StartTests.Click(app, () => app.Find("#nc-execution-pause"));
+        await SwitchTo(2);
+        Assert.Equal("Start", (await ColdChainCheckMenu())[0]);
+        await SwitchTo(3);
+        Assert.Equal("Continue", (await ColdChainCheckMenu())[0]);
     }
 
     [Fact]

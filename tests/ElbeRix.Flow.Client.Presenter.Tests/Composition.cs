@@ -55,7 +55,7 @@ public sealed partial class Composition
         ApplicationState = applicationState;
         Actions = new PresenterActionFactory(Caught.Add);
         Failures = new FailureMessageFactory(Resolver);
-        Switcher = new SessionStateSwitcher(applicationState, new EnvironmentSelection());
+        Switcher = new SessionStateSwitcher(applicationState, new EnvironmentSelection(), Fake.Of<ICleanupService>());
         LogOut = new TestLogOutInvoker(new LogOutSource(LoggingOutState, Switcher));
         Channel = new RemoteChannel(new HttpMessageInvoker(new SocketsHttpHandler()), new InstallationAddressResolver(),
             new CurrentSession(applicationState), null, OidcServer.ClientIdOfDesktop);

@@ -6,9 +6,9 @@ namespace ElbeRix.Flow.Client.Presenter.Impl;
 
 /// <summary>
 /// The clean-up 011 makes over the environment's key and the root storage and gives the composition's
-/// reset of its cached services and presenters as what runs after a clean-up. Nothing in the client asks
-/// for a clean-up yet (a log-out keeps the environment's stored data, and the settings screen clears the
-/// scripts' local storage itself), so it only keeps that callback.
+/// reset of its cached services and presenters as what runs after a clean-up. The session switcher runs it
+/// whenever the session changes. It removes no stored data (a log-out keeps the environment's stored data,
+/// and the settings screen clears the scripts' local storage itself), so a clean-up runs just that callback.
 /// </summary>
 public sealed class CleanupService : ICleanupService
 {
@@ -17,4 +17,6 @@ public sealed class CleanupService : ICleanupService
     public CleanupService(IEnvironmentKeyProvider environmentKeyProvider, IPersistentStorage persistentStorage) { }
 
     public void SetAfterCleanCallback(Action callback) => _afterClean = callback;
+
+    public void Clean() => _afterClean();
 }

@@ -6,4 +6,6 @@ namespace ElbeRix.Flow.Client.Presenter.Shared;
 public interface ICleanupService
 {
     void SetAfterCleanCallback(Action callback);
+
+    void Clean();
 }
