@@ -104,6 +104,14 @@ public sealed class RunningAppsTests(StartTests window) : IClassFixture<StartTes
         await Click(Button("Exit"));
         await Start("Cold chain check");
         await Shows("Temperature in the fridge");
+
+        // Left at its end by closing the window, it is started anew after a restart.
+        await Click(Button("Next"));
+        await Shows("The application has ended.");
+        await DisposeAsync();
+        await InitializeAsync();
+        await Start("Cold chain check");
+        await Shows("Temperature in the fridge");
     }
 
     [Fact]

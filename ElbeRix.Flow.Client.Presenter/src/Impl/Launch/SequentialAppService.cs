@@ -37,10 +37,10 @@ public class SequentialAppService
 
     public async Task<ExecutionStartInfo> Start(AppId appId)
     {
-        var job = !_jobManager.FindLocalRunningJob(appId).TryGetValue(out var running)
-            ? await _jobManager.StartLocal(await _executionService.PrepareAppExecution(appId, Actually.No<AppVersion>(),
-                Actually.No<IEnvironment<Value>>(), shouldLog: false, ignoreExpiredIfAllowed: false))
-            : await Resume(running);
+        var job = _jobManager.FindLocalRunningJob(appId).TryGetValue(out var running) && await Resume(running) is { } resumed
+            ? resumed
+            : await _jobManager.StartLocal(await _executionService.PrepareAppExecution(appId, Actually.No<AppVersion>(),
+                Actually.No<IEnvironment<Value>>(), shouldLog: false, ignoreExpiredIfAllowed: false));
         return new ExecutionStartInfo(job.ExecutionId, Actually.No<AppVersionReference>());
     }
 
@@ -63,14 +63,25 @@ public class SequentialAppService
     public async Task<ExecutionStartInfo> StartTask(AppVersionReference inboxAppReference, InboxTaskMetadata task)
     {
         var job = (await _jobManager.FindLocalRunningInboxTaskJob(inboxAppReference.AppId, task.Key)).TryGetValue(out var running)
-            ? await Resume(running)
+                  && await Resume(running) is { } resumed
+            ? resumed
             : await _jobManager.StartLocalTask(await _executionService.PrepareInboxTaskExecution(inboxAppReference, task.Key, ignoreExpiredIfAllowed: false), task);
         return new ExecutionStartInfo(job.ExecutionId, inboxAppReference.ToSome());
     }
 
-    private async Task<Job> Resume(LocalRunningJobState running) => FindInMemory(running.ExecutionId).TryGetValue(out var held)
-        ? held
-        : await _jobManager.ResumePausedExecution(await _executionService.GetPausedExecution(running));
+    /// <summary>
+    /// An execution saved at its end (the window closed there) is not taken up again: it is stopped, and none is given.
+    /// </summary>
+    private async Task<Job?> Resume(LocalRunningJobState running)
+    {
+        var job = FindInMemory(running.ExecutionId).TryGetValue(out var held)
+            ? held
+            : await _jobManager.ResumePausedExecution(await _executionService.GetPausedExecution(running));
+        if (!job.IsAtEOW)
+            return job;
+        await _jobManager.StopRunningExecution(job);
+        return null;
+    }
 
     public async Task Stop(AppId appId)
     {
