@@ -135,7 +135,7 @@ public sealed class StartTests : IAsyncLifetime
         app.InvokeAsync(() => element().ClickAsync(new()));
 
     [Fact]
-    public async Task ANewUserStartsAtTheLoginSignsInThroughTheBrowserAndAStartWithTheStoredSessionOpensHome()
+    public async Task ANewUserStartsAtTheLoginSignsInThroughTheBrowserAndAStartWithTheStoredSessionOpensHomeWithItsPackagesAlsoWithTheServerDown()
     {
         var (page, app) = await Open(_window);
         await using (page)
@@ -149,11 +149,13 @@ public sealed class StartTests : IAsyncLifetime
 
             app.WaitForAssertion(() => Assert.Single(app.FindComponents<EnvironmentSelectionView>()), TimeSpan.FromSeconds(20));
             await app.InvokeAsync(() => app.FindComponent<EnvironmentSelectionView>().Instance.OnEnvironmentSelected(NorthwindProd));
-            app.WaitForAssertion(() => Assert.Single(app.FindComponents<Home>()), TimeSpan.FromSeconds(20));
+            app.WaitForAssertion(() => Assert.Contains("Field service", app.FindComponent<Home>().Markup), TimeSpan.FromSeconds(20));
         }
 
+        // The server is down at the restart: home shows the packages kept from the session before.
+        await StopServer();
         var (restarted, home) = await Open(_window);
         await using (restarted)
-            home.WaitForAssertion(() => Assert.Single(home.FindComponents<Home>()), TimeSpan.FromSeconds(20));
+            home.WaitForAssertion(() => Assert.Contains("Field service", home.FindComponent<Home>().Markup), TimeSpan.FromSeconds(20));
     }
 }

@@ -14,10 +14,9 @@ namespace ElbeRix.Flow.Client.Presenter.Impl;
 /// <summary>
 /// The state of the signed-in user. The session (tokens and environment) is written through the
 /// session storage the container is made with, so a restart finds it again; the client state (apps,
-/// variables) of the chosen environment is held in memory while the session lasts, and its jobs are kept
-/// in an entry of the user's storage in that environment, so a restart finds a paused app again; both
-/// exist only once an environment is chosen. The session telemetry starts with each session opened in an environment
-/// and ends with the session.
+/// variables) and the jobs of the chosen environment are kept in entries of the user's storage in that
+/// environment, so a restart finds its apps and a paused app again; both exist only once an environment is
+/// chosen. The session telemetry starts with each session opened in an environment and ends with the session.
 /// </summary>
 public sealed class ApplicationStateContainer : IApplicationStateReader
 {
@@ -77,24 +76,26 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
 
     private async Task Open(ISessionStateContainer session, bool environmentChosen)
     {
-        // The jobs are read before the session is set: no one meets the new session with the jobs of the one before.
+        // The jobs and the client state are read before the session is set: no one meets the new session with those of the one before.
         var access = new SessionAccess(session);
-        var jobs = environmentChosen ? await JobStateContainer.FromStorage(CreateJobStateStorage(access)) : null;
-        _session = access.ToSome();
-        _environment = jobs is not null
-            ? (ClientStateContainer.CreateNew(UnsavedState.Instance, session), jobs).ToSome()
+        var environment = environmentChosen
+            ? (await ClientStateContainer.FromStorage(CreateStorage("client", access, (reader, writer) => new ClientStateStorage(reader, writer)), session),
+                await JobStateContainer.FromStorage(CreateStorage("jobs", access, (reader, writer) => new JobStateStorage(reader, writer)))).ToSome()
             : Actually.No<(IClientStateContainer, IJobStateContainer)>();
+        _session = access.ToSome();
+        _environment = environment;
         if (environmentChosen)
             session.GetState().IfSome(_sessionTelemetryHandler.OnSessionStarted);
     }
 
     /// <summary>
-    /// The job states' entry of the session's user in its environment (named by their key, as the library items').
+    /// The storage (of the job states, of the client state) over its sector's entry of the session's user in its environment
+    /// (named by their key, as the library items').
     /// </summary>
-    private JobStateStorage CreateJobStateStorage(ISessionStateReader session)
+    private T CreateStorage<T>(string sector, ISessionStateReader session, Func<StorageEntry, StorageEntry, T> create)
     {
-        var entry = new StorageEntry(_rootStorage.Subsector("jobs"), new EnvironmentKeyProvider(session.ToSome).GetCurrentEnvironmentKey().ToShortString());
-        return new JobStateStorage(entry, entry);
+        var entry = new StorageEntry(_rootStorage.Subsector(sector), new EnvironmentKeyProvider(session.ToSome).GetCurrentEnvironmentKey().ToShortString());
+        return create(entry, entry);
     }
 
     /// <summary>
@@ -110,17 +111,6 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
             session.RemoveAuthenticationTokenState(configurationId);
         public Task PutEdgeUrl(EdgeUrl? edgeUrl) => session.PutEdgeUrl(edgeUrl);
         public Task Clear() => session.Clear();
-    }
-
-    /// <summary>
-    /// Storage of the client state that keeps nothing: the container holds it in memory.
-    /// </summary>
-    private sealed class UnsavedState : IClientStateStorage
-    {
-        public static readonly UnsavedState Instance = new();
-        Task<IMaybe<ClientState>> IClientStateStorage.Read() => Task.FromResult(Actually.No<ClientState>());
-        public Task Write(ClientState state) => Task.CompletedTask;
-        public Task Clear() => Task.CompletedTask;
     }
 
     /// <summary>
