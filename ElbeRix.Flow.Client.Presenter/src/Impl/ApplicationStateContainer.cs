@@ -79,8 +79,7 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
         // The jobs and the client state are read before the session is set: no one meets the new session with those of the one before.
         var access = new SessionAccess(session);
         var environment = environmentChosen
-            ? (await ClientStateContainer.FromStorage(CreateStorage("client", access, (reader, writer) => new ClientStateStorage(reader, writer)), session),
-                await JobStateContainer.FromStorage(CreateStorage("jobs", access, (reader, writer) => new JobStateStorage(reader, writer)))).ToSome()
+            ? (await Read(access, session)).ToSome()
             : Actually.No<(IClientStateContainer, IJobStateContainer)>();
         _session = access.ToSome();
         _environment = environment;
@@ -89,13 +88,16 @@ public sealed class ApplicationStateContainer : IApplicationStateReader
     }
 
     /// <summary>
-    /// The storage (of the job states, of the client state) over its sector's entry of the session's user in its environment
-    /// (named by their key, as the library items').
+    /// The client state and the jobs of the session's user in its environment, each in its sector's entry named by their
+    /// key (as the library items').
     /// </summary>
-    private T CreateStorage<T>(string sector, ISessionStateReader session, Func<StorageEntry, StorageEntry, T> create)
+    private async Task<(IClientStateContainer, IJobStateContainer)> Read(ISessionStateReader access, ISessionStateContainer session)
     {
-        var entry = new StorageEntry(_rootStorage.Subsector(sector), new EnvironmentKeyProvider(session.ToSome).GetCurrentEnvironmentKey().ToShortString());
-        return create(entry, entry);
+        var key = new EnvironmentKeyProvider(access.ToSome).GetCurrentEnvironmentKey().ToShortString();
+        var client = new StorageEntry(_rootStorage.Subsector("client"), key);
+        var jobs = new StorageEntry(_rootStorage.Subsector("jobs"), key);
+        return (await ClientStateContainer.FromStorage(new ClientStateStorage(client, client), session),
+            await JobStateContainer.FromStorage(new JobStateStorage(jobs, jobs)));
     }
 
     /// <summary>
