@@ -182,7 +182,7 @@ namespace Syncfusion.Blazor.ImageEditor
         /// <param name="strikethrough">Specifies the text needs to be striked through or not.</param>
         public async Task<bool> DrawTextAsync(double x = -1, double y = -1, string text = "", string fontFamily = "", int fontSize = -1, bool bold = false, bool italic = false, string color = "", bool isSelected = false, int degree = -1, string fillColor = "", string strokeColor = "", int strokeWidth = -1,  bool underline = false, bool strikethrough = false)
         {
-            // Position, font size and degree use the -1 to null mapping. The bool style flags and
+            // Position, font size, degree and stroke width use the -1 to null mapping. The bool style flags and
             // the string values are always sent as given.
             double? textX = x;
             double? textY = y;
@@ -199,6 +199,8 @@ namespace Syncfusion.Blazor.ImageEditor
             // for rectangles.
             if (degree == -1)
                 textDegree = null;
+            if (strokeWidth == -1)
+                textStrokeWidth = null;
             // textStrokeWidth is sent as it stands after the checks above. The arguments follow
             // the script's parameter order, and underline and strikethrough come last.
             return await InvokeMethod<bool>("sfBlazor.ImageEditor.drawText", false, dataId, textX, textY, text, fontFamily, textFontSize, bold, italic, color, isSelected, textDegree, fillColor, strokeColor, textStrokeWidth, underline, strikethrough);
