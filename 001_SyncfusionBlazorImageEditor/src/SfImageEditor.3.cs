@@ -237,9 +237,9 @@ namespace Syncfusion.Blazor.ImageEditor
         /// </summary>
         private async Task<object> ToggleItemActions(string item, string text, int sliderCurrentValue)
         {
-            // Delegates is dereferenced without a null check here and at ToolbarUpdated, unlike
+            // Delegates is checked for null here and at ToolbarUpdated, like
             // the open and save checks.
-            if (Delegates.ToolbarUpdating.HasDelegate == true)
+            if (Delegates?.ToolbarUpdating.HasDelegate == true)
             {
                 ToolbarEventArgs args = new ToolbarEventArgs();
                 args.Item = text;
@@ -261,7 +261,7 @@ namespace Syncfusion.Blazor.ImageEditor
             {
                 await Delegates.ClickSaveButton.InvokeAsync();
             }
-            if (Delegates.ToolbarUpdated.HasDelegate == true)
+            if (Delegates?.ToolbarUpdated.HasDelegate == true)
             {
                 ToolbarEventArgs args = new ToolbarEventArgs();
                 args.Item = text;
