@@ -487,13 +487,13 @@ namespace Syncfusion.Blazor.ImageEditor
                 var cross = new CrossPlatformLibrary.ImageEditorClickEventArgs() { ClientArgs = clientArgs };
                 await Clicking.InvokeAsync(cross);
                 // The original content is emptied and then refilled from the handler's dictionary,
-                // so keys the handler removed disappear too. Content is dereferenced without a
-                // check, so this step expects the script side to have sent content.
-                args.ClientArgs.Content!.Clear();
+                // so keys the handler removed disappear too. When the script side sent no content,
+                // there is nothing to clear or refill.
+                args.ClientArgs.Content?.Clear();
                 // The text box is taken back from the handler's copy so its edits reach the script
                 // side.
                 args.ClientArgs.TextBox = clientArgs.TextBox;
-                if (cross.ClientArgs.Content != null)
+                if (cross.ClientArgs.Content != null && args.ClientArgs.Content != null)
                 {
                     foreach (var kvp in cross.ClientArgs.Content)
                     {
