@@ -65,8 +65,18 @@ public class BinaryOptionViewModel : ControlViewModel, IBinaryView
         }
         set
         {
-            // Setting None clears option one, which flips option two on; the next line then turns
-            // it off, so both end false.
+            // Setting None clears both fields directly, since each setter flips the other side on;
+            // both end false.
+            if (value == Options.None)
+            {
+                _optionOneSelected = false;
+                _optionTwoSelected = false;
+                _presenter.OnChangeSelectedState.Start(_optionOneSelected);
+                RaisePropertyChanged(nameof(OptionOneSelected));
+                RaisePropertyChanged(nameof(OptionTwoSelected));
+                RaisePropertyChanged(nameof(SelectedOption));
+                return;
+            }
             OptionOneSelected = value == Options.OptionOne;
             OptionTwoSelected = value == Options.OptionTwo;
             RaisePropertyChanged(nameof(SelectedOption));
