@@ -41,10 +41,10 @@ public class CalendarRowViewModel : ControlViewModel, ICalendarRowView
 
     public void Started(string large, string small)
     {
-        // Only SmallText raises a change notice; LargeText updates on screen only when its binding
-        // is refreshed another way.
+        // Both texts raise a change notice so bound views show the new values.
         SmallText = small;
         LargeText = large;
         RaisePropertyChanged(nameof(SmallText));
+        RaisePropertyChanged(nameof(LargeText));
     }
 }
