@@ -40,10 +40,12 @@ namespace Client.ViewModels.Controls
 
         public ChartSize Size { get; private set; }
 
+        public List<SerieDataCollection> Series { get; private set; } = new List<SerieDataCollection>();
+
         public override T Accept<T>(IControlViewModelVisitor<T> visitor) => visitor.Visit(this);
 
         /// <summary>
-        /// The series argument is not stored here. No change notifications are raised, so values
+        /// The series argument is stored as given. No change notifications are raised, so values
         /// are expected to be read after initialization.
         /// </summary>
         void IColumnChartView.Initialize(
@@ -64,6 +66,7 @@ namespace Client.ViewModels.Controls
             ShowLabels = showLabels;
             ShowTooltip = showTooltip;
             ShowLegends = showLegends;
+            Series = series;
             Size = size;
         }
     }
