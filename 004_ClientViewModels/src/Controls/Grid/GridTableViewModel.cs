@@ -236,7 +236,9 @@ public class GridTableViewModel : ControlViewModel, IGridTableView
 
     public void UpdateRows(IReadOnlyList<GridTableRow> rows, IMaybe<GridSorting> sorting, bool showMore, string showMoreText)
     {
+        ShowMore = showMore;
         CreateHeaderAndRows(rows, sorting);
+        RaisePropertyChanged(nameof(ShowMore));
         RaisePropertyChanged(nameof(UpdateRows));
     }
 
