@@ -45,5 +45,5 @@ public class ListPresentationListRowViewModel : ListPresentationListItemViewMode
         ContainsImages = containsImages;
     }
 
-    public override bool IsCategory => true;
+    public override bool IsCategory => false;
 }
