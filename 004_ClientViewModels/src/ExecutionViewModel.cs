@@ -327,6 +327,7 @@ namespace Client.ViewModels
             DiagnosticViewModel = step.Bind(e => e.Right()).Select(CreateDiagnosticViewModel);
             RaisePropertyChanged(nameof(UserStepViewModel));
             RaisePropertyChanged(nameof(DiagnosticViewModel));
+            RaisePropertyChanged(nameof(CanExpandUserStep));
         }
 
         /// <summary>
