@@ -41,8 +41,7 @@ public class LocalDataApplicationItemViewModel : INotifyPropertyChanged
     public void Update(AppWithLocalData app)
     {
         _appWithLocalData = app;
-        // Raises the class name, not a property name, so bindings that expect a specific property
-        // or an empty name may not refresh.
-        RaisePropertyChanged(nameof(LocalDataApplicationItemViewModel));
+        // An empty name tells bindings that every property has changed.
+        RaisePropertyChanged(string.Empty);
     }
 }
