@@ -85,9 +85,9 @@ public class OrganizationViewModel : ViewPresenterModel<IOrganizationView, IOrga
     public void SearchResult(OrganizationCollection organizationCollection, string text)
     {
         OrganizationCollection = organizationCollection.ToSome();
-        // The notification names SearchResult, not OrganizationCollection, so a view bound only to
-        // OrganizationCollection is not told of the new results.
-        RaisePropertyChanged(nameof(SearchResult));
+        // The notification names OrganizationCollection, so a view bound to
+        // OrganizationCollection is told of the new results.
+        RaisePropertyChanged(nameof(OrganizationCollection));
     }
 
     public void OnLogoChanged(OrganizationId organizationId, bool isLoadingComplete)
