@@ -77,16 +77,18 @@ public class ResettableCollection<T> : ObservableCollection<T>
     public void InsertRange(IEnumerable<T> range, int startPosition)
     {
         var position = startPosition;
+        var rangeList = range.ToList();
 
-        foreach (var element in range)
+        foreach (var element in rangeList)
         {
             Items.Insert(position, element);
             position++;
         }
 
-        // No Count or Item[] property notification is raised here, and range is enumerated a
-        // second time for the event.
-        OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, range,
+        // The range is enumerated once, and the event holds the same items that were inserted.
+        OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+        OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+        OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, rangeList,
             startPosition));
     }
 
@@ -117,16 +119,22 @@ public class ResettableCollection<T> : ObservableCollection<T>
         var rangeList = range.ToList();
 
         var firstItem = rangeList.FirstOrDefault();
-        // The index is that of the first item only, so removing items that are not contiguous
-        // reports a wrong position unless doReset is set.
+        // The index is that of the first item only, so a single Remove is reported only when the
+        // items are contiguous and present; otherwise a Reset is raised.
         var index = firstItem == null ? 0 : Items.IndexOf(firstItem);
+        var isContiguous = rangeList.Count > 0 && index >= 0 &&
+                           rangeList.Select(item => Items.IndexOf(item))
+                                    .SequenceEqual(Enumerable.Range(index, rangeList.Count));
 
         foreach (var item in rangeList)
         {
             Items.Remove(item);
         }
 
-        var action = doReset
+        OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+        OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+
+        var action = doReset || !isContiguous
                          ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset)
                          : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, rangeList,
                              index);
