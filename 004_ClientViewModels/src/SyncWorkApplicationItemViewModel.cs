@@ -58,9 +58,8 @@ public class SyncWorkApplicationItemViewModel : INotifyPropertyChanged
     public void Update(SyncWorkGroupInfo groupInfo)
     {
         _listItem = new Either<SyncWorkCategory, SyncWorkGroupInfo>(groupInfo);
-        // Raises change under the class name rather than a property name, so bindings watching
-        // single properties may not refresh.
-        RaisePropertyChanged(nameof(SyncWorkApplicationItemViewModel));
+        // Raises change with an empty property name, so bindings refresh every property.
+        RaisePropertyChanged(string.Empty);
     }
 
     public event PropertyChangedEventHandler? PropertyChanged;
