@@ -6,6 +6,7 @@ namespace Client.Glossary;
 /// Wrapping a raw Guid is explicit so it is a deliberate choice, while unwrapping is implicit.
 /// Equality compares the wrapped Guid.
 /// </summary>
+[JsonConverter(typeof(DiagnosticSessionIdConverter))]
 public readonly record struct DiagnosticSessionId(Guid Value)
 {
     public static explicit operator DiagnosticSessionId(Guid value) => new(value);
