@@ -614,30 +614,28 @@ namespace Client.Web.Component.Shared.Components.CustomDataGrid
                     if (Loading != true && items.Any())
                     {
 
-                        int rowIndex = 0;
-
                         __builder4.OpenComponent<MudVirtualize<T>>(48);
                         __builder4.AddComponentParameter(49, "Enabled", Virtualize);
                         __builder4.AddComponentParameter(50, "Items", items);
                         __builder4.AddComponentParameter(51, "ChildContent", (RenderFragment<T>)(item => __builder6 =>
                         {
-                            // The click handler runs after rendering, when rowIndex has already
-                            // moved on, so each row keeps its own copy. The index restarts at 0 on
-                            // every render and counts rows in the order this fragment is invoked,
-                            // so it is a position within the current page, not within Items.
-                            var tmpRowIndex = rowIndex;
+                            // The click handler runs after rendering, so each row keeps its own
+                            // copy. The index is the item's position in the current page's
+                            // snapshot, whichever rows the virtualizer renders, so it is a
+                            // position within the current page, not within Items.
+                            var tmpRowIndex = items.IndexOf(item);
 
                             string computedRowClass, computedRowStyle;
 
 
                             {
                                 computedRowClass = new CssBuilder(RowClass)
-                                    .AddClass(RowClassFunc?.Invoke(item, rowIndex))
+                                    .AddClass(RowClassFunc?.Invoke(item, tmpRowIndex))
                                     .Build();
 
                                 computedRowStyle = new StyleBuilder()
                                     .AddStyle(RowStyle)
-                                    .AddStyle(RowStyleFunc?.Invoke(item, rowIndex))
+                                    .AddStyle(RowStyleFunc?.Invoke(item, tmpRowIndex))
                                     .Build();
                             }
 
@@ -665,7 +663,6 @@ namespace Client.Web.Component.Shared.Components.CustomDataGrid
                             }
 
                             __builder6.CloseElement();
-                            rowIndex++;
                         }));
                         __builder4.CloseComponent();
                     }
