@@ -168,6 +168,16 @@ namespace Client.Web.Component.Shared.Components
                 // OnParametersSetAsync skipped syncing until now.
                 await _editor.SetValue(Script);
                 await _editor.AddCommand((int)KeyMod.CtrlCmd | (int)KeyCode.Enter, (_) => { }); // Monaco thinks ctrl+enter is the line feed key (user does not want that)
+
+                if (TypeChecker is not null)
+                {
+                    var model = await _editor.GetModel();
+
+                    if (model is not null)
+                    {
+                        await MonacoScriptHelper.SetupTypeChecking(TypeChecker, model.Uri);
+                    }
+                }
             }
         }
 
