@@ -108,6 +108,11 @@ public class DoubleDigitTimeFormatter
             // becomes "07".
             return $"0{candidate[0]}".AsSpan();
         }
+        if (char.IsDigit(candidate[0]) && char.IsDigit(candidate[1]) is false)
+        {
+            // A single digit followed by a separator is padded, so "7:" becomes "07".
+            return Math.Clamp(candidate[0] - '0', min, max).ToString("00").AsSpan();
+        }
         if (int.TryParse(candidate, out var candidateInt) is false)
         {
             return Array.Empty<char>();
