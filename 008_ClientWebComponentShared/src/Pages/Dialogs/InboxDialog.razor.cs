@@ -456,6 +456,7 @@ public class InboxDialog
         _searchFieldOpen = !_searchFieldOpen;
         _hasFocused = false;
         ComponentViewModel.SearchText = string.Empty;
+        ComponentViewModel.ChangeViewState();
         (MudDialog as IMudStateHasChanged)?.StateHasChanged();
         await InvokeAsync(StateHasChanged);
     }
@@ -562,8 +563,11 @@ public class InboxDialog
     /// </summary>
     private async void StateChanged(object? _, EventArgs __)
     {
-        await InvokeAsync(StateHasChanged);
-        (MudDialog as IMudStateHasChanged)?.StateHasChanged();
+        await InvokeAsync(() =>
+        {
+            StateHasChanged();
+            (MudDialog as IMudStateHasChanged)?.StateHasChanged();
+        });
     }
 
     private async void TransitionedToLoginView(object? _, EventArgs __) =>
