@@ -106,7 +106,7 @@ public class BaseControl<T> : ComponentBase, IAsyncDisposable where T : ControlV
     private void BindViewModel(ControlViewModel model)
     {
         // Passing an equal model again would otherwise subscribe the handlers twice.
-        if (!(ViewModel == null) && model.Equals(ViewModel))
+        if (!(ViewModel == null) && model != null && model.Equals(ViewModel))
         {
             return;
         }
