@@ -139,10 +139,15 @@ namespace Client.Web.Component.Shared.Pages.Execution.Controls
         }
 
         /// <summary>
-        /// Called through Switch, which takes no task, so the work runs as async void and its
-        /// exceptions are not returned to the caller.
+        /// Called through Switch, which takes no task, so the work is started here and its
+        /// exceptions are caught and logged rather than returned to the caller.
         /// </summary>
-        private async void RestoreImage(Func<Task<Stream>> source)
+        private void RestoreImage(Func<Task<Stream>> source)
+        {
+            RestoreImageCore(source).CatchAndLog();
+        }
+
+        private async Task RestoreImageCore(Func<Task<Stream>> source)
         {
             await ImagePreviewService.ShowImage(_cameraPreviewElementId, async () => await source());
             _shouldRender = true;
