@@ -231,7 +231,18 @@ public class DatePickerControl : BaseControl<DatePickerViewModel>
         if (_instance is not null)
         {
             await _instance.InvokeVoidAsync("dispose");
+            await _instance.DisposeAsync();
             _instance = null;
         }
+
+        _currentComponentReference?.Dispose();
+        _currentComponentReference = null;
+
+        if (_module.TryGetValue(out var module))
+        {
+            await module.DisposeAsync();
+        }
+
+        _module = Actually.No<IJSObjectReference>();
     }
 }
