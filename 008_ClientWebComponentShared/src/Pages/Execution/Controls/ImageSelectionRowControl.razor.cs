@@ -12,9 +12,14 @@ using Client.ViewModels.Controls;
 public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
 {
     /// <summary>
-    /// Indicates whether an image failed to load.
+    /// Indicates whether the left tile's image failed to load.
     /// </summary>
     private bool _imageLoadingFailed = false;
+
+    /// <summary>
+    /// Indicates whether the right tile's image failed to load.
+    /// </summary>
+    private bool _rightImageLoadingFailed = false;
 
     /// <inheritdoc/>
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
@@ -68,9 +73,9 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
                                     // source is consulted only when IconSource() yields no value.
                                     if (model.LeftItem.IconSource().TryGetValue(out var iconSource))
                                     {
-                                        // The failure flag is one field for the whole row. A load
-                                        // error on either tile's img therefore switches every tile
-                                        // that uses an icon source to the error icon.
+                                        // Each tile has its own failure flag, so a load error on
+                                        // one tile's img switches only that tile to the error
+                                        // icon.
                                         if (_imageLoadingFailed)
                                         {
                                             __builder4.OpenElement(17, "div");
@@ -206,7 +211,7 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
                                         __builder4.AddAttribute(65, "class", "imageSelectionImageContainer");
                                         if (rightItem.IconSource().TryGetValue(out var iconSource))
                                         {
-                                            if (_imageLoadingFailed)
+                                            if (_rightImageLoadingFailed)
                                             {
                                                 __builder4.OpenElement(66, "div");
                                                 __builder4.AddAttribute(67, "class", "imageSelectionErrorImage");
@@ -219,8 +224,8 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
                                             {
                                                 __builder4.OpenElement(70, "img");
                                                 __builder4.AddAttribute(71, "src", iconSource);
-                                                __builder4.AddAttribute(72, "onerror", EventCallback.Factory.Create<global::Microsoft.AspNetCore.Components.Web.ErrorEventArgs>(this, HandleImageLoadingFailed));
-                                                __builder4.AddAttribute(73, "onload", EventCallback.Factory.Create<ProgressEventArgs>(this, ResetImageLoadingFailedState));
+                                                __builder4.AddAttribute(72, "onerror", EventCallback.Factory.Create<global::Microsoft.AspNetCore.Components.Web.ErrorEventArgs>(this, () => { _rightImageLoadingFailed = true; }));
+                                                __builder4.AddAttribute(73, "onload", EventCallback.Factory.Create<ProgressEventArgs>(this, () => { _rightImageLoadingFailed = false; }));
                                                 __builder4.AddAttribute(74, "class", "imageSelectionImage image-selection-prevent-drag");
                                                 __builder4.AddAttribute(75, "alt", "image");
                                                 __builder4.CloseElement();
@@ -357,8 +362,7 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
     /// </summary>
     private void HandleImageLoadingFailed()
     {
-        // Setting the flag affects every tile that uses an icon source, not only the one whose
-        // image failed.
+        // Setting the flag affects only the left tile. The right tile keeps its own flag.
         _imageLoadingFailed = true;
     }
 
@@ -367,7 +371,7 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
     /// </summary>
     private void ResetImageLoadingFailedState()
     {
-        // A successful load from either tile clears the flag for the whole row.
+        // A successful load of the left tile's image clears the left tile's flag.
         _imageLoadingFailed = false;
     }
 
