@@ -247,11 +247,17 @@ public class ImageViewer : BaseControl<ImageViewerViewModel>
 
     protected override void ViewModelChanged(ImageViewerViewModel model)
     {
+        _imageLoadingFailed = false;
         _shouldRender = true;
     }
 
     protected override void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
+        if (e.PropertyName == nameof(ImageViewerViewModel.ImageUri))
+        {
+            _imageLoadingFailed = false;
+        }
+
         _shouldRender = true;
         base.OnPropertyChanged(sender, e);
     }
