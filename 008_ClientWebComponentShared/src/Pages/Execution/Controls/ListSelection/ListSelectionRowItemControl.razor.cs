@@ -53,6 +53,7 @@ public class ListSelectionRowItemControl : ComponentBase
         if (parameters.TryGetValue<ListSelectionFullscreenItemViewModel>(nameof(ViewModel), out var model) && !EqualityComparer<ListSelectionFullscreenItemViewModel>.Default.Equals(this.ViewModel, model))
         {
             _shouldRender = true;
+            _imageLoadingFailed = false;
             if (model is ListSelectionFullscreenRowViewModel rowModel)
             {
                 // Remembers the selection state so a later in-place toggle of IsSelected can be
@@ -165,9 +166,8 @@ public class ListSelectionRowItemControl : ComponentBase
                         __builder2.AddAttribute(43, "class", (object)"listSelectionImageContainer");
                         if (itemRow.UrlSource.TryGetValue(out var url))
                         {
-                            // After a failed load the img is swapped for an error icon. It only
-                            // comes back when a render happens for another reason, since its
-                            // onload is the only thing that clears the flag.
+                            // After a failed load the img is swapped for an error icon. It comes
+                            // back when a different view model arrives, which clears the flag.
                             if (_imageLoadingFailed)
                             {
                                 __builder2.OpenElement(44, "div");
