@@ -233,7 +233,10 @@ public class SignatureControl : BaseControl<SignatureViewModel> {
             // original first.
             if (_signaturePreviewBitmap is { } signaturePreviewBitmap && _originalSignature is { } original && !_restoreImage) {
                 var samplingOptions = SKScalingHelper.GetSamplingOptions(e.RawInfo.Width > original.Width);
-                var resizedBitmap = original.Resize(original.Info.WithSize(e.Info.Width, e.Info.Height), samplingOptions);
+                var fitScale = Math.Min((float)e.Info.Width / original.Width, (float)e.Info.Height / original.Height);
+                var fitWidth = Math.Max(1, (int)Math.Round(original.Width * fitScale));
+                var fitHeight = Math.Max(1, (int)Math.Round(original.Height * fitScale));
+                var resizedBitmap = original.Resize(original.Info.WithSize(fitWidth, fitHeight), samplingOptions);
                 // The preview may be the same object as the original; disposing it then would
                 // destroy the source for later resizes.
                 if (signaturePreviewBitmap != original)
