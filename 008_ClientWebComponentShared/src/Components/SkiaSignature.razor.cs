@@ -338,8 +338,8 @@ public partial class SkiaSignature : ComponentBase
             var endPoint = curve.EndPoint;
 
             var velocity = endPoint.VelocityFrom(startPoint);
-            // Two points with the same time or position can give NaN. Treating that as zero keeps
-            // NaN out of the filtered velocity and every later width.
+            // A NaN velocity is treated as zero, which keeps NaN out of the filtered velocity and
+            // every later width.
             velocity = float.IsNaN(velocity) ? 0.0f : velocity;
             // Low-pass filter: 10% new, 90% previous. Example: new velocity 3 and last velocity 1
             // give 0.3 + 0.9 = 1.2.

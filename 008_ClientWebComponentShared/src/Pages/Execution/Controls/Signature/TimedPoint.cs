@@ -24,9 +24,10 @@ public class TimedPoint
     // The velocity computed from this point and a previous point
     public float VelocityFrom(TimedPoint start)
     {
-        // Velocity is in pixels per millisecond. Two points stamped in the same millisecond divide
-        // by zero, which in float gives Infinity, or NaN when they also share a position.
-        return DistanceTo(start) / (Tick - start.Tick);
+        // Velocity is in pixels per millisecond. Two points stamped in the same millisecond are
+        // treated as one millisecond apart so the result stays finite.
+        long elapsed = Tick - start.Tick;
+        return DistanceTo(start) / (elapsed == 0 ? 1 : elapsed);
     }
 
     private float DistanceTo(TimedPoint point)
