@@ -197,7 +197,7 @@ public class TimePickerControl : BaseControl<TimePickerViewModel>, IClosablePick
             if(TryGetViewModel(out var model))
             {
                 // A cleared picker gives null, which clears the model value.
-                model.Value = _time?.Ticks != null ? new DateTime(_time.Value.Ticks) : null;
+                model.Value = _time.HasValue ? (model.Value?.Date ?? DateTime.MinValue).AddTicks(_time.Value.Ticks % TimeSpan.TicksPerDay) : null;
             }
         }
 
