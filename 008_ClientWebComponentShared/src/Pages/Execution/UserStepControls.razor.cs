@@ -447,7 +447,7 @@ public class UserStepControls : ComponentBase, IDisposable
         // e.g. target row 95 with 30 loaded requests 96 rows at once instead of 30 at a time. The
         // guard on Rows.Count stops the loop when everything is already loaded. Without a scroll
         // provider, focus is taken without loading.
-        while (index > _loaded && _loaded != Rows.Count && _scrollProvider != null)
+        while (index >= _loaded && _loaded != Rows.Count && _scrollProvider != null)
         {
             _nextLoad = index + 1;
             await _scrollProvider.LoadMoreItems();
