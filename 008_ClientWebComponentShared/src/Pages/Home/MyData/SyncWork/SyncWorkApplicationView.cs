@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -93,9 +94,9 @@ public class SyncWorkApplicationView : ComponentBase, IDisposable
         if (this._applicationWithSyncWorkId.IsNone())
         {
             SyncWorkApplicationItemViewModel itemViewModel;
-            // FirstOrNone may yield a category entry, which is also selected here when it comes
-            // first.
-            if (this.SyncWorkViewModel.ApplicationsWithSyncWork?.Count > 0 && this.SyncWorkViewModel.ApplicationsWithSyncWork.FirstOrNone().TryGetValue<SyncWorkApplicationItemViewModel>(out itemViewModel))
+            // Category entries are passed over; the first real application is selected here.
+            itemViewModel = this.SyncWorkViewModel.ApplicationsWithSyncWork?.FirstOrDefault(a => !a.IsCategory);
+            if (itemViewModel != null)
             {
                 this._applicationWithSyncWorkId = (IMaybe<ExecutionId>) new Some<ExecutionId>(itemViewModel.ExecutionId);
                 this.OnClick(itemViewModel.ExecutionId);
