@@ -34,16 +34,20 @@ public class LocationService : IGpsService
     {
         // The semaphore keeps concurrent first callers from importing the module twice.
         await _semaphore.WaitAsync();
-        if (_module.IsSome())
+        try
+        {
+            if (_module.IsSome())
+            {
+                return;
+            }
+
+            var locationServiceJs = await _js.ImportModule("./_content/Client.Web.Component.Shared/LocationService.js");
+            _module = locationServiceJs;
+        }
+        finally
         {
             _semaphore.Release();
-            return;
         }
-
-        var locationServiceJs = await _js.ImportModule("./_content/Client.Web.Component.Shared/LocationService.js");
-        _module = locationServiceJs;
-
-        _semaphore.Release();
     }
 
     public async Task<IMaybe<GpsLocation>> GetGpsLocation(int timeout)
