@@ -41,13 +41,13 @@ public abstract class NavAppElementView
 
         var styleBuilder = StyleBuilder.Empty()
             .AddStyle("position", "absolute")
-            .AddStyle("left", $"{layout.X}px")
-            .AddStyle("top", $"{layout.Y}px")
-            .AddStyle("width", $"{layout.Width}px")
-            .AddStyle("height", $"{layout.Height}px")
+            .AddStyle("left", string.Create(CultureInfo.InvariantCulture, $"{layout.X}px"))
+            .AddStyle("top", string.Create(CultureInfo.InvariantCulture, $"{layout.Y}px"))
+            .AddStyle("width", string.Create(CultureInfo.InvariantCulture, $"{layout.Width}px"))
+            .AddStyle("height", string.Create(CultureInfo.InvariantCulture, $"{layout.Height}px"))
             .AddStyle("box-sizing", "border-box")
             .AddStyle("background-color", fillColor ?? "transparent")
-            .AddStyle("border", border > 0 ? $"{border}px solid #808080" : "none");
+            .AddStyle("border", border > 0 ? string.Create(CultureInfo.InvariantCulture, $"{border}px solid #808080") : "none");
 
         if (overflow == ElementOverflow.Visible)
         {
@@ -254,7 +254,9 @@ public sealed class ScrollableContainerElementView : NavAppElementView
         => "nc-navapp-scroll-" + scrollContainerId;
 
     private static string BuildScrollContentStyle(SizeF contentSize)
-        => $"position: relative; width: {contentSize.Width}px; height: {contentSize.Height}px;";
+        => string.Create(
+            CultureInfo.InvariantCulture,
+            $"position: relative; width: {contentSize.Width}px; height: {contentSize.Height}px;");
 }
 
 /// <summary>

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -23,7 +24,7 @@ namespace Client.Web.Component.Shared.Components.CustomDataGrid
         private string Stylename =>
             new StyleBuilder()
                 .AddStyle(Column.Style)
-                .AddStyle("width", $"{Column.Width}px", Column.Width is not null)
+                .AddStyle("width", string.Create(CultureInfo.InvariantCulture, $"{Column.Width}px"), Column.Width is not null)
                 .Build();
 
         protected override void OnParametersSet()
