@@ -11,10 +11,10 @@ public class ScrollLockService
 
     private readonly IJSRuntime _js;
     /// <summary>
-    /// One flag is shared by every element name, so a change for one element is skipped when the
-    /// last call on any element already set that state.
+    /// State assumed for an element name that has not been changed yet.
     /// </summary>
     private bool _isShowing = true;
+    private readonly Dictionary<string, bool> _isShowingByElement = new();
     private IMaybe<IJSObjectReference> _module = Actually.No<IJSObjectReference>();
 
     public ScrollLockService(IJSRuntime js)
@@ -42,12 +42,12 @@ public class ScrollLockService
     {
         await EnsureInit();
 
-        if (_module.TryGetValue(out var module) && _isShowing != show)
+        if (_module.TryGetValue(out var module) && _isShowingByElement.GetValueOrDefault(element, _isShowing) != show)
         {
             await module.InvokeVoidAsync("SetBodyCss", element, show ? "show" : "hide");
             // The state is only updated after the script call succeeds; a failed call leaves it
             // unchanged so the next request tries again.
-            _isShowing = show;
+            _isShowingByElement[element] = show;
         }
     }
 
@@ -55,14 +55,14 @@ public class ScrollLockService
     {
         await EnsureInit();
 
-        if (_module.TryGetValue(out var module) && _isShowing != show)
+        if (_module.TryGetValue(out var module))
         {
             var elementName = GetElementName(element);
             // Unknown element values are ignored and leave the state untouched.
-            if (elementName != null)
+            if (elementName != null && _isShowingByElement.GetValueOrDefault(elementName, _isShowing) != show)
             {
                 await module.InvokeVoidAsync("SetBodyCss", elementName, show ? "show" : "hide");
-                _isShowing = show;
+                _isShowingByElement[elementName] = show;
             }
         }
     }
