@@ -33,7 +33,12 @@ internal class BinaryReader : IBinaryReader
         _reader.Read();
         _reader.ValidateTypeAndValue(JsonToken.PropertyName, "expiresAt", "Expected a ExpiresAt");
         _reader.Read();
-        var expiresAtValue = _reader.Value?.ToString();
+        var expiresAtValue = _reader.Value switch
+        {
+            DateTime dateTime => dateTime.ToString("o"),
+            DateTimeOffset dateTimeOffset => dateTimeOffset.ToString("o"),
+            var value => value?.ToString()
+        };
 
         // An empty or absent expiry is allowed and produces a reference with no expiry; a present
         // one must parse, using the current culture.
