@@ -61,7 +61,17 @@ public class AsyncResourceManager<TKey>
 		CancellationToken cancellationToken)
 	{
 		// Double-check inside the locked operation
-		if (await checkResourceExists(key))
+		bool exists;
+		try
+		{
+			exists = await checkResourceExists(key);
+		}
+		catch
+		{
+			_inProgressOperations.TryRemove(key, out _);
+			throw;
+		}
+		if (exists)
 		{
 			// Removing the entry lets later calls check again and retry after a false result or
 			// exception. Callers already holding this Lazy still get its result.
