@@ -55,4 +55,3 @@ internal sealed class ExecutionTokenFetcher(IRemoteChannel b2COnlyChannel, IClou
 }
 
 internal readonly record struct VersionedExecutionToken(ExecutionToken Token, long Version);
-internal readonly record struct ExecutionToken(string Value);
