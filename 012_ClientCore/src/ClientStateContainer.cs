@@ -46,21 +46,15 @@ public class ClientStateContainer : IClientStateContainer {
     }
 
     public async Task PinPath(AppId appId, PinPath path) {
-        if (_clientState.PinnedPaths.TryGetValue(appId, out var paths)) {
-            // Adding a path that is already pinned leaves the set unchanged, so nothing is
-            // written.
-            await UpdateState(() => _clientState with {PinnedPaths = _clientState.PinnedPaths.SetItem(appId, paths.Add(path))});
-        } else {
-            await UpdateState(() => _clientState with {PinnedPaths = _clientState.PinnedPaths.Add(appId, [path])});
-        }
+        // The pinned set is read inside the lock, so concurrent pins for one app all land. Adding
+        // a path that is already pinned leaves the set unchanged, so nothing is written.
+        await UpdateState(() => _clientState with {PinnedPaths = _clientState.PinnedPaths.SetItem(appId, _clientState.PinnedPaths.TryGetValue(appId, out var paths) ? paths.Add(path) : [path])});
     }
 
     public async Task UnpinPath(AppId appId, PinPath path) {
-        if (_clientState.PinnedPaths.TryGetValue(appId, out var paths)) {
-            // Removing the last path keeps an empty set under the app rather than removing the
-            // key.
-            await UpdateState(() => _clientState with {PinnedPaths = _clientState.PinnedPaths.SetItem(appId, paths.Remove(path))});
-        }
+        // Removing the last path keeps an empty set under the app rather than removing the
+        // key.
+        await UpdateState(() => _clientState.PinnedPaths.TryGetValue(appId, out var paths) ? _clientState with {PinnedPaths = _clientState.PinnedPaths.SetItem(appId, paths.Remove(path))} : _clientState);
     }
 
     private async Task UpdateState(Func<ClientState> updater) {
