@@ -171,10 +171,10 @@ public partial class ExecutionService : IExecutionService
             var preloadResourceIdByVariableName =
                 await GetPreloadVariables(app.AppId, app.ComponentVersions, workflow, ignoreExpiredIfAllowed);
 
-            // The parameter record type is taken from the first user entry point found among all
-            // steps. Link parameters are converted against that type before the environment is
-            // built.
-            var startingWorkflow = workflow.AllSteps.OfType<UserEntryPoint>().First();
+            // The parameter record type is taken from the first user entry point among the
+            // workflow's entry points. Link parameters are converted against that type before the
+            // environment is built.
+            var startingWorkflow = workflow.EntryPoints.OfType<UserEntryPoint>().First();
             var entryEnvironment = ApplicationLinkParametersConverter
                 .CreateEnvironmentFromLinkParameters(startingWorkflow.GetParameterRecordType(), startingParameters);
 
