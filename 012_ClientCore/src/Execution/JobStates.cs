@@ -14,7 +14,11 @@ namespace Client.Core.Execution;
 internal record JobStates
 {
     private Dictionary<Guid, LocalRunningJobState> _states = new Dictionary<Guid, LocalRunningJobState>();
-    public IReadOnlyDictionary<Guid, LocalRunningJobState> States => this._states;
+    public IReadOnlyDictionary<Guid, LocalRunningJobState> States
+    {
+        get => this._states;
+        init => this._states = new Dictionary<Guid, LocalRunningJobState>(value);
+    }
 
     internal void Set(Guid correlation, LocalRunningJobState value) => _states[correlation] = value;
 }
