@@ -22,13 +22,12 @@ public class SequentialAppStreamReader : ISequentialAppStreamReader
         var reader = new StreamReader(stream, Encoding.UTF8);
         try
         {
-            // When the app id and version values are equal, the unpack kit first receives the id
-            // and then the version.
-            Workflow? workflow = appId.Value.Equals(appVersion.Value) ? await _packingKit.ReadAndUnpack<Workflow>(reader,
+            // The unpack kit first receives the app id and then the version.
+            Workflow? workflow = await _packingKit.ReadAndUnpack<Workflow>(reader,
                  kit =>
                  {
                      kit.Push(appId).Push(appVersion);
-                 }) : await _packingKit.ReadAndUnpack<Workflow>(reader);
+                 });
 
             // A null result from unpacking becomes an empty Maybe instead of an exception.
             return workflow.ToMaybe();
