@@ -94,29 +94,32 @@ public class InboxTaskGenerator(
 
     private async Task GenerateTasksForInbox(TaskGenerationQueueItem queueItem, CancellationToken cancellationToken)
     {
+        Result<IReadOnlyList<InboxTask>, Exception> result;
         try
         {
             var tasks = await executionService.CreateInboxTasks(queueItem.InboxAppReference,
                 queueItem.IgnoreExpiredIfAllowed, cancellationToken);
             cancellationToken.ThrowIfCancellationRequested();
 
-            if (_taskGenerationCompletionHandler != null)
-            {
-                await _taskGenerationCompletionHandler.OnTaskGenerationCompleted(
-                    new TaskGenerationCompletedEvent(queueItem.InboxAppReference, Result<IReadOnlyList<InboxTask>, Exception>.Success(tasks)));
-            }
+            result = Result<IReadOnlyList<InboxTask>, Exception>.Success(tasks);
         }
         catch (Exception e)
+        {
+            result = (Result<IReadOnlyList<InboxTask>, Exception>)e;
+        }
+
+        try
         {
             if (_taskGenerationCompletionHandler != null)
             {
                 await _taskGenerationCompletionHandler.OnTaskGenerationCompleted(
-                    new TaskGenerationCompletedEvent(queueItem.InboxAppReference,
-                        (Result<IReadOnlyList<InboxTask>, Exception>)e));
+                    new TaskGenerationCompletedEvent(queueItem.InboxAppReference, result));
             }
         }
-
-        await AfterTasksGenerated();
+        finally
+        {
+            await AfterTasksGenerated();
+        }
     }
 
     private async Task AfterTasksGenerated()
