@@ -30,7 +30,9 @@ public class LoadManager<TId> : IResetLoadManager, IReadOnlyLoadManager<TId>
     {
         // TryAdd drops the new task for an id already present, but download(id) has still been
         // started; duplicates are kept out by Refresh checking first under the lock.
-        _downloads.TryAdd(id, download(id).ContinueWith(t => DownloadCompleted(id, t)));
+        var task = download(id);
+        _downloads.TryAdd(id, task);
+        task.ContinueWith(t => DownloadCompleted(id, t));
     }
 
     public void SubscribeToAllDownloadStatusChanges(Action<TId, IMaybe<Exception>> callback)
@@ -109,7 +111,9 @@ public class LoadManager<TId> : IResetLoadManager, IReadOnlyLoadManager<TId>
             using var _ = _lock.EnterScope();
             // After Reset clears the dictionary, a download that was running finishes here, is not
             // found and reports nothing.
-            var isRemoved = _downloads.TryRemove(id, out var _);
+            var isRemoved = task is null
+                ? _downloads.TryRemove(id, out var _)
+                : _downloads.TryRemove(new KeyValuePair<TId, Task>(id, task));
             if (!isRemoved)
             {
                 return;
