@@ -133,7 +133,12 @@ namespace Client.Core
                 .Select(x => (x.Key, x.Value));
         }
 
-        private sealed record CachedPreloadConfigurations(AppContentKey ContentKey, IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration> Configurations);
+        private sealed record CachedPreloadConfigurations(AppContentKey ContentKey, IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration> Configurations)
+        {
+            public bool Fetched { get; init; } = true;
+        }
+
+        private static readonly IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration> UnavailableConfigurations = new Dictionary<PreloadReference, PreloadResourceConfiguration>();
 
         private async Task<CachedPreloadConfigurations> GetCachedOrFetchConfigurations((App, ApplicationPackageId) reference, IReadOnlyDictionary<AppVersionReference, CachedPreloadConfigurations> existingCachedPreloadConfigurations)
         {
@@ -141,6 +146,7 @@ namespace Client.Core
             // A cached entry is reused only while the app's content key is unchanged; a new key
             // forces the app to be fetched again.
             if (existingCachedPreloadConfigurations.TryGetValue(appReference, out var existingCached) &&
+                existingCached.Fetched &&
                 existingCached.ContentKey == reference.Item1.ContentKey)
             {
                 return existingCached;
@@ -148,7 +154,7 @@ namespace Client.Core
 
             var contentKey = reference.Item1.ContentKey;
             var configurations = await FetchConfigurationsOfApp(reference);
-            return new CachedPreloadConfigurations(contentKey, configurations);
+            return new CachedPreloadConfigurations(contentKey, configurations) { Fetched = !ReferenceEquals(configurations, UnavailableConfigurations) };
         }
 
         public async ValueTask<IMaybe<PreloadResourceConfiguration>> GetPreloadResourceConfiguration(AppVersionReference appReference, PreloadReference preloadReference)
@@ -162,10 +168,10 @@ namespace Client.Core
         private async Task<IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration>> FetchConfigurationsOfApp((App, ApplicationPackageId) reference)
         {
             // @skipcq: CS-R1140 - Explicitly specify to add the specific generic types
-            IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration> emptyConfigurations = new Dictionary<PreloadReference, PreloadResourceConfiguration>();
+            IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration> emptyConfigurations = UnavailableConfigurations;
 
-            // An app that cannot be fetched yields no configurations; because the result is still
-            // cached under the content key, it is not fetched again until that key changes.
+            // An app that cannot be fetched yields no configurations; the result is marked as not
+            // fetched, so the next reload fetches it again.
             if (!(await TryGetApp(reference.Item1.AppId, reference.Item1.ContentKey, reference.Item2)).TryGetValue(out var app))
                 return emptyConfigurations;
 
