@@ -36,9 +36,10 @@ public class PreloadExpirationChecker : IPreloadExpirationChecker
                     return PreloadExpirationState.NotExpired;
                 }
 
-                // A single configuration that disallows expired data is enough to report Expired
-                // for the whole set.
-                if (!referencesAndConfigurations.All(x => x.Item2.AllowExpired))
+                // A single expired resource whose configuration disallows expired data is enough to
+                // report Expired for the whole set.
+                if (referencesAndConfigurations.Any(x => !x.Item2.AllowExpired &&
+                        stateCollection.PreloadStates.TryGetValue(x.Item1, out var c) && IsExpired(c.LatestWhen, x.Item2)))
                 {
                     return PreloadExpirationState.Expired;
                 }
