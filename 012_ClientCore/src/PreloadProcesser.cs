@@ -135,6 +135,7 @@ public class PreloadProcesser : IPreloadProcesser
         // is pruned.
         var resourceId = new PreloadResourceId(Guid.NewGuid());
         var preloadResourceStorage = _preloadStorageProvider.GetPreloadResourceStorage(resourceId);
+        var stateSaved = false;
         try
         {
             var treasurer = await preloadResourceStorage.CreatePreloadResourceTreasurer(_treasureDownloadService);
@@ -163,14 +164,18 @@ public class PreloadProcesser : IPreloadProcesser
             // State is updated before pruning so the new resource id is already recorded when
             // stale ids are computed.
             await preloadStateStorage.AddOrUpdateState(newState);
+            stateSaved = true;
 
             await RemoveUnusedStalePreloadResources(preloadStateStorage, preloadReference, resourceId);
         }
         catch
         {
-            // Any failure, including cancellation, removes the partially written resource; the
-            // state only ever points at resources written in full.
-            await _preloadStorageProvider.DeletePreloadResourceStorage(resourceId);
+            // Any failure before the state is saved, including cancellation, removes the partially
+            // written resource; the state only ever points at resources written in full.
+            if (!stateSaved)
+            {
+                await _preloadStorageProvider.DeletePreloadResourceStorage(resourceId);
+            }
             throw;
         }
     }
