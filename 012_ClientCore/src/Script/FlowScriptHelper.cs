@@ -40,10 +40,10 @@ public static class FlowScriptHelper
 
     private static async ValueTask<IMaybe<Value>> GetStartParametersForWorkflow(IMaybe<Workflow> workflow)
     {
-        // Starts from the default of an empty open record and normalises it to the workflow's
-        // parameter type, so the script reflects that type's defaults.
-        var d = Tau.EmptyOpenRecord.ToDefault();
+        // Starts from the default of the workflow's parameter type and normalises it to that
+        // type, so the script reflects that type's defaults.
         var stype = GetTargetType(workflow);
+        var d = stype.ToDefault();
         return d.TryGetValue(out var value)
             ? Actually.Yes(await value.Normalize(stype))
             : Actually.No<Value>();
