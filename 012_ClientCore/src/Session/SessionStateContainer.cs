@@ -109,12 +109,21 @@ public class SessionStateContainer : ISessionStateContainer
 
     /// <summary>
     /// Marks the container invalid before clearing storage, so an update racing with this call
-    /// skips its write and cannot restore the cleared state. Clear does not take the lock.
+    /// skips its write and cannot restore the cleared state. Clear takes the lock, so a write
+    /// already in flight lands before storage is cleared.
     /// </summary>
     public async Task Clear()
     {
         _isValid = false;
-        await _sessionStateStorage.Clear();
+        await _lockSemaphore.WaitAsync();
+        try
+        {
+            await _sessionStateStorage.Clear();
+        }
+        finally
+        {
+            _lockSemaphore.Release();
+        }
     }
 
     public IMaybe<SessionState> GetState()
