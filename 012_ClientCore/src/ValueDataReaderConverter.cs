@@ -85,9 +85,9 @@ public class ValueDataReaderConverter : Engine.Parser.Converters.IDataReaderConv
         if (data is null)
             return ValueFactory.Instance.Null();
 
-        // Unlike the sync version, elements are not null-replaced here, and the whole sequence is
-        // buffered into a list.
-        return ValueFactory.Instance.Sequence([.. await data.ToListAsync()]);
+        // As in the sync version, null elements are replaced with Null values, and the whole
+        // sequence is buffered into a list.
+        return ValueFactory.Instance.Sequence([.. (await data.ToListAsync()).Select(value => value ?? ValueFactory.Instance.Null())]);
     }
 
     public async ValueTask<Value> ConvertTableAsync(string name, Engine.Parser.Readers.ITableReader<Value> reader)
