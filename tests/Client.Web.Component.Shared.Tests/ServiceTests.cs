@@ -1,4 +1,5 @@
 using Bunit;
+using Client.Web.Component.Shared.Helpers.TimeFormat;
 using Client.Web.Component.Shared.Misc;
 using Client.Web.Component.Shared.Pages.Dialogs;
 using Client.Web.Component.Shared.Services;
@@ -110,5 +111,24 @@ public class ServiceTests : ComponentTest
         Assert.Equal("4711|08", Type("x##4711##y##08##"));
         store.PutInt("ScannerWedgeMode", (int)ScannerWedgeListenerMode.Enter);
         Assert.Equal("4711", Type("4711\n\n"));
+    }
+
+    [Fact]
+    public async Task ADialogHidesTheScrollbarsOfThePageAndOfItsBodyAlike()
+    {
+        var module = JSInterop.SetupModule("./_content/Client.Web.Component.Shared/ShowBodyScroll.js");
+        module.SetupVoid("SetBodyCss", _ => true).SetVoidResult();
+        var scrollLock = new ScrollLockService(JSInterop.JSRuntime);
+
+        await scrollLock.SetScrollbarVisibility(false, ScrollLockElement.Html);
+        await scrollLock.SetScrollbarVisibility(false, ScrollLockElement.Body);
+
+        Assert.Equal([$"{ScrollLockService.HtmlElementName} hide", $"{ScrollLockService.BodyElementName} hide"], module.Invocations.Select(call => string.Join(' ', call.Arguments)));
+    }
+
+    [Fact]
+    public void ATimeTypedWithoutItsLeadingZeroIsPaddedNotDropped()
+    {
+        Assert.Equal("07:30", new DoubleDigitTimeFormatter("H:mm", "AM", "PM").FixToFormat("7:30"));
     }
 }
