@@ -10,6 +10,13 @@ public sealed partial class RemoteCallFailedException : Exception
     {
     }
 
+    public RemoteCallFailedException(FailureReason reason, string details, Exception? innerException = null)
+        : base(CreateMessage(reason, details), innerException)
+    {
+        Reason = reason;
+        Details = details;
+    }
+
     public FailureReason Reason { get; }
 
     public string Details { get; }
