@@ -25,9 +25,9 @@ internal class BinaryReader : IBinaryReader
         _reader.Read();
         _reader.ValidateTypeAndValue(JsonToken.PropertyName, "reference", "Expected a Reference");
         _reader.Read();
-        var refferenceId = _reader.Value as string;
+        var referenceId = _reader.Value as string;
 
-        if (string.IsNullOrEmpty(refferenceId))
+        if (string.IsNullOrEmpty(referenceId))
             throw new InvalidDataException("reference is invalid as it is null or empty");
 
         _reader.Read();
@@ -49,6 +49,6 @@ internal class BinaryReader : IBinaryReader
         // The closing brace is validated but not consumed; the caller's next read steps past it.
         _reader.ValidateType(JsonToken.EndObject, $"Expected end of an object, found: {_reader.TokenType}");
 
-        return !string.IsNullOrEmpty(expiresAtValue) ? new BinaryReference(refferenceId, DateTimeOffset.Parse(expiresAtValue)) : new BinaryReference(refferenceId, null);
+        return !string.IsNullOrEmpty(expiresAtValue) ? new BinaryReference(referenceId, DateTimeOffset.Parse(expiresAtValue)) : new BinaryReference(referenceId, null);
     }
 }
