@@ -167,13 +167,10 @@ namespace Client.Core
 
         private async Task<IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration>> FetchConfigurationsOfApp((App, ApplicationPackageId) reference)
         {
-            // @skipcq: CS-R1140 - Explicitly specify to add the specific generic types
-            IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration> emptyConfigurations = UnavailableConfigurations;
-
             // An app that cannot be fetched yields no configurations; the result is marked as not
             // fetched, so the next reload fetches it again.
             if (!(await TryGetApp(reference.Item1.AppId, reference.Item1.ContentKey, reference.Item2)).TryGetValue(out var app))
-                return emptyConfigurations;
+                return UnavailableConfigurations;
 
             return app.PreloadResourceConfigurations
                 .ToDictionary(c =>
