@@ -93,9 +93,8 @@ public class SyncWorkApplicationView : ComponentBase, IDisposable
     {
         if (this._applicationWithSyncWorkId.IsNone())
         {
-            SyncWorkApplicationItemViewModel itemViewModel;
             // Category entries are passed over; the first real application is selected here.
-            itemViewModel = this.SyncWorkViewModel.ApplicationsWithSyncWork?.FirstOrDefault(a => !a.IsCategory);
+            var itemViewModel = this.SyncWorkViewModel.ApplicationsWithSyncWork?.FirstOrDefault(a => !a.IsCategory);
             if (itemViewModel != null)
             {
                 this._applicationWithSyncWorkId = (IMaybe<ExecutionId>) new Some<ExecutionId>(itemViewModel.ExecutionId);
