@@ -14,7 +14,7 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
     /// <summary>
     /// Indicates whether the left tile's image failed to load.
     /// </summary>
-    private bool _imageLoadingFailed = false;
+    private bool _leftImageLoadingFailed = false;
 
     /// <summary>
     /// Indicates whether the right tile's image failed to load.
@@ -76,7 +76,7 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
                                         // Each tile has its own failure flag, so a load error on
                                         // one tile's img switches only that tile to the error
                                         // icon.
-                                        if (_imageLoadingFailed)
+                                        if (_leftImageLoadingFailed)
                                         {
                                             __builder4.OpenElement(17, "div");
                                             __builder4.AddAttribute(18, "class", "imageSelectionErrorImage");
@@ -110,7 +110,7 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
                                     {
                                         // A loaded file is handed to ImagePreview, which gets its
                                         // own CSS class for the failed state, so its load errors
-                                        // do not touch _imageLoadingFailed.
+                                        // do not touch _leftImageLoadingFailed.
                                         if (model.LeftItem.FileSource().TryGetValue(out var fileSource))
                                         {
                                             __builder4.OpenComponent<ImagePreview>(27);
@@ -363,7 +363,7 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
     private void HandleImageLoadingFailed()
     {
         // Setting the flag affects only the left tile. The right tile keeps its own flag.
-        _imageLoadingFailed = true;
+        _leftImageLoadingFailed = true;
     }
 
     /// <summary>
@@ -372,7 +372,7 @@ public class ImageSelectionRowControl : BaseControl<ImageSelectionRowViewModel>
     private void ResetImageLoadingFailedState()
     {
         // A successful load of the left tile's image clears the left tile's flag.
-        _imageLoadingFailed = false;
+        _leftImageLoadingFailed = false;
     }
 
 }
