@@ -133,10 +133,7 @@ namespace Client.Core
                 .Select(x => (x.Key, x.Value));
         }
 
-        private sealed record CachedPreloadConfigurations(AppContentKey ContentKey, IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration> Configurations)
-        {
-            public bool Fetched { get; init; } = true;
-        }
+        private sealed record CachedPreloadConfigurations(AppContentKey ContentKey, IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration> Configurations);
 
         private static readonly IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration> UnavailableConfigurations = new Dictionary<PreloadReference, PreloadResourceConfiguration>();
 
@@ -146,7 +143,7 @@ namespace Client.Core
             // A cached entry is reused only while the app's content key is unchanged; a new key
             // forces the app to be fetched again.
             if (existingCachedPreloadConfigurations.TryGetValue(appReference, out var existingCached) &&
-                existingCached.Fetched &&
+                !ReferenceEquals(existingCached.Configurations, UnavailableConfigurations) &&
                 existingCached.ContentKey == reference.Item1.ContentKey)
             {
                 return existingCached;
@@ -154,7 +151,7 @@ namespace Client.Core
 
             var contentKey = reference.Item1.ContentKey;
             var configurations = await FetchConfigurationsOfApp(reference);
-            return new CachedPreloadConfigurations(contentKey, configurations) { Fetched = !ReferenceEquals(configurations, UnavailableConfigurations) };
+            return new CachedPreloadConfigurations(contentKey, configurations);
         }
 
         public async ValueTask<IMaybe<PreloadResourceConfiguration>> GetPreloadResourceConfiguration(AppVersionReference appReference, PreloadReference preloadReference)
@@ -167,8 +164,8 @@ namespace Client.Core
 
         private async Task<IReadOnlyDictionary<PreloadReference, PreloadResourceConfiguration>> FetchConfigurationsOfApp((App, ApplicationPackageId) reference)
         {
-            // An app that cannot be fetched yields no configurations; the result is marked as not
-            // fetched, so the next reload fetches it again.
+            // An app that cannot be fetched yields the unavailable set, which a cached entry is never
+            // reused with, so the next reload fetches it again.
             if (!(await TryGetApp(reference.Item1.AppId, reference.Item1.ContentKey, reference.Item2)).TryGetValue(out var app))
                 return UnavailableConfigurations;
 
