@@ -60,27 +60,16 @@ public class AsyncResourceManager<TKey>
 		TKey key,
 		CancellationToken cancellationToken)
 	{
-		// Double-check inside the locked operation
-		bool exists;
+		// Removing the entry lets later calls check again and retry after a false result or
+		// exception. Callers already holding this Lazy still get its result.
 		try
 		{
-			exists = await checkResourceExists(key);
-		}
-		catch
-		{
-			_inProgressOperations.TryRemove(key, out _);
-			throw;
-		}
-		if (exists)
-		{
-			// Removing the entry lets later calls check again and retry after a false result or
-			// exception. Callers already holding this Lazy still get its result.
-			_inProgressOperations.TryRemove(key, out _);
-			return true;
-		}
+			// Double-check inside the locked operation
+			if (await checkResourceExists(key))
+			{
+				return true;
+			}
 
-		try
-		{
 			return await acquireResource(key, cancellationToken);
 		}
 		finally
