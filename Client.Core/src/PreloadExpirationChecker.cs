@@ -30,16 +30,16 @@ public class PreloadExpirationChecker : IPreloadExpirationChecker
             {
                 // References with no recorded state never count as expired here, so a never-loaded
                 // resource yields NotExpired.
-                if (!referencesAndConfigurations.Any(x =>
-                        stateCollection.PreloadStates.TryGetValue(x.Item1, out var c) && IsExpired(c.LatestWhen, x.Item2)))
+                var expired = referencesAndConfigurations.Where(x =>
+                        stateCollection.PreloadStates.TryGetValue(x.Item1, out var c) && IsExpired(c.LatestWhen, x.Item2)).ToList();
+                if (expired.Count == 0)
                 {
                     return PreloadExpirationState.NotExpired;
                 }
 
                 // A single expired resource whose configuration disallows expired data is enough to
                 // report Expired for the whole set.
-                if (referencesAndConfigurations.Any(x => !x.Item2.AllowExpired &&
-                        stateCollection.PreloadStates.TryGetValue(x.Item1, out var c) && IsExpired(c.LatestWhen, x.Item2)))
+                if (!expired.All(x => x.Item2.AllowExpired))
                 {
                     return PreloadExpirationState.Expired;
                 }
