@@ -53,17 +53,11 @@ public class ScrollLockService
 
     public async ValueTask SetScrollbarVisibility(bool show, ScrollLockElement element)
     {
-        await EnsureInit();
-
-        if (_module.TryGetValue(out var module))
+        var elementName = GetElementName(element);
+        // Unknown element values are ignored and leave the state untouched.
+        if (elementName != null)
         {
-            var elementName = GetElementName(element);
-            // Unknown element values are ignored and leave the state untouched.
-            if (elementName != null && _isShowingByElement.GetValueOrDefault(elementName, _isShowing) != show)
-            {
-                await module.InvokeVoidAsync("SetBodyCss", elementName, show ? "show" : "hide");
-                _isShowingByElement[elementName] = show;
-            }
+            await SetScrollbarVisibility(show, elementName);
         }
     }
 
