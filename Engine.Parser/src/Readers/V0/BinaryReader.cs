@@ -32,13 +32,9 @@ internal class BinaryReader : IBinaryReader
 
         _reader.Read();
         _reader.ValidateTypeAndValue(JsonToken.PropertyName, "expiresAt", "Expected a ExpiresAt");
-        _reader.Read();
-        var expiresAtValue = _reader.Value switch
-        {
-            DateTime dateTime => dateTime.ToString("o"),
-            DateTimeOffset dateTimeOffset => dateTimeOffset.ToString("o"),
-            var value => value?.ToString()
-        };
+        // Read as a string, as V1 reads it, so a timestamp keeps its zone instead of becoming a
+        // local date value.
+        var expiresAtValue = _reader.ReadAsString();
 
         // An empty or absent expiry is allowed and produces a reference with no expiry; a present
         // one must parse, using the current culture.
