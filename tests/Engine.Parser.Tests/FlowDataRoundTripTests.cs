@@ -82,6 +82,23 @@ public sealed class FlowDataRoundTripTests
     [Theory]
     [InlineData(EngineParserVersion.V0)]
     [InlineData(EngineParserVersion.V1)]
+    public async Task A_table_cell_after_a_sequence_cell_reads_back_through_the_JsonTextReader_path(EngineParserVersion version)
+    {
+        var table = new Table([("q", FieldType.Sequence), ("s", FieldType.String)],
+            [[new List<object?> { "a", 1m }, "first"], [new List<object?>(), "second"]]);
+        var json = await Write(version, new Dictionary<string, object?> { ["table"] = table });
+
+        var read = await ReaderFactory.CreateReader(DefaultDataDictionaryConverterFactory.Create<object?>(), Converters,
+            version).ReadAsync(new Newtonsoft.Json.JsonTextReader(new StringReader(json)));
+
+        var readTable = (Table)read["table"]!;
+        Assert.Equal(new object?[] { "a", 1m }, (List<object?>)readTable.Rows[0][0]!);
+        Assert.Equal(new object?[] { "first", "second" }, readTable.Rows.Select(row => row[1]));
+    }
+
+    [Theory]
+    [InlineData(EngineParserVersion.V0)]
+    [InlineData(EngineParserVersion.V1)]
     public void A_table_whose_headers_are_not_name_and_type_objects_is_refused(EngineParserVersion version)
     {
         const string json = """[{"name":"t","type":"table","value":{"headers":["a"],"rows":[["x"]]}}]""";

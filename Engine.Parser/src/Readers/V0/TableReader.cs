@@ -152,12 +152,10 @@ internal class TableReader<T> : ITableReader<T>
             return default;
         }
 
+        // SequenceReader leaves the reader on the nested array's closing token, which
+        // GetNextValueAsync's own advance steps past.
         var output = await readerConverter.ConvertSequenceAsync(columnName,
             new SequenceReader<T>(_reader, _readValueAsync));
-
-        // Unlike GetNextValueAsync's own advance, this extra read moves past the nested array's
-        // closing token. The exact position depends on how much SequenceReader consumes.
-        await _reader.ReadAsync();
 
         return output;
     }

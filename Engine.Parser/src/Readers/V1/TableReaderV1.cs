@@ -102,9 +102,8 @@ internal class TableReaderV1<T> : ITableReader<T>
             return default!;
 
         // Unlike the top-level sequence, the reader is not advanced before the sequence reader is
-        // built here, and the trailing read steps past the sequence end.
+        // built here, and GetNextValueAsync's own advance steps past the sequence end.
         var output = await readerConverter.ConvertSequenceAsync(name, new SequenceReader<T>(_reader, _readValueAsync));
-        await _reader.ReadAsync();
         return output;
     }
 
