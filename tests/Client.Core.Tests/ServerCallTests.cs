@@ -139,6 +139,9 @@ public sealed class ServerCallTests
             await (await vault.OpenTreasure(treasure)).CopyToAsync(downloaded);
             Assert.Equal(content, downloaded.ToArray());
             Assert.True(vault.GetRemoteCacheExpiration(Customers, treasure).TryGetValue(out var expires) && expires > DateTimeOffset.Now);
+            var unknown = new TreasureId(Guid.NewGuid());
+            await Assert.ThrowsAsync<OperationFailedException>(() => new TreasureDownloadService(channel, new EnvironmentRequests()).DownloadTreasure(Customers, unknown, vault, CancellationToken.None));
+            Assert.False(await vault.VaultContains(unknown));
         }
         finally
         {

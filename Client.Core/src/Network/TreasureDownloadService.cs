@@ -25,10 +25,10 @@ public class TreasureDownloadService: ITreasureDownloadService {
             throw new OperationFailedException(e.For(OperationKind.DownloadFile));
         }
         using var response = remoteResponse;
-        // A failed reply, a status other than Success (202 among them), or a missing body returns
-        // quietly and leaves nothing written to the vault.
+        // A failed reply, a status other than Success (202 among them), or a missing body fails the
+        // download and leaves nothing written to the vault.
         if (!response.IsSuccess || response.RemoteStatus != RemoteStatusCode.Success || !response.Content.TryGetValue(out var stream)) {
-            return;
+            throw new OperationFailedException(response.ToOperationFailure(OperationKind.DownloadFile));
         }
         // The response stream is copied inside the callback, while the response is still
         // undisposed.
