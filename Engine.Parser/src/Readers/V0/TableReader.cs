@@ -154,10 +154,8 @@ internal class TableReader<T> : ITableReader<T>
 
         // SequenceReader leaves the reader on the nested array's closing token, which
         // GetNextValueAsync's own advance steps past.
-        var output = await readerConverter.ConvertSequenceAsync(columnName,
+        return await readerConverter.ConvertSequenceAsync(columnName,
             new SequenceReader<T>(_reader, _readValueAsync));
-
-        return output;
     }
 
     async ValueTask<T> ITableReader<T>.GetTableAsync(IDataReaderConverter<T> readerConverter, int ordinal)

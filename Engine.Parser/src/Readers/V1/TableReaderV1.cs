@@ -103,8 +103,7 @@ internal class TableReaderV1<T> : ITableReader<T>
 
         // Unlike the top-level sequence, the reader is not advanced before the sequence reader is
         // built here, and GetNextValueAsync's own advance steps past the sequence end.
-        var output = await readerConverter.ConvertSequenceAsync(name, new SequenceReader<T>(_reader, _readValueAsync));
-        return output;
+        return await readerConverter.ConvertSequenceAsync(name, new SequenceReader<T>(_reader, _readValueAsync));
     }
 
     async ValueTask<T> ITableReader<T>.GetTableAsync(IDataReaderConverter<T> readerConverter, int ordinal)
