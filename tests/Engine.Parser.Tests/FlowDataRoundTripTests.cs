@@ -21,6 +21,10 @@ public sealed class FlowDataRoundTripTests
         Utf8ReaderFactory.CreateReader(DefaultDataDictionaryConverterFactory.Create<object?>(), Converters, version)
             .Read(Encoding.UTF8.GetBytes(json));
 
+    private static Task<Dictionary<string, object?>> ReadThroughTextReader(EngineParserVersion version, string json) =>
+        ReaderFactory.CreateReader(DefaultDataDictionaryConverterFactory.Create<object?>(), Converters, version)
+            .ReadAsync(new Newtonsoft.Json.JsonTextReader(new StringReader(json)));
+
     [Theory]
     [InlineData(EngineParserVersion.V0)]
     [InlineData(EngineParserVersion.V1)]
@@ -66,8 +70,7 @@ public sealed class FlowDataRoundTripTests
              [new List<KeyValuePair<string, object?>> { new("name", "Bo") }, -3m, "second", false, when.AddDays(1)]]);
         var json = await Write(EngineParserVersion.V1, new Dictionary<string, object?> { ["table"] = table });
 
-        var read = await ReaderFactory.CreateReader(DefaultDataDictionaryConverterFactory.Create<object?>(), Converters,
-            EngineParserVersion.V1).ReadAsync(new Newtonsoft.Json.JsonTextReader(new StringReader(json)));
+        var read = await ReadThroughTextReader(EngineParserVersion.V1, json);
 
         var readTable = (Table)read["table"]!;
         Assert.Equal(table.Columns, readTable.Columns);
@@ -88,8 +91,7 @@ public sealed class FlowDataRoundTripTests
             [[new List<object?> { "a", 1m }, "first"], [new List<object?>(), "second"]]);
         var json = await Write(version, new Dictionary<string, object?> { ["table"] = table });
 
-        var read = await ReaderFactory.CreateReader(DefaultDataDictionaryConverterFactory.Create<object?>(), Converters,
-            version).ReadAsync(new Newtonsoft.Json.JsonTextReader(new StringReader(json)));
+        var read = await ReadThroughTextReader(version, json);
 
         var readTable = (Table)read["table"]!;
         Assert.Equal(new object?[] { "a", 1m }, (List<object?>)readTable.Rows[0][0]!);
