@@ -133,14 +133,15 @@ public sealed class ServerCallTests
             var vault = await TreasureVault.CreateVault(IOFilePersistentStorage.Create(folder));
             await new TreasureUploaderService(channel, new EnvironmentRequests(), TimeProvider.System).UploadTreasure(Customers, treasure, new Bytes(content), vault, CancellationToken.None);
             await vault.RemoveTreasure(treasure);
-            await new TreasureDownloadService(channel, new EnvironmentRequests()).DownloadTreasure(Customers, treasure, vault, CancellationToken.None);
+            var downloads = new TreasureDownloadService(channel, new EnvironmentRequests());
+            await downloads.DownloadTreasure(Customers, treasure, vault, CancellationToken.None);
 
             using var downloaded = new MemoryStream();
             await (await vault.OpenTreasure(treasure)).CopyToAsync(downloaded);
             Assert.Equal(content, downloaded.ToArray());
             Assert.True(vault.GetRemoteCacheExpiration(Customers, treasure).TryGetValue(out var expires) && expires > DateTimeOffset.Now);
             var unknown = new TreasureId(Guid.NewGuid());
-            await Assert.ThrowsAsync<OperationFailedException>(() => new TreasureDownloadService(channel, new EnvironmentRequests()).DownloadTreasure(Customers, unknown, vault, CancellationToken.None));
+            await Assert.ThrowsAsync<OperationFailedException>(() => downloads.DownloadTreasure(Customers, unknown, vault, CancellationToken.None));
             Assert.False(await vault.VaultContains(unknown));
         }
         finally
